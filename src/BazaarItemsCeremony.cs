@@ -1,0 +1,46 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+public partial class BazaarItemsCeremony : BazaarCeremonyWrapper
+{
+	private BazaarAsset _chestType;
+
+	/// <summary>
+	/// Items revealed per hero; _currentCharacter selects which hero the panel is set up for.
+	/// </summary>
+	private Dictionary<CharType, Item[]> _contentItems;
+
+	private CharType _currentCharacter;
+
+	public BazaarItemsCeremony(BazaarCeremony bazaarCeremony, BazaarAsset chestType, Dictionary<CharType, Item[]> contentItems)
+		: base(bazaarCeremony)
+	{
+		_chestType = chestType;
+		_contentItems = contentItems;
+	}
+
+	public override void Play()
+	{
+		base.IsFinished = false;
+		SoundManager.Instance.PlaySoundEffect(PrefabBank.Instance.prefabBankSound.chestOpenSFX);
+		CreateContent(_chestType);
+		AnimationEventListener component = _bazaarCeremony._whiteFlash.GetComponent<AnimationEventListener>();
+		// Replaces any handler left on the shared flash by an earlier ceremony.
+		component.EventAnimationTrigger = OnWhiteFlashItemCerimony;
+		_bazaarCeremony.StartCoroutine(PlayCerimonyAnimationSequence());
+	}
+
+	private void OnWhiteFlashItemCerimony(string param)
+	{
+		_bazaarCeremony._backgroundFader.active = true;
+		// Contents are cleared before the character panel is set up, so earlier items never show
+		// beside the new hero.
+		_bazaarCeremony._contentItemPainel.ResetContents();
+		_bazaarCeremony._containerPainel.SetActiveRecursively(false);
+		// Hide returns any held hero model before the panel is reactivated, since Hide also
+		// deactivates it.
+		_bazaarCeremony._characterPainel.Hide();
+		_bazaarCeremony._characterPainel.gameObject.SetActiveRecursively(true);
+		_bazaarCeremony._characterPainel.Setup(_currentCharacter);
+	}
+}

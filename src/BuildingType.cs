@@ -1,0 +1,19 @@
+/// <summary>
+/// Tavern is pinned to 0; Number is 11, counting the buildings, and Invalid is 12.
+/// </summary>
+public enum BuildingType 
+{
+		Tavern = 0,
+	    Petshop,
+		GoldSeller,
+	    Blacksmith,
+	    Armory,
+	    Warehouse,
+	    Warmaster,
+	    Silvermint,
+	    Stonecutter,
+	    Keep,
+		Bazaar,
+	    Number,
+	    Invalid,
+}

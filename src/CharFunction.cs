@@ -1,0 +1,8 @@
+/// <summary>
+/// Tanker is 0, so an unset CharFunction reads as Tanker.
+/// </summary>
+public enum CharFunction {
+    Tanker,
+    Healer,
+    DPS    
+}

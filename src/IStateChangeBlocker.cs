@@ -1,0 +1,6 @@
+/// <summary>
+/// Returns a bool readiness answer.
+/// </summary>
+public interface IStateChangeBlocker {
+    bool IsReadyToChangeState();
+}

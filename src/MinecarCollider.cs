@@ -1,0 +1,7 @@
+using UnityEngine;
+
+/// <summary>
+/// Marker component with no members.
+/// </summary>
+public class MinecarCollider : MonoBehaviour {
+}

@@ -1,0 +1,7 @@
+public enum RainMode
+{
+	/// <summary>
+	/// Rain direction modes.
+	/// </summary>
+	rainModeLeft, rainModeRight, rainModeLeftRight, rainModeRightLeft
+}

@@ -1,0 +1,15 @@
+public enum SkillId {
+	/// <summary>
+	/// Number counts the skills (8) and must stay after them.
+	/// </summary>
+	ArcherFireFlurry,
+	CannonBombard,
+	HealerMindControl,
+	MeleeBerserker,
+	MountedShield,
+	PikemanPull,
+	SummonerSummon,
+	WizardSunshield,
+	Number,
+	Invalid
+}

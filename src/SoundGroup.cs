@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class SoundGroup : ScriptableObject {
+  public float _volume;
+  public float _pitch;
+  public int _priority;
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+/// <summary>
+/// Adds nothing to FollowTarget.
+/// </summary>
+public class TempFollowTarget : FollowTarget {
+}

@@ -1,0 +1,12 @@
+using UnityEngine;
+
+public enum VerticalAlign
+{
+    /// <summary>
+    /// None is last, after the three alignments.
+    /// </summary>
+    Bottom,
+    Center,
+    Top,
+    None
+}

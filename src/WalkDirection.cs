@@ -1,0 +1,8 @@
+public enum WalkDirection
+{
+	/// <summary>
+	/// Only two directions.
+	/// </summary>
+	Left,
+	Right
+}
