@@ -328,7 +328,7 @@ public class AdditiveSceneLoader
 		var interscenes = new List<string>();
 		interscenes.Add("AdditiveBuilderLincoln");
         // The second builder scene is only loaded at High graphics quality or above.
-        if(GfxQualitySettings.Quality  >= GfxQuality.High)
+        if(GfxQualitySettings.Quality  >= GfxQualitySettings.GfxQuality.High)
 		  interscenes.Add("AdditiveBuilderAbraham");
 		return interscenes;
 	}
@@ -427,7 +427,7 @@ public class AdditiveSceneLoader
 	
 	static bool ShouldUseWeatherFx()
 	{
-		return GfxQualitySettings.Quality >= GfxQuality.High;
+		return GfxQualitySettings.Quality >= GfxQualitySettings.GfxQuality.High;
 	}
 	
 	static List<string> GetStageScenes(IngameModeDescriptor imd)

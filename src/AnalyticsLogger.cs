@@ -4,8 +4,8 @@ using System.Collections.Generic;
 
 using UnityEngine;
 
-using SchemaPlayer;
-using SchemaTBTable;
+using static SchemaPlayer;
+using static SchemaTBTable;
 
 public class AnalyticsLogger
 {
@@ -125,8 +125,8 @@ public class AnalyticsLogger
         _tutorialStopWatch = new StopWatch();
         _currentStateStopWatch = new StopWatch();
 
-        ValteRix.GameManager.Instance.EventOnEnterState += GameManagerOnEnterState;
-        ValteRix.GameManager.Instance.EventOnExitState += GameManagerOnExitState;
+        GameManager.Instance.EventOnEnterState += GameManagerOnEnterState;
+        GameManager.Instance.EventOnExitState += GameManagerOnExitState;
     }
 
     public void Init()
@@ -870,9 +870,9 @@ public class AnalyticsLogger
         _owner.LogEvent("Blacksmith_Session", eventDictionary);
 
         // A second event with the same name carries per-slot totals. The slot count arrays need at
-        // least EquipSlot.Count entries.
+        // least EquipSlot.Number entries.
         eventDictionary = _owner.CreateEventDictionary();
-        for (int j = 0; j < (int)EquipSlot.Count; ++j)
+        for (int j = 0; j < (int)EquipSlot.Number; ++j)
         {
             eventDictionary.Add("Total_" + (EquipSlot)j + "_Silver_Crafts", silverCraftCount[j].ToString());
             eventDictionary.Add("Total_" + (EquipSlot)j + "_Gold_Crafts", goldCraftCount[j].ToString());
@@ -1462,7 +1462,7 @@ public class AnalyticsLogger
             eventDictionary.Add("OS", SystemInfo.operatingSystem);
             eventDictionary.Add("Device", GetDevice());
             eventDictionary.Add("Connection", GetNetworkType());
-            eventDictionary.Add("GameState", ValteRix.GameManager.Instance.CurrentState.ToString());
+            eventDictionary.Add("GameState", GameManager.Instance.CurrentState.ToString());
             _owner.LogEvent("Sync_Error", eventDictionary);
         }
     }
@@ -1534,46 +1534,46 @@ public class AnalyticsLogger
     #endregion
 
     #region Game Manager
-    private void GameManagerOnEnterState(ValteRix.GameManager.State state)
+    private void GameManagerOnEnterState(GameManager.State state)
     {
         switch (state)
         {
-            case ValteRix.GameManager.State.TutorialBattle:
+            case GameManager.State.TutorialBattle:
                 _tutorialStopWatch.Start();
                 break;
-            case ValteRix.GameManager.State.HomeCastle:
+            case GameManager.State.HomeCastle:
                 // The village timer runs only between arriving from the world map and leaving for
                 // it. Other transitions through the home castle are not timed.
-                if (ValteRix.GameManager.Instance.PreviousState == ValteRix.GameManager.State.WorldMap)
+                if (GameManager.Instance.PreviousState == GameManager.State.WorldMap)
                 {
                     _villageStopWatch.Start();
                 }
                 break;
-            case ValteRix.GameManager.State.WorldMap:
+            case GameManager.State.WorldMap:
                 _mapStopWatch.Start();
                 break;
-            case ValteRix.GameManager.State.Battle:
+            case GameManager.State.Battle:
                 _battleStopWatch.Start();
                 break;
         }
     }
 
-    private void GameManagerOnExitState(ValteRix.GameManager.State state)
+    private void GameManagerOnExitState(GameManager.State state)
     {
         switch (state)
         {
-            case ValteRix.GameManager.State.HomeCastle:
-                if (ValteRix.GameManager.Instance.NextState == ValteRix.GameManager.State.WorldMap)
+            case GameManager.State.HomeCastle:
+                if (GameManager.Instance.NextState == GameManager.State.WorldMap)
                 {
                     _villageStopWatch.Stop();
                     LogHomeCastleTimer();
                 }
                 break;
-            case ValteRix.GameManager.State.WorldMap:
+            case GameManager.State.WorldMap:
                 _mapStopWatch.Stop();
                 LogWorldMapTimer();
                 break;
-            case ValteRix.GameManager.State.Battle:
+            case GameManager.State.Battle:
                 _battleStopWatch.Stop();
                 break;
         }

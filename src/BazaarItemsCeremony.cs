@@ -1,3 +1,4 @@
+using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -28,6 +29,36 @@ public partial class BazaarItemsCeremony : BazaarCeremonyWrapper
 		// Replaces any handler left on the shared flash by an earlier ceremony.
 		component.EventAnimationTrigger = OnWhiteFlashItemCerimony;
 		_bazaarCeremony.StartCoroutine(PlayCerimonyAnimationSequence());
+	}
+
+	/// <summary>
+	/// After the chest opens, each hero in turn gets a white flash (which sets up his panel), his
+	/// items and a tap; the end message and end clip follow.
+	/// </summary>
+	protected override IEnumerator PlayCerimonyAnimationSequence()
+	{
+		_bazaarCeremony.gameObject.collider.enabled = true;
+		yield return _bazaarCeremony.StartCoroutine(AnimationUtil.PlayAndWait(_rootAnimation, _bazaarCeremony._startAnimationClip));
+		_modelContainerInstance.PlayAnimationOpenChosen();
+		_modelContainerInstance.ShowChosenEffect();
+		yield return _bazaarCeremony.StartCoroutine(AnimationUtil.WaitWhileIsplaying(_modelContainerInstance.animation));
+		_bazaarCeremony._contentItemPainel.Init();
+		foreach (KeyValuePair<CharType, Item[]> heroItems in _contentItems)
+		{
+			_currentCharacter = heroItems.Key;
+			yield return _bazaarCeremony.StartCoroutine(AnimationUtil.PlayAndWait(_bazaarCeremony._whiteFlash));
+			yield return _bazaarCeremony.StartCoroutine(_bazaarCeremony._contentItemPainel.ShowContents(heroItems.Value));
+			yield return _bazaarCeremony.StartCoroutine(BazaarCeremonyWrapper.WaitForTap());
+		}
+		_bazaarCeremony._contentItemPainel.Hide();
+		_bazaarCeremony._characterPainel.Hide();
+		BazaarCerimonyEndMessage endMessage = InstantiateEndMessage();
+		yield return _bazaarCeremony.StartCoroutine(endMessage.ShowChestMessage());
+		yield return _bazaarCeremony.StartCoroutine(BazaarCeremonyWrapper.WaitForTap());
+		endMessage.Hide();
+		yield return _bazaarCeremony.StartCoroutine(AnimationUtil.PlayAndWait(_rootAnimation, _bazaarCeremony._endAnimationClip));
+		_bazaarCeremony.gameObject.collider.enabled = false;
+		base.IsFinished = true;
 	}
 
 	private void OnWhiteFlashItemCerimony(string param)

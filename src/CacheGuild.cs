@@ -2,7 +2,7 @@ using UnityEngine;
 
 public static class CacheGuild
 {
-	public static GuildDetailedInfo PlayerGuild
+	public static PlayerGuildDetailedInfo PlayerGuild
 	{
 		get
 		{

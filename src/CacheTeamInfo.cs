@@ -95,7 +95,7 @@ public static class CacheTeamInfo
 	/// <summary>
 	/// Equality on the enum value itself, used by Distinct when merging the two lineups.
 	/// </summary>
-	private class CharTypeComparer : IEqualityComparer<CharType>
+	public class CharTypeComparer : IEqualityComparer<CharType>
 	{
 		public CharTypeComparer()
 		{ }

@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
-using SchemaCharacter;
-using SolveNix.Models;
+using static SchemaCharacter;
 
 public static class CacheTrainHeroInfo
 {
@@ -10,14 +9,14 @@ public static class CacheTrainHeroInfo
 
 	public static TrainHeroInfo GetTrainHeroInfo()
 	{
-		Building armory = CacheHomeCastle.GetBuildingSpecificInfos().Armory[0];
+		UpgradeableWrapper<SchemaArmoryFloor> armory = CacheHomeCastle.GetBuildingSpecificInfos().Armory[0];
 		
 		return armory.current.training;
 	}
 	
 	public static void ReloadTrainHeroInfo()
 	{
-		Building armory = CacheHomeCastle.GetBuildingSpecificInfos().Armory[0];
+		UpgradeableWrapper<SchemaArmoryFloor> armory = CacheHomeCastle.GetBuildingSpecificInfos().Armory[0];
 		
 		TrainHeroInfo tHero = armory.current.training;
 		
@@ -27,7 +26,7 @@ public static class CacheTrainHeroInfo
 	
 	public static void StartHeroTraining(string charId)
 	{
-		Building armory = CacheHomeCastle.GetBuildingSpecificInfos().Armory[0];
+		UpgradeableWrapper<SchemaArmoryFloor> armory = CacheHomeCastle.GetBuildingSpecificInfos().Armory[0];
 
 		TrainHeroInfo tHero = armory.current.training;
 		
@@ -52,7 +51,7 @@ public static class CacheTrainHeroInfo
 	{
 		if(charId == null)
 		{
-			Building armory = CacheHomeCastle.GetBuildingSpecificInfos().Armory[0];
+			UpgradeableWrapper<SchemaArmoryFloor> armory = CacheHomeCastle.GetBuildingSpecificInfos().Armory[0];
 			
 			TrainHeroInfo tHero = armory.current.training;
 			

@@ -70,14 +70,14 @@ public class CastleUpperLayerObject : StaticUpperLayerObject {
 		// Stays None for ordinary castles, which makes SetupEffects pick no aura prefab.
 		_auraType = CastleAuraType.None;
 		
-		// Ranked titles other than None and General take precedence over regional champion status.
-		if((title != RankingTitles.None) && (title != RankingTitles.General))
+		// Ranked titles other than Invalid and General take precedence over regional champion status.
+		if((title != RankingTitles.Invalid) && (title != RankingTitles.General))
 		{
 			int rangeIndex = CachePVP.GetRangeForHonor(infoCastle.HonorPoints);
 			
-			// EnemyHiveEntrance is treated as the intact castle; any other content type gets the
+			// Castle is treated as the intact castle; any other content type gets the
 			// destroyed mesh and aura.
-			if(_contents.contentsType == MapContentType.EnemyHiveEntrance)
+			if(_contents.contentsType == UpperTile.Castle)
 			{
 				meshFilter.mesh = MapPrefabBank.Instance.upperTileset.GetMesh(UpperTile.SpecialCastle, rangeIndex);
 				
@@ -96,7 +96,7 @@ public class CastleUpperLayerObject : StaticUpperLayerObject {
 		}
 		else if(CachePVP.IsRegionalChampion(infoCastle))
 		{
-			if(_contents.contentsType == MapContentType.EnemyHiveEntrance)
+			if(_contents.contentsType == UpperTile.Castle)
 			{
 				meshFilter.mesh = MapPrefabBank.Instance.upperTileset.GetMesh(UpperTile.RegionalCastle, 0);
 				_auraType = CastleAuraType.Regional;
@@ -132,7 +132,7 @@ public class CastleUpperLayerObject : StaticUpperLayerObject {
 		// frame.
 		_auraCreated = true;
 		
-		if(GfxQualitySettings.Quality != GfxQualitySettings.Level.Low)
+		if(GfxQualitySettings.Quality != GfxQualitySettings.GfxQuality.Low)
 		{
 			GameObject auraPrefab = null;
 			

@@ -230,7 +230,7 @@ public static class CentralCache {
             // try logging in now
             yield return RequestQueue.Instance.StartCoroutine(Login(registerRequest.Id));
             AnalyticsManager.Instance.Logger.LogABTestVersions();
-        } else if (registerRequest.GetFailureReason() == RegisterGameCenterRequest.FailureReason.Unknown) {
+        } else if (registerRequest.GetFailureReason() == RegisterRequest.FailureReason.Unknown) {
             yield return RequestQueue.Instance.StartCoroutine(VerifyRegisterResultAndLogin());
         }
     }

@@ -1,4 +1,3 @@
-using GaltaTo;
 using UnityEngine;
 
 
@@ -84,7 +83,7 @@ public class CharAnimationController
 		}
 	}
 	
-	public virtual void Attack01(float speed)
+	public virtual void Attack01(float speed = 1f)
 	{
 		if (this.myAnimation == null)
 		{
@@ -115,7 +114,7 @@ public class CharAnimationController
 		}
 	}
 
-	public virtual void Special(float speed)
+	public virtual void Special(float speed = 1f)
 	{
 		if (this.myAnimation == null)
 		{

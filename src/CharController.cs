@@ -728,7 +728,7 @@ public class CharController : Targetable, MovementControllerListener
 		return motionController.UseSkill(targetPos, target, slowdownFactor, true);
 	}
 
-	public void UseAnySkill(Vector3 targetPos, CharController target)
+	public void UseAnySkill(Vector3 targetPos, CharController target = null)
 	{
 		motionController.UseAnySkill(targetPos, target);
 	}
@@ -1021,7 +1021,7 @@ public class CharController : Targetable, MovementControllerListener
 	{
 		get
 		{
-			return (!isEnemy) ? CollisionLayers.CHARACTER_LAYER_MY : CollisionLayers.CHARACTER_LAYER_ENEMY;
+			return (!isEnemy) ? CollisionLayers.PlayerBody : CollisionLayers.EnemyBody;
 		}
 	}
 
@@ -1029,7 +1029,7 @@ public class CharController : Targetable, MovementControllerListener
 	{
 		get
 		{
-			return (!isEnemy) ? CollisionLayers.CHARACTER_LAYER_ENEMY : CollisionLayers.CHARACTER_LAYER_MY;
+			return (!isEnemy) ? CollisionLayers.EnemyBody : CollisionLayers.PlayerBody;
 		}
 	}
 
@@ -1037,7 +1037,7 @@ public class CharController : Targetable, MovementControllerListener
 	{
 		get
 		{
-			return (!isEnemy) ? CollisionLayers.BUILDING_TEAM_8 : CollisionLayers.BUILDING_TEAM_7;
+			return (!isEnemy) ? CollisionLayers.PlayerBuilding : CollisionLayers.EnemyBuilding;
 		}
 	}
 
@@ -1045,7 +1045,7 @@ public class CharController : Targetable, MovementControllerListener
 	{
 		get
 		{
-			return (!isEnemy) ? CollisionLayers.BUILDING_TEAM_7 : CollisionLayers.BUILDING_TEAM_8;
+			return (!isEnemy) ? CollisionLayers.EnemyBuilding : CollisionLayers.PlayerBuilding;
 		}
 	}
 
@@ -1053,7 +1053,7 @@ public class CharController : Targetable, MovementControllerListener
 	{
 		get
 		{
-			return (!isEnemy) ? CollisionLayers.PROJECTILE_LAYER_0 : CollisionLayers.PROJECTILE_LAYER_1;
+			return (!isEnemy) ? CollisionLayers.PlayerProjectiles : CollisionLayers.EnemyProjectiles;
 		}
 	}
 

@@ -1,8 +1,8 @@
 /// <summary>
-/// Tanker is 0, so an unset CharFunction reads as Tanker.
+/// Tank is 0, so an unset CharFunction reads as Tank.
 /// </summary>
 public enum CharFunction {
-    Tanker,
+    Tank,
     Healer,
     DPS    
 }

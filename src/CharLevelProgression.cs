@@ -1,6 +1,6 @@
 using UnityEngine;
 using System;
-using SchemaTBTableEnemyAttributes;
+using static SchemaTBTableEnemyAttributes;
 
 [Serializable()]
 public class CharLevelProgression
@@ -100,7 +100,7 @@ public class CharLevelProgression
 
 		// The second damage range is added only when a magical element is set, so a character
 		// without one carries just its main range.
-		if( magicalDamageElement != DamageElement.None ) {
+		if( magicalDamageElement != DamageElement.Neutral ) {
 			cs.statSet.damage.AddDamageRange( new DamageRange(
 				magicalDamageElement,
 				GetAttributeAtLevel(ProgressingAttribute.MinMagicalDamage, level),

@@ -72,13 +72,13 @@ public class CharacterModelFromInventory : CharacterModelBase
     if (this._parameters == null)
     {
       this._parameters = new CharacterTextureBank.TextureParameters();
-      this._parameters.materialExtraProperties = (CombinedTextureBase) null;
+      this._parameters.materialExtraProperties = (CombinedTextureMaterialModifier) null;
     }
     Hero target = this.target as Hero;
     // Ghost is checked first, so a ghost mercenary still gets tier -2.
     if (target.ghost)
       this._parameters.partsParameters = this.SetAllTiers(-2);
-    else if (target.MercenaryType == Hero.MercType.Default)
+    else if (target.MercenaryType == SchemaMercenary.SourceType.Default)
     {
       this._parameters.partsParameters = this.SetAllTiers(-3);
     }
@@ -103,9 +103,9 @@ public class CharacterModelFromInventory : CharacterModelBase
     // affect sharing.
     return new CharacterTextureBank.TexturePartParameters[3]
     {
-      new CharacterTextureBank.TexturePartParameters(CharacterTextureParts.Helm, helmTier, (CombinedTextureBase) null),
-      new CharacterTextureBank.TexturePartParameters(CharacterTextureParts.Armor, armorTier, (CombinedTextureBase) null),
-      new CharacterTextureBank.TexturePartParameters(CharacterTextureParts.Weapon, weaponTier, (CombinedTextureBase) null)
+      new CharacterTextureBank.TexturePartParameters(CharacterTextureParts.Helm, helmTier, (CombinedTextureMaterialModifier) null),
+      new CharacterTextureBank.TexturePartParameters(CharacterTextureParts.Armor, armorTier, (CombinedTextureMaterialModifier) null),
+      new CharacterTextureBank.TexturePartParameters(CharacterTextureParts.Weapon, weaponTier, (CombinedTextureMaterialModifier) null)
     };
   }
 
@@ -121,7 +121,7 @@ public class CharacterModelFromInventory : CharacterModelBase
     int textureReductionLevel)
   {
     CharacterTextureBank.TextureParameters parameters = new CharacterTextureBank.TextureParameters();
-    parameters.materialExtraProperties = (CombinedTextureBase) null;
+    parameters.materialExtraProperties = (CombinedTextureMaterialModifier) null;
     if (isGhost)
       parameters.partsParameters = this.SetAllTiers(-2);
     else if (isMercenary)
@@ -144,13 +144,13 @@ public class CharacterModelFromInventory : CharacterModelBase
     int textureReductionLevel)
   {
     CharacterTextureBank.TextureParameters parameters = new CharacterTextureBank.TextureParameters();
-    parameters.materialExtraProperties = (CombinedTextureBase) null;
+    parameters.materialExtraProperties = (CombinedTextureMaterialModifier) null;
     // Disabled slots keep the tier but are drawn desaturated.
     parameters.partsParameters = new CharacterTextureBank.TexturePartParameters[3]
     {
-      new CharacterTextureBank.TexturePartParameters(CharacterTextureParts.Weapon, tier, weaponEnabled ? (CombinedTextureBase) null : (CombinedTextureBase) new CombinedTextureDesaturated()),
-      new CharacterTextureBank.TexturePartParameters(CharacterTextureParts.Armor, tier, armorEnabled ? (CombinedTextureBase) null : (CombinedTextureBase) new CombinedTextureDesaturated()),
-      new CharacterTextureBank.TexturePartParameters(CharacterTextureParts.Helm, tier, helmEnabled ? (CombinedTextureBase) null : (CombinedTextureBase) new CombinedTextureDesaturated())
+      new CharacterTextureBank.TexturePartParameters(CharacterTextureParts.Weapon, tier, weaponEnabled ? (CombinedTextureMaterialModifier) null : (CombinedTextureMaterialModifier) new CombinedTextureDesaturated()),
+      new CharacterTextureBank.TexturePartParameters(CharacterTextureParts.Armor, tier, armorEnabled ? (CombinedTextureMaterialModifier) null : (CombinedTextureMaterialModifier) new CombinedTextureDesaturated()),
+      new CharacterTextureBank.TexturePartParameters(CharacterTextureParts.Helm, tier, helmEnabled ? (CombinedTextureMaterialModifier) null : (CombinedTextureMaterialModifier) new CombinedTextureDesaturated())
     };
     this.InitStandaloneModel(modelInstance, parameters, textureReductionLevel);
   }

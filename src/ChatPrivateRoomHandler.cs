@@ -1,5 +1,5 @@
 using System.Collections;
-using TBTable.Info;
+using static SchemaTBTable;
 
 /// <summary>
 /// Guild chat room: joined through a room id and token handed in, never by a join request, and
@@ -28,10 +28,10 @@ public class ChatPrivateRoomHandler : ChatRoomHandler
 
             // Back-dates the last send by the minimum gap so the very first message is never
             // flagged as flood.
-            _lastMessageTime = UnityEngine.Time.realtimeSinceStartup - Constants.chatMinTimeBetweenMessages;
+            _lastMessageTime = UnityEngine.Time.realtimeSinceStartup - TBTable.Info.Constants.chatMinTimeBetweenMessages;
 
-            _tryAgainTime = Constants.chatTryJoinAgainTime;
-            _pingTime = Constants.chatPingTime;
+            _tryAgainTime = TBTable.Info.Constants.chatTryJoinAgainTime;
+            _pingTime = TBTable.Info.Constants.chatPingTime;
         }
 
         _chatUIStateTimer.Reset();

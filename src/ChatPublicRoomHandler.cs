@@ -1,5 +1,5 @@
 using System.Collections;
-using TBTable.Info;
+using static SchemaTBTable;
 using UnityEngine;
 
 /// <summary>
@@ -30,10 +30,10 @@ public class ChatPublicRoomHandler : ChatRoomHandler
             _chatUIVisible = false;
 
             // Back-dates the last send so the first message passes the flood check.
-            _lastMessageTime = Time.realtimeSinceStartup - Constants.chatMinTimeBetweenMessages;
+            _lastMessageTime = Time.realtimeSinceStartup - TBTable.Info.Constants.chatMinTimeBetweenMessages;
 
-            _tryAgainTime = Constants.chatTryJoinAgainTime;
-            _pingTime = Constants.chatPingTime;
+            _tryAgainTime = TBTable.Info.Constants.chatTryJoinAgainTime;
+            _pingTime = TBTable.Info.Constants.chatPingTime;
         }
 
         _chatUIStateTimer.Reset();

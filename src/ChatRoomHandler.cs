@@ -1,6 +1,6 @@
 using System;
 using System.Collections;
-using TBTable.Info;
+using static SchemaTBTable;
 using UnityEngine;
 
 /// <summary>
@@ -83,12 +83,12 @@ public class ChatRoomHandler
     {
         float timeSinceLastMessage = Time.realtimeSinceStartup - _lastMessageTime; 
 
-        if(timeSinceLastMessage < Constants.chatMinTimeBetweenMessages)
+        if(timeSinceLastMessage < TBTable.Info.Constants.chatMinTimeBetweenMessages)
         {
             // Zeroing makes the next check measure from startup, so after a flood the next message
             // passes at once once the game has run longer than the gap.
             _lastMessageTime = 0;
-            Debug.LogWarning("Chat Flood detected! Please wait " + Constants.chatMinTimeBetweenMessages + " seconds before send a new message.");
+            Debug.LogWarning("Chat Flood detected! Please wait " + TBTable.Info.Constants.chatMinTimeBetweenMessages + " seconds before send a new message.");
 
             return true;
         }

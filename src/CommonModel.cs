@@ -56,7 +56,7 @@ public class CommonModel : CharacterModelBase
     if (this.parameters == null)
     {
       this.parameters = new CharacterTextureBank.TextureParameters();
-      this.parameters.materialExtraProperties = (CombinedTextureBase) null;
+      this.parameters.materialExtraProperties = (CombinedTextureMaterialModifier) null;
     }
     // Levels 0-14 give tier 0, 15-44 tier 1, 45 and up tier 2; e.g. level 30 gives 1.
     int level = this.target.status.level;
@@ -68,10 +68,10 @@ public class CommonModel : CharacterModelBase
     // Adds a Main part that the hero models do not use.
     this.parameters.partsParameters = new CharacterTextureBank.TexturePartParameters[4]
     {
-      new CharacterTextureBank.TexturePartParameters(CharacterTextureParts.Helm, num, (CombinedTextureBase) null),
-      new CharacterTextureBank.TexturePartParameters(CharacterTextureParts.Armor, num, (CombinedTextureBase) null),
-      new CharacterTextureBank.TexturePartParameters(CharacterTextureParts.Weapon, num, (CombinedTextureBase) null),
-      new CharacterTextureBank.TexturePartParameters(CharacterTextureParts.Main, num, (CombinedTextureBase) null)
+      new CharacterTextureBank.TexturePartParameters(CharacterTextureParts.Helm, num, (CombinedTextureMaterialModifier) null),
+      new CharacterTextureBank.TexturePartParameters(CharacterTextureParts.Armor, num, (CombinedTextureMaterialModifier) null),
+      new CharacterTextureBank.TexturePartParameters(CharacterTextureParts.Weapon, num, (CombinedTextureMaterialModifier) null),
+      new CharacterTextureBank.TexturePartParameters(CharacterTextureParts.Main, num, (CombinedTextureMaterialModifier) null)
     };
   }
 }

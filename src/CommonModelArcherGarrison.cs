@@ -27,16 +27,16 @@ public class CommonModelArcherGarrison : CommonModel
     if (this.parameters == null)
     {
       this.parameters = new CharacterTextureBank.TextureParameters();
-      this.parameters.materialExtraProperties = (CombinedTextureBase) null;
+      this.parameters.materialExtraProperties = (CombinedTextureMaterialModifier) null;
     }
     // Level 1 maps to tier 0, and 0 or below also clamps to 0; e.g. Level 3 gives tier 2.
     int num = Mathf.Max(this.Level - 1, 0);
     this.parameters.partsParameters = new CharacterTextureBank.TexturePartParameters[4]
     {
-      new CharacterTextureBank.TexturePartParameters(CharacterTextureParts.Helm, num, (CombinedTextureBase) null),
-      new CharacterTextureBank.TexturePartParameters(CharacterTextureParts.Armor, num, (CombinedTextureBase) null),
-      new CharacterTextureBank.TexturePartParameters(CharacterTextureParts.Weapon, num, (CombinedTextureBase) null),
-      new CharacterTextureBank.TexturePartParameters(CharacterTextureParts.Main, num, (CombinedTextureBase) null)
+      new CharacterTextureBank.TexturePartParameters(CharacterTextureParts.Helm, num, (CombinedTextureMaterialModifier) null),
+      new CharacterTextureBank.TexturePartParameters(CharacterTextureParts.Armor, num, (CombinedTextureMaterialModifier) null),
+      new CharacterTextureBank.TexturePartParameters(CharacterTextureParts.Weapon, num, (CombinedTextureMaterialModifier) null),
+      new CharacterTextureBank.TexturePartParameters(CharacterTextureParts.Main, num, (CombinedTextureMaterialModifier) null)
     };
   }
 }

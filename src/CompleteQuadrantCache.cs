@@ -44,7 +44,7 @@ public class CompleteQuadrantCache
         this.loadedLightQuadrants = new Dictionary<IntVector2, LightQuadrant>();
         this.loadedRegionalTop = new Dictionary<IntVector2, RankingInfo>();
 
-        if (GfxQualitySettings.Quality == GfxQualitySettings.Level.Low)
+        if (GfxQualitySettings.Quality == GfxQualitySettings.GfxQuality.Low)
         {
             this.loadedQuadrantNumberLimit = loadedQuadrantNumberLimitForLowEndDevices;
         }

@@ -85,7 +85,7 @@ public class CompleteTeamInfo
 
 		// The char dictionaries use CharTypeComparer; one built elsewhere without it may not match
 		// keys the same way.
-		completeCharInfos = new Dictionary<CharType, SchemaCharacter>(new CharTypeComparer());
+		completeCharInfos = new Dictionary<CharType, SchemaCharacter>(new CacheTeamInfo.CharTypeComparer());
 		bankBalances = new Dictionary<Currency, int>();
 		bankLimits = new Dictionary<Currency, int>();
 		lastCollectTime = new Dictionary<Currency, DateTime[]>();
@@ -122,7 +122,7 @@ public class CompleteTeamInfo
 		bankLimits[Currency.Gold] = int.MaxValue;
 
 		// The mission is fed the final stone capacity, so this must follow the warehouse loop.
-		CacheMission.TryReportManagementProgress(bankLimits[Currency.Stone], MissionResources.Objectives.Capacity);
+		CacheMission.TryReportManagementProgress(bankLimits[Currency.Stone], MissionPlayer.Objectives.Capacity);
 	}
 
 
@@ -253,13 +253,13 @@ public class CompleteTeamInfo
 	}
 
 	/// <summary>
-	/// Always returns three slots, each CharType.Invalid unless a matching character id fills it; a
+	/// Always returns three slots, each CharType.NotPlayerType unless a matching character id fills it; a
 	/// teamIndex of 3 or more throws.
 	/// </summary>
 	private static CharType[] BuildCurrentTeam(Dictionary<CharType, SchemaCharacter> completeCharInfos, SchemaPlayer.CurrentTeam[] ids)
 	{
 		List<SchemaCharacter> entryList = new List<SchemaCharacter>(completeCharInfos.Values);
-		CharType[] currentTeam = new CharType[] { CharType.Invalid, CharType.Invalid, CharType.Invalid };
+		CharType[] currentTeam = new CharType[] { CharType.NotPlayerType, CharType.NotPlayerType, CharType.NotPlayerType };
 
 		for (var i = 0; i < ids.Length; i++)
 		{
@@ -316,7 +316,7 @@ public class CompleteTeamInfo
 
 	private static Dictionary<CharType, SchemaCharacter> BuildCompleteCharInfos(SchemaCharacter[] entries)
 	{
-		Dictionary<CharType, SchemaCharacter> completeCharInfos = new Dictionary<CharType, SchemaCharacter>(new CharTypeComparer());
+		Dictionary<CharType, SchemaCharacter> completeCharInfos = new Dictionary<CharType, SchemaCharacter>(new CacheTeamInfo.CharTypeComparer());
 		// One timestamp is shared so every character gets the same lastRestore.
 		var now = System.DateTime.UtcNow;
 		foreach (var entry in entries)

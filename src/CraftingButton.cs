@@ -133,7 +133,7 @@ public class CraftingButton : MonoBehaviour
 	/// </summary>
 	public int GetMaxBatchCraft(PlayerInventory inventory)
 	{
-		Currency currency = (cost != CraftCost.Gold) ? Currency.Craft : Currency.Gold;
+		Currency currency = (cost != CraftCost.Gold) ? Currency.Silver : Currency.Gold;
 		int bankBalance = CacheTeamInfo.GetBankBalance(currency);
 		int num = 2;
 		int emptySlotCount = _inventory.backpackController.GetEmptySlotCount();
@@ -163,8 +163,8 @@ public class CraftingButton : MonoBehaviour
 			return;
 		}
 		_title.Text = cost.ToString().ToUpper() + " " + Item.GetEquipCategoryName(slot).ToUpper();
-		_currencyField.SetupForCurrency((cost != CraftCost.Gold) ? Currency.Craft : Currency.Gold, expectations.cost);
-		_batchCurrencyField.SetupForCurrency((cost != CraftCost.Gold) ? Currency.Craft : Currency.Gold, GetMaxBatchCraft(_inventory) * expectations.cost);
+		_currencyField.SetupForCurrency((cost != CraftCost.Gold) ? Currency.Silver : Currency.Gold, expectations.cost);
+		_batchCurrencyField.SetupForCurrency((cost != CraftCost.Gold) ? Currency.Silver : Currency.Gold, GetMaxBatchCraft(_inventory) * expectations.cost);
 		System.Collections.Generic.List<GameObject> list = new System.Collections.Generic.List<GameObject>();
 		if (!string.IsNullOrEmpty(expectations.baseString))
 		{

@@ -79,7 +79,7 @@ public class DailyRewardPopupOld : MonoBehaviour
     private void Awake() {
         PopupManager.Instance.RegisterPopup(this, true, true);
 
-        if (GfxQualitySettings.Quality == GfxQuality.Low) {
+        if (GfxQualitySettings.Quality == GfxQualitySettings.GfxQuality.Low) {
             _blackFrame.renderer.enabled = false;
         }
     }

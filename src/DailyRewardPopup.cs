@@ -50,6 +50,34 @@ public partial class DailyRewardPopup : MonoBehaviour {
 		StartCoroutine(SetupContents(currentDay));
 	}
 	
+	/// <summary>
+	/// Today's prize goes in the main cell with the grab button; the week row holding today is laid
+	/// out one day per anchor, days before today checked.
+	/// </summary>
+	private IEnumerator SetupContents(int currentDay)
+	{
+		yield return new WaitForSeconds(_entryDelayTime);
+		_mainDailyContent.Init(this, currentDay, currentDay);
+		_mainDailyContent.InstantiateGrabButton(currentDay);
+		_mainDailyContent.PlayInAnimation();
+		_contents.Add(_mainDailyContent);
+		
+		int firstDay = (currentDay - 1) / MAX_CONTENTS_PER_ROW * MAX_CONTENTS_PER_ROW + 1;
+		for(int i = 0; i < MAX_CONTENTS_PER_ROW; i++)
+		{
+			yield return new WaitForSeconds(_contentButtonSpawnTime);
+			GameObject contentObject = (GameObject) Object.Instantiate(_contentPrefab);
+			Hierarchy.ParentToAndResetLocals(contentObject.transform, _contentAnchors[i]);
+			DailyPrizesContent content = contentObject.GetComponent<DailyPrizesContent>();
+			content.Init(this, firstDay + i, currentDay);
+			content.InstantiateCheck(currentDay);
+			content.PlayInAnimation();
+			_contents.Add(content);
+		}
+		
+		yield return StartCoroutine(ShowGameAssistent());
+	}
+	
 	public IEnumerator WaitForCompletion(){
 		//need this to make sure that the input system is disabled
 		yield return null;
@@ -75,7 +103,7 @@ public partial class DailyRewardPopup : MonoBehaviour {
 	{
 		PopupManager.Instance.RegisterPopup(this, true, true);
 		
-		if(GfxQualitySettings.Quality == GfxQualitySettings.Level.Low)
+		if(GfxQualitySettings.Quality == GfxQualitySettings.GfxQuality.Low)
 		{
 			_blackFrame.renderer.enabled = false;
 		}

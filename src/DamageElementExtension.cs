@@ -3,11 +3,11 @@ public static class DamageElementExtension
 	/// <summary>
 	/// Is the element Basic or Spirit?
 	/// </summary>
-	/// <returns><c>true</c>, if element is None or Spirit, <c>false</c> otherwise.</returns>
+	/// <returns><c>true</c>, if element is Neutral or Spirit, <c>false</c> otherwise.</returns>
 	public static bool IsBasic(this DamageElement element)
 	{
-		// None counts as basic, so a range with no element is grouped with spirit damage.
-		return element == DamageElement.None || element == DamageElement.Spirit;
+		// Neutral counts as basic, so a range with no element is grouped with spirit damage.
+		return element == DamageElement.Neutral || element == DamageElement.Spirit;
 	}
 
 	/// <summary>

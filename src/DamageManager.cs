@@ -89,7 +89,7 @@ public class DamageManager : MonoBehaviour
 		_commonDamageStrategy.ArmorTakeDamage(victim, ref damageInfo);
 	}
 
-	public float TakeDamage(CharController victim, float damage, bool critical)
+	public float TakeDamage(CharController victim, float damage, bool critical = false)
 	{
 		// Null is always passed as the last argument, so callers of this overload cannot supply
 		// it.

@@ -93,7 +93,7 @@ public abstract class DamageStrategy
 			DamageComponent dc = damageInfos.baseDamageComponents[i];
 			// Plain damage uses armour, elemental damage uses elemental armour or weakness; any
 			// other element keeps its multiplier.
-			if (dc.element == DamageElement.None)
+			if (dc.element == DamageElement.Neutral)
 			{
 				dc.damageMultiplier *= CalculateDamageMultiplierFromArmor(victim);
 			}

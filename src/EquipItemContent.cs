@@ -26,7 +26,7 @@ public class EquipItemContent : MonoBehaviour
 		
 		// Rarities up to and including RARE use the common container; higher ones use
 		// _iconContainer.
-		if ((int)_lootBag.ItemDescription.rarity <= (int)Rarity.RARE)
+		if ((int)_lootBag.ItemDescription.rarity <= (int)ItemRarity.Rare)
 		{
 			iconContainer = _commonIconContainer;
 		}

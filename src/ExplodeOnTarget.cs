@@ -1,4 +1,3 @@
-using Legacy.Database;
 using System.Collections;
 using UnityEngine;
 

@@ -100,7 +100,7 @@ public class GateTargetable : Targetable
 		damageInfos.Setup(attacker.status.currentStats.damage.RollDamage(multiplier), isCritical, false);
 		attacker.motionController.HeroSkillController.PassiveSkillControl.UpdatePreDamageDone(ref damageInfos, this);
 		TakeDamageOnArmor(damageInfos, type, attacker);
-		Element randomElementFromDamage = damageInfos.GetRandomElementFromDamage();
+		DamageElement randomElementFromDamage = damageInfos.GetRandomElementFromDamage();
 		VisualEffectsDamageUtil.PlayImpactEffect(GetModelCenter(), randomElementFromDamage);
 		return true;
 	}

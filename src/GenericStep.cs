@@ -27,12 +27,12 @@ public class GenericStep : ActionStep
 		_act();
 	}
 
-	public ActionStep Setup(int priority, CharController controller, string name, CurrentThink think, CurrentAct act)
+	public GenericStep Setup(int priority, CharController controller, string name, CurrentThink think, CurrentAct act)
 	{
 		_think = think;
 		_act = act;
 		_name = name;
-		return Create(priority, controller);
+		return (GenericStep)Create(priority, controller);
 	}
 
 	public override string Log()

@@ -3,7 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using JsonFx.Json;
-using TBTable.Info.Guild;
+using static SchemaTBTableGuild;
 using UnityEngine;
 
 /// <summary>
@@ -240,7 +240,7 @@ public class GuildManager : MonoBehaviour
         {
             ClearInvitesList();
             // The silver cost is deducted locally only after the server confirms.
-            CacheTeamInfo.Pay(new Price(Currency.Silver, Constants.guildCostInSilver), false);
+            CacheTeamInfo.Pay(new Price(Currency.Silver, TBTable.Info.Guild.Constants.guildCostInSilver), false);
 
             // A failed refresh does not change the result. Creation already succeeded.
             var failedRefreshPlayerGuild = GetDetailsPlayerGuild(true);
@@ -1013,7 +1013,7 @@ public class GuildManager : MonoBehaviour
         {
             // Already collected is still returned as a failure. The gift is removed locally
             // anyway, so it stops being offered.
-            if (request.GetFailureReason() == ClaimGuildVaultGiftRequest.FailureReason.RewardAlreadyCollected)
+            if (request.GetFailureReason() == ClaimGuildVaultGiftRequest.FailureReason.GiftExpired)
             {
                 CacheGuildInternal.ClaimGuildVaultReward(rewardId);
             }

@@ -206,7 +206,7 @@ public class GuildPopupController : MonoBehaviour
             CacheGuild.GuildDetailsCache.position = this._info.position;
             Init(CacheGuild.GuildDetailsCache, true);
         }
-        else if (failure.Value == GetDetailsGuildRequest.FailureReason.GuildDoesNotExist)
+        else if (failure.Value == GetDetailsGuildRequest.FailureReason.GuildNotExist)
         {
             ShowErrorFeedback("Guild does not exist!", _activityIndicator.transform.position + new Vector3(0, -1f), 0.9f);
             _forceClose = true;
@@ -530,9 +530,9 @@ public class GuildPopupController : MonoBehaviour
 
     private bool CanPromote()
     {
-        // Only a member ranked below both the player and COLEADER can be promoted; otherwise the
+        // Only a member ranked below both the player and Guardian can be promoted; otherwise the
         // same action demotes.
-        return CacheGuild.HasPrivilegies() && CacheGuild.PlayerRoleInGuild > _currentSelected.Role && _currentSelected.Role < GuildRole.COLEADER;
+        return CacheGuild.HasPrivilegies() && CacheGuild.PlayerRoleInGuild > _currentSelected.Role && _currentSelected.Role < GuildMemberRole.Guardian;
     }
 
     private IEnumerator PromoteOrDemoteMember(bool promote)
@@ -562,7 +562,7 @@ public class GuildPopupController : MonoBehaviour
         {
             ShowErrorFeedback("Maximum number of Guardians reached!", _activityIndicator.transform.position);
         }
-        else if (failure.Value == PromoteMemberGuildRequest.FailureReason.NotEnoughPermission)
+        else if (failure.Value == PromoteMemberGuildRequest.FailureReason.PlayerDoesNotHavePermission)
         {
             ShowErrorFeedback("You don't have permission!", _activityIndicator.transform.position);
         }
@@ -583,7 +583,7 @@ public class GuildPopupController : MonoBehaviour
             RefreshInfo();
             ChangeTab(_lastTab);
         }
-        else if (failure.Value == KickPlayerGuildRequest.FailureReason.NotEnoughPermission)
+        else if (failure.Value == KickPlayerGuildRequest.FailureReason.PlayerDoesNotHavePermission)
         {
             ShowErrorFeedback("You don't have permission!", _activityIndicator.transform.position);
         }
@@ -699,7 +699,7 @@ public class GuildPopupController : MonoBehaviour
         string error = string.Empty;
 
         // An existing invite counts as a success, so the card shows Invited either way.
-        if (failure.Value == InviteToGuildRequest.FailureReason.NoFailure || failure.Value == InviteToGuildRequest.FailureReason.PlayerAlreadyInvitedToGuild)
+        if (failure.Value == InviteToGuildRequest.FailureReason.NoFailure || failure.Value == InviteToGuildRequest.FailureReason.PlayerHasAlreadyBeenInvited)
         {
             if (!_playersInvites.ContainsKey(content.Player_Id))
             {
@@ -757,7 +757,7 @@ public class GuildPopupController : MonoBehaviour
             RefreshInfo();
             ChangeTab(_currentTab);
         }
-        else if (failure.Value == EnterGuildRequest.FailureReason.GuildDoesNotExist)
+        else if (failure.Value == EnterGuildRequest.FailureReason.GuildNotExist)
         {
             ShowErrorFeedback("Guild does not exist!", _activityIndicator.transform.position);
         }

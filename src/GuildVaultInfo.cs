@@ -213,7 +213,7 @@ public class GuildVaultInfo : MonoBehaviour
         {
             yield return StartCoroutine(gift.FadeOutEffect(_grabGiftEffect));
         }
-        else if (failure.Value == ClaimGuildVaultGiftRequest.FailureReason.ExpiredGiftError)
+        else if (failure.Value == ClaimGuildVaultGiftRequest.FailureReason.GiftExpired)
         {
             yield return StartCoroutine(gift.FadeOutEffect(_grabExpiredGiftEffect));
         }

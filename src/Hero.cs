@@ -37,7 +37,7 @@ public class Hero : CharController{
 	/// A pacifist's life percentage is left uninitialised. A dead character starts at zero life and
 	/// as a ghost.
 	/// </summary>
-	public virtual void InitHero(CharInformation charInformation, Pet pet, bool pacifist, SchemaMercenary.SourceType mercenaryType = SchemaMercenary.SourceType.None, bool antiGravity = false, bool castShadow = true) {
+	public virtual void InitHero(CharInformation charInformation, Pet pet = null, bool pacifist = false, SchemaMercenary.SourceType mercenaryType = SchemaMercenary.SourceType.None, bool antiGravity = false, bool castShadow = true) {
 		InvisibleToEnemy = false;
 		MercenaryType = mercenaryType;
 		CastShadow = castShadow;
@@ -202,7 +202,7 @@ public class Hero : CharController{
 				radar = secondRadar;
 				// This adds the PlayerFollowTarget Action that makes the Summoner follow the end trigger when he is leading the team.
 				if( (this.GetComponent<PlayerFollowTarget>() == null) || (this.GetComponent<FollowTarget>() == null)){
-					this.gameObject.AddComponent<TempFollowTarget>().Create((int)ActionType.FOLLOW_TARGET,this as CharController);
+					this.gameObject.AddComponent<TempFollowTarget>().Create(4,this as CharController);
 					this.mind.AddActionStep( this.GetComponent<TempFollowTarget>() );
 				}
 			}

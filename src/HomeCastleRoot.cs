@@ -8,7 +8,7 @@ public class HomeCastleRoot : MonoBehaviour
 	private void Awake()
 	{
 		// On low quality, the listed objects are destroyed once here and the array is dropped.
-		if (GfxQualitySettings.Quality == GfxQualitySettings.QualityLevel.Low)
+		if (GfxQualitySettings.Quality == GfxQualitySettings.GfxQuality.Low)
 		{
 			foreach (GameObject go in _objectsToDisable)
 			{

@@ -95,7 +95,7 @@ public class IngameModeBarbarian : IngameModeController
 
 			if(_barbarianFlankControl.TryGetValue(team, out flank))
 			{
-				flank.flankParams.ReceiveOrders((send)? FlankOpponentTeam.FlankParams.FlankRole.RIGHT : FlankOpponentTeam.FlankParams.FlankRole.LEFT, team.GetEnemyTeam());
+				flank.flankParams.ReceiveOrders((send)? FlankOpponentTeam.FlankParams.FlankRole.Right : FlankOpponentTeam.FlankParams.FlankRole.Left, team.GetEnemyTeam());
 
 				send = ! send;
 			}

@@ -214,7 +214,7 @@ public class IngameModeHomeCastle : IngameModeHomeCastleGeneric
 			yield return StartCoroutine(ShowTutorialHomeCastle3());
 		}
 
-		if(CacheTutorial.GetNextMainTutorialToDo() == MainTutorialType.End && CacheTutorial.GetTutorialVersion() == TutorialVersion.Form)
+		if(CacheTutorial.GetNextMainTutorialToDo() == MainTutorialType.End && CacheTutorial.GetTutorialVersion() == TutorialVersion.tutorialA)
 		{
 			yield return StartCoroutine(TutorialAftermath.ShowDialogCoroutine(this));
 		}
@@ -287,10 +287,10 @@ public class IngameModeHomeCastle : IngameModeHomeCastleGeneric
 	private IEnumerator ShowPushNotificaitonPopup(){
 		if(!CentralCache.IsDesynchronized())
 		{
-			if(NotificationManager.Instance.GetPushRegisterCurrentState() == NotificationManager.PushRegisterState.Idle)
+			if(NotificationManager.Instance.GetPushRegisterCurrentState() == NotificationManager.PushRegisterState.Init)
 			{
 				// The state is set before the popup shows, so the explanation appears only once
-				// while the state is Idle. Push registration is still attempted every time.
+				// while the state is Init. Push registration is still attempted every time.
 				NotificationManager.Instance.SetPushRegisterCurrentState(NotificationManager.PushRegisterState.DetailsPopupShown);
 				string dialog = "M'Lord our Kingdom's courier can drop a message whenever you're attacked or a special event goes live! TAP on OK next for the privilege!";
 				string button = "I sure will!";

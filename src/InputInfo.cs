@@ -23,6 +23,8 @@ public class TouchInfo
 	public bool buttonActing;
 	public Vector3 initialPos;
 	public bool dragging;
+	public bool IsTapEvent { get { return evt == POINTER_INFO.INPUT_EVENT.TAP; } }
+	public Vector3 TouchToWorldPosition { get { return Camera.mainCamera.ScreenToWorldPoint(touchPosition); } }
 	
 	public TouchInfo (int fingerId, Vector3 initialPosition)
 	{

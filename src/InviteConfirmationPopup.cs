@@ -15,7 +15,7 @@ public class InviteConfirmationPopup : MonoBehaviour {
         var title = CachePVP.GetTitleForHonor(honor);
         // With no title for this honor the rank icon is hidden; otherwise its sprite frame is
         // named after the title.
-        if (title != RankingTitles.None)
+        if (title != RankingTitles.Invalid)
         {
             _rankingIcon.gameObject.SetActiveRecursively(true);
             _rankingIcon.SetFrame(title.ToString());

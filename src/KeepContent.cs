@@ -167,8 +167,8 @@ public class KeepContent : BaseContent {
 		}
 		else if (_type == KeepAsset.Catapult) {
 			CatapultReloadState reloadState = CachePVP.GetCatapultReloadState();
-			// Inactive is the only catapult state that still allows buying.
-			if (reloadState.CurrentState == CatapultReloadState.State.Inactive) {
+			// FreeToLoad is the only catapult state that still allows buying.
+			if (reloadState.CurrentState == CatapultReloadState.State.FreeToLoad) {
 				availableNodeEnabled = false;
 				ongoingNodeEnabled = true;
 			}

@@ -281,7 +281,7 @@ public class LevelManager : MonoBehaviour
 
 	private static bool ShouldUseScreenEffects()
 	{
-		return GfxQualitySettings.Quality >= GfxQualitySettings.Qualitys.High;
+		return GfxQualitySettings.Quality >= GfxQualitySettings.GfxQuality.High;
 	}
 
 	private void PutWeatherEffect(GameObject weatherPrefab, GameObject stagePrefab)
@@ -599,8 +599,8 @@ public class LevelManager : MonoBehaviour
 			{
 				if (endFlow == EndFlow.HomeCastle || endFlow == EndFlow.GoldSeller)
 				{
-					// Gold seller opens the energy store; the plain home castle opens quest.
-					this.EventGotoHomeCastle(new HomeCastleStartPoint(BuildingType.Invalid), endFlow == EndFlow.GoldSeller ? (BuildingType.EnergyStore) : BuildingType.Quest);
+					// Gold seller opens the gold seller menu; the plain home castle opens no menu.
+					this.EventGotoHomeCastle(new HomeCastleStartPoint(BuildingType.Invalid), endFlow == EndFlow.GoldSeller ? (BuildingType.GoldSeller) : BuildingType.Invalid);
 				}
 				else if (endFlow == EndFlow.Bazaar)
 				{

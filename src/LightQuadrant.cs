@@ -224,7 +224,7 @@ public class LightQuadrant
 				{
 					type = 2;
 				}
-				contents[castleY][castleX] = new CompleteTile.Contents(UpperTile.CastleDefeated, type, castle);
+				contents[castleY][castleX] = new CompleteTile.Contents(UpperTile.CastleDestroyed, type, castle);
 			}
 			else
 			{

@@ -147,7 +147,7 @@ public class LightQuadrantRequest : SingleServerRequest
         bool valid = true;
 
         // Boss and Barbarian modes are rejected even though they fall inside the enum range.
-        if (quest.mode < IngameMode.NONE || quest.mode >= IngameMode.COUNT) {
+        if (quest.mode < IngameMode.Empty || quest.mode >= IngameMode.Count) {
             valid = false;
         }
         
@@ -155,7 +155,7 @@ public class LightQuadrantRequest : SingleServerRequest
             valid = false;
         }
 
-        if (quest.stage < Stage.ONE || quest.stage >= Stage.COUNT) {
+        if (quest.stage < Stage.Castle || quest.stage >= Stage.Invalid) {
             valid = false;
         }
         

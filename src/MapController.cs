@@ -217,7 +217,7 @@ public class MapController : MonoBehaviour
 			}
 		}
 		else if (CacheTutorial.GetNextMainTutorialToDo() == MainTutorialType.End &&
-		         CacheTutorial.GetTutorialVersion() == TutorialVersion.old)
+		         CacheTutorial.GetTutorialVersion() == TutorialVersion.tutorialA)
 		{
 			yield return StartCoroutine(TutorialAftermath.ShowDialogCoroutine(this));
 		}

@@ -227,11 +227,12 @@ public class MapPrefabBank : MonoBehaviour
         
         // On low quality the icon stays static. Otherwise flying pets bob with a bigger amplitude,
         // while ground pets get a small motion with different parameters.
-        if(GfxQualitySettings.Quality != GfxQuality.LOW)
+        if(GfxQualitySettings.Quality != GfxQualitySettings.GfxQuality.Low)
         {
             FlyingPet flyingpet = spikyicon.AddComponent<FlyingPet>();
             
-            if(type.IsFlying())
+            Pet petPrefab = PrefabBankChar.Instance.GetPetPrefab(type);
+            if(petPrefab != null && petPrefab.flying)
             {
                 flyingpet.Init(0.025f, 0.025f, 0.25f);
             }
@@ -267,7 +268,7 @@ public class MapPrefabBank : MonoBehaviour
         #region LOW QUALITY LOGIC
         
         // On low quality this returns a static sprite instead of an animated character.
-        if(GfxQualitySettings.Quality == GfxQuality.LOW)
+        if(GfxQualitySettings.Quality == GfxQualitySettings.GfxQuality.Low)
         {
             return GetHeroSprite(info.charType, info.dead);
         }
@@ -306,7 +307,7 @@ public class MapPrefabBank : MonoBehaviour
     {
         #region LOW QUALITY LOGIC
         
-        if(GfxQualitySettings.Quality == GfxQuality.LOW)
+        if(GfxQualitySettings.Quality == GfxQualitySettings.GfxQuality.Low)
         {
             return GetMercenarySprite(info.charType, info.dead);
         }
@@ -317,7 +318,7 @@ public class MapPrefabBank : MonoBehaviour
         if(!info.dead)
         {
             //mercenaries dont have any combat tiers
-            if(info.tierIndexes == null || info.tierIndexes.Length == 0 || info.source == SchemaAttackers.CharactersInfo.Source.Expeditions)
+            if(info.tierIndexes == null || info.tierIndexes.Length == 0 || info.source == (int)SchemaMercenary.SourceType.Default)
             {
                 return CreateBattleLogAnimatedChar(info.charType, -3); 
             }

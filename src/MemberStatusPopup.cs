@@ -132,7 +132,7 @@ public class MemberStatusPopup : MonoBehaviour
 		{
 			ShowErrorFeedback("Maximum number of Guardians reached");
 		}
-		else if(failure.Value == PromoteMemberGuildRequest.FailureReason.UnknownFailure)
+		else if(failure.Value == PromoteMemberGuildRequest.FailureReason.Unknown)
 		{
 			ShowErrorFeedback("Can't promote player");
 		}
@@ -157,7 +157,7 @@ public class MemberStatusPopup : MonoBehaviour
 		_isBusy = false;
 		Refresh();
 
-		if(failure.Value == PromoteMemberGuildRequest.FailureReason.UnknownFailure)
+		if(failure.Value == PromoteMemberGuildRequest.FailureReason.Unknown)
 		{
 			ShowErrorFeedback("Can't demote player");
 		}
@@ -190,7 +190,7 @@ public class MemberStatusPopup : MonoBehaviour
 				EventClosePopup();
 			}
 		}
-		else if(failure.Value == KickPlayerGuildRequest.FailureReason.UnknownFailure)
+		else if(failure.Value == KickPlayerGuildRequest.FailureReason.Unknown)
 		{
 			ShowErrorFeedback("Can't remove player");
 		}

@@ -1,8 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
-using TBTable.Schema;
 using UnityEngine;
-using Web.Gen3;
 
 /// <summary>
 /// Bazaar menu screen: builds the list of chests and owned scrolls, routes button presses to buy or
@@ -434,7 +432,7 @@ public class MenuBazaarController : MenuBaseController, ContentListListener, Des
 		return bazaarCeremony;
 	}
 
-	public BazaarCeremonyWrapper PlayScrollsCeremony(BazaarAsset chestType, TBTable.Schema.SchemaTBTableBazaar.SchemaBazaarChests scrollChest)
+	public BazaarCeremonyWrapper PlayScrollsCeremony(BazaarAsset chestType, SchemaTBTableBazaar.SchemaBazaarChests scrollChest)
 	{
 		BazaarCeremonyWrapper bazaarCeremony = new BazaarScrollsCeremony(_bazaarCerimonyController, chestType, scrollChest);
 		bazaarCeremony.Play();

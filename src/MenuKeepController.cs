@@ -182,7 +182,7 @@ public class MenuKeepController : MenuBaseController, ContentListListener, Descr
 				if(currencyMissing != null)
 				{
 					NotEnoughResourcesPopup popup = Instantiate(PrefabBankManagement.Instance.notEnoughResourcesPopup) as NotEnoughResourcesPopup;
-					popup.Init(currencyMissing,Buy, _contentSelected.Type == KeepAsset.Archer ? AnalyticsLogger.SilverSpentEvents.BuyArchers : AnalyticsLogger.SilverSpentEvents.BuyCatapult);
+					popup.Init(currencyMissing,Buy, _contentSelected.Type == KeepAsset.Archer ? AnalyticsLogger.SilverSpentEvents.Archers : AnalyticsLogger.SilverSpentEvents.Catapult);
 				}
 				else
 				{

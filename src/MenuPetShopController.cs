@@ -2,7 +2,7 @@ using System;
 using System.Collections;
 using System.Linq;
 using System.Collections.Generic;
-using TBTable.Info;
+using static SchemaTBTable;
 using UnityEngine;
 using Object = UnityEngine.Object;
 

@@ -64,15 +64,15 @@ public class MissionCompleteQuest : Mission
         {
         case "Quest" :
             _criteria = CompletionCriteria.IngameMode;
-            _requiredEnum = (IngameMode)Enum.Parse(typeof(IngameMode), req);
+            _requiredEnum = (int)(IngameMode)Enum.Parse(typeof(IngameMode), req);
             break;
         case "Region" :
             _criteria = CompletionCriteria.Stage;
-            _requiredEnum = (Stage)Enum.Parse(typeof(Stage), req);
+            _requiredEnum = (int)(Stage)Enum.Parse(typeof(Stage), req);
             break;
         case "WinWithHero" :
             _criteria = CompletionCriteria.CharType;
-            _requiredEnum = (CharType)Enum.Parse(typeof(CharType), req);
+            _requiredEnum = (int)(CharType)Enum.Parse(typeof(CharType), req);
             break;
         }
     }
@@ -182,10 +182,10 @@ public class MissionCompleteQuest : Mission
 					return(CacheTeamInfo.IsHeroOnParty((CharType)_requiredEnum));
 		        case CompletionCriteria.IngameMode :
 					// Quest tiles must match the mode exactly. Non-quest tiles are castles, which
-					// count only for the PVPRaid or PVPCastle modes.
+					// count only for the PVP or PVPCastle modes.
 					if(info is UpperTileInfoQuest)
 						return((info as UpperTileInfoQuest).Mode == (IngameMode)_requiredEnum);
-					return(_requiredEnum == (int)IngameMode.PVPRaid || _requiredEnum == (int)IngameMode.PVPCastle);
+					return(_requiredEnum == (int)IngameMode.PVP || _requiredEnum == (int)IngameMode.PVPCastle);
 		        case CompletionCriteria.Stage :
 					return(info is UpperTileInfoQuest && StageComparer(((info as UpperTileInfoQuest).Stage), (Stage)_requiredEnum));
 		        }

@@ -180,7 +180,7 @@ public class MotionController
             // the player's side.
             if(owner.isEnemy == false && owner is Hero && skillController.skills[0] != null
                && LevelManager.GetInstance() != null){
-	            CacheMission.TryReportProgress((int)MissionType.UseSpecificSkill, skillController.skills[0], LevelManager.GetInstance().modeDescriptor.level);
+	            CacheMission.TryReportProgress(1, skillController.skills[0], LevelManager.GetInstance().modeDescriptor.level);
             }
             return true;
         }
@@ -219,7 +219,7 @@ public class MotionController
     }
 
     //*************************************//************************
-    public bool UseBasicAttack(bool interruptable)
+    public bool UseBasicAttack(bool interruptable = true)
     {
         if(mainAttack != null)
         {

@@ -204,7 +204,7 @@ public class NoGuildPopupController : MonoBehaviour
                 RefreshInviteList();
             }
         }
-        else if(failure.Value == ResponseInviteGuildRequest.FailureReason.GuildDoesNotExist)
+        else if(failure.Value == ResponseInviteGuildRequest.FailureReason.GuildNotExist)
         {
             // These codes show feedback; any other failure ends without a message, and the list is
             // not refreshed.

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 using System;
+using Game.AI;
 
 /* 
  * This class checks the situation on the arena:

@@ -1,7 +1,7 @@
 using UnityEngine;
 using System;
-using TBTable;
-using TBTable.Info;
+using static TBTable;
+using static SchemaTBTable;
 
 /// <summary>
 /// One row in the pet shop list. Shows the pet model, price, level, bonus and the buy or equip

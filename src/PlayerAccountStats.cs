@@ -23,7 +23,7 @@ public class PlayerAccountStats : MonoBehaviour
 
         // Rank
         RankingTitles rankTitle = CachePVP.GetTitleForHonor(CachePVP.GetPlayerHonor());
-        if ((rankTitle != RankingTitles.No) && (rankTitle != RankingTitles.General))
+        if ((rankTitle != RankingTitles.Invalid) && (rankTitle != RankingTitles.General))
         {
             // rank crest
             _rankCrest.renderer.enabled = true;

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using ValterenResourceManagement;
 
 
 /**
@@ -54,7 +53,7 @@ public class PrefabBankChar : MonoBehaviour {
     {
         get
         {
-            if (GfxQualitySettings.Quality == Quality.HIGH)
+            if (GfxQualitySettings.Quality == GfxQualitySettings.GfxQuality.High)
                 //Don't use high quality textures on iPhone 4
                 return DeviceUtils.GetIphoneModel() != DeviceUtils.IphoneModel.iPhone4 ? 1 : 0;
             return 0;

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using System;
-using Utils;
 using System.Collections.Generic;
 
 /// <summary>
@@ -109,7 +108,7 @@ public class Projectile : MonoBehaviour
 				HitChar(target, 1);
 				AfterHit();
 			}
-			else if (other.gameObject.layer == (int)Layer.Ground)
+			else if (other.gameObject.layer == (int)CollisionLayers.Default)
 			{
 				AfterHit();
 			}

@@ -38,7 +38,7 @@ public class PullSkillAnimationController : MonoBehaviour
         return myAnimation["specialCast"].length / speed;
     }
 
-    public float SpecialSending(float speed)
+    public float SpecialSending(float speed = 1f)
     {
         myAnimation["specialmid"].speed = speed;
         myAnimation.CrossFade("specialmid", 0.2f);

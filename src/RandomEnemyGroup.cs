@@ -210,7 +210,7 @@ public class RandomEnemyGroupPattern : ScriptableObject
 					x = (pattern.minX + pattern.maxX) / 2;
 				}
 				EnemyCharType type;
-				if (pattern.groupClass == RandomEnemyGroupClass.RANDOM)
+				if (pattern.groupClass == RandomEnemyGroupClass.ANY)
 				{
 					type = validEnemyTypes.Choice();
 				} else if (pattern.groupClass == RandomEnemyGroupClass.PRESET) 

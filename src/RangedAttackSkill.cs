@@ -382,7 +382,7 @@ public class RangedAttackSkill : BasicAttackSkill
 	}
 	
 	// high-arc version: adjust minVelocity to establish minimum arc height
-	public static Vector3 FireHighArc(Vector3 initialPosition, Vector3 targetPosition, float minVelocity)
+	public static Vector3 FireHighArc(Vector3 initialPosition, Vector3 targetPosition, float minVelocity = 0f)
 	{
 		Vector2 delta = Vector3Util.XY(targetPosition - initialPosition);
 		float gravity = Mathf.Abs(Physics.gravity.y);

@@ -109,7 +109,7 @@ public class RegularMessageContent : MonoBehaviour {
 	/// </summary>
 	void SetupMessageIcon(bool useIcon, ChatContent.ContentMessage messageInfo, ChatTab chatTab) {
 		if (useIcon) {
-			if (chatTab == ChatTab.Global) {
+			if (chatTab == ChatTab.General) {
 				if (messageInfo.ownerGuildCrest != null && !String.IsNullOrEmpty(messageInfo.ownerGuild)) {
 					_iconBackground.renderer.enabled = false;
 					_guildCrest.renderer.enabled = true;
@@ -197,7 +197,7 @@ public class RegularMessageContent : MonoBehaviour {
 
 		// Global shows the guild name under the sender; Guild shows the sender's rank title
 		// instead.
-		if (chatTab == ChatTab.Global) {
+		if (chatTab == ChatTab.General) {
 			LabelResize.SetTextAndResize(_guildNameLabel, SetText(messageInfo.ownerGuild));
 		} else if (chatTab == ChatTab.Guild && title != RankingTitles.Invalid) {
 			_guildNameLabel.Text = title.ToString();
@@ -225,7 +225,7 @@ public class RegularMessageContent : MonoBehaviour {
 			} else {
 				down = _guildNameLabel.transform.localPosition.y + _guildNameLabel.UnclippedBottomRight.y - _offsetHeaderToMessage;
 			}
-		} else if (chatTab == ChatTab.Global) {
+		} else if (chatTab == ChatTab.General) {
 			if (!String.IsNullOrEmpty(_guildNameLabel.Text)) {
 				down = _guildNameLabel.transform.localPosition.y + _guildNameLabel.UnclippedBottomRight.y - _offsetHeaderToMessage * 0.24f;
 			} else {

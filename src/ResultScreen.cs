@@ -557,7 +557,7 @@ public class ResultScreen : MonoBehaviour
 		return _itemIconBank.GetIconForItem(item, item.charType, true, true);
 	}
 
-	public LootContainerModel CreateLootContainerInstance( int index, GameObject icon)
+	public LootContainerModel CreateLootContainerInstance( int index, GameObject icon = null)
 	{
 		LootContainerModel model = null;
 
@@ -573,7 +573,7 @@ public class ResultScreen : MonoBehaviour
 		return model;
 	}
 	
-	public GameObject GetSurpriseItemIcon(SurpriseItem item, int index)
+	public GameObject GetSurpriseItemIcon(SurpriseItem item, int index = 0)
 	{
 		switch(item)
 		{

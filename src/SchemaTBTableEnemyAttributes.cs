@@ -193,7 +193,7 @@ public class SchemaTBTableEnemyAttributes
 			charLevelProgression.baseValue[(int)LevelAttribute.AttackSpeed] = AttackSpeed;
 			charLevelProgression.baseValue[(int)LevelAttribute.Vision] = Vision;
 
-			charLevelProgression.damageElement = SpiritAttack ? DamageElement.Spirit : DamageElement.Normal;
+			charLevelProgression.damageElement = SpiritAttack ? DamageElement.Spirit : DamageElement.Neutral;
 			
 			charLevelProgression.baseValue[(int)LevelAttribute.AirWeakness] = AirWeakness;
 			charLevelProgression.baseValue[(int) LevelAttribute.ElectricWeakness] = ElectricWeakness;

@@ -153,9 +153,9 @@ public class SchemaTBTableHeroesAttributes //this is not a [Serializable] class 
             result.walkSpeed = WalkSpeed;
             result.vision = Vision;
 
-            // Summoner and Healer get the ArcherAttack element; every other class gets Physical.
+            // Summoner and Healer get the Spirit element; every other class gets Neutral.
             bool isArcher = charType == CharType.Summoner || charType == CharType.Healer;
-            DamageElement elem = isArcher ? DamageElement.ArcherAttack : DamageElement.Physical;
+            DamageElement elem = isArcher ? DamageElement.Spirit : DamageElement.Neutral;
             if (DamageBase != null)
             {
                 result.damage.AddDamageRange(new DamageRange(elem, DamageBase.GetMinValueAtLevel(level), DamageBase.GetMaxValueAtLevel(level)));

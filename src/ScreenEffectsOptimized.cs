@@ -23,9 +23,9 @@ public class ScreenEffectOptimized : MonoBehaviour {
 	public RenderTexture _sourceTexture;
 	
 	/// <summary>
-	/// The list ScreenEffectBase that make up the effects of this renderer.
+	/// The list ImageEffectBase that make up the effects of this renderer.
 	/// </summary>
-	public ScreenEffectBase[] screenEffects;
+	public ImageEffectBase[] screenEffects;
 
 	private Camera[] _gameCameras;
 	private Camera _hookCamera;
@@ -110,6 +110,6 @@ public class ScreenEffectOptimized : MonoBehaviour {
 	[ContextMenu("Reset Effect List")]
 	public void AutoFillEffectList()
 	{
-		screenEffects = GetComponents<ScreenEffectBase>();
+		screenEffects = GetComponents<ImageEffectBase>();
 	}
 }

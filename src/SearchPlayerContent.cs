@@ -51,7 +51,7 @@ public class SearchPlayerContent : MonoBehaviour
 
         RankingTitles rankingTitle = CachePVP.GetTitleForHonor(info.honor);
 
-        if (rankingTitle != RankingTitles.None)
+        if (rankingTitle != RankingTitles.Invalid)
         {
             _playerRankingIcon.gameObject.SetActiveRecursively(true);
             _playerRankingIcon.SetFrame(rankingTitle.ToString(), 0);

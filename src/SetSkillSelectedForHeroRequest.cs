@@ -1,4 +1,3 @@
-using SchemaUtils;
 using System.Collections;
 using UnityEngine;
 

@@ -361,7 +361,7 @@ public class SoundManager : MonoBehaviour
 		return PlaySoundEffect(clip, 1, loop);
 	}
 	
-	public AudioSource PlaySoundEffect(AudioClip clip, float volume = 1, bool loop = false)
+	public AudioSource PlaySoundEffect(AudioClip clip, float volume, bool loop = false)
 	{
 		// Search a free channel
 		if (_enableSFX == true && clip)

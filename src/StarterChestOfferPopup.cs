@@ -47,7 +47,7 @@ public class StarterChestOfferPopup : MonoBehaviour
     {
         PopupManager.Instance.RegisterPopup(this);
 
-        if (GfxQualitySettings.Quality == GfxQualitySettings.GfxQualityLevel.Low)
+        if (GfxQualitySettings.Quality == GfxQualitySettings.GfxQuality.Low)
         {
             _blackFrame.renderer.enabled = false;
         }

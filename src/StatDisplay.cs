@@ -37,4 +37,9 @@ public class StatDisplay : MonoBehaviour
 		this.statValue.SetColor(color);
 		this.indicatorStatus = indicatorStatus;
 	}
+
+	public void Refresh(string statValue, Color color, StatFeedback feedback = StatFeedback.Base)
+	{
+		Refresh(statValue, color, (int)feedback);
+	}
 }

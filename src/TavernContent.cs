@@ -162,7 +162,7 @@ public class TavernContent : BaseContent
 		GameObject model = null;
 		// Mercenaries with a valid source get their full character model. Invalid ones are built
 		// from the char type alone, with -3 passed for the three other model parameters.
-		if (_info.Source != SchemaMercenary.SourceType.Invalid)
+		if (_info.Source != SchemaMercenary.SourceType.None)
 		{
 			model = PrefabBankChar.Instance.CreateHeroModel(_info.charInfo, PrefabBankChar.TextureLevel);
 		}

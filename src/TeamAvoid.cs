@@ -1,4 +1,3 @@
-using Midgard;
 using UnityEngine;
 
 public class TeamAvoid : TeamActionStep
@@ -34,7 +33,7 @@ public class TeamAvoid : TeamActionStep
         foreach (var target in _teamController.radar.TargetsMemory)
         {
             if (target.GetComponent<RangedAttackSkill>() != null)
-                return target;
+                return target as Hero;
         }
         return null;
     }
@@ -44,7 +43,7 @@ public class TeamAvoid : TeamActionStep
         foreach (var target in _teamController.radar.TargetsMemory)
         {
             if (target.GetComponent<MeleeAttackSkill>() != null)
-                return target;
+                return target as Hero;
         }
         return null;
     }

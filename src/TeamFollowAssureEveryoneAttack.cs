@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Midgard;
 using UnityEngine;
 
 public class TeamFollowAssureEveryoneAttack : TeamFollowAssureAttack

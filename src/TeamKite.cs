@@ -1,4 +1,3 @@
-using Midgard;
 
 public class TeamKite : TeamActionStep
 {

@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;// Require for use generic containers
+using Game.AI;
 
 /// <summary>
 /// Sums a per-role digit (ranged 100, melee 10, healer 1) over the alive heroes and reads the total

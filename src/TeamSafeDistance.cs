@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using Midgard;
+using Game.AI;
 
 /// <summary>
 /// Backs away from the enemy when an enemy hero stands between team members and the planner's

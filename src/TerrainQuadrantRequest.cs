@@ -1,5 +1,3 @@
-using HeavyDutyInspector;
-using SchemaUtils;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;

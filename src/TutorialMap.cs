@@ -34,7 +34,7 @@ public class TutorialMap : MonoBehaviour {
 			// Map1 is marked complete right after movement, so quitting during the focus-button
 			// step does not repeat it.
 			this.SendCompleteRequest(MainTutorialType.Map1);
-			if(CacheTutorial.GetTutorialVersion() == TutorialVersion.Old) {
+			if(CacheTutorial.GetTutorialVersion() == TutorialVersion.tutorialA) {
 				yield return StartCoroutine(this.ExplainFocusButtons());
 			}
 		}

@@ -1,5 +1,4 @@
 using JsonFx.Json;
-using SchemaUtils;
 using System;
 using System.Collections;
 using System.Collections.Generic;

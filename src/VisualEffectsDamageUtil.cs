@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using io.fabrica.visualfx.particles;
 
 
 /// <summary>

@@ -1,5 +1,4 @@
 using UnityEngine;
-using io.fabrica.visualfx.particles;
 
 
 /// <summary>
@@ -167,7 +166,7 @@ public static class VisualEffectsUtil
 		return VisualEffectsUtil.CreateVFXOnPosition(prefab, virtualizedPosition, lifeTime, direction);
 	}
 	
-	public static VisualEffect CreateVFXOnPosition(VisualEffect prefab, Vector3 position, float lifeTime, int direction)
+	public static VisualEffect CreateVFXOnPosition(VisualEffect prefab, Vector3 position, float lifeTime, int direction = 1)
 	{
 		GameObject go = ObjectPool.instance.Create(prefab.gameObject, position);
 		if (go != null)

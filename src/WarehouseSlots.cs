@@ -1,4 +1,3 @@
-using TellMeMore.com;
 using System;
 using UnityEngine;
 

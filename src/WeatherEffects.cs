@@ -1,5 +1,4 @@
 using System;
-using io.fabrica.visualfx.particles;
 using UnityEngine;
 
 

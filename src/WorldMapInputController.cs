@@ -67,7 +67,7 @@ public partial class WorldMapInputController
 	{
 		if( Input.touchCount > 0 )
 		{
-			return GetTouchFromTouchInput( out resultStart, out resultEnd, out inputType );
+			return GetTouchFromMouseInput( out resultStart, out resultEnd, out inputType );
 		}
 		else
 		{

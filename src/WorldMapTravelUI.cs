@@ -1,6 +1,4 @@
 using System;
-using Privetor.Zombie;
-using Privetor.Zombie.Client;
 using UnityEngine;
 
 public class WorldMapTravelUI : MonoBehaviour

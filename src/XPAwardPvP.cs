@@ -12,6 +12,8 @@ public class Honor
 
 public class PVPXPAward : XPAward
 {
+	public enum VictoryType { DEFEAT, VICTORY_1K, VICTORY_2K, VICTORY_FULL }
+
 	public Honor gainedHonor;
 	
 	public PVPXPAward()

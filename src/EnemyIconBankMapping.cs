@@ -1,0 +1,8 @@
+using System;
+
+[Serializable]
+public class EnemyIconBankMapping
+{
+    public EnemyCharType enemy;
+    public SingleIconBank bank;
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// What a battle needs from the mission it was started for.
+/// </summary>
+public interface IMission
+{
+	void RessetProgress();
+}

@@ -1,0 +1,14 @@
+using UnityEngine;
+
+/// <summary>
+/// Item tiers that the wizard's weapon effect singles out; every other tier index picks a default
+/// effect by its number. The rare elemental tiers stand after the ordinary ones.
+/// </summary>
+public enum ItemTier {
+	PincelD = 4,
+	PoisonWeaponRare = 10,
+	FireWeaponRare,
+	AirWeaponRare,
+	ElectricWeaponRare,
+	IcedWeaponRare
+}

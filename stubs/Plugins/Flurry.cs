@@ -1,0 +1,61 @@
+// Stand-in for the Flurry analytics and ads plug-in (FlurryAndroid, FlurryAndroidManager, FlurryAdPlacement).
+// Analytics calls are accepted and dropped; an ad space always has an ad, which shows nothing and reports
+// the view as finished, so the game's own reward code runs.
+using System;
+using System.Collections.Generic;
+
+public enum FlurryAdPlacement
+{
+	BannerBottom = 0,
+	BannerTop = 1,
+	FullScreen = 2
+}
+
+public static class FlurryAndroidManager
+{
+	public static event Action<string> spaceDidReceiveAdEvent;
+	public static event Action<string> spaceDidFailToReceiveAdEvent;
+	public static event Action<string> onVideoCompletedEvent;
+	public static event Action<string> onAdClosedEvent;
+	public static event Action<string> adAvailableForSpaceEvent;
+	public static event Action<string> adNotAvailableForSpaceEvent;
+
+	internal static void Raise(Func<Action<string>> handler, string space)
+	{
+		PluginEvents.Later(() => { Action<string> h = handler(); if (h != null) h(space); });
+	}
+
+	internal static void AdAvailable(string space) { Raise(() => adAvailableForSpaceEvent, space); }
+	internal static void AdReceived(string space) { Raise(() => spaceDidReceiveAdEvent, space); }
+	internal static void VideoCompleted(string space) { Raise(() => onVideoCompletedEvent, space); }
+}
+
+public static class FlurryAndroid
+{
+	public static void onStartSession(string apiKey, bool initializeAds, bool enableTestAds) { }
+
+	public static void setUserID(string userId) { }
+
+	public static void logEvent(string eventName, bool isTimed) { }
+
+	public static void logEvent(string eventName, Dictionary<string, string> parameters, bool isTimed) { }
+
+	public static void clearUserCookies() { }
+
+	public static void addUserCookie(string key, string value) { }
+
+	public static void checkIfAdIsAvailable(string adSpace, FlurryAdPlacement placement, long timeout)
+	{
+		FlurryAndroidManager.AdAvailable(adSpace);
+	}
+
+	public static void fetchAdsForSpace(string adSpace, FlurryAdPlacement placement)
+	{
+		FlurryAndroidManager.AdReceived(adSpace);
+	}
+
+	public static void displayAd(string adSpace, FlurryAdPlacement placement, long timeout)
+	{
+		FlurryAndroidManager.VideoCompleted(adSpace);
+	}
+}

@@ -1,0 +1,4 @@
+// Stand-in for the Prime31 REST kit: the game only names its namespace.
+namespace P31RestKit
+{
+}

@@ -1,0 +1,132 @@
+// Stand-in for the Facebook and Game Center plug-ins (FacebookAndroid, FacebookManager, Facebook,
+// GameCenterBinding, GameCenterManager). Sign-in is not rebuilt: one local player signs in, with the id and name
+// of the settings GAME_SIGNIN_PLAYER_ID and GAME_SIGNIN_PLAYER_NAME (environment), and has no friends.
+// With no id set, sign-in is not available.
+using System;
+using System.Collections.Generic;
+
+internal static class LocalPlayerSetting
+{
+	public static string Id { get { return Environment.GetEnvironmentVariable("GAME_SIGNIN_PLAYER_ID") ?? string.Empty; } }
+
+	public static string Name { get { return Environment.GetEnvironmentVariable("GAME_SIGNIN_PLAYER_NAME") ?? string.Empty; } }
+}
+
+public static class FacebookManager
+{
+	public static event Action sessionOpenedEvent;
+	public static event Action<string> loginFailedEvent;
+	public static event Action<string> dialogCompletedWithUrlEvent;
+	public static event Action<string> dialogFailedEvent;
+
+	internal static void SessionOpened() { PluginEvents.Later(() => { if (sessionOpenedEvent != null) sessionOpenedEvent(); }); }
+	internal static void LoginFailed(string error) { PluginEvents.Later(() => { if (loginFailedEvent != null) loginFailedEvent(error); }); }
+	internal static void DialogFailed(string error) { PluginEvents.Later(() => { if (dialogFailedEvent != null) dialogFailedEvent(error); }); }
+}
+
+public static class FacebookAndroid
+{
+	private static bool _session;
+
+	public static void init() { }
+
+	public static bool isSessionValid()
+	{
+		return _session;
+	}
+
+	public static void loginWithReadPermissions(string[] permissions)
+	{
+		if (LocalPlayerSetting.Id.Length == 0)
+		{
+			FacebookManager.LoginFailed("no local player");
+			return;
+		}
+		_session = true;
+		FacebookManager.SessionOpened();
+	}
+
+	public static void logout()
+	{
+		_session = false;
+	}
+
+	// With no friends there is nobody to send a request to.
+	public static void showDialog(string dialogType, Dictionary<string, string> parameters)
+	{
+		FacebookManager.DialogFailed("no friends");
+	}
+}
+
+public class Facebook
+{
+	public static readonly Facebook instance = new Facebook();
+
+	public void graphRequest(string path, Action<string, object> completionHandler)
+	{
+		Dictionary<string, object> result = new Dictionary<string, object>();
+		if (path == "me")
+		{
+			result["id"] = LocalPlayerSetting.Id;
+			result["name"] = LocalPlayerSetting.Name;
+		}
+		else
+		{
+			result["data"] = new List<object>();
+		}
+		string error = FacebookAndroid.isSessionValid() ? null : "no session";
+		PluginEvents.Later(() => completionHandler(error, result));
+	}
+}
+
+public static class GameCenterManager
+{
+	public static event Action playerAuthenticatedEvent;
+	public static event Action<string> playerFailedToAuthenticateEvent;
+	public static event Action<List<GameCenterPlayer>> playerDataLoadedEvent;
+
+	internal static void Authenticated() { PluginEvents.Later(() => { if (playerAuthenticatedEvent != null) playerAuthenticatedEvent(); }); }
+	internal static void FailedToAuthenticate(string error) { PluginEvents.Later(() => { if (playerFailedToAuthenticateEvent != null) playerFailedToAuthenticateEvent(error); }); }
+	internal static void FriendsLoaded() { PluginEvents.Later(() => { if (playerDataLoadedEvent != null) playerDataLoadedEvent(new List<GameCenterPlayer>()); }); }
+}
+
+public static class GameCenterBinding
+{
+	private static bool _authenticated;
+
+	public static bool isGameCenterAvailable()
+	{
+		return LocalPlayerSetting.Id.Length > 0;
+	}
+
+	public static bool isPlayerAuthenticated()
+	{
+		return _authenticated;
+	}
+
+	public static void authenticateLocalPlayer()
+	{
+		if (!isGameCenterAvailable())
+		{
+			GameCenterManager.FailedToAuthenticate("no local player");
+			return;
+		}
+		_authenticated = true;
+		GameCenterManager.Authenticated();
+	}
+
+	public static string playerIdentifier()
+	{
+		return LocalPlayerSetting.Id;
+	}
+
+	public static string playerAlias()
+	{
+		return LocalPlayerSetting.Name;
+	}
+
+	public static void retrieveFriends(bool loadProfileImages)
+	{
+		GameCenterManager.FriendsLoaded();
+	}
+}
