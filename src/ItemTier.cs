@@ -2,11 +2,11 @@ using UnityEngine;
 
 /// <summary>
 /// Item tiers that the wizard's weapon effect singles out; every other tier index picks a default
-/// effect by its number. The rare elemental tiers stand after the ordinary ones.
+/// effect by its number. The rare elemental tiers are the element sets' tiers (Item.GetItemSetTier).
 /// </summary>
 public enum ItemTier {
 	PincelD = 4,
-	PoisonWeaponRare = 10,
+	PoisonWeaponRare = 102,
 	FireWeaponRare,
 	AirWeaponRare,
 	ElectricWeaponRare,

@@ -11,8 +11,22 @@ namespace JsonFx.Json
 		private static readonly JsonSerializerSettings Settings = new JsonSerializerSettings
 		{
 			Culture = CultureInfo.InvariantCulture,
-			ReferenceLoopHandling = ReferenceLoopHandling.Ignore
+			ReferenceLoopHandling = ReferenceLoopHandling.Ignore,
+			ContractResolver = new WritableMembers()
 		};
+
+		// JsonFx writes a property only when it can be read and written back (anonymous types excepted).
+		private class WritableMembers : Newtonsoft.Json.Serialization.DefaultContractResolver
+		{
+			protected override Newtonsoft.Json.Serialization.JsonProperty CreateProperty(System.Reflection.MemberInfo member, MemberSerialization memberSerialization)
+			{
+				Newtonsoft.Json.Serialization.JsonProperty property = base.CreateProperty(member, memberSerialization);
+				System.Reflection.PropertyInfo info = member as System.Reflection.PropertyInfo;
+				if (info != null && !info.CanWrite && !member.DeclaringType.Name.Contains("AnonymousType"))
+					property.Ignored = true;
+				return property;
+			}
+		}
 
 		public static string Serialize(object value)
 		{

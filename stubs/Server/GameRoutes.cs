@@ -157,7 +157,7 @@ namespace StubServer
 				{ "honorBonus", new JObject { { "honorExtraCredit", 0 } } },
 				{ "bankBalances", new JObject { { "silver", S.Balance(p, "silver") }, { "stone", S.Balance(p, "stone") } } },
 				{ "storageLimit", new JObject { { "safeResources", 0 }, { "silver", 0 }, { "stone", 0 } } },
-				{ "peaceTreaties", new JObject { { "start", p.Data["peaceTreaties"]["expiration"] ?? GameState.Now() }, { "expiration", p.Data["peaceTreaties"]["expiration"] ?? GameState.Now() }, { "reason", "" } } },
+				{ "peaceTreaties", new JObject { { "start", (string)p.Data["peaceTreaties"]["expiration"] ?? GameState.Now() }, { "expiration", (string)p.Data["peaceTreaties"]["expiration"] ?? GameState.Now() }, { "reason", "" } } },
 				{ "guild", p.Data["guild"] == null || p.Data["guild"].Type == JTokenType.Null ? null : new JObject { { "id", p.Data["guild"]["_id"] } } }
 			};
 		}
@@ -754,7 +754,7 @@ namespace StubServer
 				p.Data["peaceTreaties"]["expiration"] = null;
 				JObject descriptor = (JObject)S.Settings["pvpDescriptor"].DeepClone();
 				JArray defenders = new JArray(((JArray)(t.Data["defenseTeam"].Any() ? t.Data["defenseTeam"] : t.Data["currentTeam"])).Select(m => S.Hero(t, (string)m["completeCharInfoId"])));
-				descriptor["_id"] = S.NewId();
+				descriptor["_id"] = t.Id;
 				descriptor["enemyTeamInfo"] = new JObject { { "schemaCharacters", defenders } };
 				descriptor["keepLevel"] = Keep(t)["level"];
 				descriptor["archerCount"] = Keep(t)["archerCount"];

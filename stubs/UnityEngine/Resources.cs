@@ -1,6 +1,6 @@
 // Stand-in for the Unity engine (UnityEngine.Resources, TextAsset, ScriptableObject, AssetBundle): the art and
 // data are not in the project, so a load answers a blank placeholder of the asked type (see Cloner.Placeholder),
-// the same one for the same path and type.
+// the same one for the same path and type; a text asset carries the text the host gave for its name (Engine.TextAssets).
 using System;
 using System.Collections.Generic;
 using System.IO;

@@ -1,0 +1,411 @@
+// The engine host's part (what Unity does for the game): starts the server stand-in, points the game's settings at
+// it, gives the engine stand-in the root objects of each scene the game loads, runs frames and delivers the
+// player's presses and typing. No scene file and no art: scene objects carry the scripts the code looks for, and
+// their serialized fields get the engine stand-in's blank placeholders.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Text;
+using UnityEngine;
+using StubServer;
+
+public class GameHost
+{
+	public GameServer Server { get; private set; }
+	/// <summary>Every state GameManager entered, in order.</summary>
+	public readonly List<GameManager.State> States = new List<GameManager.State>();
+	public TextWriter Log = Console.Out;
+	/// <summary>How many times faster than a device's clock the frames run (the game's clock stays ahead of its
+	/// server's answers by as much).</summary>
+	public double Speed = 1;
+
+	/// <summary>Starts the server stand-in on 127.0.0.1 with the game data of dataDir, points the game at it,
+	/// loads the first scene and runs the frame that wakes it. saveDir holds the device's files (none: a fresh
+	/// temporary one, a new user). The game keeps static state, so one start per process.</summary>
+	public static GameHost Start(string dataDir, string saveDir = null)
+	{
+		GameHost host = new GameHost();
+		host.Server = GameServer.Start(dataDir, 0);
+		Environment.SetEnvironmentVariable("GAME_SERVER_URL", host.Server.ServerUrl);
+		Environment.SetEnvironmentVariable("GAME_CHAT_SERVER_URL", host.Server.ChatServerUrl);
+		Environment.SetEnvironmentVariable("GAME_PUSH_SERVER_URL", host.Server.PushServerUrl);
+		Environment.SetEnvironmentVariable("GAME_CDN_URL", host.Server.CDNUrl);
+		Environment.SetEnvironmentVariable("GAME_SERVER_PICKER_CDN_URL", host.Server.ServerPickerCDNUrl);
+		Environment.SetEnvironmentVariable("GAME_S3_BUCKET_URL", host.Server.CDNUrl);
+		Environment.SetEnvironmentVariable("GAME_SUPPORT_URL", host.Server.BaseUrl + "/support");
+		Environment.SetEnvironmentVariable("GAME_SECRET", host.Server.Secret);
+		if (GameInfo.ServerUrl != host.Server.ServerUrl)
+		{
+			// GameInfo was read before in this process (a test run): the same settings, through its fields.
+			GameInfo.SetNewServerUrl(host.Server.ServerUrl);
+			GameInfo.SetNewChatUrl(host.Server.ChatServerUrl);
+			GameInfo.SetNewPushUrl(host.Server.PushServerUrl);
+			GameInfo.SetNewCDNUrl(host.Server.CDNUrl);
+			GameInfo.SetNewS3BucketUrl(host.Server.CDNUrl);
+			GameInfo.serverPickerCDNUrl = host.Server.ServerPickerCDNUrl;
+		}
+		Engine.Reset();
+		if (saveDir == null) saveDir = host._tempDir = Path.Combine(Path.GetTempPath(), "game-start-" + Guid.NewGuid().ToString("N"));
+		Engine.PersistentDataPath = Path.Combine(saveDir, "persistent");
+		// The build packs the new player's login answer into the asset bundle.
+		Engine.TextAssets["anonLogin"] = host.Server.AnonLoginJson();
+		Engine.SceneLoader = host.BuildScene;
+		Application.LoadLevel("Bootstrap");
+		Engine.Step();
+		GameManager.Instance.EventOnEnterState += host.OnEnterState;
+		return host;
+	}
+
+	public void Stop()
+	{
+		Engine.SceneLoader = null;
+		Engine.Reset();
+		Server.Stop();
+		if (_tempDir != null && Directory.Exists(_tempDir)) Directory.Delete(_tempDir, true);
+	}
+
+	private string _tempDir;
+
+	private void OnEnterState(GameManager.State state)
+	{
+		States.Add(state);
+		Log.WriteLine("[frame " + Time.frameCount + "] state " + state);
+	}
+
+	/// <summary>Runs frames until GameManager enters the state (null: any new one is not awaited), the game quits or
+	/// maxFrames have run; true when the state was reached.</summary>
+	public bool RunUntil(GameManager.State? state, int maxFrames)
+	{
+		int seen = States.Count;
+		for (int i = 0; i < maxFrames && !Engine.QuitRequested; i++)
+		{
+			if (state != null && States.Skip(seen).Contains(state.Value)) return true;
+			Step();
+		}
+		return state != null && States.Skip(seen).Contains(state.Value);
+	}
+
+	public void Frames(int n) { for (int i = 0; i < n; i++) Step(); }
+
+	/// <summary>One frame, at the pace the game asks for (Application.targetFrameRate) as a device gives it, so the
+	/// game's clock never runs ahead of its server's answers.</summary>
+	public void Step()
+	{
+		if (Application.targetFrameRate > 0)
+		{
+			double due = _frameDue, now = _clock.Elapsed.TotalSeconds;
+			if (due > now) System.Threading.Thread.Sleep(TimeSpan.FromSeconds(due - now));
+			_frameDue = Math.Max(due, now) + 1.0 / (Application.targetFrameRate * Speed);
+		}
+		Engine.Step();
+	}
+
+	private readonly System.Diagnostics.Stopwatch _clock = System.Diagnostics.Stopwatch.StartNew();
+	private double _frameDue;
+
+	/// <summary>The active object at a path of the hierarchy ("Root/Child/Leaf"), or null.</summary>
+	public static GameObject Find(string path)
+	{
+		string[] parts = path.Trim('/').Split(new[] { '/' }, 2);
+		foreach (GameObject go in UnityEngine.Object.FindObjectsOfType(typeof(GameObject)))
+		{
+			if (go.transform.parent != null || go.name != parts[0]) continue;
+			Transform t = parts.Length == 1 ? go.transform : go.transform.Find(parts[1]);
+			if (t != null && t.gameObject.activeInHierarchy) return t.gameObject;
+		}
+		return null;
+	}
+
+	/// <summary>Presses (press and release) the control at the path, as a finger would.</summary>
+	public void Press(string path)
+	{
+		IUIObject control = Resolve(path) as IUIObject;
+		if (control == null) throw new ArgumentException("no control at " + path);
+		control.SimulatePress();
+	}
+
+	/// <summary>Types text into the text field at the path; a '\n' commits it.</summary>
+	public void Type(string path, string text)
+	{
+		UITextField field = Resolve(path) as UITextField;
+		if (field == null) throw new ArgumentException("no text field at " + path);
+		field.SimulatePress();
+		field.TypeText(text);
+	}
+
+	/// <summary>Presses a button of the open native alert.</summary>
+	public void Alert(string label) { EtceteraAndroid.PressAlertButton(label); }
+
+	/// <summary>The plain stand-in for the renderer: the texts and controls on screen, each with its path, and the open
+	/// native alert. Parts of an object that the engine stand-in gave as blank placeholders (not in the scene) are
+	/// shown through the field that holds them: "Object/Child.field.field" (not the prefabs that banks and fields
+	/// named ...Prefab hold).</summary>
+	public string Screen()
+	{
+		StringBuilder sb = new StringBuilder();
+		Component[] live = UnityEngine.Object.FindObjectsOfType(typeof(MonoBehaviour)).Cast<Component>().ToArray();
+		HashSet<Component> seen = new HashSet<Component>(live);
+		foreach (Component c in live) Describe(c, PathOf(c.transform), 0, sb, seen);
+		if (EtceteraAndroid.OpenAlert != null)
+			sb.AppendLine("  alert: " + string.Join(" | ", EtceteraAndroid.OpenAlert));
+		return sb.ToString();
+	}
+
+	private static void Describe(Component c, string path, int depth, StringBuilder sb, HashSet<Component> seen)
+	{
+		if (c is UIButton) sb.AppendLine("  " + path + ": button \"" + ((UIButton)c).Text + "\"");
+		else if (c is UITextField) sb.AppendLine("  " + path + ": field \"" + ((UITextField)c).Text + "\"");
+		else if (c is SpriteText && ((SpriteText)c).Text.Length > 0) sb.AppendLine("  " + path + ": text \"" + ((SpriteText)c).Text + "\"");
+		if (depth < 3 && !c.GetType().Name.Contains("Bank"))
+			foreach (FieldInfo f in c.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
+			{
+				// A placeholder is active but not in the scene; a hidden part of the scene is inactive.
+				Component part = f.GetValue(c) as Component;
+				if (part != null && part.gameObject.activeInHierarchy && !f.Name.ToLower().Contains("prefab") && seen.Add(part))
+					Describe(part, path + "." + f.Name, depth + 1, sb, seen);
+			}
+	}
+
+	/// <summary>The object at a path of the hierarchy, then through the fields named after '.' (see Screen).</summary>
+	public static object Resolve(string path)
+	{
+		int slash = path.LastIndexOf('/'), dot = path.IndexOf('.', slash + 1);
+		GameObject go = Find(dot < 0 ? path : path.Substring(0, dot));
+		if (go == null) return null;
+		object target = go.GetComponents<Component>().OfType<IUIObject>().FirstOrDefault() ?? (object)go;
+		if (dot < 0) return target;
+		foreach (string field in path.Substring(dot + 1).Split('.'))
+		{
+			object next = null;
+			foreach (Component c in target is GameObject ? ((GameObject)target).GetComponents<Component>() : ((Component)target).GetComponents<Component>())
+			{
+				FieldInfo f = c.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+				if (f != null) { next = f.GetValue(c); break; }
+			}
+			if (next == null) return null;
+			target = next;
+		}
+		return target;
+	}
+
+	public static string PathOf(Transform t) { return t.parent == null ? t.name : PathOf(t.parent) + "/" + t.name; }
+
+	// ---- scenes, as Unity would load them from the build ----
+
+	private void BuildScene(string scene)
+	{
+		switch (scene)
+		{
+		case "Bootstrap":
+			GameObject gm = new GameObject("GameManager");
+			GameManager manager = gm.AddComponent<GameManager>();
+			manager._sceneManagerPrefab = Prefab("SceneManager", typeof(SceneManager));
+			GameObject fade = Prefab("HudFade", typeof(FadeOutController));
+			fade.transform.parent = manager._sceneManagerPrefab.transform;
+			manager._sceneManagerPrefab.GetComponent<SceneManager>()._hudFade = fade.GetComponent<FadeOutController>();
+			manager._soundManagerPrefab = Prefab("SoundManager", typeof(SoundManager));
+			manager._alertDialogManagerPrefab = Prefab("AlertDialogManager", typeof(AlertDialogManager));
+			manager._inAppManagerPrefab = Prefab("InAppManager", typeof(InAppManager));
+			manager._notificationManagerPrefab = Prefab("NotificationManager", typeof(NotificationManager));
+			manager._gcManagerPrefab = Prefab("GCManager", typeof(GCManager));
+			manager._activityManagerPrefab = Prefab("ActivityManager", typeof(ActivityManager));
+			manager._analyticsManagerPrefab = Prefab("AnalyticsManager", typeof(AnalyticsManager), typeof(FlurryAdsManager));
+			manager._tapjoyManagerPrefab = Prefab("TapjoyManager", typeof(TapjoyManager));
+			manager._apsalarManagerPrefab = Prefab("ApsalarManager");
+			manager._cacheManagerPrefab = Prefab("CacheManager", typeof(GuildManager));
+			manager._chartboostManagerPrefab = Prefab("ChartboostManager", typeof(CBManager));
+			manager._facebookManagerPrefab = Prefab("FacebookManager", typeof(FBManager));
+			manager._growMobileManagerPrefab = Prefab("GrowMobileManager", typeof(GrowMobileManager));
+			manager._adColonyManagerPrefab = Prefab("AdColonyManager");
+			manager._appLovinManagerPrefab = Prefab("AppLovinManager", typeof(AppLovinManager));
+			manager._chatPrefab = Prefab("Chat", typeof(ChatServerHandler), typeof(ChatManager));
+			manager._chatPrefab.GetComponent<ChatManager>()._serverHandler = manager._chatPrefab.GetComponent<ChatServerHandler>();
+			manager._iconBankManagerPrefab = Prefab("IconBankManager", typeof(IconBankManager));
+			new GameObject("PrefabBankChar").AddComponent<PrefabBankChar>();
+			PrefabBankLevelProgression progression = new GameObject("PrefabBankLevelProgression").AddComponent<PrefabBankLevelProgression>();
+			progression.levelProgressionPlayer = Progression(typeof(CharType));
+			progression.levelProgressionEnemy = Progression(typeof(EnemyCharType));
+			break;
+		case "LoginScreen":
+			Camera();
+			GameObject login = new GameObject("LoginScreen") { tag = "LoginScreen" };
+			LoginScreenController controller = login.AddComponent<LoginScreenController>();
+			GameObject hudFade = Child(login, "HudFade");
+			hudFade.AddComponent<Camera>();
+			controller._hudFade = hudFade.AddComponent<FadeOutController>();
+			break;
+		case "Battle":
+			Camera().AddComponent<CameraController>();
+			GuiCamera();
+			new GameObject("PrefabBank").AddComponent<PrefabBank>();
+			new GameObject("MenuPrefabBank").AddComponent<MenuPrefabBank>();
+			new GameObject("PrefabBankManagement").AddComponent<PrefabBankManagement>();
+			new GameObject("InputInfo").AddComponent<InputInfo>();
+			new GameObject("ObjectPool").AddComponent<ObjectPool>().pools = new[] { Pool<CharShadow>("CharShadow", typeof(MeshRenderer)), Pool<JumpingNumber>("JumpingNumber") };
+			break;
+		case "WorldMap":
+			Camera().AddComponent<CameraController>();
+			GuiCamera();
+			new GameObject("MapController").AddComponent<MapController>();
+			new GameObject("MapPrefabBank").AddComponent<MapPrefabBank>();
+			new GameObject("MenuPrefabBank").AddComponent<MenuPrefabBank>();
+			new GameObject("PrefabBankManagement").AddComponent<PrefabBankManagement>();
+			new GameObject("InputInfo").AddComponent<InputInfo>();
+			new GameObject("ObjectPool").AddComponent<ObjectPool>();
+			break;
+		case "EventPresentation":
+			Camera();
+			GuiCamera();
+			new GameObject("EventPresentationController").AddComponent<EventPresentationController>();
+			break;
+		case "Blank":
+			break;
+		default:
+			Additive(scene);
+			break;
+		}
+	}
+
+	/// <summary>The additive scenes that AdditiveSceneLoader names: each holds one bank that registers itself in Awake
+	/// (the event totem scenes hold the totem).</summary>
+	private static void Additive(string scene)
+	{
+		GameObject root = new GameObject(scene);
+		string rest;
+		if (Tail(scene, "AdditiveCharBarbarian", out rest)) Bank<PrefabBankBarbarian>(root, "charType", Enum.Parse(typeof(EnemyCharType), "Barbarian" + rest));
+		else if (Tail(scene, "AdditiveChar", out rest))
+		{
+			CharType type = (CharType)Enum.Parse(typeof(CharType), rest);
+			Bank<PrefabBankPlayerChar>(root, "charType", type);
+			Hero hero = Prefab("Hero" + rest, typeof(Hero)).GetComponent<Hero>();
+			hero.charType = type;
+			hero.modelPrefab = Prefab("Model" + rest, typeof(Animation));
+			root.GetComponent<PrefabBankPlayerChar>().prefab = hero.gameObject;
+			root.GetComponent<PrefabBankPlayerChar>().modelPrefab = hero.modelPrefab;
+		}
+		else if (Tail(scene, "AdditivePet", out rest))
+			Bank<PrefabBankPet>(root, "petType", Enum.GetValues(typeof(PetType)).Cast<PetType>().First(t => t < PetType.Number && Enumerable.Range(0, 4).Any(f => AdditiveSceneLoader.GetAdditiveLevelForPet(t, f) == scene)));
+		else if (Tail(scene, "AdditiveBackground", out rest)) Bank<PrefabBankBackground>(root, "stage", Enum.Parse(typeof(Stage), rest));
+		else if (Tail(scene, "AdditiveStage", out rest)) Bank<PrefabBankStage>(root, "stage", Enum.Parse(typeof(Stage), rest));
+		else if (scene.StartsWith("AdditiveBuilder")) root.AddComponent<PrefabBankBuilder>();
+		else if (scene.StartsWith("AdditiveSceneEventTotem")) root.AddComponent<EventCharacterButton>();
+		else if (scene.StartsWith("AdditiveScene"))
+			root.AddComponent<PrefabBankWeather>().screenEffectsPrefab = Prefab("ScreenEffects", typeof(ScreenEffectOptimized));
+		else if (scene == "AdditiveModeHomeCastle")
+			root.AddComponent<PrefabBankModeHomeCastle>().homeCastleRootPrefab = Stage<HomeCastleRoot>("HomeCastle");
+		else if (scene == "AdditiveModePVPCastle") root.AddComponent<PrefabBankModePVPCastle>();
+		else if (scene == "AdditiveModeCombatTutorial")
+		{
+			TutorialCombatCastleRoot castle = Stage<TutorialCombatCastleRoot>("TutorialCombatCastle");
+			castle._gate = Part<HomeCastleGate>(castle, "Gate", typeof(GateTargetable), typeof(BoxCollider));
+			castle._gateTargetable = castle._gate.GetComponent<GateTargetable>();
+			castle._contentsTransform = Part<Transform>(castle, "Contents");
+			castle._cannoneerPosition = Part<ArcherPosition>(castle, "CannoneerPosition");
+			root.AddComponent<PrefabBankModeCombatTutorial>().tutorialCombatCastleRoot = castle;
+		}
+		else if (scene == "AdditiveTutorial")
+			root.AddComponent<PrefabBankTutorial>().portraits = Enum.GetValues(typeof(PortraitFace)).Cast<PortraitFace>()
+				.Select(face => new DialogPortrait { type = face, prefab = Prefab("Portrait" + face) }).ToArray();
+		else if (scene == "AdditiveHerald") root.AddComponent<PrefabBankHerald>();
+		else if (scene == "AdditivePrincess") root.AddComponent<PrefabBankPrincess>();
+		else if (scene == "AdditiveEscort") root.AddComponent<PrefabBankEscort>();
+	}
+
+	/// <summary>A stage prefab: its root script, the terrain the level walks on, and a back and a front background of
+	/// one layer each (no texture: the art is not here).</summary>
+	private static T Stage<T>(string name) where T : Component
+	{
+		GameObject stage = Prefab(name, typeof(T), typeof(StageBackground), typeof(Terrain));
+		StageBackground background = stage.GetComponent<StageBackground>();
+		background.backLayer = Prefab("BackLayer", typeof(Background)).GetComponent<Background>();
+		background.frontLayer = Prefab("FrontLayer", typeof(Background)).GetComponent<Background>();
+		foreach (Background layer in new[] { background.backLayer, background.frontLayer })
+		{
+			layer.layers = new[] { new Layer() };
+			layer.transform.parent = stage.transform;
+		}
+		return stage.GetComponent<T>();
+	}
+
+	/// <summary>A pool of the scene's ObjectPool, which the code asks for by the prefab's name.</summary>
+	private static PoolDescription Pool<T>(string name, params Type[] parts)
+	{
+		return new PoolDescription { prefab = Prefab(name, new[] { typeof(T) }.Concat(parts).ToArray()), poolSize = 4, growable = true };
+	}
+
+	/// <summary>A part of a prefab: a child carrying the script T (and the others given).</summary>
+	private static T Part<T>(Component prefab, string name, params Type[] scripts) where T : Component
+	{
+		GameObject part = Prefab(name, scripts);
+		part.transform.parent = prefab.transform;
+		return part.GetComponent<T>() ?? part.AddComponent<T>();
+	}
+
+	private static bool Tail(string scene, string prefix, out string rest)
+	{
+		rest = scene.StartsWith(prefix) ? scene.Substring(prefix.Length) : null;
+		return rest != null;
+	}
+
+	/// <summary>A bank with the one value its scene was saved with (which character, pet or stage it holds).</summary>
+	private static void Bank<T>(GameObject root, string field, object value) where T : Component
+	{
+		Set(root.AddComponent<T>(), field, value);
+	}
+
+	/// <summary>A progression asset with one blank entry per character type (its values are not in the project).</summary>
+	private static LevelProgression Progression(Type types)
+	{
+		LevelProgression progression = ScriptableObject.CreateInstance<LevelProgression>();
+		progression.SetCharCount(Enum.GetValues(types).Cast<int>().Max() + 1);
+		foreach (CharLevelProgression entry in progression.chars)
+		{
+			entry.baseValue = new float[(int)ProgressingAttribute.Number];
+			entry.increaseValue = new float[(int)ProgressingAttribute.Number];
+		}
+		return progression;
+	}
+
+	private static GameObject Camera()
+	{
+		GameObject camera = new GameObject("Main Camera") { tag = "MainCamera" };
+		camera.AddComponent<Camera>();
+		return camera;
+	}
+
+	/// <summary>The camera the interface is drawn with, and EZ GUI's manager that takes the touches.</summary>
+	private static GameObject GuiCamera()
+	{
+		GameObject camera = new GameObject("GUICamera");
+		camera.AddComponent<Camera>();
+		camera.AddComponent<GUICamera>();
+		camera.AddComponent<UIManager>();
+		return camera;
+	}
+
+	private static GameObject Child(GameObject parent, string name)
+	{
+		GameObject child = new GameObject(name);
+		child.transform.parent = parent.transform;
+		return child;
+	}
+
+	/// <summary>A prefab (an asset outside the scene, as the engine stand-in gives for a serialized field) carrying the scripts.</summary>
+	private static GameObject Prefab(string name, params Type[] scripts)
+	{
+		GameObject prefab = (GameObject)Resources.Load("StartPrefabs/" + (++_prefabs), typeof(GameObject));
+		prefab.name = name;
+		foreach (Type script in scripts) prefab.AddComponent(script);
+		return prefab;
+	}
+
+	private static int _prefabs;
+
+	/// <summary>A reference between two objects of one scene or prefab, as the editor would have wired it.</summary>
+	private static void Set(object target, string field, object value)
+	{
+		target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(target, value);
+	}
+}
