@@ -99,7 +99,24 @@ public class GameHost
 			if (due > now) System.Threading.Thread.Sleep(TimeSpan.FromSeconds(due - now));
 			_frameDue = Math.Max(due, now) + 1.0 / (Application.targetFrameRate * Speed);
 		}
+		if (_touches.Count > 0) Input.SetTouches(_touches.Dequeue());
 		Engine.Step();
+	}
+
+	private readonly Queue<Touch> _touches = new Queue<Touch>();
+
+	/// <summary>A finger on the screen (pixels from the bottom left): down at from, moved to to over the frames,
+	/// lifted on the frame after (frames 1: a tap). The touches are fed one per frame, as a device reports them.</summary>
+	public void Touch(Vector2 from, Vector2 to, int frames)
+	{
+		Vector2 last = from;
+		for (int i = 0; i <= frames; i++)
+		{
+			Vector2 at = i == 0 ? from : Vector2.Lerp(from, to, (float)i / frames);
+			TouchPhase phase = i == 0 ? TouchPhase.Began : i == frames ? TouchPhase.Ended : at == last ? TouchPhase.Stationary : TouchPhase.Moved;
+			_touches.Enqueue(new Touch { fingerId = 0, position = at, deltaPosition = at - last, phase = phase });
+			last = at;
+		}
 	}
 
 	private readonly System.Diagnostics.Stopwatch _clock = System.Diagnostics.Stopwatch.StartNew();
@@ -239,11 +256,20 @@ public class GameHost
 		case "Battle":
 			Camera().AddComponent<CameraController>();
 			GuiCamera();
-			new GameObject("PrefabBank").AddComponent<PrefabBank>();
+			PrefabBank bank = new GameObject("PrefabBank").AddComponent<PrefabBank>();
+			bank.battleHUD = Assembled<IngameInterface>("battleHUD");
+			bank.battleHUD._surrenderIcon.gameObject.AddComponent<InOutAnimation>();
+			bank.battleHUD._skillButtonsFrame.slots = Enumerable.Range(0, 4).Select(i => Part<Transform>(bank.battleHUD._skillButtonsFrame, "Slot" + i)).ToArray();
+			bank.battleHUD._battleMinimap._minimapElements = Enum.GetValues(typeof(BattleMinimap.Icon)).Cast<BattleMinimap.Icon>()
+				.Select(icon => new BattleMinimap.MinimapElement { _type = icon, _icon = Prefab("Icon" + icon, typeof(InOutAnimation)) }).ToArray();
+			bank.skillButton = Assembled<SkillButton>("skillButton");
+			bank.skillButton.gameObject.AddComponent<UIButton>();
+			bank.skillMappings = Enum.GetValues(typeof(SkillId)).Cast<SkillId>()
+				.Select(id => new SkillButtonMapping { id = id, iconPrefab = Prefab("Skill" + id, typeof(PackedSprite), typeof(MeshRenderer)).GetComponent<PackedSprite>() }).ToArray();
 			new GameObject("MenuPrefabBank").AddComponent<MenuPrefabBank>();
 			new GameObject("PrefabBankManagement").AddComponent<PrefabBankManagement>();
 			new GameObject("InputInfo").AddComponent<InputInfo>();
-			new GameObject("ObjectPool").AddComponent<ObjectPool>().pools = new[] { Pool<CharShadow>("CharShadow", typeof(MeshRenderer)), Pool<JumpingNumber>("JumpingNumber") };
+			new GameObject("ObjectPool").AddComponent<ObjectPool>().pools = new[] { Pool<CharShadow>("CharShadow", typeof(PackedSprite), typeof(MeshRenderer)), Pool<JumpingNumber>("JumpingNumber") };
 			break;
 		case "WorldMap":
 			Camera().AddComponent<CameraController>();
@@ -279,7 +305,7 @@ public class GameHost
 		{
 			CharType type = (CharType)Enum.Parse(typeof(CharType), rest);
 			Bank<PrefabBankPlayerChar>(root, "charType", type);
-			Hero hero = Prefab("Hero" + rest, typeof(Hero)).GetComponent<Hero>();
+			Hero hero = Prefab("Hero" + rest, new[] { typeof(Hero) }.Concat(Attacks(type)).ToArray()).GetComponent<Hero>();
 			hero.charType = type;
 			hero.modelPrefab = Prefab("Model" + rest, typeof(Animation));
 			root.GetComponent<PrefabBankPlayerChar>().prefab = hero.gameObject;
@@ -288,7 +314,18 @@ public class GameHost
 		else if (Tail(scene, "AdditivePet", out rest))
 			Bank<PrefabBankPet>(root, "petType", Enum.GetValues(typeof(PetType)).Cast<PetType>().First(t => t < PetType.Number && Enumerable.Range(0, 4).Any(f => AdditiveSceneLoader.GetAdditiveLevelForPet(t, f) == scene)));
 		else if (Tail(scene, "AdditiveBackground", out rest)) Bank<PrefabBankBackground>(root, "stage", Enum.Parse(typeof(Stage), rest));
-		else if (Tail(scene, "AdditiveStage", out rest)) Bank<PrefabBankStage>(root, "stage", Enum.Parse(typeof(Stage), rest));
+		else if (Tail(scene, "AdditiveStage", out rest))
+		{
+			// The stage's enemies: a character script and its model, as the hero prefabs.
+			Bank<PrefabBankStage>(root, "stage", Enum.Parse(typeof(Stage), rest));
+			root.GetComponent<PrefabBankStage>().enemies = Enum.GetValues(typeof(EnemyCharType)).Cast<EnemyCharType>().Where(t => t.ToString().StartsWith(rest)).Select(t =>
+			{
+				Enemy enemy = Prefab(t.ToString(), typeof(Enemy)).GetComponent<Enemy>();
+				enemy.enemyType = t;
+				enemy.modelPrefab = Prefab("Model" + t, typeof(Animation));
+				return new EnemyTypeToPrefabMapping { type = t, prefab = enemy.gameObject };
+			}).ToArray();
+		}
 		else if (scene.StartsWith("AdditiveBuilder")) root.AddComponent<PrefabBankBuilder>();
 		else if (scene.StartsWith("AdditiveSceneEventTotem")) root.AddComponent<EventCharacterButton>();
 		else if (scene.StartsWith("AdditiveScene"))
@@ -303,14 +340,35 @@ public class GameHost
 			castle._gateTargetable = castle._gate.GetComponent<GateTargetable>();
 			castle._contentsTransform = Part<Transform>(castle, "Contents");
 			castle._cannoneerPosition = Part<ArcherPosition>(castle, "CannoneerPosition");
-			root.AddComponent<PrefabBankModeCombatTutorial>().tutorialCombatCastleRoot = castle;
+			PrefabBankModeCombatTutorial combat = root.AddComponent<PrefabBankModeCombatTutorial>();
+			combat.tutorialCombatCastleRoot = castle;
+			combat.cannoneer = Prefab("cannoneer", new[] { typeof(TowerArcher) }.Concat(Attacks(CharType.Cannoneer)).ToArray()).GetComponent<TowerArcher>();
+			combat.cannoneer.modelPrefab = Prefab("ModelCannoneer", typeof(Animation));
 		}
 		else if (scene == "AdditiveTutorial")
-			root.AddComponent<PrefabBankTutorial>().portraits = Enum.GetValues(typeof(PortraitFace)).Cast<PortraitFace>()
+		{
+			PrefabBankTutorial tutorial = root.AddComponent<PrefabBankTutorial>();
+			tutorial.portraits = Enum.GetValues(typeof(PortraitFace)).Cast<PortraitFace>()
 				.Select(face => new DialogPortrait { type = face, prefab = Prefab("Portrait" + face) }).ToArray();
+			tutorial.tutorialDialogLeft = Assembled<TutorialDialog>("tutorialDialogLeft");
+			tutorial.tutorialDialogRight = Assembled<TutorialDialog>("tutorialDialogRight");
+		}
 		else if (scene == "AdditiveHerald") root.AddComponent<PrefabBankHerald>();
 		else if (scene == "AdditivePrincess") root.AddComponent<PrefabBankPrincess>();
 		else if (scene == "AdditiveEscort") root.AddComponent<PrefabBankEscort>();
+	}
+
+	/// <summary>The basic attack and the special skill a character's prefab carries.</summary>
+	private static Type[] Attacks(CharType type)
+	{
+		switch (type)
+		{
+		case CharType.Melee: return new[] { typeof(MeleeAttackSkill), typeof(BersekerSkill) };
+		case CharType.Healer: return new[] { typeof(HealTargetSkill) };
+		case CharType.Archer: return new[] { typeof(RangedAttackSkill), typeof(RangedSkill) };
+		case CharType.Cannoneer: return new[] { typeof(RangedAttackSkill), typeof(BombardSkill) };
+		default: return new[] { typeof(MeleeAttackSkill) };
+		}
 	}
 
 	/// <summary>A stage prefab: its root script, the terrain the level walks on, and a back and a front background of
@@ -327,6 +385,31 @@ public class GameHost
 			layer.transform.parent = stage.transform;
 		}
 		return stage.GetComponent<T>();
+	}
+
+	/// <summary>A prefab carrying the script T with the parts its serialized fields name (not prefabs, not arrays) as
+	/// children carrying the field's type, and the game's parts their own parts: the editor's wiring of a prefab
+	/// (a blank placeholder would stand outside it, asleep).</summary>
+	private static T Assembled<T>(string name) where T : Component
+	{
+		return (T)Assemble(Prefab(name, typeof(T)).GetComponent(typeof(T)), 3);
+	}
+
+	private static Component Assemble(Component script, int depth)
+	{
+		if (depth == 0 || script.GetType().Assembly != typeof(GameManager).Assembly) return script;
+		foreach (FieldInfo f in script.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
+		{
+			Type t = f.FieldType;
+			if ((!f.IsPublic && !f.IsDefined(typeof(SerializeField), true)) || f.GetValue(script) != null || f.Name.ToLower().Contains("prefab")
+				|| t.IsAbstract || (t != typeof(GameObject) && !typeof(Component).IsAssignableFrom(t))) continue;
+			GameObject part = Prefab(f.Name, t == typeof(GameObject) || t == typeof(Transform) ? new Type[0] : new[] { t });
+			// Sprites, texts and particles are drawn by a renderer on their object.
+			if (typeof(SpriteRoot).IsAssignableFrom(t) || typeof(SpriteText).IsAssignableFrom(t) || t == typeof(ParticleSystem)) part.AddComponent<MeshRenderer>();
+			part.transform.parent = script.transform;
+			f.SetValue(script, t == typeof(GameObject) ? (object)part : Assemble(part.GetComponent(t), depth - 1));
+		}
+		return script;
 	}
 
 	/// <summary>A pool of the scene's ObjectPool, which the code asks for by the prefab's name.</summary>
@@ -355,7 +438,8 @@ public class GameHost
 		Set(root.AddComponent<T>(), field, value);
 	}
 
-	/// <summary>A progression asset with one blank entry per character type (its values are not in the project).</summary>
+	/// <summary>A progression asset with one entry per character type; its values are not in the project, so each has
+	/// only the life a character needs to stand (the tables' attributes are the game's numbers).</summary>
 	private static LevelProgression Progression(Type types)
 	{
 		LevelProgression progression = ScriptableObject.CreateInstance<LevelProgression>();
@@ -364,6 +448,7 @@ public class GameHost
 		{
 			entry.baseValue = new float[(int)ProgressingAttribute.Number];
 			entry.increaseValue = new float[(int)ProgressingAttribute.Number];
+			entry.baseValue[(int)ProgressingAttribute.MaxLife] = 100f;
 		}
 		return progression;
 	}

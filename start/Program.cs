@@ -1,9 +1,12 @@
 // The start command: runs the game on the engine stand-in against the server stand-in (see GameHost), printing
 // each state GameManager enters; reads the player's input as lines from the console:
 //   press <path>   type <path> <text>   alert <button>   screen   frames <n>   wait <State>
+//   touch <x> <y> [frames]   drag <x> <y> <x2> <y2> [frames]   (screen pixels from the bottom left; the next line
+//   waits until the finger is lifted)
 // Usage: Start.exe [--until <State>] [--frames <n>] [--speed <x>] [--data <folder>] [--save <folder>]
 using System;
 using System.Collections.Concurrent;
+using System.Linq;
 using System.Threading;
 using UnityEngine;
 
@@ -70,8 +73,15 @@ public static class Program
 			case "alert": host.Alert(line.Substring(6).Trim()); break;
 			case "screen": Console.Write(host.Screen()); break;
 			case "frames": hold = int.Parse(words[1]); break;
+			case "touch":
+			case "drag":
+				float[] n = line.Substring(words[0].Length).Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries).Select(w => float.Parse(w, System.Globalization.CultureInfo.InvariantCulture)).ToArray();
+				int to = words[0] == "touch" ? 0 : 2, frames = n.Length > to + 2 ? (int)n[to + 2] : 1;
+				host.Touch(new Vector2(n[0], n[1]), new Vector2(n[to], n[to + 1]), frames);
+				hold = frames + 1;
+				break;
 			case "wait": wait = (GameManager.State)Enum.Parse(typeof(GameManager.State), words[1]); break;
-			default: Console.WriteLine("commands: press <path> | type <path> <text> | alert <button> | screen | frames <n> | wait <State>"); break;
+			default: Console.WriteLine("commands: press <path> | type <path> <text> | alert <button> | screen | frames <n> | wait <State> | touch <x> <y> [frames] | drag <x> <y> <x2> <y2> [frames]"); break;
 			}
 		}
 		catch (Exception e)

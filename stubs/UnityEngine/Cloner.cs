@@ -64,6 +64,7 @@ namespace UnityEngine
                 if (c is Transform) continue;
                 Component copy = (Component)New(c.GetType());
                 copy._go = go;
+                if (c is MonoBehaviour) ((MonoBehaviour)copy)._authored = ((MonoBehaviour)c)._authored;
                 go._components.Add(copy);
                 map[c] = copy;
             }

@@ -31,7 +31,16 @@ namespace UnityEngine
         private static readonly List<KeyValuePair<Object, float>> _destroys = new List<KeyValuePair<Object, float>>();
         private static readonly List<KeyValuePair<string, AsyncOperation>> _loads = new List<KeyValuePair<string, AsyncOperation>>();
         private static readonly Dictionary<string, MethodInfo> _methods = new Dictionary<string, MethodInfo>();
-        internal static int _suspend;
+        internal static int _suspend, _authoring;
+
+        // Puts objects in place as a scene or prefab holds them (the scene hook runs inside this too): their
+        // scripts' empty references get blank placeholders when they wake.
+        public static void Author(Action build)
+        {
+            _authoring++;
+            try { build(); }
+            finally { _authoring--; }
+        }
 
         private class Invocation { public MonoBehaviour owner; public string method; public float at, rate; }
 
@@ -123,7 +132,7 @@ namespace UnityEngine
                 if (alive && !mb._awoken)
                 {
                     mb._awoken = true;
-                    Cloner.Fill(mb, 0, true);
+                    Cloner.Fill(mb, 0, mb._authored);
                     _behaviours.Add(mb);
                     Message(mb, "Awake");
                     alive = go.InScene && go.activeInHierarchy;
@@ -279,7 +288,7 @@ namespace UnityEngine
             if (!Levels.Contains(name)) Levels.Add(name);
             HashSet<GameObject> old = new HashSet<GameObject>(_objects);
             _suspend++;
-            try { if (SceneLoader != null) SceneLoader(name); }
+            try { if (SceneLoader != null) Author(() => SceneLoader(name)); }
             finally { _suspend--; }
             foreach (GameObject go in _objects.Where(g => !old.Contains(g)).ToArray()) Refresh(go, false);
             op.isDone = true;

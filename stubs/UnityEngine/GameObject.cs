@@ -59,6 +59,7 @@ namespace UnityEngine
                 if (GetComponent(r.m_Type0) == null) AddComponent(r.m_Type0);
             Component c = (Component)Activator.CreateInstance(componentType, true);
             c._go = this;
+            if (c is MonoBehaviour && (Engine._authoring > 0 || _asset)) ((MonoBehaviour)c)._authored = true;
             _components.Add(c);
             Engine.Refresh(this, false);
             return c;

@@ -7,6 +7,9 @@ namespace UnityEngine
     public class MonoBehaviour : Behaviour
     {
         internal bool _awoken, _onEnabled, _alive, _started, _dead;
+        // Part of a scene or prefab as it was authored, not added by the game at run time: only such scripts
+        // get placeholders for the references a scene or prefab would have held.
+        internal bool _authored;
 
         public Coroutine StartCoroutine(IEnumerator routine) { return Engine.StartCoroutine(this, routine, null); }
         public Coroutine StartCoroutine(string methodName)

@@ -1,0 +1,63 @@
+using System.Linq;
+using Newtonsoft.Json.Linq;
+using Xunit;
+
+public class ItemsTests
+{
+	public ItemsTests() { Harness.Reset(); Harness.Login(); }
+
+	private static JObject ServerHero(CharType type)
+	{
+		return (JObject)Harness.Me.Data["completeCharInfos"].First(h => (string)h["charInfo"]["charType"] == type.ToString())["charInfo"];
+	}
+
+	[Fact]
+	public void HeroTrainingStartsAndAGoldHurryFinishesIt()
+	{
+		string melee = CacheTeamInfo.GetHeroId(CharType.Melee);
+		int silver = CacheTeamInfo.GetBankBalance(Currency.Silver), gold = CacheTeamInfo.GetBankBalance(Currency.Gold);
+
+		Assert.True(Harness.Run(new TrainHeroRequest(melee, new Price(Currency.Silver, 100))));
+		Assert.Equal(melee, CacheTrainHeroInfo.GetTrainHeroInfo().charId);
+		Assert.Equal(silver - 100, (int)Harness.Me.Data["bankBalances"]["silver"]);
+
+		Assert.True(Harness.Run(new CompleteHurryHeroTrainingRequest(melee, new Price(Currency.Gold, 5))));
+		Assert.Null(CacheTrainHeroInfo.GetTrainHeroInfo());
+		Assert.Equal(2, CacheTeamInfo.GetCharInfo(CharType.Melee).level);
+		Assert.Equal(2, (int)ServerHero(CharType.Melee)["level"]);
+		Assert.Equal(new[] { silver - 100, gold - 5 }, new[] { CacheTeamInfo.GetBankBalance(Currency.Silver), CacheTeamInfo.GetBankBalance(Currency.Gold) });
+		Assert.Equal(gold - 5, (int)Harness.Me.Data["bankBalances"]["gold"]);
+		Assert.Empty(Harness.Exceptions);
+	}
+
+	[Fact]
+	public void UnequippingSwapsTheSlotsOnBothSides()
+	{
+		int[] order = CacheTeamInfo.GetCharInfo(CharType.Archer).inventoryOrder;
+		int weapon = order[0];
+
+		CacheTeamInfo.SwapItems(CharType.Archer, 0, 5);
+		Assert.True(Harness.Until(RequestQueue.Instance.IsEmpty));
+		Assert.Equal(new[] { -1, weapon }, new[] { order[0], order[5] });
+		JArray serverOrder = (JArray)ServerHero(CharType.Archer)["inventoryOrder"];
+		Assert.Equal(new[] { -1, weapon }, new[] { (int)serverOrder[0], (int)serverOrder[5] });
+		Assert.False(CentralCache.IsDesynchronized());
+	}
+
+	[Fact]
+	public void CraftedItemJoinsTheHeroInventoryAndRaisesMastery()
+	{
+		int silver = (int)Harness.Me.Data["bankBalances"]["silver"];
+		float xp = CacheHomeCastle.GetCompleteBlacksmithSkills().FromSlot(EquipSlot.Weapon).xpRatio;
+
+		CraftRequest craft = new CraftRequest(CharType.Healer, EquipSlot.Weapon, CraftCost.Silver, 1);
+		Assert.True(Harness.Run(craft));
+		Item item = craft.result.craftedItems.Single().item;
+		Assert.Contains(CacheTeamInfo.GetCharInfo(CharType.Healer).inventory, i => i != null && i._id == item._id);
+		Assert.Contains(item.position, CacheTeamInfo.GetCharInfo(CharType.Healer).inventoryOrder);
+		Assert.Contains(ServerHero(CharType.Healer)["inventory"], i => (string)i["_id"] == item._id);
+		Assert.True(CacheHomeCastle.GetCompleteBlacksmithSkills().FromSlot(EquipSlot.Weapon).xpRatio > xp);
+		Assert.Equal(silver - 50, (int)Harness.Me.Data["bankBalances"]["silver"]);
+		Assert.Empty(Harness.Exceptions);
+	}
+}

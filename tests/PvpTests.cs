@@ -1,0 +1,47 @@
+using System.Collections.Generic;
+using System.Linq;
+using StubServer;
+using Xunit;
+
+public class PvpTests
+{
+	private readonly Player _target;
+
+	public PvpTests()
+	{
+		Harness.Reset();
+		_target = Harness.Server.State.Create("target");
+		Harness.Login();
+	}
+
+	[Fact]
+	public void CastleAttackStartsAndAWinPillagesTheTarget()
+	{
+		PVPCastleStartRequest start = new PVPCastleStartRequest(_target.Id, null, false);
+		Assert.True(Harness.Run(start));
+		Assert.Equal(3, start.descriptor.enemyTeamInfo.schemaCharacters.Length);
+		Assert.True(new BattlePendingData().GetPVPNotPenalizePlayer());
+
+		int silver = CacheTeamInfo.GetBankBalance(Currency.Silver), loot = (int)_target.Data["bankBalances"]["silver"] / 10, honor = CentralCache.info.honor;
+		Dictionary<string, float> life = CentralCache.info.currentTeam.ToDictionary(t => CacheTeamInfo.GetHeroId(t), t => 1f);
+		PVPCastleEndRequest end = new PVPCastleEndRequest(start.descriptor._id, null, life, "", 0f, 3, 3, 0, 5, 0f, true, null, "", 0f);
+		Assert.True(Harness.Run(end));
+		Assert.Equal(silver + loot, CacheTeamInfo.GetBankBalance(Currency.Silver));
+		Assert.Equal(silver + loot, (int)Harness.Me.Data["bankBalances"]["silver"]);
+		Assert.True(CentralCache.info.honor > honor);
+		Assert.False(new BattlePendingData().GetPVPNotPenalizePlayer());
+		Assert.Empty(Harness.Exceptions);
+	}
+
+	[Fact]
+	public void CastleUnderAPeaceTreatyIsRefusedWithoutDesync()
+	{
+		_target.Data["peaceTreaties"]["expiration"] = GameState.Now(3600);
+
+		PVPCastleStartRequest start = new PVPCastleStartRequest(_target.Id, null, false);
+		Assert.False(Harness.Run(start));
+		Assert.Null(start.descriptor);
+		Assert.Contains("Peace Treaty", start.failureReason);
+		Assert.False(CentralCache.IsDesynchronized());
+	}
+}

@@ -1,0 +1,68 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Newtonsoft.Json.Linq;
+using StubServer;
+using UnityEngine;
+using Xunit;
+
+public class WorldMapTests
+{
+	private readonly Player _neighbour;
+
+	public WorldMapTests()
+	{
+		Harness.Reset();
+		_neighbour = Harness.Server.State.Create("neighbour");
+		Harness.Login();
+		_neighbour.Data["x"] = (int)Harness.Me.Data["x"] + 2;
+		_neighbour.Data["y"] = Harness.Me.Data["y"];
+	}
+
+	[Fact]
+	public void QuadrantsAroundTheCastleBringTerrainCastlesAndQuests()
+	{
+		CompleteQuadrantCache map = new CompleteQuadrantCache(RequestQueue.Instance);
+		IntVector2 castle = CacheMap.GetPlayerCastleXY();
+		IntVector2 home = QuadrantManager.GetQuadrantContainingPoint(castle);
+
+		Func<UpperTileInfoCastle> neighbour = () => map.LoadedLightQuadrants.Values.SelectMany(q => q.Castles.Values).FirstOrDefault(c => c.Id == _neighbour.Id);
+		Assert.True(Harness.Until(() => { map.TriggerQuadrantLoading(home); return map.IsQuadrantsLoaded() && neighbour() != null; }));
+		Assert.Equal((string)_neighbour.Login["username"], neighbour().Name);
+		Assert.NotEqual(MapRegion.Invalid, map.GetTerrainAtWorldXY(castle, false));
+		Assert.Equal(UpperTile.Castle, map.GetContentsAtWorldXY(castle, false).contentsType);
+		Assert.Contains(map.LoadedLightQuadrants.Values.SelectMany(q => q.Quests.Values), q => q.mode == IngameMode.HackAndSlash);
+		Assert.Empty(Harness.Exceptions);
+	}
+
+	[Fact]
+	public void FastTravelIsPaidAndMovesTheGroup()
+	{
+		int gold = CacheTeamInfo.GetBankBalance(Currency.Gold);
+
+		Assert.True(Harness.Run(new FastTravelRequest(120f, 130f, new Price(Currency.Gold, 3))));
+		Assert.Equal(gold - 3, CacheTeamInfo.GetBankBalance(Currency.Gold));
+		Assert.Equal(new[] { 120f, 130f }, Harness.Me.Data["groupCoords"].Select(c => (float)c));
+	}
+
+	[Fact]
+	public void BookmarkIsAddedRefusedTwiceQuietlyAndRemoved()
+	{
+		Assert.True(Harness.Run(new AddBookmarkRequest(_neighbour.Id, "rich")));
+		Assert.Equal("rich", (string)Harness.Me.Data["bookmarks"].Single()["note"]);
+
+		Assert.False(Harness.Run(new AddBookmarkRequest(_neighbour.Id, "again")));
+		Assert.False(CentralCache.IsDesynchronized());
+
+		CacheBookmarks.DeleteBookmarks(new List<string> { _neighbour.Id });
+		Assert.True(Harness.Until(RequestQueue.Instance.IsEmpty));
+		Assert.Empty(Harness.Me.Data["bookmarks"]);
+	}
+
+	[Fact]
+	public void BookmarkOfAnUnknownPlayerEndsInTheInvalidPlayerIdDesync()
+	{
+		Assert.False(Harness.Run(new AddBookmarkRequest("nobody", "")));
+		Assert.Equal(DesyncErrorType.InvalidPlayerId, CentralCache.GetDesyncErrorType());
+	}
+}
