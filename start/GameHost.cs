@@ -262,6 +262,17 @@ public class GameHost
 			bank.battleHUD._skillButtonsFrame.slots = Enumerable.Range(0, 4).Select(i => Part<Transform>(bank.battleHUD._skillButtonsFrame, "Slot" + i)).ToArray();
 			bank.battleHUD._battleMinimap._minimapElements = Enum.GetValues(typeof(BattleMinimap.Icon)).Cast<BattleMinimap.Icon>()
 				.Select(icon => new BattleMinimap.MinimapElement { _type = icon, _icon = Prefab("Icon" + icon, typeof(InOutAnimation)) }).ToArray();
+			bank.weaponParticles = new PrefabBankWeaponParticles();
+			bank.weaponParticles.particles = Enum.GetValues(typeof(WeaponParticleEffectStyle)).Cast<WeaponParticleEffectStyle>().Select(style => new WeaponParticleEffectStyleMapping
+			{
+				style = style, prefabSword = Effect("Sword" + style), prefabOther = Effect("Other" + style), prefabImpact = Effect("Impact" + style), prefabRangedImpact = Effect("RangedImpact" + style)
+			}).ToArray();
+			bank.buffsParticles = new PrefabBankBuffsParticles { _statusFeedback = Enum.GetValues(typeof(SkillType)).Cast<SkillType>().Select(type =>
+			{
+				StatusFeedbackIcon icon = Prefab("Status" + type, typeof(StatusFeedbackIcon)).GetComponent<StatusFeedbackIcon>();
+				icon._type = type;
+				return icon;
+			}).ToArray() };
 			bank.skillButton = Assembled<SkillButton>("skillButton");
 			bank.skillButton.gameObject.AddComponent<UIButton>();
 			bank.skillMappings = Enum.GetValues(typeof(SkillId)).Cast<SkillId>()
@@ -357,6 +368,8 @@ public class GameHost
 		else if (scene == "AdditivePrincess") root.AddComponent<PrefabBankPrincess>();
 		else if (scene == "AdditiveEscort") root.AddComponent<PrefabBankEscort>();
 	}
+
+	private static VisualEffect Effect(string name) { return Prefab(name, typeof(VisualEffect)).GetComponent<VisualEffect>(); }
 
 	/// <summary>The basic attack and the special skill a character's prefab carries.</summary>
 	private static Type[] Attacks(CharType type)
