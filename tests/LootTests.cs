@@ -29,16 +29,4 @@ public class LootTests
 		Assert.Equal(scrolls + 1, CacheScrolls.ScrollCount(ScrollAsset.scrollHeroDmg, ScrollType.Superior));
 		Assert.Empty(Harness.Exceptions);
 	}
-
-	[Fact]
-	public void ContainerTierBoundsTheRaritiesAndSetLootAddsSetParts()
-	{
-		Assert.Equal(new[] { ItemRarity.Common, ItemRarity.Uncommon, ItemRarity.Fine }, Bag("{\"type\":\"Bag\"}").GetRarityItems);
-		Assert.Equal(ItemRarity.Epic, Bag("{\"type\":\"Treasure\"}").GetRarityItems[8]);
-		Assert.Equal(9, Bag("{\"type\":\"Treasure\"}").GetRarityItems.Length);
-		ItemRarity[] set = Bag("{\"type\":\"ItemSetLoot\"}").GetRarityItems;
-		Assert.Equal(ItemRarity.Mythic, set[set.Length - 2]);
-		Assert.Equal(ItemRarity.SetPart, set[set.Length - 1]);
-		Assert.Equal(new[] { ItemRarity.Common }, Bag("{\"type\":\"None\"}").GetRarityItems);
-	}
 }

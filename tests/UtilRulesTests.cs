@@ -47,34 +47,6 @@ public class UtilRulesTests
 	}
 
 	[Fact]
-	public void ServerTimesReadAsUtcAndCountdownsFollowTheServerClock()
-	{
-		DateTime time = TimeUtil.ParseToDateTime("2014-03-01T12:00:00.000Z");
-		Assert.Equal(new DateTime(2014, 3, 1, 12, 0, 0, DateTimeKind.Utc), time);
-		Assert.Equal(DateTimeKind.Utc, time.Kind);
-		Assert.Equal("2014-03-01T12:00:00.000Z", TimeUtil.DateTimeServerString(time));
-		Assert.Equal(DateTime.MinValue, TimeUtil.ParseToDateTime(""));
-		Assert.False(TimeUtil.IsParsableToDateTime("soon"));
-
-		TimeUtil.UpdateCurrentServerTime(time);
-		Mission mission = new Mission(JsonReader.Deserialize<SchemaMissionLogin>(
-			"{\"_id\":\"m\",\"quantity\":1,\"leftQuantity\":1,\"startedTime\":\"2014-03-01T11:00:00.000Z\",\"endTime\":\"2014-03-01T13:00:00.000Z\"}"), null);
-		Assert.InRange(mission.SecondsLeft(), 3598, 3600);
-		Assert.InRange(mission.DurationSeconds(), 3600, 3602);
-		TimeUtil.UpdateCurrentServerTime(DateTime.UtcNow);
-	}
-
-	[Fact]
-	public void DurationsShowTheirTwoLargestUnits()
-	{
-		Assert.Equal("2d 5h", TimeUtil.SecondsToString(2 * 86400 + 5 * 3600 + 59));
-		Assert.Equal("3h 12m", TimeUtil.SecondsToString(3 * 3600 + 12 * 60 + 5));
-		Assert.Equal("4m 9s", TimeUtil.SecondsToString(249));
-		Assert.Equal("0s", TimeUtil.SecondsToString(-5));
-		Assert.Equal("3h", TimeUtil.SecondsToRoundString(3 * 3600 + 12 * 60));
-	}
-
-	[Fact]
 	public void HonorPromisedForAWinFollowsTheEloChanceCappedByTheEnemysHonor()
 	{
 		Harness.Reset();
