@@ -316,7 +316,7 @@ public class GameHost
 		{
 			CharType type = (CharType)Enum.Parse(typeof(CharType), rest);
 			Bank<PrefabBankPlayerChar>(root, "charType", type);
-			Hero hero = Prefab("Hero" + rest, new[] { typeof(Hero) }.Concat(Attacks(type)).ToArray()).GetComponent<Hero>();
+			Hero hero = Character("Hero" + rest, typeof(Hero), type).GetComponent<Hero>();
 			hero.charType = type;
 			hero.modelPrefab = Prefab("Model" + rest, typeof(Animation));
 			root.GetComponent<PrefabBankPlayerChar>().prefab = hero.gameObject;
@@ -353,7 +353,7 @@ public class GameHost
 			castle._cannoneerPosition = Part<ArcherPosition>(castle, "CannoneerPosition");
 			PrefabBankModeCombatTutorial combat = root.AddComponent<PrefabBankModeCombatTutorial>();
 			combat.tutorialCombatCastleRoot = castle;
-			combat.cannoneer = Prefab("cannoneer", new[] { typeof(TowerArcher) }.Concat(Attacks(CharType.Cannoneer)).ToArray()).GetComponent<TowerArcher>();
+			combat.cannoneer = Character("cannoneer", typeof(TowerArcher), CharType.Cannoneer).GetComponent<TowerArcher>();
 			combat.cannoneer.modelPrefab = Prefab("ModelCannoneer", typeof(Animation));
 		}
 		else if (scene == "AdditiveTutorial")
@@ -371,7 +371,14 @@ public class GameHost
 
 	private static VisualEffect Effect(string name) { return Prefab(name, typeof(VisualEffect)).GetComponent<VisualEffect>(); }
 
-	/// <summary>The basic attack and the special skill a character's prefab carries.</summary>
+	/// <summary>A character prefab: its script with the basic attack and the special skill it carries, which belong to it.</summary>
+	private static GameObject Character(string name, Type script, CharType type)
+	{
+		GameObject prefab = Prefab(name, new[] { script }.Concat(Attacks(type)).ToArray());
+		foreach (Skill skill in prefab.GetComponents<Skill>()) skill._owner = prefab.GetComponent<CharController>();
+		return prefab;
+	}
+
 	private static Type[] Attacks(CharType type)
 	{
 		switch (type)

@@ -1,5 +1,4 @@
 using System;
-using JsonFx.Json;
 using Xunit;
 
 // The rules outside battle the game computes for the player: level progression from the tables, server time and its
