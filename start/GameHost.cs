@@ -11,7 +11,7 @@ using System.Text;
 using UnityEngine;
 using StubServer;
 
-public class GameHost
+public partial class GameHost
 {
 	public GameServer Server { get; private set; }
 	/// <summary>Every state GameManager entered, in order.</summary>
@@ -99,16 +99,31 @@ public class GameHost
 			if (due > now) System.Threading.Thread.Sleep(TimeSpan.FromSeconds(due - now));
 			_frameDue = Math.Max(due, now) + 1.0 / (Application.targetFrameRate * Speed);
 		}
-		if (_touches.Count > 0) Input.SetTouches(_touches.Dequeue());
+		Touch? fed = _touches.Count > 0 ? _touches.Dequeue() : (Touch?)null;
+		if (fed != null) Input.SetTouches(fed.Value);
 		Engine.Step();
+		// EZ GUI's input loop gives the control under a landing finger its press, and its tap or release when the
+		// finger lifts (on it or off it); the stand-in UIManager hit-tests no touches, so the host does.
+		if (fed != null && _control != null && (fed.Value.phase == TouchPhase.Began || fed.Value.phase == TouchPhase.Ended))
+		{
+			POINTER_INFO ptr = new POINTER_INFO { evt = fed.Value.phase == TouchPhase.Began ? POINTER_INFO.INPUT_EVENT.PRESS : _controlRelease, devicePos = fed.Value.position, targetObj = _control };
+			_control.OnInput(ref ptr);
+			if (fed.Value.phase == TouchPhase.Ended) _control = null;
+		}
 	}
+
+	private IUIObject _control;
+	private POINTER_INFO.INPUT_EVENT _controlRelease;
 
 	private readonly Queue<Touch> _touches = new Queue<Touch>();
 
 	/// <summary>A finger on the screen (pixels from the bottom left): down at from, moved to to over the frames,
-	/// lifted on the frame after (frames 1: a tap). The touches are fed one per frame, as a device reports them.</summary>
-	public void Touch(Vector2 from, Vector2 to, int frames)
+	/// lifted on the frame after (frames 1: a tap). The touches are fed one per frame, as a device reports them.
+	/// control: the control the finger lands on.</summary>
+	public void Touch(Vector2 from, Vector2 to, int frames, IUIObject control = null)
 	{
+		_control = control;
+		_controlRelease = from == to ? POINTER_INFO.INPUT_EVENT.TAP : POINTER_INFO.INPUT_EVENT.RELEASE_OFF;
 		Vector2 last = from;
 		for (int i = 0; i <= frames; i++)
 		{
@@ -133,6 +148,16 @@ public class GameHost
 			if (t != null && t.gameObject.activeInHierarchy) return t.gameObject;
 		}
 		return null;
+	}
+
+	/// <summary>The screen point (pixels from the bottom left) of the object at a path: a part of the interface (a
+	/// control, sprite or text) through the interface's camera, anything else through the world's.</summary>
+	public static Vector2 ScreenPoint(string path)
+	{
+		GameObject go = Find(path);
+		if (go == null) throw new ArgumentException("nothing at " + path);
+		bool gui = go.GetComponent<SpriteRoot>() != null || go.GetComponent<SpriteText>() != null || go.GetComponents<Component>().OfType<IUIObject>().Any();
+		return (gui ? GUICamera.Instance.camera : UnityEngine.Camera.main).WorldToScreenPoint(go.transform.position);
 	}
 
 	/// <summary>Presses (press and release) the control at the path, as a finger would.</summary>
@@ -240,7 +265,9 @@ public class GameHost
 			manager._chatPrefab = Prefab("Chat", typeof(ChatServerHandler), typeof(ChatManager));
 			manager._chatPrefab.GetComponent<ChatManager>()._serverHandler = manager._chatPrefab.GetComponent<ChatServerHandler>();
 			manager._iconBankManagerPrefab = Prefab("IconBankManager", typeof(IconBankManager));
-			new GameObject("PrefabBankChar").AddComponent<PrefabBankChar>();
+			BuildingIcons(manager._iconBankManagerPrefab.GetComponent<IconBankManager>());
+			RewardIcons(manager._iconBankManagerPrefab.GetComponent<IconBankManager>());
+			new GameObject("PrefabBankChar").AddComponent<PrefabBankChar>()._builderData = Builders();
 			PrefabBankLevelProgression progression = new GameObject("PrefabBankLevelProgression").AddComponent<PrefabBankLevelProgression>();
 			progression.levelProgressionPlayer = Progression(typeof(CharType));
 			progression.levelProgressionEnemy = Progression(typeof(EnemyCharType));
@@ -254,20 +281,37 @@ public class GameHost
 			controller._hudFade = hudFade.AddComponent<FadeOutController>();
 			break;
 		case "Battle":
-			Camera().AddComponent<CameraController>();
-			GuiCamera();
+			// The scene's cameras are orthographic, in front of the world; the camera's tuning (one entry, which the
+			// other modes take too) is the scene's, not in the project: a close follow.
+			CameraController cameraController = Camera().AddComponent<CameraController>();
+			cameraController.camera.orthographic = true;
+			cameraController.transform.position = new Vector3(0f, 0f, -10f);
+			cameraController.gameModeCameraProperties = new[] { new CameraProperties { gameMode = IngameMode.TutorialBattle, mainCameraSize = 1.2f, smoothTime = 0.3f } };
+			GameObject guiCamera = GuiCamera();
+			guiCamera.camera.orthographic = true;
+			guiCamera.transform.position = new Vector3(0f, 0f, -10f);
 			PrefabBank bank = new GameObject("PrefabBank").AddComponent<PrefabBank>();
+			CastleParts(bank);
 			bank.battleHUD = Assembled<IngameInterface>("battleHUD");
 			bank.battleHUD._surrenderIcon.gameObject.AddComponent<InOutAnimation>();
-			bank.battleHUD._skillButtonsFrame.slots = Enumerable.Range(0, 4).Select(i => Part<Transform>(bank.battleHUD._skillButtonsFrame, "Slot" + i)).ToArray();
+			// The skill slots along the bottom left of the screen (the interface camera sees 15 by 10 units).
+			bank.battleHUD._skillButtonsFrame.slots = Enumerable.Range(0, 4).Select(i => Part<Transform>(bank.battleHUD._skillButtonsFrame, "Slot" + i, typeof(InOutAnimation))).ToArray();
+			for (int i = 0; i < 4; i++) bank.battleHUD._skillButtonsFrame.slots[i].position = new Vector3(-6f + 1.5f * i, -4f, 0f);
 			bank.battleHUD._battleMinimap._minimapElements = Enum.GetValues(typeof(BattleMinimap.Icon)).Cast<BattleMinimap.Icon>()
 				.Select(icon => new BattleMinimap.MinimapElement { _type = icon, _icon = Prefab("Icon" + icon, typeof(InOutAnimation)) }).ToArray();
+			// The skills' effects; those picked by element have one for each.
+			bank.particles = new PrefabBankParticles { wizardDefaultWeapon = new VisualEffect[0] };
+			foreach (FieldInfo f in typeof(PrefabBankParticles).GetFields().Where(f => f.GetValue(bank.particles) == null))
+				f.SetValue(bank.particles, f.FieldType == typeof(GameObject) ? Prefab(f.Name) : f.FieldType == typeof(VisualEffect) ? Effect(f.Name) : (object)new ParticlesByElement
+				{
+					entries = Enum.GetValues(typeof(DamageElement)).Cast<DamageElement>().Select(element => new ParticlesByElementEntry { element = element, prefab = Effect(f.Name + element) }).ToArray()
+				});
 			bank.weaponParticles = new PrefabBankWeaponParticles();
 			bank.weaponParticles.particles = Enum.GetValues(typeof(WeaponParticleEffectStyle)).Cast<WeaponParticleEffectStyle>().Select(style => new WeaponParticleEffectStyleMapping
 			{
 				style = style, prefabSword = Effect("Sword" + style), prefabOther = Effect("Other" + style), prefabImpact = Effect("Impact" + style), prefabRangedImpact = Effect("RangedImpact" + style)
 			}).ToArray();
-			bank.buffsParticles = new PrefabBankBuffsParticles { _statusFeedback = Enum.GetValues(typeof(SkillType)).Cast<SkillType>().Select(type =>
+			bank.buffsParticles = new PrefabBankBuffsParticles { _SFXFeedback = new BuffSFX[0], _statusFeedback = Enum.GetValues(typeof(SkillType)).Cast<SkillType>().Select(type =>
 			{
 				StatusFeedbackIcon icon = Prefab("Status" + type, typeof(StatusFeedbackIcon)).GetComponent<StatusFeedbackIcon>();
 				icon._type = type;
@@ -275,12 +319,22 @@ public class GameHost
 			}).ToArray() };
 			bank.skillButton = Assembled<SkillButton>("skillButton");
 			bank.skillButton.gameObject.AddComponent<UIButton>();
+			bank.skillButton.gameObject.AddComponent<BoxCollider>();
+			bank.skillReadyFeedback = Prefab("skillReadyFeedback", typeof(SkillReadyFeedback), typeof(Animation)).GetComponent<SkillReadyFeedback>();
+			bank.criticalIcon = Prefab("criticalIcon", typeof(InOutAnimation), typeof(SimpleSprite));
+			bank.resultScreen = ResultScreen();
 			bank.skillMappings = Enum.GetValues(typeof(SkillId)).Cast<SkillId>()
 				.Select(id => new SkillButtonMapping { id = id, iconPrefab = Prefab("Skill" + id, typeof(PackedSprite), typeof(MeshRenderer)).GetComponent<PackedSprite>() }).ToArray();
 			new GameObject("MenuPrefabBank").AddComponent<MenuPrefabBank>();
 			new GameObject("PrefabBankManagement").AddComponent<PrefabBankManagement>();
 			new GameObject("InputInfo").AddComponent<InputInfo>();
-			new GameObject("ObjectPool").AddComponent<ObjectPool>().pools = new[] { Pool<CharShadow>("CharShadow", typeof(PackedSprite), typeof(MeshRenderer)), Pool<JumpingNumber>("JumpingNumber") };
+			new GameObject("ObjectPool").AddComponent<ObjectPool>().pools = new[] { Pool<CharShadow>("CharShadow", typeof(PackedSprite), typeof(MeshRenderer)), Pool<JumpingNumber>("JumpingNumber", typeof(SpriteText), typeof(MeshRenderer)) };
+			// The dimming and flash behind a hero casting a skill: two quads.
+			SkillEffectLayer effectLayer = new GameObject("SkillEffectLayer").AddComponent<SkillEffectLayer>();
+			effectLayer.backLayer = Child(effectLayer.gameObject, "BackLayer");
+			effectLayer.frontLayer = Child(effectLayer.gameObject, "FrontLayer");
+			effectLayer.backLayer.AddComponent<MeshRenderer>();
+			effectLayer.frontLayer.AddComponent<MeshRenderer>();
 			break;
 		case "WorldMap":
 			Camera().AddComponent<CameraController>();
@@ -318,7 +372,7 @@ public class GameHost
 			Bank<PrefabBankPlayerChar>(root, "charType", type);
 			Hero hero = Character("Hero" + rest, typeof(Hero), type).GetComponent<Hero>();
 			hero.charType = type;
-			hero.modelPrefab = Prefab("Model" + rest, typeof(Animation));
+			hero.modelPrefab = Model("Model" + rest);
 			root.GetComponent<PrefabBankPlayerChar>().prefab = hero.gameObject;
 			root.GetComponent<PrefabBankPlayerChar>().modelPrefab = hero.modelPrefab;
 		}
@@ -327,34 +381,51 @@ public class GameHost
 		else if (Tail(scene, "AdditiveBackground", out rest)) Bank<PrefabBankBackground>(root, "stage", Enum.Parse(typeof(Stage), rest));
 		else if (Tail(scene, "AdditiveStage", out rest))
 		{
-			// The stage's enemies: a character script and its model, as the hero prefabs.
+			// The stage's enemies: a character script and its model, as the hero prefabs, and the steps its mind
+			// thinks with (follow, attack or heal, pick a target); the mind itself the character makes (None).
 			Bank<PrefabBankStage>(root, "stage", Enum.Parse(typeof(Stage), rest));
 			root.GetComponent<PrefabBankStage>().enemies = Enum.GetValues(typeof(EnemyCharType)).Cast<EnemyCharType>().Where(t => t.ToString().StartsWith(rest)).Select(t =>
 			{
-				Enemy enemy = Prefab(t.ToString(), typeof(Enemy)).GetComponent<Enemy>();
+				bool healer = t.ToString().EndsWith("Healer");
+				Enemy enemy = Prefab(t.ToString(), typeof(Enemy), typeof(FollowTarget), healer ? typeof(HealTarget) : typeof(AttackTarget), typeof(SelectTarget)).GetComponent<Enemy>();
+				ActionStep[] steps = enemy.GetComponents<ActionStep>();
+				for (int i = 0; i < steps.Length; i++) steps[i].Priority = new[] { 4, 5, 7 }[i];
+				SelectTarget select = enemy.GetComponent<SelectTarget>();
+				select.criteria = healer ? SelectionCriteria.LowestHP : SelectionCriteria.Closest;
+				select.targetFriends = healer;
+				select.bloodlust = !healer;
+				enemy.mind = None<BehaviourList>();
+				enemy.isEnemy = true;
 				enemy.enemyType = t;
-				enemy.modelPrefab = Prefab("Model" + t, typeof(Animation));
+				enemy.modelPrefab = Model("Model" + t);
 				return new EnemyTypeToPrefabMapping { type = t, prefab = enemy.gameObject };
 			}).ToArray();
 		}
-		else if (scene.StartsWith("AdditiveBuilder")) root.AddComponent<PrefabBankBuilder>();
+		else if (scene.StartsWith("AdditiveBuilder")) BuilderBank(root, scene);
 		else if (scene.StartsWith("AdditiveSceneEventTotem")) root.AddComponent<EventCharacterButton>();
 		else if (scene.StartsWith("AdditiveScene"))
 			root.AddComponent<PrefabBankWeather>().screenEffectsPrefab = Prefab("ScreenEffects", typeof(ScreenEffectOptimized));
-		else if (scene == "AdditiveModeHomeCastle")
-			root.AddComponent<PrefabBankModeHomeCastle>().homeCastleRootPrefab = Stage<HomeCastleRoot>("HomeCastle");
+		else if (scene == "AdditiveModeHomeCastle") HomeCastleBank(root);
 		else if (scene == "AdditiveModePVPCastle") root.AddComponent<PrefabBankModePVPCastle>();
 		else if (scene == "AdditiveModeCombatTutorial")
 		{
 			TutorialCombatCastleRoot castle = Stage<TutorialCombatCastleRoot>("TutorialCombatCastle");
-			castle._gate = Part<HomeCastleGate>(castle, "Gate", typeof(GateTargetable), typeof(BoxCollider));
-			castle._gateTargetable = castle._gate.GetComponent<GateTargetable>();
+			// The castle's contents stand where the root puts them (15 to the right): the gate 15 past where the team
+			// starts (the tutorial meets the cannoneer at 13), the cannoneer on the tower behind it, out of reach.
 			castle._contentsTransform = Part<Transform>(castle, "Contents");
-			castle._cannoneerPosition = Part<ArcherPosition>(castle, "CannoneerPosition");
+			castle._gate = Part<HomeCastleGate>(castle._contentsTransform, "Gate", typeof(GateTargetable), typeof(BoxCollider));
+			castle._gate.transform.localPosition = new Vector3(-10f, 0f, 0f);
+			castle._gateTargetable = castle._gate.GetComponent<GateTargetable>();
+			// The gate's look for each level of its research: a sprite, from the asset bundle.
+			castle._gate.gateList = ScriptableObject.CreateInstance<PrefabList>();
+			Set(castle._gate.gateList, "prefabs", Enumerable.Repeat("Gate", 3).ToArray());
+			Part<PackedSprite>(((GameObject)Resources.Load("Gate", typeof(GameObject))).transform, "Sprite");
+			castle._cannoneerPosition = Part<ArcherPosition>(castle._contentsTransform, "CannoneerPosition");
+			castle._cannoneerPosition.transform.localPosition = new Vector3(-8f, 1.5f, 0f);
 			PrefabBankModeCombatTutorial combat = root.AddComponent<PrefabBankModeCombatTutorial>();
 			combat.tutorialCombatCastleRoot = castle;
 			combat.cannoneer = Character("cannoneer", typeof(TowerArcher), CharType.Cannoneer).GetComponent<TowerArcher>();
-			combat.cannoneer.modelPrefab = Prefab("ModelCannoneer", typeof(Animation));
+			combat.cannoneer.modelPrefab = Model("ModelCannoneer");
 		}
 		else if (scene == "AdditiveTutorial")
 		{
@@ -363,10 +434,80 @@ public class GameHost
 				.Select(face => new DialogPortrait { type = face, prefab = Prefab("Portrait" + face) }).ToArray();
 			tutorial.tutorialDialogLeft = Assembled<TutorialDialog>("tutorialDialogLeft");
 			tutorial.tutorialDialogRight = Assembled<TutorialDialog>("tutorialDialogRight");
+			tutorial.heroChains = Prefab("heroChains", typeof(Animation));
 		}
-		else if (scene == "AdditiveHerald") root.AddComponent<PrefabBankHerald>();
+		else if (scene == "AdditiveHerald") HeraldBank(root);
 		else if (scene == "AdditivePrincess") root.AddComponent<PrefabBankPrincess>();
 		else if (scene == "AdditiveEscort") root.AddComponent<PrefabBankEscort>();
+	}
+
+	/// <summary>The result screen with its parts, the prefabs of its cards and the board where the reward card is
+	/// drawn (eight cards, each a button).</summary>
+	private static GameObject ResultScreen()
+	{
+		ResultScreen screen = Assembled<ResultScreen>("resultScreen");
+		// The cards are items of the screen's scroll list.
+		screen._awardContent = Assembled<AwardContent>("awardContent").gameObject;
+		AwardContent award = screen._awardContent.GetComponent<AwardContent>();
+		award.itemButton.AddComponent<UIButton>();
+		foreach (GameObject amount in new[] { award.silverContainer, award.stoneContainer, award.goldContainer, award.honorContainer, award.levelContainer }) Part<SpriteText>(amount.transform, "Value");
+		screen._victoryContent = Assembled<VictoryContent>("victoryContent").gameObject;
+		foreach (GameObject card in new[] { screen._awardContent, screen._victoryContent }) card.AddComponent<UIListItemContainer>();
+		screen._cardBoardPrefab = Assembled<CardBoard>("cardBoard");
+		screen._cardBoardPrefab.cardPrefab = Assembled<SurpriseCard>("card").gameObject;
+		UIButton cardButton = screen._cardBoardPrefab.cardPrefab.AddComponent<UIButton>();
+		cardButton.scriptWithMethodToInvoke = cardButton.GetComponent<SurpriseCard>();
+		cardButton.methodToInvoke = "ClickCard";
+		screen._cardBoardPrefab._whiteFlash.gameObject.AddComponent<AnimationEventListener>();
+		Part<SpriteText>(screen._cardBoardPrefab._lootDetailsPanel._lootLabel, "Text");
+		foreach (LootContainerBank containers in new[] { screen._iconBank, screen._cardBoardPrefab._iconBank }) LootContainers(containers);
+		foreach (ItemIconBank items in new[] { screen._itemIconBank, screen._cardBoardPrefab._itemIconBank }) ItemIcons(items);
+		return screen.gameObject;
+	}
+
+	/// <summary>The icons of the rewards: each resource's and a mercenary's.</summary>
+	private static void RewardIcons(IconBankManager icons)
+	{
+		icons._resourceIcons = Enum.GetValues(typeof(ResourcesIconType)).Cast<ResourcesIconType>()
+			.Select(t => new IconBankManager.IconList { icons = new[] { Prefab("Icon" + t, typeof(PackedSprite)) } }).ToArray();
+		icons._mercenaryIcons = new[] { Prefab("IconMercenary", typeof(PackedSprite)) };
+	}
+
+	/// <summary>The items' icons: a picture (from the asset bundle) for each slot, hero and tier, and a frame for
+	/// each rarity, set and element.</summary>
+	private static void ItemIcons(ItemIconBank bank)
+	{
+		bank.tierReferenceIndex = Enumerable.Range(0, 8).ToArray();
+		foreach (FieldInfo f in typeof(ItemIconBank).GetFields().Where(f => f.FieldType == typeof(ItemIconBankForSlot)))
+			f.SetValue(bank, new ItemIconBankForSlot { mappings = Enum.GetValues(typeof(CharType)).Cast<CharType>().Select(hero => new ItemIconBankForHeroMapping
+			{
+				hero = hero, bank = new ItemIconBankForHero { iconPath = Enumerable.Range(0, 8).Select(tier => f.Name + hero + tier).ToArray() }
+			}).ToArray() });
+		bank._itemFrames = Enum.GetValues(typeof(ItemRarity)).Cast<ItemRarity>().Select(r => new ItemRarityFrame { _type = r, _icon = Prefab("Frame" + r, typeof(PackedSprite)) }).ToArray();
+		bank._itemSetFrames = Enum.GetValues(typeof(ItemSet)).Cast<ItemSet>().Select(set => new ItemSetFrame { _itemSet = set, _icon = Prefab("Frame" + set, typeof(PackedSprite)) }).ToArray();
+		bank._elementFrames = Enum.GetValues(typeof(DamageElement)).Cast<DamageElement>().Select(e => new ElementFrame { _type = e, _icon = Prefab("Frame" + e, typeof(PackedSprite)) }).ToArray();
+	}
+
+	/// <summary>The models of the loot containers (bag, crate, chest...) the asset path names, with their
+	/// animation, and their backgrounds.</summary>
+	private static void LootContainers(LootContainerBank bank)
+	{
+		int count = (int)BagTypes.Count - 1;
+		bank.lootContainers = Enumerable.Range(0, count).Select(i =>
+		{
+			GameObject model = (GameObject)Resources.Load("LootContainer" + i, typeof(GameObject));
+			if (model.GetComponent<LootContainerModel>() == null) Assemble(model.AddComponent<Animation>().gameObject.AddComponent<LootContainerModel>(), 1);
+			return new ResourcesAsset { _path = "LootContainer" + i };
+		}).ToArray();
+		bank.lootContainerBackgrounds = Enumerable.Range(0, count).Select(i => Prefab("LootContainerBackground" + i)).ToArray();
+	}
+
+	/// <summary>A reference a prefab leaves empty (None): it equals null, as Unity's does, and takes no placeholder.</summary>
+	private static T None<T>() where T : Component
+	{
+		T none = Prefab("None", typeof(T)).GetComponent<T>();
+		UnityEngine.Object.DestroyImmediate(none.gameObject);
+		return none;
 	}
 
 	private static VisualEffect Effect(string name) { return Prefab(name, typeof(VisualEffect)).GetComponent<VisualEffect>(); }
@@ -376,7 +517,21 @@ public class GameHost
 	{
 		GameObject prefab = Prefab(name, new[] { script }.Concat(Attacks(type)).ToArray());
 		foreach (Skill skill in prefab.GetComponents<Skill>()) skill._owner = prefab.GetComponent<CharController>();
+		foreach (RangedAttackSkill attack in prefab.GetComponents<RangedAttackSkill>()) attack.projectileName = new[] { "Projectile" };
+		// The special skills' tuning (the prefabs', not in the project): a cooldown, a duration, the berserker's speed-up.
+		foreach (PlayerSkill skill in prefab.GetComponents<PlayerSkill>()) { skill.cooldown = 20f; skill.Duration = 8f; }
+		foreach (BersekerSkill skill in prefab.GetComponents<BersekerSkill>()) skill.aspdUP = 2f;
 		return prefab;
+	}
+
+	/// <summary>A character's model: its animation and the bones the code finds by name (where weapon effects
+	/// start, and the projectile a ranged attacker throws).</summary>
+	private static GameObject Model(string name)
+	{
+		GameObject model = Prefab(name, typeof(Animation));
+		Part<Transform>(model.transform, "ParticlePoint");
+		Part<MeshRenderer>(model.transform, "Projectile");
+		return model;
 	}
 
 	private static Type[] Attacks(CharType type)
@@ -384,7 +539,8 @@ public class GameHost
 		switch (type)
 		{
 		case CharType.Melee: return new[] { typeof(MeleeAttackSkill), typeof(BersekerSkill) };
-		case CharType.Healer: return new[] { typeof(HealTargetSkill) };
+		// The healer's special skill (mind control) is not in the project: a plain skill with its timings stands for it.
+		case CharType.Healer: return new[] { typeof(HealTargetSkill), typeof(PlayerSkill) };
 		case CharType.Archer: return new[] { typeof(RangedAttackSkill), typeof(RangedSkill) };
 		case CharType.Cannoneer: return new[] { typeof(RangedAttackSkill), typeof(BombardSkill) };
 		default: return new[] { typeof(MeleeAttackSkill) };

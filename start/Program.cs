@@ -1,9 +1,10 @@
 // The start command: runs the game on the engine stand-in against the server stand-in (see GameHost), printing
 // each state GameManager enters; reads the player's input as lines from the console:
-//   press <path>   type <path> <text>   alert <button>   screen   frames <n>   wait <State>
+//   press <path>   type <path> <text>   alert <button>   screen   frames <n>   wait <State>   wait <path> (until it shows)
 //   touch <x> <y> [frames]   drag <x> <y> <x2> <y2> [frames]   (screen pixels from the bottom left; the next line
-//   waits until the finger is lifted)
-// Usage: Start.exe [--until <State>] [--frames <n>] [--speed <x>] [--data <folder>] [--save <folder>]
+//   waits until the finger is lifted)   touch <path> [frames]   drag <path> to <path> [frames]   (at the objects)
+// Usage: Start.exe [--until <State>] [--frames <n>] [--speed <x>] [--data <folder>] [--save <folder>] [--skip-tutorial]
+// (--skip-tutorial: the debug menu's SkipTutorial, the login reports both tutorials finished)
 using System;
 using System.Collections.Concurrent;
 using System.Linq;
@@ -18,6 +19,8 @@ public static class Program
 		int maxFrames = int.MaxValue;
 		string data = "data", save = null;
 		double speed = 1;
+		GameInfo.forceTutorialState = args.Contains("--skip-tutorial");
+		args = args.Where(a => a != "--skip-tutorial").ToArray();
 		for (int i = 0; i + 1 < args.Length; i += 2)
 		{
 			if (args[i] == "--until") until = (GameManager.State)Enum.Parse(typeof(GameManager.State), args[i + 1]);
@@ -39,7 +42,8 @@ public static class Program
 		{
 			string line;
 			// Piped input is taken in order, each line when the ones before it are done; typed input as it comes.
-			if (hold == 0 && wait == null && (Console.IsInputRedirected ? lines.TryTake(out line, lines.IsCompleted ? 0 : -1) : lines.TryTake(out line)))
+			if (_waitFor != null && GameHost.Find(_waitFor) != null) _waitFor = null;
+			if (hold == 0 && wait == null && _waitFor == null && (Console.IsInputRedirected ? lines.TryTake(out line, lines.IsCompleted ? 0 : -1) : lines.TryTake(out line)))
 			{
 				Execute(host, line.Trim(), ref hold, ref wait);
 				continue;
@@ -59,6 +63,8 @@ public static class Program
 		return until == null || reached ? 0 : 1;
 	}
 
+	private static string _waitFor;
+
 	private static void Execute(GameHost host, string line, ref int hold, ref GameManager.State? wait)
 	{
 		string[] words = line.Split(new[] { ' ' }, 3, StringSplitOptions.RemoveEmptyEntries);
@@ -75,13 +81,28 @@ public static class Program
 			case "frames": hold = int.Parse(words[1]); break;
 			case "touch":
 			case "drag":
-				float[] n = line.Substring(words[0].Length).Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries).Select(w => float.Parse(w, System.Globalization.CultureInfo.InvariantCulture)).ToArray();
+				string rest = line.Substring(words[0].Length).Trim();
+				float[] n = rest.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries).Select(w => { float f; return float.TryParse(w, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out f) ? f : float.NaN; }).ToArray();
 				int to = words[0] == "touch" ? 0 : 2, frames = n.Length > to + 2 ? (int)n[to + 2] : 1;
-				host.Touch(new Vector2(n[0], n[1]), new Vector2(n[to], n[to + 1]), frames);
+				if (!n.Any(float.IsNaN)) host.Touch(new Vector2(n[0], n[1]), new Vector2(n[to], n[to + 1]), frames);
+				else
+				{
+					// Objects by path: "touch <path> [frames]", "drag <path> to <path> [frames]".
+					string[] ends = rest.Split(new[] { " to " }, 2, StringSplitOptions.None);
+					string last = ends[ends.Length - 1];
+					int space = last.LastIndexOf(' '), given;
+					frames = words[0] == "touch" ? 1 : 20;
+					if (GameHost.Find(last) == null && space > 0 && int.TryParse(last.Substring(space + 1), out given)) { frames = given; ends[ends.Length - 1] = last.Substring(0, space); }
+					host.Touch(GameHost.ScreenPoint(ends[0]), GameHost.ScreenPoint(ends[ends.Length - 1]), frames, GameHost.Resolve(ends[0]) as IUIObject);
+				}
 				hold = frames + 1;
 				break;
-			case "wait": wait = (GameManager.State)Enum.Parse(typeof(GameManager.State), words[1]); break;
-			default: Console.WriteLine("commands: press <path> | type <path> <text> | alert <button> | screen | frames <n> | wait <State> | touch <x> <y> [frames] | drag <x> <y> <x2> <y2> [frames]"); break;
+			case "wait":
+				GameManager.State state;
+				if (Enum.TryParse(words[1], out state)) wait = state;
+				else _waitFor = line.Substring(5).Trim();
+				break;
+			default: Console.WriteLine("commands: press <path> | type <path> <text> | alert <button> | screen | frames <n> | wait <State> | wait <path> | touch <x> <y> [frames] | drag <x> <y> <x2> <y2> [frames] | touch <path> [frames] | drag <path> to <path> [frames]"); break;
 			}
 		}
 		catch (Exception e)

@@ -8,10 +8,10 @@ using Xunit;
 public class StartTests
 {
 	[Fact]
-	public void NewUserGoesFromTheLoginScreenIntoTheGame()
+	public void NewUserGoesFromTheLoginScreenThroughTheTutorialBattleToTheHomeCastle()
 	{
 		string exe = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Start.exe");
-		ProcessStartInfo start = new ProcessStartInfo("mono", "\"" + exe + "\" --until TutorialBattle --frames 3000 --speed 4")
+		ProcessStartInfo start = new ProcessStartInfo("mono", "\"" + exe + "\" --until HomeCastle --frames 9000 --speed 20")
 		{
 			WorkingDirectory = Path.GetDirectoryName(BattleRig.DataDir),
 			RedirectStandardOutput = true,
@@ -20,11 +20,13 @@ public class StartTests
 		};
 		using (Process run = Process.Start(start))
 		{
+			// The new user's input, as the README's example types it.
+			run.StandardInput.Write(File.ReadAllText(Path.Combine(start.WorkingDirectory, "start", "newuser.txt")));
 			run.StandardInput.Close();
 			string output = run.StandardOutput.ReadToEnd();
 			run.WaitForExit();
 			Assert.True(run.ExitCode == 0, output);
-			Assert.Matches(@"state LoginScreen[\s\S]*constants-A\.sig[\s\S]*state TutorialBattle", output);
+			Assert.Matches(@"state LoginScreen[\s\S]*constants-A\.sig[\s\S]*state TutorialBattle[\s\S]*state HomeCastle", output);
 		}
 	}
 }

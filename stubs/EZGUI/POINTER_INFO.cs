@@ -3,7 +3,8 @@ using UnityEngine;
 
 public struct POINTER_INFO
 {
-    public enum INPUT_EVENT { NO_CHANGE, PRESS, RELEASE, TAP, MOVE, MOVE_OFF, RELEASE_OFF, RELEASE_OUTSIDE, DRAG, BEGAN, NO_MOVEMENT }
+    // BEGAN is the press (the first event of a touch): the game's input tracking reports only PRESS there.
+    public enum INPUT_EVENT { NO_CHANGE, PRESS, RELEASE, TAP, MOVE, MOVE_OFF, RELEASE_OFF, RELEASE_OUTSIDE, DRAG, NO_MOVEMENT, BEGAN = PRESS }
 
     public INPUT_EVENT evt;
     public int id;
