@@ -300,7 +300,7 @@ public partial class GameHost
 			bank.battleHUD._battleMinimap._minimapElements = Enum.GetValues(typeof(BattleMinimap.Icon)).Cast<BattleMinimap.Icon>()
 				.Select(icon => new BattleMinimap.MinimapElement { _type = icon, _icon = Prefab("Icon" + icon, typeof(InOutAnimation)) }).ToArray();
 			// The skills' effects; those picked by element have one for each.
-			bank.particles = new PrefabBankParticles { wizardDefaultWeapon = new VisualEffect[0] };
+			bank.particles = new PrefabBankParticles { wizardDefaultWeapon = new[] { Effect("wizardDefaultWeapon") } };
 			foreach (FieldInfo f in typeof(PrefabBankParticles).GetFields().Where(f => f.GetValue(bank.particles) == null))
 				f.SetValue(bank.particles, f.FieldType == typeof(GameObject) ? Prefab(f.Name) : f.FieldType == typeof(VisualEffect) ? Effect(f.Name) : (object)new ParticlesByElement
 				{
@@ -326,7 +326,7 @@ public partial class GameHost
 			bank.skillMappings = Enum.GetValues(typeof(SkillId)).Cast<SkillId>()
 				.Select(id => new SkillButtonMapping { id = id, iconPrefab = Prefab("Skill" + id, typeof(PackedSprite), typeof(MeshRenderer)).GetComponent<PackedSprite>() }).ToArray();
 			new GameObject("MenuPrefabBank").AddComponent<MenuPrefabBank>();
-			new GameObject("PrefabBankManagement").AddComponent<PrefabBankManagement>();
+			Menus(new GameObject("PrefabBankManagement").AddComponent<PrefabBankManagement>());
 			new GameObject("InputInfo").AddComponent<InputInfo>();
 			new GameObject("ObjectPool").AddComponent<ObjectPool>().pools = new[] { Pool<CharShadow>("CharShadow", typeof(PackedSprite), typeof(MeshRenderer)), Pool<JumpingNumber>("JumpingNumber", typeof(SpriteText), typeof(MeshRenderer)) };
 			// The dimming and flash behind a hero casting a skill: two quads.

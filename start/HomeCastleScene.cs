@@ -82,6 +82,25 @@ public partial class GameHost
 		bank.upgradeBuildingPopupPrefab.descriptionBarPrefab = Assembled<UpgradeBuildingPopupBar>("descriptionBar");
 	}
 
+	/// <summary>The castle's building menus and popups, each with its parts; a team display has a button and a
+	/// camera for each of the team's three heroes.</summary>
+	private static void Menus(PrefabBankManagement menus)
+	{
+		foreach (System.Reflection.FieldInfo f in typeof(PrefabBankManagement).GetFields().Where(f => typeof(Component).IsAssignableFrom(f.FieldType)))
+		{
+			Component menu = Assemble(Prefab(f.Name, f.FieldType).GetComponent(f.FieldType), 3);
+			f.SetValue(menus, menu);
+			foreach (TeamDisplay team in menu.GetComponentsInChildren<TeamDisplay>(true))
+			{
+				team.buttons = Enumerable.Range(0, 3).Select(i => (TeamDisplayButton)Assemble(Part<TeamDisplayButton>(team, "Button" + i), 2)).ToArray();
+				team.heroesCamera = Enumerable.Range(0, 3).Select(i => Part<Camera>(team, "HeroCamera" + i, typeof(Camera), typeof(PositionToViewport))).ToArray();
+			}
+		}
+		// A menu's list rows are list items.
+		menus.keepPopup.keepContent = Assembled<KeepContent>("keepContent").gameObject;
+		menus.keepPopup.keepContent.AddComponent<UIListItem>();
+	}
+
 	/// <summary>The Battle scene's bank's parts that the castle's popups show.</summary>
 	private static void CastleParts(PrefabBank bank)
 	{
