@@ -21,6 +21,29 @@ public partial class GameHost
 	/// server's answers by as much).</summary>
 	public double Speed = 1;
 
+	/// <summary>The game's settings (GameInfo's addresses and signing key) pointed at the server stand-in.</summary>
+	public static void PointGameAt(GameServer server)
+	{
+		Environment.SetEnvironmentVariable("GAME_SERVER_URL", server.ServerUrl);
+		Environment.SetEnvironmentVariable("GAME_CHAT_SERVER_URL", server.ChatServerUrl);
+		Environment.SetEnvironmentVariable("GAME_PUSH_SERVER_URL", server.PushServerUrl);
+		Environment.SetEnvironmentVariable("GAME_CDN_URL", server.CDNUrl);
+		Environment.SetEnvironmentVariable("GAME_SERVER_PICKER_CDN_URL", server.ServerPickerCDNUrl);
+		Environment.SetEnvironmentVariable("GAME_S3_BUCKET_URL", server.CDNUrl);
+		Environment.SetEnvironmentVariable("GAME_SUPPORT_URL", server.BaseUrl + "/support");
+		Environment.SetEnvironmentVariable("GAME_SECRET", server.Secret);
+		if (GameInfo.ServerUrl != server.ServerUrl)
+		{
+			// GameInfo was read before in this process: the same settings, through its fields.
+			GameInfo.SetNewServerUrl(server.ServerUrl);
+			GameInfo.SetNewChatUrl(server.ChatServerUrl);
+			GameInfo.SetNewPushUrl(server.PushServerUrl);
+			GameInfo.SetNewCDNUrl(server.CDNUrl);
+			GameInfo.SetNewS3BucketUrl(server.CDNUrl);
+			GameInfo.serverPickerCDNUrl = server.ServerPickerCDNUrl;
+		}
+	}
+
 	/// <summary>Starts the server stand-in on 127.0.0.1 with the game data of dataDir, points the game at it,
 	/// loads the first scene and runs the frame that wakes it. saveDir holds the device's files (none: a fresh
 	/// temporary one, a new user). The game keeps static state, so one start per process.</summary>
@@ -28,24 +51,7 @@ public partial class GameHost
 	{
 		GameHost host = new GameHost();
 		host.Server = GameServer.Start(dataDir, 0);
-		Environment.SetEnvironmentVariable("GAME_SERVER_URL", host.Server.ServerUrl);
-		Environment.SetEnvironmentVariable("GAME_CHAT_SERVER_URL", host.Server.ChatServerUrl);
-		Environment.SetEnvironmentVariable("GAME_PUSH_SERVER_URL", host.Server.PushServerUrl);
-		Environment.SetEnvironmentVariable("GAME_CDN_URL", host.Server.CDNUrl);
-		Environment.SetEnvironmentVariable("GAME_SERVER_PICKER_CDN_URL", host.Server.ServerPickerCDNUrl);
-		Environment.SetEnvironmentVariable("GAME_S3_BUCKET_URL", host.Server.CDNUrl);
-		Environment.SetEnvironmentVariable("GAME_SUPPORT_URL", host.Server.BaseUrl + "/support");
-		Environment.SetEnvironmentVariable("GAME_SECRET", host.Server.Secret);
-		if (GameInfo.ServerUrl != host.Server.ServerUrl)
-		{
-			// GameInfo was read before in this process (a test run): the same settings, through its fields.
-			GameInfo.SetNewServerUrl(host.Server.ServerUrl);
-			GameInfo.SetNewChatUrl(host.Server.ChatServerUrl);
-			GameInfo.SetNewPushUrl(host.Server.PushServerUrl);
-			GameInfo.SetNewCDNUrl(host.Server.CDNUrl);
-			GameInfo.SetNewS3BucketUrl(host.Server.CDNUrl);
-			GameInfo.serverPickerCDNUrl = host.Server.ServerPickerCDNUrl;
-		}
+		PointGameAt(host.Server);
 		Engine.Reset();
 		if (saveDir == null) saveDir = host._tempDir = Path.Combine(Path.GetTempPath(), "game-start-" + Guid.NewGuid().ToString("N"));
 		Engine.PersistentDataPath = Path.Combine(saveDir, "persistent");

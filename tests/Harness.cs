@@ -23,28 +23,9 @@ public static class Harness
 		EventHandler clean = (sender, e) => { try { Directory.Delete(device, true); } catch (IOException) { } };
 		AppDomain.CurrentDomain.DomainUnload += clean;
 		AppDomain.CurrentDomain.ProcessExit += clean;
-		string dir = AppDomain.CurrentDomain.BaseDirectory;
-		while (!File.Exists(Path.Combine(dir, "data", "table.json")))
-			dir = Path.GetDirectoryName(dir.TrimEnd(Path.DirectorySeparatorChar));
-		Server = GameServer.Start(Path.Combine(dir, "data"), 0);
-		Environment.SetEnvironmentVariable("GAME_SERVER_URL", Server.ServerUrl);
-		Environment.SetEnvironmentVariable("GAME_CHAT_SERVER_URL", Server.ChatServerUrl);
-		Environment.SetEnvironmentVariable("GAME_PUSH_SERVER_URL", Server.PushServerUrl);
-		Environment.SetEnvironmentVariable("GAME_CDN_URL", Server.CDNUrl);
-		Environment.SetEnvironmentVariable("GAME_S3_BUCKET_URL", Server.CDNUrl);
-		Environment.SetEnvironmentVariable("GAME_SERVER_PICKER_CDN_URL", Server.ServerPickerCDNUrl);
-		Environment.SetEnvironmentVariable("GAME_SUPPORT_URL", Server.BaseUrl + "/support");
-		Environment.SetEnvironmentVariable("GAME_SECRET", Server.Secret);
+		Server = GameServer.Start(BattleRig.DataDir, 0);
+		GameHost.PointGameAt(Server);
 		Engine.TextAssets["anonLogin"] = Server.AnonLoginJson();
-		if (GameInfo.ServerUrl != Server.ServerUrl)
-		{
-			// GameInfo was read before (by another test): the same settings, given through its own fields.
-			GameInfo.ServerUrl = Server.ServerUrl;
-			GameInfo.ChatServerUrl = Server.ChatServerUrl;
-			GameInfo.PushServerUrl = Server.PushServerUrl;
-			GameInfo.CDNUrl = GameInfo.S3Bucket = Server.CDNUrl;
-			GameInfo.serverPickerCDNUrl = Server.ServerPickerCDNUrl;
-		}
 	}
 
 	/// <summary>A fresh world: no objects, no player, no desync, and the managers the requests report to.</summary>
