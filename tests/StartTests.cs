@@ -11,7 +11,7 @@ public class StartTests
 	public void NewUserGoesFromTheLoginScreenThroughTheTutorialBattleToTheHomeCastle()
 	{
 		string exe = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Start.exe");
-		ProcessStartInfo start = new ProcessStartInfo("mono", "\"" + exe + "\" --until HomeCastle --frames 9000 --speed 20")
+		ProcessStartInfo start = new ProcessStartInfo("mono", "\"" + exe + "\" --until HomeCastle --frames 9000 --speed 10")
 		{
 			WorkingDirectory = Path.GetDirectoryName(BattleRig.DataDir),
 			RedirectStandardOutput = true,

@@ -99,7 +99,7 @@ namespace StubServer
 				HttpListenerContext context;
 				try { context = _listener.GetContext(); }
 				catch (Exception) { return; }
-				ThreadPool.QueueUserWorkItem(delegate { Answer(context); });
+				new Thread(() => Answer(context)) { IsBackground = true }.Start();
 			}
 		}
 

@@ -23,7 +23,8 @@ namespace UnityEngine
         public WWW(string url)
         {
             this.url = url;
-            Task.Run(() =>
+            // A thread of its own, as the engine's downloads have: the pool may be slow to grow on a small machine.
+            Task.Factory.StartNew(() =>
             {
                 try
                 {
@@ -45,7 +46,7 @@ namespace UnityEngine
                 }
                 catch (Exception e) { error = e.Message; }
                 _done = true;
-            });
+            }, TaskCreationOptions.LongRunning);
         }
     }
 }
