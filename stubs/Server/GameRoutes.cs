@@ -915,6 +915,8 @@ namespace StubServer
 				if (guild != null && (int)guild["versionControl"] == (int)r.Body["versionControl"]) return "OK";
 				return new JObject { { "guild", guild }, { "report", new JArray() }, { "vaultGifts", new JArray() } };
 			});
+			// before "/guilds/{guildId}/...", which would take "suggested" for a guild id
+			on("GET /guilds/suggested/token/{token}", r => { Me(r); return new JObject { { "guilds", new JArray(S.Guilds.Values.Where(g => (int)g["guildStatus"] == 2).Select(SearchInfo)) } }; });
 			on("GET /guilds/{guildId}/token/{token}", r =>
 			{
 				Me(r);
@@ -922,7 +924,6 @@ namespace StubServer
 				if (!S.Guilds.TryGetValue(r["guildId"], out guild)) throw new ApiError(678);
 				return guild;
 			});
-			on("GET /guilds/suggested/token/{token}", r => { Me(r); return new JObject { { "guilds", new JArray(S.Guilds.Values.Where(g => (int)g["guildStatus"] == 2).Select(SearchInfo)) } }; });
 			on("GET /guilds/invites/info/token/{token}", r => new JArray(Me(r).Server["invites"].Select(id => S.Guilds.ContainsKey((string)id) ? SearchInfo(S.Guilds[(string)id]) : null).Where(g => g != null)));
 			on("POST /guilds/invite", r =>
 			{
