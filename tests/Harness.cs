@@ -61,9 +61,7 @@ public static class Harness
 	/// <summary>A prefab (an object outside the scene) carrying the scripts.</summary>
 	private static GameObject Prefab(params Type[] scripts)
 	{
-		GameObject prefab = (GameObject)Resources.Load("TestPrefabs/" + scripts[scripts.Length - 1].Name, typeof(GameObject));
-		foreach (Type script in scripts) prefab.AddComponent(script);
-		return prefab;
+		return BattleRig.Prefab(scripts[scripts.Length - 1].Name, scripts);
 	}
 
 	/// <summary>Steps the engine, each frame as long as it really took, until done() holds; false after the given number of frames.</summary>
