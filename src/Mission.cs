@@ -92,7 +92,7 @@ public class Mission : IMission
 		string end = string.IsNullOrEmpty(_sml.endTime) ? _sml.expiration : _sml.endTime;
 		if (string.IsNullOrEmpty(end))
 			return 0;
-		return Mathf.Max(0, (int)(TimeUtil.ParseToDateTime(end) - TimeUtil.GetCorrectedUTCNow()).TotalSeconds);
+		return (int)Math.Max(0, Math.Min(int.MaxValue, (TimeUtil.ParseToDateTime(end) - TimeUtil.GetCorrectedUTCNow()).TotalSeconds));
 	}
 
 	public void QuestStart()

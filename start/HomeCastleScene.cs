@@ -145,6 +145,8 @@ public partial class GameHost
 		herald.animationController = Part<HeraldAnimationController>(herald, "AnimationController");
 		herald.missionBubble = Part<Transform>(herald, "MissionBubble").gameObject;
 		herald.bellSoundEmitter = herald.GetComponent<AudioSource>();
+		// Beside its building (the Tavern), clear of the building's button.
+		herald._anchorOffsetX = 1.5f;
 		root.AddComponent<PrefabBankHerald>().prefab = herald;
 	}
 

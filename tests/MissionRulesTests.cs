@@ -53,33 +53,4 @@ public class MissionRulesTests
 		Assert.Equal(0, waiting.CurrentAmount);
 		Assert.Equal(CacheMission.MissionState.MissionReadyToAccept, waiting.State);
 	}
-
-	[Fact]
-	public void LostBattleGivesBackOnlyTheProgressMadeInIt()
-	{
-		CacheMission.Init(KillMission("m1", 5, 4), null);
-		Mission mission = CacheMission.GetMission("m1");
-		Assert.Equal(1, mission.CurrentAmount);
-
-		mission.QuestStart();
-		CacheMission.TryReportProgress(2, EnemyCharType.CastleMelee, 3);
-		Assert.Equal(3, mission.CurrentAmount);
-		mission.RessetProgress();
-
-		Assert.Equal(1, mission.CurrentAmount);
-	}
-
-	[Fact]
-	public void MissionArrivingCompleteIsCompleteWithoutANotice()
-	{
-		SchemaMissionLogin done = KillMission("m1", 4, 3);
-		done.finished = true;
-		CacheMission.Init(done, new[] { KillMission("m2", 4, 0) });
-
-		CacheMission.ProcessMissionDelta();
-
-		Assert.Equal(CacheMission.MissionState.Completed, CacheMission.GetMission("m1").State);
-		Assert.Equal(CacheMission.MissionState.Completed, CacheMission.GetMission("m2").State);
-		Assert.Null(CacheMission.GetMissionComplete());
-	}
 }

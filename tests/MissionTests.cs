@@ -1,31 +1,41 @@
 using System.Linq;
+using UnityEngine;
 using Xunit;
 
 public class MissionTests
 {
 	public MissionTests() { Harness.Reset(); Harness.Login(); }
 
-	[Fact]
-	public void AcceptedMissionCompletedByAQuestWinIsFinishedForItsReward()
+	/// <summary>The herald's popup as its prefab holds it, opened on the player's missions; its button pressed.</summary>
+	private static MissionPopup PressHeraldPopup()
 	{
-		Mission mission = CacheMission.GetMissions().Single(m => m.State == CacheMission.MissionState.MissionReadyToAccept);
-		int silver = CacheTeamInfo.GetBankBalance(Currency.Silver);
+		MissionPopup popup = null;
+		Engine.Author(() => popup = new GameObject("missionPopup").AddComponent<MissionPopup>());
+		popup.Init();
+		popup._advanceButton.SimulatePress();
+		Assert.True(Harness.Until(() => popup == null));
+		return popup;
+	}
 
-		Assert.True(Harness.Run(new AcceptNewMissionRequest(mission.Id)));
-		mission.Accept();
+	[Fact]
+	public void HeraldsMissionAcceptedDoneInTheCastleAndCompletedPaysItsRewardAndHandsOnTheNext()
+	{
+		Mission mission = CacheMission.GetMissions().Single();
+		int stone = CacheTeamInfo.GetBankBalance(Currency.Stone);
+
+		PressHeraldPopup();
 		Assert.Equal(CacheMission.MissionState.MissionRunning, mission.State);
 		Assert.NotNull((string)Harness.Me.Data["missions"][0]["startedTime"]);
 
-		CacheMission.TryReportProgress(1, IngameMode.HackAndSlash, 1);
+		Assert.True(Harness.Run(new BuyArchersKeepRequest(1)));
 		Assert.Equal(CacheMission.MissionState.Completed, mission.State);
 
-		CompleteMissionRequest finish = new CompleteMissionRequest(mission.Id);
-		Assert.True(Harness.Run(finish));
-		CacheMission.ReplaceMission(mission.Id, finish.NextMission);
-		Assert.Equal(silver + 100, CacheTeamInfo.GetBankBalance(Currency.Silver));
-		Assert.Equal(silver + 100, (int)Harness.Me.Data["bankBalances"]["silver"]);
-		Assert.DoesNotContain(mission, CacheMission.GetMissions());
-		Assert.Contains(CacheMission.GetMissions(), m => m.Id == finish.NextMission._id && m.State == CacheMission.MissionState.MissionReadyToAccept);
+		PressHeraldPopup();
+		Assert.Equal(stone + mission.Reward.amount, CacheTeamInfo.GetBankBalance(Currency.Stone));
+		Assert.Equal(stone + mission.Reward.amount, (int)Harness.Me.Data["bankBalances"]["stone"]);
+		Mission next = CacheMission.GetMissions().Single();
+		Assert.Equal("Win a quest", next.Description);
+		Assert.Equal(CacheMission.MissionState.MissionReadyToAccept, next.State);
 		Assert.Empty(Harness.Exceptions);
 	}
 }

@@ -148,6 +148,29 @@ namespace StubServer
 			return new JObject { { "awardForChar", awards }, { "playerLevel", level.DeepClone() } };
 		}
 
+		/// <summary>Counts toward the player's accepted missions of this objective as the game's Mission does: from its
+		/// questLevelMin up, never past its quantity.</summary>
+		static void Progress(Player p, string objective, int amount, int questLevel)
+		{
+			foreach (JToken m in p.Data["missions"])
+				if ((string)m["startedTime"] != null && (string)m["objective"] == objective && questLevel >= (int)m["questLevelMin"])
+					m["leftQuantity"] = Math.Max(0, (int)m["leftQuantity"] - amount);
+		}
+
+		/// <summary>The mission after table Missions row "id", in SchemaMissionLogin's shape; null past the last row.</summary>
+		static JObject NextMission(int id)
+		{
+			JToken row = S.Table["Missions"]["Missions"].FirstOrDefault(x => (int)x["id"] == id + 1);
+			if (row == null) return null;
+			return new JObject
+			{
+				{ "_id", S.NewId() }, { "startedTime", null }, { "endTime", null }, { "leftQuantity", row["quantity"] }, { "missionId", row["id"] },
+				{ "questLevelMin", row["questlevelmin"] }, { "missionType", row["missiontype"] }, { "text", row["text"] }, { "objective", row["objective"] },
+				{ "reward", row["reward"] }, { "rewardType", row["rewardtype"] }, { "amount", row["amount"] }, { "expiration", GameState.Now(3600.0 * (int)row["expiretimehours"]) },
+				{ "category", row["category"] }, { "finished", false }, { "quantity", row["quantity"] }, { "missionTimeHours", row["missiontimehours"] }, { "craftForHero", null }, { "staticId", row["id"] }
+			};
+		}
+
 		static JObject Castle(Player p)
 		{
 			return new JObject
@@ -520,10 +543,11 @@ namespace StubServer
 				Player p = Me(r);
 				JToken m = p.Data["missions"].FirstOrDefault(x => (string)x["_id"] == (string)r.Body["missionId"]);
 				if (m == null) throw new ApiError(602);
-				JObject next = (JObject)S.NewPlayer["player"]["missions"][0].DeepClone();
-				next["_id"] = S.NewId();
-				m.Replace(next);
-				return new JObject { { "reward", new JObject { { "loot", GiveLoot(p, S.Settings["loot"]) } } }, { "newMission", next } };
+				if ((string)m["startedTime"] == null || (int)m["leftQuantity"] > 0) throw new ApiError(600);
+				JToken loot = GiveLoot(p, new JObject { { "type", 1 }, { "item", m["rewardType"] }, { "desc", new JObject { { "value", m["amount"] } } } });
+				JObject next = NextMission((int)m["missionId"]);
+				if (next == null) m.Remove(); else m.Replace(next);
+				return new JObject { { "reward", new JObject { { "loot", loot } } }, { "newMission", next } };
 			});
 
 			// buildings, researches, keep and armory
@@ -564,6 +588,7 @@ namespace StubServer
 				int count = (int)r.Body["qtt"];
 				S.Pay(p, "silver", count * (int)ResearchRow(p, "Archer")["archerCostInSilver"]);
 				Keep(p)["archerCount"] = (int)Keep(p)["archerCount"] + count;
+				Progress(p, "HireArcher", 1, int.MaxValue);
 				return Ok();
 			});
 			on("POST /players/buildings/keep/archers/buy/instantly", r => { S.Pay(Me(r), "gold", (int)r.Body["cost"]); return Ok(); });
@@ -734,6 +759,7 @@ namespace StubServer
 					S.Pay(p, "silver", -(int)r.Body["silverCollected"]);
 					S.Pay(p, "stone", -(int)r.Body["stoneCollected"]);
 					S.Pay(p, "gold", -(int)r.Body["goldCollected"]);
+					Progress(p, (string)quest["mode"], 1, (int)S.Settings["questDescriptor"]["level"]);
 				}
 				award["collectedResources"] = new JObject { { "silver", r.Body["silverCollected"] }, { "stone", r.Body["stoneCollected"] } };
 				return award;
