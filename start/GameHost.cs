@@ -408,7 +408,7 @@ public partial class GameHost
 			}).ToArray();
 		}
 		else if (scene.StartsWith("AdditiveBuilder")) BuilderBank(root, scene);
-		else if (scene.StartsWith("AdditiveSceneEventTotem")) root.AddComponent<EventCharacterButton>();
+		else if (scene.StartsWith("AdditiveSceneEventTotem")) EventTotem(root);
 		else if (scene.StartsWith("AdditiveScene"))
 			root.AddComponent<PrefabBankWeather>().screenEffectsPrefab = Prefab("ScreenEffects", typeof(ScreenEffectOptimized));
 		else if (scene == "AdditiveModeHomeCastle") HomeCastleBank(root);
@@ -587,7 +587,7 @@ public partial class GameHost
 				|| t.IsAbstract || (t != typeof(GameObject) && !typeof(Component).IsAssignableFrom(t))) continue;
 			GameObject part = Prefab(f.Name, t == typeof(GameObject) || t == typeof(Transform) ? new Type[0] : new[] { t });
 			// Sprites, texts and particles are drawn by a renderer on their object.
-			if (typeof(SpriteRoot).IsAssignableFrom(t) || typeof(SpriteText).IsAssignableFrom(t) || t == typeof(ParticleSystem)) part.AddComponent<MeshRenderer>();
+			if (typeof(SpriteRoot).IsAssignableFrom(t) || typeof(SpriteText).IsAssignableFrom(t) || t == typeof(ParticleSystem) || t == typeof(GuildCrest)) part.AddComponent<MeshRenderer>();
 			part.transform.parent = script.transform;
 			f.SetValue(script, t == typeof(GameObject) ? (object)part : Assemble(part.GetComponent(t), depth - 1));
 		}

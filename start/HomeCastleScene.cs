@@ -17,7 +17,8 @@ public partial class GameHost
 		HomeCastleRoot castle = Stage<HomeCastleRoot>("HomeCastle");
 		castle._balloon = Part<WorldMapBoard>(castle, "Balloon", typeof(BoxCollider));
 		castle._balloon.transform.localPosition = new Vector3(-15f, 0f, 0f);
-		Part<GuildWarWinnersButton>(castle, "GuildWarWinners").transform.localPosition = new Vector3(-13f, 0f, 0f);
+		GuildWarWinnersButton winners = Part<GuildWarWinnersButton>(castle, "GuildWarWinners");
+		winners.transform.localPosition = new Vector3(-13f, 0f, 0f);
 		ConstructionEffectAnimationController effect = Assembled<ConstructionEffectAnimationController>("constructionEffect");
 		effect._constructionAnimation.clip = new AnimationClip { name = "construction" };
 		for (int i = 0; i < CastleRow.Length; i++)
@@ -80,6 +81,8 @@ public partial class GameHost
 		// The upgrade popup's description lines: a text, and a bar with its icons.
 		bank.upgradeBuildingPopupPrefab.descriptionLabelPrefab = Prefab("descriptionLabel", typeof(SpriteText), typeof(MeshRenderer)).GetComponent<SpriteText>();
 		bank.upgradeBuildingPopupPrefab.descriptionBarPrefab = Assembled<UpgradeBuildingPopupBar>("descriptionBar");
+		SeasonWinners(winners, bank.endSeasonPopup);
+		BannerBank(root);
 	}
 
 	/// <summary>The castle's building menus and popups, each with its parts; a team display has a button and a

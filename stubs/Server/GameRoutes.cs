@@ -282,6 +282,12 @@ namespace StubServer
 			Changed(guild);
 		}
 
+		static int MemberHonor(JToken member)
+		{
+			Player p = S.ById((string)member["playerId"]);
+			return (int)(p == null ? member["honor"] : p.Data["honor"]);
+		}
+
 		static void Changed(JObject guild) { guild["versionControl"] = (int)guild["versionControl"] + 1; }
 
 		static JObject SearchInfo(JObject guild)
@@ -872,7 +878,21 @@ namespace StubServer
 				return found;
 			});
 			on("POST /seasons/markSeasonResultsAsSeen", r => { Player p = Me(r); p.Data["lastSeasonResultsSeen"] = p.Data["season"]["seasonNumber"]; return Ok(); });
-			on("GET /seasons/winners", r => S.Settings["hallOfFame"]);
+			on("GET /seasons/winners", r =>
+			{
+				// The last season's top three guilds by honor, each with its leader, its best player and the gold table Guild.Season pays its members.
+				List<JObject> top = S.Guilds.Values.OrderByDescending(g => (int)g["honorPoints"]).Take(3).ToList();
+				return new JArray(new JObject { { "seasonNumber", (int)S.NewPlayer["player"]["season"]["seasonNumber"] - 1 }, { "topGuilds", new JArray(top.Select((g, i) =>
+				{
+					List<JToken> members = new[] { g["leader"] }.Concat(g["guardians"]).Concat(g["ordinaries"]).OrderByDescending(MemberHonor).ToList();
+					JToken gold = S.Table["Guild"]["Season"]["GuildRank" + (i + 1)];
+					return new JObject
+					{
+						{ "guildId", g["_id"] }, { "guildName", g["guildName"] }, { "leaderName", g["leader"]["username"] }, { "topPlayerName", members[0]["username"] }, { "honor", g["honorPoints"] },
+						{ "crest", g["crest"] }, { "earnedGold", members.Take(5).Select((m, rank) => (int)gold["MemberRank" + (rank + 1)]["gold"]).Sum() }
+					};
+				})) } });
+			});
 			on("POST /facebook/connect", r =>
 			{
 				Player p = Me(r);

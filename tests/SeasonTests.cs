@@ -1,0 +1,64 @@
+using System;
+using System.Linq;
+using Newtonsoft.Json.Linq;
+using UnityEngine;
+using Xunit;
+
+public class SeasonTests
+{
+	public SeasonTests() { Harness.Reset(); Harness.Login(); }
+
+	/// <summary>A script as its prefab holds it: set up (fields the prefab gives) before it wakes.</summary>
+	private static T Authored<T>(Action<T> prefab) where T : MonoBehaviour
+	{
+		T script = null;
+		Engine.Author(() =>
+		{
+			GameObject go = new GameObject(typeof(T).Name);
+			go.SetActive(false);
+			script = go.AddComponent<T>();
+			prefab(script);
+			go.SetActive(true);
+		});
+		return script;
+	}
+
+	[Fact]
+	public void TotemsPopupShowsTheThemedSeasonsBannerAndTheTimeLeft()
+	{
+		Authored<BannerBankManager>(bank => bank._themedSeasonSetBanners = Enum.GetNames(typeof(Weather)).Select(w => BattleRig.Prefab(w, typeof(SimpleSprite))).ToArray());
+
+		ThemedSeasonPopup popup = Authored<ThemedSeasonPopup>(p => p._isThemedSetItemPopup = true);
+
+		Assert.StartsWith("Ends in: ", popup._timeLabel.Text);
+		Assert.Equal(Weather.EventDruidic + "(Clone)", popup._bannerAnchor.GetChild(0).name);
+	}
+
+	private static JObject Guild(string name, int honor, params string[] members)
+	{
+		JArray ordinaries = new JArray(members.Skip(1).Select((m, i) => new JObject { { "playerId", m }, { "username", m }, { "honor", honor - i - 1 } }));
+		return new JObject
+		{
+			{ "_id", name }, { "guildName", name }, { "honorPoints", honor }, { "crest", new JObject { { "backIndex", 0 }, { "frontIndex", 0 }, { "colorIndex", 0 } } },
+			{ "leader", new JObject { { "playerId", members[0] }, { "username", members[0] }, { "honor", 1 } } }, { "guardians", new JArray() }, { "ordinaries", ordinaries }
+		};
+	}
+
+	[Fact]
+	public void SeasonResultsListTheGuildsBestByHonorWithTheirLeaderBestPlayerAndGoldEarned()
+	{
+		Harness.Server.State.Guilds.Clear();
+		foreach (JObject guild in new[] { Guild("Third", 5, "c"), Guild("First", 90, "a1", "a2"), Guild("Fourth", 1, "d"), Guild("Second", 40, "b") })
+			Harness.Server.State.Guilds[(string)guild["_id"]] = guild;
+		EndSeasonPopup popup = Authored<EndSeasonPopup>(p => p._contents = Enumerable.Range(0, 3).Select(i => Authored<EndSeasonContent>(row =>
+			row._guildCrest = new GameObject("crest").AddComponent<MeshRenderer>().gameObject.AddComponent<GuildCrest>())).ToArray());
+
+		popup.Init();
+
+		Assert.True(Harness.Until(() => popup._contents[2]._guildName.Text != ""));
+		Assert.Equal(new[] { "1 First 90 a1 a2 270", "2 Second 40 b b 100", "3 Third 5 c c 50" }, popup._contents.Select(row =>
+			string.Join(" ", row._positionValue.Text, row._guildName.Text, row._honorValue.Text, row._leaderName.Text, row._topPlayerName.Text, row._goldEarnedValue.Text)));
+		Harness.Server.State.Guilds.Clear();
+		Assert.Empty(Harness.Exceptions);
+	}
+}
