@@ -5,28 +5,33 @@ using System.Collections.Generic;
 /// <summary>
 /// Panel of the scroll chest ceremony: each scroll won pops up at its own anchor, in order.
 /// </summary>
-public class BazaarCerimonyScrollContentPack : MonoBehaviour {
+public class BazaarCerimonyScrollContentPack : MonoBehaviour
+{
 	public BazaarCerimonyScrollContent _scrollContent;
 	public Transform[] _scrollAnchors;
-	List<BazaarCerimonyScrollContent> _contents = new List<BazaarCerimonyScrollContent>();
+	private List<BazaarCerimonyScrollContent> _contents = new List<BazaarCerimonyScrollContent>();
 
 	/// <summary>
 	/// Starts hidden until Init runs.
 	/// </summary>
-	void Awake() {
+	private void Awake()
+	{
 		Hide();
 	}
 
-	public void Init() {
+	public void Init()
+	{
 		gameObject.SetActiveRecursively(true);
 	}
 
 	/// <summary>
 	/// Scrolls beyond the anchor count are not shown.
 	/// </summary>
-	public IEnumerator ShowContents(ScrollAsset[] scrolls) {
-		for (int i = 0; i < scrolls.Length && i < _scrollAnchors.Length; i++) {
-			var content = Instantiate(_scrollContent) as BazaarCerimonyScrollContent;
+	public IEnumerator ShowContents(ScrollAsset[] scrolls)
+	{
+		for (int i = 0; i < scrolls.Length && i < _scrollAnchors.Length; i++)
+		{
+			BazaarCerimonyScrollContent content = Instantiate(_scrollContent) as BazaarCerimonyScrollContent;
 			content.Setup(scrolls[i], _scrollAnchors[i]);
 			content.Reset();
 			_contents.Add(content);
@@ -38,8 +43,10 @@ public class BazaarCerimonyScrollContentPack : MonoBehaviour {
 	/// <summary>
 	/// The scrolls shown are destroyed, so the next ceremony starts empty.
 	/// </summary>
-	public void Hide() {
-		foreach (var content in _contents) {
+	public void Hide()
+	{
+		foreach (BazaarCerimonyScrollContent content in _contents)
+		{
 			Destroy(content.gameObject);
 		}
 		_contents.Clear();

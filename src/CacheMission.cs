@@ -14,6 +14,7 @@ public static class CacheMission
 		KillMonster,
 		ResourceRaid,
 		Player,
+		UseSpecificSkill,
 	}
 
 	public enum MissionState

@@ -1,5 +1,4 @@
 using System.Collections;
-using static SchemaTBTable;
 
 /// <summary>
 /// Guild chat room: joined through a room id and token handed in, never by a join request, and

@@ -1,6 +1,5 @@
 using System;
 using System.Collections;
-using static SchemaTBTable;
 using UnityEngine;
 
 /// <summary>

@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using JsonFx.Json;
-using static SchemaTBTableGuild;
 using UnityEngine;
 
 /// <summary>
@@ -1011,7 +1010,7 @@ public class GuildManager : MonoBehaviour
         }
         else
         {
-            // Already collected is still returned as a failure. The gift is removed locally
+            // An expired gift is still returned as a failure. The gift is removed locally
             // anyway, so it stops being offered.
             if (request.GetFailureReason() == ClaimGuildVaultGiftRequest.FailureReason.GiftExpired)
             {

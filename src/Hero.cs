@@ -202,7 +202,7 @@ public class Hero : CharController{
 				radar = secondRadar;
 				// This adds the PlayerFollowTarget Action that makes the Summoner follow the end trigger when he is leading the team.
 				if( (this.GetComponent<PlayerFollowTarget>() == null) || (this.GetComponent<FollowTarget>() == null)){
-					this.gameObject.AddComponent<TempFollowTarget>().Create(4,this as CharController);
+					this.gameObject.AddComponent<TempFollowTarget>().Create((int)ActionType.FOLLOW_TARGET,this as CharController);
 					this.mind.AddActionStep( this.GetComponent<TempFollowTarget>() );
 				}
 			}

@@ -231,8 +231,7 @@ public class MapPrefabBank : MonoBehaviour
         {
             FlyingPet flyingpet = spikyicon.AddComponent<FlyingPet>();
             
-            Pet petPrefab = PrefabBankChar.Instance.GetPetPrefab(type);
-            if(petPrefab != null && petPrefab.flying)
+            if(type.IsFlying())
             {
                 flyingpet.Init(0.025f, 0.025f, 0.25f);
             }

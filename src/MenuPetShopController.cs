@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Linq;
 using System.Collections.Generic;
-using static SchemaTBTable;
 using UnityEngine;
 using Object = UnityEngine.Object;
 

@@ -1,4 +1,5 @@
 using UnityEngine;
+using MissionType = CacheMission.MissionType;
 
 /// <summary>
 /// Owns a character's skill, basic-attack, walk and jump controllers, plus its facing and its
@@ -180,7 +181,7 @@ public class MotionController
             // the player's side.
             if(owner.isEnemy == false && owner is Hero && skillController.skills[0] != null
                && LevelManager.GetInstance() != null){
-	            CacheMission.TryReportProgress(1, skillController.skills[0], LevelManager.GetInstance().modeDescriptor.level);
+	            CacheMission.TryReportProgress((int)MissionType.UseSpecificSkill, skillController.skills[0], LevelManager.GetInstance().modeDescriptor.level);
             }
             return true;
         }

@@ -1,7 +1,5 @@
 using UnityEngine;
 using System;
-using static TBTable;
-using static SchemaTBTable;
 
 /// <summary>
 /// One row in the pet shop list. Shows the pet model, price, level, bonus and the buy or equip

@@ -160,7 +160,7 @@ public class TavernContent : BaseContent
     private GameObject InstantiateModel()
     {
 		GameObject model = null;
-		// Mercenaries with a valid source get their full character model. Invalid ones are built
+		// Mercenaries with a source get their full character model. Those with none are built
 		// from the char type alone, with -3 passed for the three other model parameters.
 		if (_info.Source != SchemaMercenary.SourceType.None)
 		{

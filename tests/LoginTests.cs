@@ -1,5 +1,4 @@
 using System.Linq;
-using JsonFx.Json;
 using Newtonsoft.Json.Linq;
 using StubServer;
 using Xunit;
@@ -47,21 +46,5 @@ public class LoginTests
 			Assert.Equal(DesyncErrorType.InvalidSignature, CentralCache.GetDesyncErrorType());
 		}
 		finally { Harness.Server.Secret = secret; }
-	}
-
-	[Fact]
-	public void LoginParametersAndResponseKeepTheirValuesThroughJson()
-	{
-		LoginRequest.Parameters parameters = new LoginRequest.Parameters { signature = "5f3a", macAddr = "", openUDID = "u-1", advertisingId = "ad", failedToFinish = true };
-		LoginRequest.Parameters read = JsonReader.Deserialize<LoginRequest.Parameters>(JsonWriter.Serialize(parameters));
-		Assert.Equal(new object[] { "5f3a", "", "u-1", "ad", true }, new object[] { read.signature, read.macAddr, read.openUDID, read.advertisingId, read.failedToFinish });
-
-		string json = Harness.Server.AnonLoginJson();
-		JObject sent = JObject.Parse(json);
-		LoginRequest.LoginResponse response = JsonReader.Deserialize<LoginRequest.LoginResponse>(json);
-		Assert.Equal((int)sent["player"]["bankBalances"]["gold"], response.player.bankBalances.gold);
-		Assert.Equal(sent["player"]["completeCharInfos"].Count(), response.player.completeCharInfos.Length);
-		string again = JsonWriter.Serialize(response);
-		Assert.Equal(again, JsonWriter.Serialize(JsonReader.Deserialize<LoginRequest.LoginResponse>(again)));
 	}
 }

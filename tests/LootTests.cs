@@ -1,8 +1,7 @@
 using JsonFx.Json;
 using Xunit;
 
-// A reward bag as the server sends it (LootBag read by the game's JSON reader): what it holds, what the card board may
-// show of it, and what it puts in the player's caches.
+// A reward bag as the server sends it (LootBag read by the game's JSON reader): what it puts in the player's caches.
 public class LootTests
 {
 	static LootBag Bag(string json) { return JsonReader.Deserialize<LootBag>(json); }

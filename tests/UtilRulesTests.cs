@@ -1,8 +1,8 @@
 using System;
 using Xunit;
 
-// The rules outside battle the game computes for the player: level progression from the tables, server time and its
-// display, and the honor a PVP win promises.
+// The rules outside battle the game computes for the player: stat growth by level from the tables, and the honor a PVP
+// win promises.
 public class UtilRulesTests
 {
 	[Fact]
