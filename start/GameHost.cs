@@ -143,17 +143,39 @@ public partial class GameHost
 	private readonly System.Diagnostics.Stopwatch _clock = System.Diagnostics.Stopwatch.StartNew();
 	private double _frameDue;
 
-	/// <summary>The active object at a path of the hierarchy ("Root/Child/Leaf"), or null.</summary>
+	/// <summary>The active object at a path of the hierarchy ("Root/Child/Leaf"), or null. A step "Name[n]" takes the
+	/// n-th (from 0) of the same-named objects there ("Building/Floor/Button[1]": the second floor's button).</summary>
 	public static GameObject Find(string path)
 	{
-		string[] parts = path.Trim('/').Split(new[] { '/' }, 2);
+		string[] parts = path.Trim('/').Split('/');
+		int skip;
+		string root = Nth(parts[0], out skip);
 		foreach (GameObject go in UnityEngine.Object.FindObjectsOfType(typeof(GameObject)))
 		{
-			if (go.transform.parent != null || go.name != parts[0]) continue;
-			Transform t = parts.Length == 1 ? go.transform : go.transform.Find(parts[1]);
+			if (go.transform.parent != null || go.name != root || skip-- > 0) continue;
+			Transform t = go.transform;
+			for (int i = 1; i < parts.Length && t != null; i++)
+			{
+				int nth;
+				string name = Nth(parts[i], out nth);
+				Transform parent = t;
+				t = null;
+				for (int c = 0; c < parent.childCount && t == null; c++)
+					if (parent.GetChild(c).name == name && nth-- == 0) t = parent.GetChild(c);
+			}
 			if (t != null && t.gameObject.activeInHierarchy) return t.gameObject;
+			if (root != parts[0]) return null;
 		}
 		return null;
+	}
+
+	/// <summary>A path step's name, and which of the same-named objects it takes ("Name[n]"; "Name": the first).</summary>
+	private static string Nth(string step, out int nth)
+	{
+		int open = step.LastIndexOf('[');
+		if (open > 0 && step.EndsWith("]") && int.TryParse(step.Substring(open + 1, step.Length - open - 2), out nth)) return step.Substring(0, open);
+		nth = 0;
+		return step;
 	}
 
 	/// <summary>The screen point (pixels from the bottom left) of the object at a path: a part of the interface (a
@@ -238,7 +260,14 @@ public partial class GameHost
 		return target;
 	}
 
-	public static string PathOf(Transform t) { return t.parent == null ? t.name : PathOf(t.parent) + "/" + t.name; }
+	/// <summary>The path Find takes to the object ("Name[n]" where same-named objects stand before it).</summary>
+	public static string PathOf(Transform t)
+	{
+		if (t.parent == null) return t.name;
+		int nth = 0;
+		for (int c = 0; t.parent.GetChild(c) != t; c++) if (t.parent.GetChild(c).name == t.name) nth++;
+		return PathOf(t.parent) + "/" + t.name + (nth > 0 ? "[" + nth + "]" : "");
+	}
 
 	// ---- scenes, as Unity would load them from the build ----
 

@@ -3,6 +3,8 @@
 //   press <path>   type <path> <text>   alert <button>   screen   frames <n>   wait <State>   wait <path> (until it shows)
 //   touch <x> <y> [frames]   drag <x> <y> <x2> <y2> [frames]   (screen pixels from the bottom left; the next line
 //   waits until the finger is lifted)   touch <path> [frames]   drag <path> to <path> [frames]   (at the objects)
+// A path names objects by their names from the root ("Root/Child/Leaf"); a step "Name[n]" takes the n-th (from 0) of
+// the same-named objects there ("HomeCastle(Clone)/Stonecutter/Floor1[0]", a list's "Row[2]").
 // Usage: Start.exe [--until <State>] [--frames <n>] [--speed <x>] [--data <folder>] [--save <folder>] [--skip-tutorial]
 // (--skip-tutorial: the debug menu's SkipTutorial, the login reports both tutorials finished)
 using System;
