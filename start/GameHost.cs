@@ -174,12 +174,14 @@ public partial class GameHost
 		control.SimulatePress();
 	}
 
-	/// <summary>Types text into the text field at the path; a '\n' commits it.</summary>
-	public void Type(string path, string text)
+	/// <summary>Types text into the text field at the path; a '\n' commits it. clear: the keyboard first deletes
+	/// what the field holds.</summary>
+	public void Type(string path, string text, bool clear = false)
 	{
 		UITextField field = Resolve(path) as UITextField;
 		if (field == null) throw new ArgumentException("no text field at " + path);
 		field.SimulatePress();
+		if (clear) field.Text = "";
 		field.TypeText(text);
 	}
 

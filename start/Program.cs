@@ -1,6 +1,7 @@
 // The start command: runs the game on the engine stand-in against the server stand-in (see GameHost), printing
 // each state GameManager enters; reads the player's input as lines from the console:
-//   press <path>   type <path> <text>   alert <button>   screen   frames <n>   wait <State>   wait <path> (until it shows)
+//   press <path>   type <path> <text> (appends)   clear <path> [<text>] (empties the field first, as the keyboard's
+//   delete would)   alert <button>   screen   frames <n>   wait <State>   wait <path> (until it shows)
 //   touch <x> <y> [frames]   drag <x> <y> <x2> <y2> [frames]   (screen pixels from the bottom left; the next line
 //   waits until the finger is lifted)   touch <path> [frames]   drag <path> to <path> [frames]   (at the objects)
 // Usage: Start.exe [--until <State>] [--frames <n>] [--speed <x>] [--data <folder>] [--save <folder>] [--skip-tutorial]
@@ -75,7 +76,8 @@ public static class Program
 			switch (words[0])
 			{
 			case "press": host.Press(line.Substring(6).Trim()); break;
-			case "type": host.Type(words[1], words.Length > 2 ? words[2].Replace("\\n", "\n") : ""); break;
+			case "type":
+			case "clear": host.Type(words[1], words.Length > 2 ? words[2].Replace("\\n", "\n") : "", words[0] == "clear"); break;
 			case "alert": host.Alert(line.Substring(6).Trim()); break;
 			case "screen": Console.Write(host.Screen()); break;
 			case "frames": hold = int.Parse(words[1]); break;
@@ -102,7 +104,7 @@ public static class Program
 				if (Enum.TryParse(words[1], out state)) wait = state;
 				else _waitFor = line.Substring(5).Trim();
 				break;
-			default: Console.WriteLine("commands: press <path> | type <path> <text> | alert <button> | screen | frames <n> | wait <State> | wait <path> | touch <x> <y> [frames] | drag <x> <y> <x2> <y2> [frames] | touch <path> [frames] | drag <path> to <path> [frames]"); break;
+			default: Console.WriteLine("commands: press <path> | type <path> <text> | clear <path> [<text>] | alert <button> | screen | frames <n> | wait <State> | wait <path> | touch <x> <y> [frames] | drag <x> <y> <x2> <y2> [frames] | touch <path> [frames] | drag <path> to <path> [frames]"); break;
 			}
 		}
 		catch (Exception e)
