@@ -186,8 +186,8 @@ public partial class GameHost
 	/// <summary>Presses a button of the open native alert.</summary>
 	public void Alert(string label) { EtceteraAndroid.PressAlertButton(label); }
 
-	/// <summary>The plain stand-in for the renderer: the texts and controls on screen, each with its path, and the open
-	/// native alert. Parts of an object that the engine stand-in gave as blank placeholders (not in the scene) are
+	/// <summary>The plain stand-in for the renderer: the texts and controls on screen, each with its path, the open
+	/// native alert and the local notifications the device holds. Parts of an object that the engine stand-in gave as blank placeholders (not in the scene) are
 	/// shown through the field that holds them: "Object/Child.field.field" (not the prefabs that banks and fields
 	/// named ...Prefab hold).</summary>
 	public string Screen()
@@ -198,6 +198,8 @@ public partial class GameHost
 		foreach (Component c in live) Describe(c, PathOf(c.transform), 0, sb, seen);
 		if (EtceteraAndroid.OpenAlert != null)
 			sb.AppendLine("  alert: " + string.Join(" | ", EtceteraAndroid.OpenAlert));
+		foreach (Notifications.LocalNotification n in Notifications.Scheduled)
+			sb.AppendLine("  notification in " + n.secondsFromNow + " s: \"" + n.message + "\"");
 		return sb.ToString();
 	}
 

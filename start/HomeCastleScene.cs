@@ -96,6 +96,7 @@ public partial class GameHost
 				team.heroesCamera = Enumerable.Range(0, 3).Select(i => Part<Camera>(team, "HeroCamera" + i, typeof(Camera), typeof(PositionToViewport))).ToArray();
 			}
 		}
+		ShopCards(menus);
 		// A menu's list rows are list items.
 		menus.keepPopup.keepContent = Assembled<KeepContent>("keepContent").gameObject;
 		menus.keepPopup.keepContent.AddComponent<UIListItem>();

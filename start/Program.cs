@@ -1,6 +1,7 @@
 // The start command: runs the game on the engine stand-in against the server stand-in (see GameHost), printing
 // each state GameManager enters; reads the player's input as lines from the console:
 //   press <path>   type <path> <text>   alert <button>   screen   frames <n>   wait <State>   wait <path> (until it shows)
+//   pause   resume   (the device suspends and resumes the app)
 //   touch <x> <y> [frames]   drag <x> <y> <x2> <y2> [frames]   (screen pixels from the bottom left; the next line
 //   waits until the finger is lifted)   touch <path> [frames]   drag <path> to <path> [frames]   (at the objects)
 // Usage: Start.exe [--until <State>] [--frames <n>] [--speed <x>] [--data <folder>] [--save <folder>] [--skip-tutorial]
@@ -78,6 +79,8 @@ public static class Program
 			case "type": host.Type(words[1], words.Length > 2 ? words[2].Replace("\\n", "\n") : ""); break;
 			case "alert": host.Alert(line.Substring(6).Trim()); break;
 			case "screen": Console.Write(host.Screen()); break;
+			case "pause": Engine.Pause(true); break;
+			case "resume": Engine.Pause(false); break;
 			case "frames": hold = int.Parse(words[1]); break;
 			case "touch":
 			case "drag":
@@ -102,7 +105,7 @@ public static class Program
 				if (Enum.TryParse(words[1], out state)) wait = state;
 				else _waitFor = line.Substring(5).Trim();
 				break;
-			default: Console.WriteLine("commands: press <path> | type <path> <text> | alert <button> | screen | frames <n> | wait <State> | wait <path> | touch <x> <y> [frames] | drag <x> <y> <x2> <y2> [frames] | touch <path> [frames] | drag <path> to <path> [frames]"); break;
+			default: Console.WriteLine("commands: press <path> | type <path> <text> | alert <button> | screen | pause | resume | frames <n> | wait <State> | wait <path> | touch <x> <y> [frames] | drag <x> <y> <x2> <y2> [frames] | touch <path> [frames] | drag <path> to <path> [frames]"); break;
 			}
 		}
 		catch (Exception e)

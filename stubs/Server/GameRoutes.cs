@@ -670,16 +670,24 @@ namespace StubServer
 			});
 			on("POST XXX", r => new JObject { { "rewards", new JArray() }, { "charType", 0 }, { "inventoryFull", false } });
 			on("GET /inapps/token/{token}", r => { Me(r); return S.Settings["inapps"]; });
-			Func<Req, object> buy = r =>
+			Func<Req, bool, object> buy = (r, receipted) =>
 			{
 				Player p = Me(r);
 				JToken package = S.Settings["inapps"][(string)r.Body["inapp"] ?? ""];
-				if (package == null) throw new ApiError(641);
+				string receipt = (string)r.Body["receipt"];
+				// A store purchase is credited once, for its receipt of a known pack.
+				if (package == null || (receipted && string.IsNullOrEmpty(receipt))) throw new ApiError(641);
+				if (receipted)
+				{
+					if (p.Server["receipts"] == null) p.Server["receipts"] = new JArray();
+					if (p.Server["receipts"].Any(x => (string)x == receipt)) throw new ApiError(642);
+					((JArray)p.Server["receipts"]).Add(receipt);
+				}
 				S.Pay(p, "gold", -(int)package["gold"]);
 				return Ok();
 			};
-			on("POST /players/inAppBuy/android", buy);
-			on("POST /inapps/simulate", buy);
+			on("POST /players/inAppBuy/android", r => buy(r, true));
+			on("POST /inapps/simulate", r => buy(r, false));
 			on("GET /video-ads/status/{token}", r =>
 			{
 				Player p = Me(r);
