@@ -206,6 +206,7 @@ public partial class GameHost
 		if (c is UIButton) sb.AppendLine("  " + path + ": button \"" + ((UIButton)c).Text + "\"");
 		else if (c is UITextField) sb.AppendLine("  " + path + ": field \"" + ((UITextField)c).Text + "\"");
 		else if (c is SpriteText && ((SpriteText)c).Text.Length > 0) sb.AppendLine("  " + path + ": text \"" + ((SpriteText)c).Text + "\"");
+		else if (c is UpperLayerObject && ((UpperLayerObject)c).Contents.info != null) sb.AppendLine("  " + path + ": map " + ((UpperLayerObject)c).Contents.contentsType + MapSprites(c));
 		if (depth < 3 && !c.GetType().Name.Contains("Bank"))
 			foreach (FieldInfo f in c.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
 			{
@@ -343,14 +344,7 @@ public partial class GameHost
 			effectLayer.frontLayer.AddComponent<MeshRenderer>();
 			break;
 		case "WorldMap":
-			Camera().AddComponent<CameraController>();
-			GuiCamera();
-			new GameObject("MapController").AddComponent<MapController>();
-			new GameObject("MapPrefabBank").AddComponent<MapPrefabBank>();
-			new GameObject("MenuPrefabBank").AddComponent<MenuPrefabBank>();
-			new GameObject("PrefabBankManagement").AddComponent<PrefabBankManagement>();
-			new GameObject("InputInfo").AddComponent<InputInfo>();
-			new GameObject("ObjectPool").AddComponent<ObjectPool>();
+			WorldMapScene();
 			break;
 		case "EventPresentation":
 			Camera();

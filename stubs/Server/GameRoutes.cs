@@ -259,6 +259,28 @@ namespace StubServer
 			Changed(guild);
 		}
 
+		/// <summary>The guilds and other players of data/server.json: each castle at its offset from a new player's, in its guild.</summary>
+		static void Others()
+		{
+			foreach (JObject guild in S.Settings["guilds"] ?? new JArray())
+				S.Guilds[(string)guild["_id"]] = (JObject)guild.DeepClone();
+			foreach (JObject other in S.Settings["others"] ?? new JArray())
+			{
+				Player p = S.Create(null);
+				S.Others++;
+				p.Login["username"] = other["username"];
+				p.Data["honor"] = other["honor"];
+				p.Data["x"] = (int)S.NewPlayer["player"]["x"] + (int)other["dx"];
+				p.Data["y"] = (int)S.NewPlayer["player"]["y"] + (int)other["dy"];
+				p.Data["groupCoords"] = new JArray((float)p.Data["x"], (float)p.Data["y"]);
+				p.Login["castleCoords"] = new JArray(p.Data["x"], p.Data["y"]);
+				if (other["guild"] == null) continue;
+				JObject guild = S.Guilds[(string)other["guild"]];
+				if ((string)other["role"] == "leader") guild["leader"] = Member(p);
+				Join(p, guild, (string)other["role"]);
+			}
+		}
+
 		static void Changed(JObject guild) { guild["versionControl"] = (int)guild["versionControl"] + 1; }
 
 		static JObject SearchInfo(JObject guild)
@@ -277,6 +299,7 @@ namespace StubServer
 		public static void Register(GameServer server)
 		{
 			S = server.State;
+			Others();
 			Action<string, Func<Req, object>> on = (route, handler) => server.On("game", route, handler);
 
 			// version check, registration and login

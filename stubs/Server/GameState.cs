@@ -30,6 +30,8 @@ namespace StubServer
 		public readonly Dictionary<string, List<JObject>> Rooms = new Dictionary<string, List<JObject>>();
 		/// <summary>Key of Identifiers.GetSignature on the client (GameInfo.Secret): signature = SHA1 hex of value + key.</summary>
 		public string Secret;
+		/// <summary>How many of Players are the others data/server.json places (a new player's place does not count them).</summary>
+		public int Others;
 		private int _next;
 
 		public GameState(string dataDir)
@@ -83,7 +85,7 @@ namespace StubServer
 			p.Login["token"] = p.Token;
 			p.Login["username"] = "Player" + _next;
 			p.Login["created"] = Now();
-			int spot = Players.Count;
+			int spot = Players.Count - Others;
 			p.Data["x"] = (int)p.Data["x"] + 7 * (spot % 5);
 			p.Data["y"] = (int)p.Data["y"] + 7 * (spot / 5);
 			p.Data["groupCoords"] = new JArray((float)p.Data["x"], (float)p.Data["y"]);
