@@ -67,7 +67,7 @@ public partial class WorldMapInputController
 	{
 		if( Input.touchCount > 0 )
 		{
-			return GetTouchFromMouseInput( out resultStart, out resultEnd, out inputType );
+			return GetTouchFromTouchInput( out resultStart, out resultEnd, out inputType );
 		}
 		else
 		{
@@ -130,6 +130,32 @@ public partial class WorldMapInputController
 		resultEnd =  Vector3.zero;
 		inputType = InputType.Tap;
 		return false;
+	}
+
+	// Returns true if there are touches to analyze; the first touch is read as the mouse button is
+	private bool GetTouchFromTouchInput ( out Vector3 resultStart, out Vector3 resultEnd, out InputType inputType )
+	{
+		Touch touch = Input.GetTouch( 0 );
+		int finger = touch.fingerId % _touchStartPos.Length;
+		Vector3 position = touch.position;
+		if ( touch.phase == TouchPhase.Began )
+		{
+			_touchStartPos[finger] = position;
+			_touchLastPos[finger] = position;
+			_touchDownTime[finger] = Time.time;
+		}
+		if ( touch.phase == TouchPhase.Ended || touch.phase == TouchPhase.Canceled )
+		{
+			resultStart = _touchStartPos[finger];
+			resultEnd = position;
+			inputType = (Time.time - _touchDownTime[finger] < _maxTouchDurationToConsiderTap)? InputType.Tap : InputType.Drag;
+			return true;
+		}
+		resultStart = _touchLastPos[finger];
+		resultEnd = position;
+		_touchLastPos[finger] = position;
+		inputType = InputType.Drag;
+		return true;
 	}
 
 	private bool InputCapturedByGUI( Vector3 touch )
