@@ -4,7 +4,8 @@ using UnityEngine;
 /// <summary>
 /// Draws the quadrants of the matrix around the centre one as their data arrives: the ground of
 /// each complete quadrant, then the objects over it, scenery and the castles and quests of its
-/// light data. The objects are drawn again whenever the light data is refreshed.
+/// light data. The objects are drawn again whenever the light data is refreshed. A quest is drawn as its
+/// group of enemies, whose frames run on as long as it is drawn.
 /// </summary>
 public class RenderedQuadrantMatrix
 {
@@ -12,8 +13,14 @@ public class RenderedQuadrantMatrix
 	{
 		public GameObject holder;
 		public List<GameObject> objects = new List<GameObject>();
+		public List<EnemySpriteControllerInMap> enemies = new List<EnemySpriteControllerInMap>();
 		public long lightRetrievalTime = -1;
 	}
+
+	/// <summary>
+	/// The enemies' sprite sheets hold eight frames, played at this many a second.
+	/// </summary>
+	private const float enemyFramesPerSecond = 8f;
 
 	private MapController _mapController;
 	private CompleteQuadrantCache _cache;
@@ -43,6 +50,13 @@ public class RenderedQuadrantMatrix
 			{
 				UpdateQuadrant(new IntVector2(centerQuadrantCoords.x + x, centerQuadrantCoords.y + y));
 			}
+		}
+
+		int frame = (int)(Time.time * enemyFramesPerSecond) % 8;
+		foreach (RenderedQuadrant rendered in _rendered.Values)
+		{
+			foreach (EnemySpriteControllerInMap enemy in rendered.enemies)
+				enemy.UpdateFrame(frame, false);
 		}
 	}
 
@@ -107,8 +121,34 @@ public class RenderedQuadrantMatrix
 				upperLayerObject.Setup(contents, new IntVector2(x, y), worldPosition);
 				if (contents.info != null)
 					contents.info.renderObject = upperLayerObject;
+				if (contents.info is UpperTileInfoQuest)
+					DrawEnemyGroup(rendered, go.transform, (UpperTileInfoQuest)contents.info);
 				rendered.objects.Add(go);
 			}
+		}
+	}
+
+	/// <summary>
+	/// One to three enemies of the quest's stage side by side on its tile: a boss quest's boss, a barbarian
+	/// quest's barbarian, else as many and as strong as the quest's level gives. The enemies' controllers stand
+	/// at the origin turned as the tile is, so their offset carries the tile's place.
+	/// </summary>
+	private static void DrawEnemyGroup(RenderedQuadrant rendered, Transform tile, UpperTileInfoQuest quest)
+	{
+		EnemyGroupInMapSpecification group;
+		if (quest.Mode == IngameMode.Boss)
+			group = EnemyGroupInMapSpecification.GenerateBoss();
+		else if (quest.Mode == IngameMode.Barbarian)
+			group = EnemyGroupInMapSpecification.GenerateBarbarian(quest.Level);
+		else
+			group = EnemyGroupInMapSpecification.Generate(quest.Level);
+
+		Vector3 tileOffset = Quaternion.Inverse(tile.rotation) * tile.position;
+		for (int i = 0; i < group.NumberOfEnemies; i++)
+		{
+			EnemySpriteControllerInMap enemy = new GameObject("Enemy " + i).AddComponent<EnemySpriteControllerInMap>();
+			enemy.Init(tile, quest.Stage, group.GetEnemySpecs(i), tileOffset + Vector3.right * 0.3f * (i - (group.NumberOfEnemies - 1) / 2f));
+			rendered.enemies.Add(enemy);
 		}
 	}
 
@@ -131,10 +171,14 @@ public class RenderedQuadrantMatrix
 	}
 
 	/// <summary>
-	/// Objects go back to the pool, and the tile infos stop pointing at them.
+	/// Objects go back to the pool, and the tile infos stop pointing at them; the enemies are destroyed.
 	/// </summary>
 	private static void FreeObjects(RenderedQuadrant rendered)
 	{
+		foreach (EnemySpriteControllerInMap enemy in rendered.enemies)
+			Object.Destroy(enemy.gameObject);
+		rendered.enemies.Clear();
+
 		foreach (GameObject go in rendered.objects)
 		{
 			UpperLayerObject upperLayerObject = go.GetComponent<UpperLayerObject>();
