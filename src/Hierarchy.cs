@@ -143,9 +143,11 @@ public static class Hierarchy
 		transform.localPosition = new Vector3(position.x, position.y, z);
 	}
 
+	/// <summary>
+	/// A destroyed GameObject compares equal to null yet is still a GameObject, so the type is tested, not the value.
+	/// </summary>
 	private static Transform TransformOf(Object target)
 	{
-		GameObject gameObject = target as GameObject;
-		return gameObject != null ? gameObject.transform : ((Component)target).transform;
+		return target is GameObject ? ((GameObject)target).transform : ((Component)target).transform;
 	}
 }

@@ -64,7 +64,8 @@ public class InOutAnimation : MonoBehaviour
 		_playing = false;
 		_outAfterIn = false;
 		InPlayed = false;
-		if (clip != null)
+		// A destroyed object (a button its screen removed) compares equal to null: nothing is left to pose.
+		if (clip != null && this != null)
 		{
 			Hierarchy.GetOrAddComponent<Animation>(gameObject).SampleInAnimationStart(clip);
 		}
