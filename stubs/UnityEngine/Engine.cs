@@ -56,6 +56,7 @@ namespace UnityEngine
             foreach (MonoBehaviour mb in _behaviours.ToArray())
                 if (mb._onEnabled && !mb._started) { mb._started = true; Message(mb, "Start"); }
             ForRunning("FixedUpdate");
+            Physics.Step(Time.deltaTime);
             ForRunning("Update");
             foreach (Invocation inv in _invokes.ToArray())
             {

@@ -1,6 +1,8 @@
 // Stand-in for the Unity engine (UnityEngine.Physics, RaycastHit, LayerMask, Rigidbody, RigidbodyConstraints):
-// nothing is simulated (a rigidbody keeps what is set on it); queries test the enabled colliders of the active
-// objects in the scene. OverlapSphere tests collider bounds, as Unity of that time documented.
+// each frame a rigidbody that is not kinematic falls under gravity and moves by its velocity (no collisions), and
+// colliders that come to overlap, one a trigger and one moving (a rigidbody or a character controller), send
+// OnTriggerEnter then OnTriggerStay to both objects; queries test the enabled colliders of the active objects in
+// the scene. OverlapSphere tests collider bounds, as Unity of that time documented.
 using System;
 using System.Collections.Generic;
 
@@ -87,6 +89,41 @@ namespace UnityEngine
         public static RaycastHit[] SphereCastAll(Ray ray, float radius, float distance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
         {
             return Cast(ray, radius, distance, layerMask);
+        }
+
+        private static HashSet<KeyValuePair<Collider, Collider>> _touching = new HashSet<KeyValuePair<Collider, Collider>>();
+
+        // The physics step of a frame: rigidbodies move, then triggers report what they touch.
+        internal static void Step(float deltaTime)
+        {
+            foreach (Object o in Object.FindObjectsOfType(typeof(Rigidbody)))
+            {
+                Rigidbody body = (Rigidbody)o;
+                if (body.isKinematic) continue;
+                Vector3 v = body.velocity + gravity * deltaTime;
+                RigidbodyConstraints frozen = body.constraints;
+                body.velocity = new Vector3((frozen & RigidbodyConstraints.FreezePositionX) != 0 ? 0f : v.x,
+                    (frozen & RigidbodyConstraints.FreezePositionY) != 0 ? 0f : v.y, (frozen & RigidbodyConstraints.FreezePositionZ) != 0 ? 0f : v.z);
+                body.transform.position += body.velocity * deltaTime;
+            }
+            List<Collider> all = new List<Collider>(Colliders(AllLayers));
+            HashSet<KeyValuePair<Collider, Collider>> touching = new HashSet<KeyValuePair<Collider, Collider>>();
+            foreach (Collider mover in all)
+            {
+                if (mover.attachedRigidbody == null && !(mover is CharacterController)) continue;
+                foreach (Collider other in all)
+                    if (other != mover && (mover.isTrigger || other.isTrigger) && (mover.attachedRigidbody == null || mover.attachedRigidbody != other.attachedRigidbody)
+                        && !touching.Contains(new KeyValuePair<Collider, Collider>(other, mover)) && mover.bounds.Intersects(other.bounds))
+                        touching.Add(new KeyValuePair<Collider, Collider>(mover, other));
+            }
+            HashSet<KeyValuePair<Collider, Collider>> before = _touching;
+            _touching = touching;
+            foreach (KeyValuePair<Collider, Collider> pair in touching)
+            {
+                string message = before.Contains(pair) || before.Contains(new KeyValuePair<Collider, Collider>(pair.Value, pair.Key)) ? "OnTriggerStay" : "OnTriggerEnter";
+                if (pair.Key != null && pair.Value != null) Engine.Send(pair.Key.gameObject, message, pair.Value);
+                if (pair.Key != null && pair.Value != null) Engine.Send(pair.Value.gameObject, message, pair.Key);
+            }
         }
 
         public static Collider[] OverlapSphere(Vector3 position, float radius, int layerMask = AllLayers)
