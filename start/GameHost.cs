@@ -304,7 +304,7 @@ public partial class GameHost
 			bank.battleHUD._skillButtonsFrame.slots = Enumerable.Range(0, 4).Select(i => Part<Transform>(bank.battleHUD._skillButtonsFrame, "Slot" + i, typeof(InOutAnimation))).ToArray();
 			for (int i = 0; i < 4; i++) bank.battleHUD._skillButtonsFrame.slots[i].position = new Vector3(-6f + 1.5f * i, -4f, 0f);
 			bank.battleHUD._battleMinimap._minimapElements = Enum.GetValues(typeof(BattleMinimap.Icon)).Cast<BattleMinimap.Icon>()
-				.Select(icon => new BattleMinimap.MinimapElement { _type = icon, _icon = Prefab("Icon" + icon, typeof(InOutAnimation)) }).ToArray();
+				.Select(icon => new BattleMinimap.MinimapElement { _type = icon, _icon = Prefab("Icon" + icon, typeof(InOutAnimation), typeof(Animation)) }).ToArray();
 			// The skills' effects; those picked by element have one for each.
 			bank.particles = new PrefabBankParticles { wizardDefaultWeapon = new[] { Effect("wizardDefaultWeapon") } };
 			foreach (FieldInfo f in typeof(PrefabBankParticles).GetFields().Where(f => f.GetValue(bank.particles) == null))
@@ -329,9 +329,10 @@ public partial class GameHost
 			bank.skillReadyFeedback = Prefab("skillReadyFeedback", typeof(SkillReadyFeedback), typeof(Animation)).GetComponent<SkillReadyFeedback>();
 			bank.criticalIcon = Prefab("criticalIcon", typeof(InOutAnimation), typeof(SimpleSprite));
 			bank.resultScreen = ResultScreen();
+			QuestBattleParts(bank);
 			bank.skillMappings = Enum.GetValues(typeof(SkillId)).Cast<SkillId>()
 				.Select(id => new SkillButtonMapping { id = id, iconPrefab = Prefab("Skill" + id, typeof(PackedSprite), typeof(MeshRenderer)).GetComponent<PackedSprite>() }).ToArray();
-			new GameObject("MenuPrefabBank").AddComponent<MenuPrefabBank>();
+			new GameObject("MenuPrefabBank").AddComponent<MenuPrefabBank>().feedbackPrefab = FeedbackLabel();
 			Menus(new GameObject("PrefabBankManagement").AddComponent<PrefabBankManagement>());
 			new GameObject("InputInfo").AddComponent<InputInfo>();
 			new GameObject("ObjectPool").AddComponent<ObjectPool>().pools = new[] { Pool<CharShadow>("CharShadow", typeof(PackedSprite), typeof(MeshRenderer)), Pool<JumpingNumber>("JumpingNumber", typeof(SpriteText), typeof(MeshRenderer)) };
@@ -384,7 +385,11 @@ public partial class GameHost
 		}
 		else if (Tail(scene, "AdditivePet", out rest))
 			Bank<PrefabBankPet>(root, "petType", Enum.GetValues(typeof(PetType)).Cast<PetType>().First(t => t < PetType.Number && Enumerable.Range(0, 4).Any(f => AdditiveSceneLoader.GetAdditiveLevelForPet(t, f) == scene)));
-		else if (Tail(scene, "AdditiveBackground", out rest)) Bank<PrefabBankBackground>(root, "stage", Enum.Parse(typeof(Stage), rest));
+		else if (Tail(scene, "AdditiveBackground", out rest))
+		{
+			Bank<PrefabBankBackground>(root, "stage", Enum.Parse(typeof(Stage), rest));
+			StageBackground(root, rest);
+		}
 		else if (Tail(scene, "AdditiveStage", out rest))
 		{
 			// The stage's enemies: a character script and its model, as the hero prefabs, and the steps its mind
@@ -404,6 +409,7 @@ public partial class GameHost
 				enemy.isEnemy = true;
 				enemy.enemyType = t;
 				enemy.modelPrefab = Model("Model" + t);
+				EnemyAttack(enemy);
 				return new EnemyTypeToPrefabMapping { type = t, prefab = enemy.gameObject };
 			}).ToArray();
 		}
@@ -557,7 +563,7 @@ public partial class GameHost
 	/// one layer each (no texture: the art is not here).</summary>
 	private static T Stage<T>(string name) where T : Component
 	{
-		GameObject stage = Prefab(name, typeof(T), typeof(StageBackground), typeof(Terrain));
+		GameObject stage = Prefab(name, new[] { typeof(T), typeof(StageBackground), typeof(Terrain) }.Distinct().ToArray());
 		StageBackground background = stage.GetComponent<StageBackground>();
 		background.backLayer = Prefab("BackLayer", typeof(Background)).GetComponent<Background>();
 		background.frontLayer = Prefab("FrontLayer", typeof(Background)).GetComponent<Background>();
