@@ -360,7 +360,8 @@ public partial class GameHost
 			bank.resultScreen = ResultScreen();
 			bank.skillMappings = Enum.GetValues(typeof(SkillId)).Cast<SkillId>()
 				.Select(id => new SkillButtonMapping { id = id, iconPrefab = Prefab("Skill" + id, typeof(PackedSprite), typeof(MeshRenderer)).GetComponent<PackedSprite>() }).ToArray();
-			new GameObject("MenuPrefabBank").AddComponent<MenuPrefabBank>();
+			// The menus' floating messages ("not enough...", amounts gained): a text.
+			new GameObject("MenuPrefabBank").AddComponent<MenuPrefabBank>().feedbackPrefab = Prefab("feedbackLabel", typeof(SpriteText), typeof(MeshRenderer), typeof(FeedbackLabel)).GetComponent<FeedbackLabel>();
 			Menus(new GameObject("PrefabBankManagement").AddComponent<PrefabBankManagement>());
 			new GameObject("InputInfo").AddComponent<InputInfo>();
 			new GameObject("ObjectPool").AddComponent<ObjectPool>().pools = new[] { Pool<CharShadow>("CharShadow", typeof(PackedSprite), typeof(MeshRenderer)), Pool<JumpingNumber>("JumpingNumber", typeof(SpriteText), typeof(MeshRenderer)) };
@@ -560,11 +561,11 @@ public partial class GameHost
 	}
 
 	/// <summary>A character's model: its animation and the bones the code finds by name (where weapon effects
-	/// start, and the projectile a ranged attacker throws).</summary>
+	/// start: ModelAttachPoints' bones of each kind of hero; and the projectile a ranged attacker throws).</summary>
 	private static GameObject Model(string name)
 	{
 		GameObject model = Prefab(name, typeof(Animation));
-		Part<Transform>(model.transform, "ParticlePoint");
+		foreach (string bone in new[] { "ParticlePoint", "ParticlePoint1", "ParticlePoint2", "ParticlePoint3", "ParticlePoint001" }) Part<Transform>(model.transform, bone);
 		Part<MeshRenderer>(model.transform, "Projectile");
 		return model;
 	}

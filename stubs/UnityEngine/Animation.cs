@@ -13,9 +13,9 @@ namespace UnityEngine
 
     public sealed class AnimationClip : Object
     {
-        public AnimationClip() { length = 1f; }
+        public AnimationClip() { length = 1f / 60f; }
 
-        // A blank clip lasts one second.
+        // A blank clip has no keys: it lasts one frame of a clip's 60, as an empty clip does.
         public float length { get; internal set; }
         public WrapMode wrapMode;
     }
