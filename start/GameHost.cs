@@ -564,11 +564,11 @@ public partial class GameHost
 	}
 
 	/// <summary>A character's model: its animation and the bones the code finds by name (where weapon effects
-	/// start, and the projectile a ranged attacker throws).</summary>
+	/// start: ModelAttachPoints' bones of each kind of hero; and the projectile a ranged attacker throws).</summary>
 	private static GameObject Model(string name)
 	{
 		GameObject model = Prefab(name, typeof(Animation));
-		Part<Transform>(model.transform, "ParticlePoint");
+		foreach (string bone in new[] { "ParticlePoint", "ParticlePoint1", "ParticlePoint2", "ParticlePoint3", "ParticlePoint001" }) Part<Transform>(model.transform, bone);
 		Part<MeshRenderer>(model.transform, "Projectile");
 		return model;
 	}
