@@ -47,8 +47,7 @@ public class SeasonTests
 	[Fact]
 	public void SeasonResultsListTheGuildsBestByHonorWithTheirLeaderBestPlayerAndGoldEarned()
 	{
-		Harness.Server.State.Guilds.Clear();
-		foreach (JObject guild in new[] { Guild("Third", 5, "c"), Guild("First", 90, "a1", "a2"), Guild("Fourth", 1, "d"), Guild("Second", 40, "b") })
+		foreach (JObject guild in new[] { Guild("Third", 500, "c"), Guild("First", 900, "a1", "a2"), Guild("Fourth", 1, "d"), Guild("Second", 700, "b") })
 			Harness.Server.State.Guilds[(string)guild["_id"]] = guild;
 		EndSeasonPopup popup = Authored<EndSeasonPopup>(p => p._contents = Enumerable.Range(0, 3).Select(i => Authored<EndSeasonContent>(row =>
 			row._guildCrest = new GameObject("crest").AddComponent<MeshRenderer>().gameObject.AddComponent<GuildCrest>())).ToArray());
@@ -56,9 +55,9 @@ public class SeasonTests
 		popup.Init();
 
 		Assert.True(Harness.Until(() => popup._contents[2]._guildName.Text != ""));
-		Assert.Equal(new[] { "1 First 90 a1 a2 270", "2 Second 40 b b 100", "3 Third 5 c c 50" }, popup._contents.Select(row =>
+		Assert.Equal(new[] { "1 First 900 a1 a2 270", "2 Second 700 b b 100", "3 Third 500 c c 50" }, popup._contents.Select(row =>
 			string.Join(" ", row._positionValue.Text, row._guildName.Text, row._honorValue.Text, row._leaderName.Text, row._topPlayerName.Text, row._goldEarnedValue.Text)));
-		Harness.Server.State.Guilds.Clear();
+		foreach (string id in new[] { "First", "Second", "Third", "Fourth" }) Harness.Server.State.Guilds.Remove(id);
 		Assert.Empty(Harness.Exceptions);
 	}
 }

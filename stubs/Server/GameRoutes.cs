@@ -288,6 +288,28 @@ namespace StubServer
 			return (int)(p == null ? member["honor"] : p.Data["honor"]);
 		}
 
+		/// <summary>The guilds and other players of data/server.json: each castle at its offset from a new player's, in its guild.</summary>
+		static void Others()
+		{
+			foreach (JObject guild in S.Settings["guilds"] ?? new JArray())
+				S.Guilds[(string)guild["_id"]] = (JObject)guild.DeepClone();
+			foreach (JObject other in S.Settings["others"] ?? new JArray())
+			{
+				Player p = S.Create(null);
+				S.Others++;
+				p.Login["username"] = other["username"];
+				p.Data["honor"] = other["honor"];
+				p.Data["x"] = (int)S.NewPlayer["player"]["x"] + (int)other["dx"];
+				p.Data["y"] = (int)S.NewPlayer["player"]["y"] + (int)other["dy"];
+				p.Data["groupCoords"] = new JArray((float)p.Data["x"], (float)p.Data["y"]);
+				p.Login["castleCoords"] = new JArray(p.Data["x"], p.Data["y"]);
+				if (other["guild"] == null) continue;
+				JObject guild = S.Guilds[(string)other["guild"]];
+				if ((string)other["role"] == "leader") guild["leader"] = Member(p);
+				Join(p, guild, (string)other["role"]);
+			}
+		}
+
 		static void Changed(JObject guild) { guild["versionControl"] = (int)guild["versionControl"] + 1; }
 
 		static JObject SearchInfo(JObject guild)
@@ -306,6 +328,7 @@ namespace StubServer
 		public static void Register(GameServer server)
 		{
 			S = server.State;
+			Others();
 			Action<string, Func<Req, object>> on = (route, handler) => server.On("game", route, handler);
 
 			// version check, registration and login
@@ -701,16 +724,24 @@ namespace StubServer
 			});
 			on("POST XXX", r => new JObject { { "rewards", new JArray() }, { "charType", 0 }, { "inventoryFull", false } });
 			on("GET /inapps/token/{token}", r => { Me(r); return S.Settings["inapps"]; });
-			Func<Req, object> buy = r =>
+			Func<Req, bool, object> buy = (r, receipted) =>
 			{
 				Player p = Me(r);
 				JToken package = S.Settings["inapps"][(string)r.Body["inapp"] ?? ""];
-				if (package == null) throw new ApiError(641);
+				string receipt = (string)r.Body["receipt"];
+				// A store purchase is credited once, for its receipt of a known pack.
+				if (package == null || (receipted && string.IsNullOrEmpty(receipt))) throw new ApiError(641);
+				if (receipted)
+				{
+					if (p.Server["receipts"] == null) p.Server["receipts"] = new JArray();
+					if (p.Server["receipts"].Any(x => (string)x == receipt)) throw new ApiError(642);
+					((JArray)p.Server["receipts"]).Add(receipt);
+				}
 				S.Pay(p, "gold", -(int)package["gold"]);
 				return Ok();
 			};
-			on("POST /players/inAppBuy/android", buy);
-			on("POST /inapps/simulate", buy);
+			on("POST /players/inAppBuy/android", r => buy(r, true));
+			on("POST /inapps/simulate", r => buy(r, false));
 			on("GET /video-ads/status/{token}", r =>
 			{
 				Player p = Me(r);
