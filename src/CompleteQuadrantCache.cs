@@ -68,7 +68,8 @@ public class CompleteQuadrantCache
 
         // Order of priority: ranking areas, then a batched 3x3 load, then the centre quadrant,
         // then the player's own quadrant, then the eight neighbours.
-        bool triggeredLoading = TryToLoadRegionalTopData(centerQuadrantCoords);
+        int centerTile = QuadrantManager.quadrantSize / 2;
+        bool triggeredLoading = TryToLoadRegionalTopData(new IntVector2(centerQuadrantCoords.x * QuadrantManager.quadrantSize + centerTile, centerQuadrantCoords.y * QuadrantManager.quadrantSize + centerTile));
         if (triggeredLoading)
         {
             return;

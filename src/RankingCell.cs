@@ -1,8 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// One row of a ranking: position, name, honor, level and title; tapping it goes to the player's
-/// castle on the map.
+/// One row of a ranking: position, name, honor, and a player's level and title or a guild's vault
+/// level; tapping a player's row goes to the player's castle on the map.
 /// </summary>
 public class RankingCell : MonoBehaviour
 {
@@ -14,27 +14,28 @@ public class RankingCell : MonoBehaviour
 	public GameObject _highlight;
 	public UIButton _button;
 
-	private RankingInfo _info;
+	private BaseRankingInfo _info;
 	private RankingPopup _popup;
 	private GameObject _titleIcon;
 
 	/// <summary>
 	/// Pooled cells are initialised again and again, so the previous title icon is dropped first.
 	/// </summary>
-	public void Init(int position, RankingInfo info, RankingPopup popup, bool highlight)
+	public void Init(int position, BaseRankingInfo info, RankingPopup popup, bool highlight)
 	{
+		RankingInfo player = info as RankingInfo;
 		_info = info;
 		_popup = popup;
 
 		_positionLabel.Text = position.ToString();
 		_nameLabel.Text = info.Name;
 		_honorLabel.Text = NumberUtil.NumberToApproximateString(info.Honor);
-		_levelLabel.Text = info.Level.ToString();
+		_levelLabel.Text = (player != null ? player.Level : ((GuildRankingInfo)info).VaultLevel).ToString();
 		Hierarchy.EnsureGameObjectActivity(_highlight, highlight);
 
 		if (_titleIcon != null)
 			Destroy(_titleIcon);
-		_titleIcon = MapPrefabBank.Instance.rankingIconsPrefabBank.CreateIcon(info.Title);
+		_titleIcon = player == null ? null : MapPrefabBank.Instance.rankingIconsPrefabBank.CreateIcon(player.Title);
 		if (_titleIcon != null)
 			Hierarchy.ParentToAndResetLocals(_titleIcon.transform, _titleIconAnchor);
 
@@ -44,6 +45,7 @@ public class RankingCell : MonoBehaviour
 
 	private void OnCellClick()
 	{
-		_popup.FocusCastle(_info);
+		if (_info is RankingInfo)
+			_popup.FocusCastle((RankingInfo)_info);
 	}
 }

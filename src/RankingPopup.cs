@@ -3,8 +3,9 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// Honor rankings of the world map with global, regional and friends tabs. The popup is made once
-/// and shown again by Init; global and regional results are kept until ResetInfo, at login.
+/// Rankings of the world map: players by honor (global, regional and friends tabs), guilds by their
+/// season honor, and the hall of fame of the past seasons' winners. The popup is made once and shown
+/// again by Init; the ranking results are kept until ResetInfo, at login.
 /// </summary>
 public class RankingPopup : MonoBehaviour
 {
@@ -13,7 +14,10 @@ public class RankingPopup : MonoBehaviour
 	public UIButton _globalTabButton;
 	public UIButton _regionalTabButton;
 	public UIButton _friendsTabButton;
+	public UIButton _guildsTabButton;
+	public UIButton _hallOfFameTabButton;
 	public FriendsRankingTab _friendsTab;
+	public HallOfFameTab _hallOfFameTab;
 	public GameObject _activityIndicator;
 	public GameObject _lineSeparator;
 	public Transform _defaultHeaderContainer;
@@ -41,7 +45,10 @@ public class RankingPopup : MonoBehaviour
 		SetButton(_globalTabButton, "ShowGlobal");
 		SetButton(_regionalTabButton, "ShowRegional");
 		SetButton(_friendsTabButton, "ShowFriends");
+		SetButton(_guildsTabButton, "ShowGuilds");
+		SetButton(_hallOfFameTabButton, "ShowHallOfFame");
 		_friendsTab.Init(this, _activityIndicator);
+		_hallOfFameTab.Init(CheckGuild);
 
 		ShowTab(RankingType.Global);
 	}
@@ -67,23 +74,37 @@ public class RankingPopup : MonoBehaviour
 		ShowTab(RankingType.Friends);
 	}
 
+	private void ShowGuilds()
+	{
+		ShowTab(RankingType.Guilds);
+	}
+
+	private void ShowHallOfFame()
+	{
+		ShowTab(RankingType.HallOfFame);
+	}
+
 	private void ShowTab(RankingType type)
 	{
 		StopAllCoroutines();
 		_friendsTab.Hide();
+		_hallOfFameTab.Hide();
 		_scrollList.ClearList(true);
 		Hierarchy.EnsureGameObjectActivity(_activityIndicator, false);
 		Hierarchy.EnsureGameObjectActivity(_lineSeparator, true);
-		Hierarchy.EnsureGameObjectActivity(_defaultHeaderContainer.gameObject, type != RankingType.Friends);
+		Hierarchy.EnsureGameObjectActivity(_defaultHeaderContainer.gameObject, type != RankingType.Friends && type != RankingType.HallOfFame);
 
 		if (type == RankingType.Friends)
 			_friendsTab.Show();
+		else if (type == RankingType.HallOfFame)
+			_hallOfFameTab.Show();
 		else
 			StartCoroutine(FillList(type));
 	}
 
 	/// <summary>
-	/// The top ranks come first, then the players around the local one, who is highlighted.
+	/// The top ranks come first, then the players around the local one; the player, or the player's
+	/// guild, is highlighted.
 	/// </summary>
 	private IEnumerator FillList(RankingType type)
 	{
@@ -102,21 +123,27 @@ public class RankingPopup : MonoBehaviour
 		}
 
 		for (int i = 0; i < request.Rankings.Length; i++)
-			AddCell(i + 1, request.Rankings[i] as RankingInfo);
+			AddCell(i + 1, request.Rankings[i]);
 
 		BaseRankingInfo[] close = request.CloseRankings;
 		if (close != null && close.Length > 0)
 		{
 			int playerIndex = System.Array.FindIndex(close, info => info.Id == PlayerId.CoreUserId);
+			// Those among the top ranks are listed there already.
 			for (int i = 0; i < close.Length; i++)
-				AddCell(request.MyRanking - playerIndex + i, close[i] as RankingInfo);
+			{
+				int position = request.MyRanking - playerIndex + i;
+				if (position > request.Rankings.Length)
+					AddCell(position, close[i]);
+			}
 		}
 	}
 
-	private void AddCell(int position, RankingInfo info)
+	private void AddCell(int position, BaseRankingInfo info)
 	{
 		RankingCell cell = Instantiate(MapPrefabBank.Instance.rankingCell) as RankingCell;
-		cell.Init(position, info, this, info.Id == PlayerId.CoreUserId);
+		string own = info is GuildRankingInfo ? (CacheGuild.PlayerGuild == null ? null : CacheGuild.PlayerGuild.id) : PlayerId.CoreUserId;
+		cell.Init(position, info, this, info.Id == own);
 		_scrollList.AddItem(cell.gameObject);
 	}
 
@@ -138,9 +165,20 @@ public class RankingPopup : MonoBehaviour
 		}
 	}
 
+	/// <summary>
+	/// A hall of fame guild opens in the guild popup, in place of this one.
+	/// </summary>
+	private void CheckGuild(SeasonWinnerInfo info)
+	{
+		ClosePopup();
+		GuildPopupController popup = Instantiate(MapPrefabBank.Instance.guildPopupController) as GuildPopupController;
+		popup.Init(GuildDetailedInfo.CreateFromGuildBasic(info));
+	}
+
 	private void ClosePopup()
 	{
 		_friendsTab.Hide();
+		_hallOfFameTab.Hide();
 		PopupManager.UnregisterPopup(this);
 		gameObject.SetActiveRecursively(false);
 	}

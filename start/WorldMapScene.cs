@@ -62,13 +62,15 @@ public partial class GameHost
 		// The map's popups and labels, each with its parts.
 		foreach (FieldInfo f in typeof(MapPrefabBank).GetFields().Where(f => f.GetValue(bank) == null && typeof(MonoBehaviour).IsAssignableFrom(f.FieldType)))
 			f.SetValue(bank, MapPart(f.Name, f.FieldType, quests));
+		RankingBank(bank, quests);
 	}
 
-	/// <summary>For the screen: how many enemies an object of the map shows.</summary>
+	/// <summary>For the screen: how many enemies an object of the map shows, and its aura.</summary>
 	private static string MapSprites(Component mapObject)
 	{
 		int enemies = mapObject.GetComponentsInChildren<EnemySpriteInMap>().Length;
-		return enemies == 0 ? "" : ", enemies: " + enemies;
+		string aura = mapObject.transform.Cast<Transform>().Select(t => t.name).FirstOrDefault(n => n.Contains("Aura"));
+		return (enemies == 0 ? "" : ", enemies: " + enemies) + (aura == null ? "" : ", aura: " + aura);
 	}
 
 	/// <summary>The quests' looks: a title, a description, a colour and icons for each mode, a title for each stage.</summary>

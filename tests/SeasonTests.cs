@@ -8,27 +8,12 @@ public class SeasonTests
 {
 	public SeasonTests() { Harness.Reset(); Harness.Login(); }
 
-	/// <summary>A script as its prefab holds it: set up (fields the prefab gives) before it wakes.</summary>
-	private static T Authored<T>(Action<T> prefab) where T : MonoBehaviour
-	{
-		T script = null;
-		Engine.Author(() =>
-		{
-			GameObject go = new GameObject(typeof(T).Name);
-			go.SetActive(false);
-			script = go.AddComponent<T>();
-			prefab(script);
-			go.SetActive(true);
-		});
-		return script;
-	}
-
 	[Fact]
 	public void TotemsPopupShowsTheThemedSeasonsBannerAndTheTimeLeft()
 	{
-		Authored<BannerBankManager>(bank => bank._themedSeasonSetBanners = Enum.GetNames(typeof(Weather)).Select(w => BattleRig.Prefab(w, typeof(SimpleSprite))).ToArray());
+		Harness.Authored<BannerBankManager>(bank => bank._themedSeasonSetBanners = Enum.GetNames(typeof(Weather)).Select(w => BattleRig.Prefab(w, typeof(SimpleSprite))).ToArray());
 
-		ThemedSeasonPopup popup = Authored<ThemedSeasonPopup>(p => p._isThemedSetItemPopup = true);
+		ThemedSeasonPopup popup = Harness.Authored<ThemedSeasonPopup>(p => p._isThemedSetItemPopup = true);
 
 		Assert.StartsWith("Ends in: ", popup._timeLabel.Text);
 		Assert.Equal(Weather.EventDruidic + "(Clone)", popup._bannerAnchor.GetChild(0).name);
@@ -49,7 +34,7 @@ public class SeasonTests
 	{
 		foreach (JObject guild in new[] { Guild("Third", 500, "c"), Guild("First", 900, "a1", "a2"), Guild("Fourth", 1, "d"), Guild("Second", 700, "b") })
 			Harness.Server.State.Guilds[(string)guild["_id"]] = guild;
-		EndSeasonPopup popup = Authored<EndSeasonPopup>(p => p._contents = Enumerable.Range(0, 3).Select(i => Authored<EndSeasonContent>(row =>
+		EndSeasonPopup popup = Harness.Authored<EndSeasonPopup>(p => p._contents = Enumerable.Range(0, 3).Select(i => Harness.Authored<EndSeasonContent>(row =>
 			row._guildCrest = new GameObject("crest").AddComponent<MeshRenderer>().gameObject.AddComponent<GuildCrest>())).ToArray());
 
 		popup.Init();

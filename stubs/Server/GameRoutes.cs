@@ -876,15 +876,17 @@ namespace StubServer
 			on("POST /pvp/resetattacks", r => { Me(r).Login["attacks"] = 0; return Ok(); });
 
 			// rankings, searches, seasons and friends
+			// A region is a square of 64 tiles (CompleteQuadrantCache.serverQuadrantSize); the regional rankings hold the players whose castle is in the one of x, y.
+			Func<Req, Func<Player, bool>> region = r => x => r["x"] == null || ((int)x.Data["x"] / 64 == int.Parse(r["x"]) / 64 && (int)x.Data["y"] / 64 == int.Parse(r["y"]) / 64);
 			Func<Req, object> ranks = r =>
 			{
 				Player p = Me(r);
-				List<Player> order = S.Players.OrderByDescending(x => (int)x.Data["honor"]).ToList();
+				List<Player> order = S.Players.Where(region(r)).OrderByDescending(x => (int)x.Data["honor"]).ToList();
 				return new JObject { { "topRanks", new JArray(order.Take(50).Select(Ranking)) }, { "reallyClosePlayers", new JArray(Ranking(p)) }, { "yourRank", order.IndexOf(p) }, { "timeRankingWasProcessed", GameState.Now() } };
 			};
 			on("GET /rankings/global/getTopRanks/player/token/{token}", ranks);
 			on("GET /rankings/local/getTopRanks/player/token/{token}/x/{x}/y/{y}", ranks);
-			on("GET /rankings/local/getFirstRanks/player/token/{token}/x/{x}/y/{y}", r => { Me(r); return new JObject { { "localFirst", Ranking(S.Players.OrderByDescending(x => (int)x.Data["honor"]).First()) } }; });
+			on("GET /rankings/local/getFirstRanks/player/token/{token}/x/{x}/y/{y}", r => { Me(r); Player first = S.Players.Where(region(r)).OrderByDescending(x => (int)x.Data["honor"]).FirstOrDefault(); return new JObject { { "localFirst", first == null ? null : Ranking(first) } }; });
 			on("POST /rankings/gameCenterFriends", r => new JObject { { "players", new JArray() } });
 			on("GET /rankings/guild/season/token/{token}", r =>
 			{
