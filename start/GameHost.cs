@@ -491,7 +491,9 @@ public partial class GameHost
 		award.itemButton.AddComponent<UIButton>();
 		foreach (GameObject amount in new[] { award.silverContainer, award.stoneContainer, award.goldContainer, award.honorContainer, award.levelContainer }) Part<SpriteText>(amount.transform, "Value");
 		screen._victoryContent = Assembled<VictoryContent>("victoryContent").gameObject;
-		foreach (GameObject card in new[] { screen._awardContent, screen._victoryContent }) card.AddComponent<UIListItemContainer>();
+		screen._missionContent = Assembled<MissionContent>("missionContent").gameObject;
+		MissionIcons(screen._missionContent.GetComponent<MissionContent>()._missionIconBank);
+		foreach (GameObject card in new[] { screen._awardContent, screen._victoryContent, screen._missionContent }) card.AddComponent<UIListItemContainer>();
 		screen._cardBoardPrefab = Assembled<CardBoard>("cardBoard");
 		screen._cardBoardPrefab.cardPrefab = Assembled<SurpriseCard>("card").gameObject;
 		UIButton cardButton = screen._cardBoardPrefab.cardPrefab.AddComponent<UIButton>();
@@ -527,7 +529,7 @@ public partial class GameHost
 		bank._elementFrames = Enum.GetValues(typeof(DamageElement)).Cast<DamageElement>().Select(e => new ElementFrame { _type = e, _icon = Prefab("Frame" + e, typeof(PackedSprite)) }).ToArray();
 	}
 
-	/// <summary>The models of the loot containers (bag, crate, chest...) the asset path names, with their
+	/// <summary>The models of the loot containers (bag, crate, chest...; a themed season's) the asset path names, with their
 	/// animation, and their backgrounds.</summary>
 	private static void LootContainers(LootContainerBank bank)
 	{
@@ -539,6 +541,8 @@ public partial class GameHost
 			return new ResourcesAsset { _path = "LootContainer" + i };
 		}).ToArray();
 		bank.lootContainerBackgrounds = Enumerable.Range(0, count).Select(i => Prefab("LootContainerBackground" + i)).ToArray();
+		// The themed seasons' containers, by event id (1 to 5, the event weathers), with the first one's blank model.
+		bank.eventLootContainers = Enumerable.Repeat(bank.lootContainers[0], 5).ToArray();
 	}
 
 	/// <summary>A reference a prefab leaves empty (None): it equals null, as Unity's does, and takes no placeholder.</summary>

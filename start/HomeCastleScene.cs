@@ -120,6 +120,7 @@ public partial class GameHost
 		icons._researchIcons = lists(typeof(WarmasterResearch));
 		icons._keepUpgradeIcons = Enum.GetNames(typeof(KeepUpgradeIcon)).Select(icon).ToArray();
 		icons._petIcons = Enum.GetNames(typeof(PetType)).Select(icon).ToArray();
+		icons._petSpriteIcons = Enum.GetNames(typeof(PetType)).Select(name => icon("Sprite" + name)).ToArray();
 	}
 
 	/// <summary>The list of a chest's contents: a frame for each rarity, and the labelled slot each icon goes in.</summary>
