@@ -162,14 +162,15 @@ namespace StubServer
 			};
 		}
 
-		/// <summary>The quests around a player's castle, made from data/server.json "quests" (offsets from the castle).</summary>
+		/// <summary>The quests around a player's castle, made from data/server.json "quests" (offsets from the castle);
+		/// "kind" is the entry each was made from.</summary>
 		static JArray Quests(Player p)
 		{
 			if (p.Server["quests"] == null)
 			{
 				JArray quests = new JArray();
 				foreach (JObject q in S.Settings["quests"])
-					quests.Add(new JObject { { "_id", S.NewId() }, { "x", (int)p.Data["x"] + (int)q["dx"] }, { "y", (int)p.Data["y"] + (int)q["dy"] }, { "ratio", q["ratio"] }, { "mode", q["mode"] }, { "stage", q["stage"] } });
+					quests.Add(new JObject { { "_id", S.NewId() }, { "x", (int)p.Data["x"] + (int)q["dx"] }, { "y", (int)p.Data["y"] + (int)q["dy"] }, { "ratio", q["ratio"] }, { "mode", q["mode"] }, { "stage", q["stage"] }, { "kind", quests.Count } });
 				p.Server["quests"] = quests;
 			}
 			return (JArray)p.Server["quests"];
@@ -715,11 +716,12 @@ namespace StubServer
 				Player p = Me(r);
 				JToken quest = Quests(p).FirstOrDefault(q => (string)q["_id"] == r["id"]);
 				if (quest == null) throw new ApiError(676);
+				// What every quest has ("questDescriptor": terrain, loot, time), then the quest's own entry: its mode,
+				// stage and the enemies of that mode.
 				JObject descriptor = (JObject)S.Settings["questDescriptor"].DeepClone();
+				foreach (JProperty field in S.Settings["quests"][(int)quest["kind"]].Children<JProperty>().Where(f => f.Name != "dx" && f.Name != "dy"))
+					descriptor[field.Name] = field.Value.DeepClone();
 				descriptor["_id"] = quest["_id"];
-				descriptor["mode"] = quest["mode"];
-				descriptor["stage"] = quest["stage"];
-				descriptor["ratio"] = quest["ratio"];
 				return descriptor;
 			});
 			on("POST /quests/finish", r =>
