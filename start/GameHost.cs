@@ -449,8 +449,8 @@ public partial class GameHost
 			tutorial.heroChains = Prefab("heroChains", typeof(Animation));
 		}
 		else if (scene == "AdditiveHerald") HeraldBank(root);
-		else if (scene == "AdditivePrincess") root.AddComponent<PrefabBankPrincess>();
-		else if (scene == "AdditiveEscort") root.AddComponent<PrefabBankEscort>();
+		else if (scene == "AdditivePrincess") PrincessBank(root.AddComponent<PrefabBankPrincess>());
+		else if (scene == "AdditiveEscort") EscortBank(root.AddComponent<PrefabBankEscort>());
 	}
 
 	/// <summary>The result screen with its parts, the prefabs of its cards and the board where the reward card is

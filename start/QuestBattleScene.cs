@@ -30,6 +30,37 @@ public partial class GameHost
 		bank.stoneDrop = Prefab("stoneDrop", typeof(MeshRenderer));
 		ResultScreen screen = bank.resultScreen.GetComponent<ResultScreen>();
 		Assemble(screen._bannerButton.gameObject.AddComponent<ResultBanner>(), 1);
+		// A lost battle's card; the cards are items of the screen's scroll list.
+		screen._defeatContent.AddComponent<UIListItemContainer>();
+		// The minimap's flashes on the objective of the carry quest play an animation.
+		foreach (GameObject fx in new[] { bank.battleHUD._battleMinimap._warningFx, bank.battleHUD._battleMinimap._objectiveFx }) fx.AddComponent<Animation>();
+	}
+
+	/// <summary>The escort quest's parts: the mounted character the team guards (it walks and idles by its escort step,
+	/// and fights no one), the wagon it pulls, and the object that ties them to the mode.</summary>
+	private static void EscortBank(PrefabBankEscort bank)
+	{
+		Hero mounted = Prefab("mountedEscort", typeof(Hero), typeof(EscortPosition)).GetComponent<Hero>();
+		mounted.GetComponent<EscortPosition>().Priority = 5;
+		mounted.charType = CharType.Escorted;
+		mounted.mind = None<BehaviourList>();
+		mounted.team = None<TeamController>();
+		mounted.modelPrefab = Model("ModelMountedEscort");
+		bank.mountedPrefab = mounted;
+		bank.prefab = Prefab("wagon", typeof(Wagon)).GetComponent<Wagon>();
+		bank.prefab._wheels = new Transform[0];
+		bank.prefab._links = new PackedSprite[0];
+		bank.objectToEscort = Prefab("objectToEscort", typeof(ObjectToEscort)).GetComponent<ObjectToEscort>();
+	}
+
+	/// <summary>The carry quest's parts: the object a hero picks up by walking into it (a trigger), and the princess who
+	/// follows it, with her model.</summary>
+	private static void PrincessBank(PrefabBankPrincess bank)
+	{
+		bank.objectToCarry = Prefab("objectToCarry", typeof(ObjectToCarry), typeof(BoxCollider)).GetComponent<ObjectToCarry>();
+		bank.objectToCarry.collider.isTrigger = true;
+		bank.prefab = Prefab("princess", typeof(PrincessController)).GetComponent<PrincessController>();
+		bank.prefab.modelPrefab = Model("ModelPrincess");
 	}
 
 	/// <summary>The label that rises where loot was picked up: a text.</summary>
