@@ -22,13 +22,18 @@ public class PvpTests
 		Assert.Equal(3, start.descriptor.enemyTeamInfo.schemaCharacters.Length);
 		Assert.True(new BattlePendingData().GetPVPNotPenalizePlayer());
 
-		int silver = CacheTeamInfo.GetBankBalance(Currency.Silver), loot = (int)_target.Data["bankBalances"]["silver"] / 10, honor = CentralCache.info.honor;
+		// The honour the castle promises (the Elo chance against its honour, the K factor of the player's).
+		_target.Data["honor"] = 100;
+		int silver = CacheTeamInfo.GetBankBalance(Currency.Silver), loot = (int)_target.Data["bankBalances"]["silver"] / 10, honor = HonorCalculator.GetBestPossibleResult(100, 0);
 		Dictionary<string, float> life = CentralCache.info.currentTeam.ToDictionary(t => CacheTeamInfo.GetHeroId(t), t => 1f);
 		PVPCastleEndRequest end = new PVPCastleEndRequest(start.descriptor._id, null, life, "", 0f, 3, 3, 0, 5, 0f, true, null, "", 0f);
 		Assert.True(Harness.Run(end));
 		Assert.Equal(silver + loot, CacheTeamInfo.GetBankBalance(Currency.Silver));
 		Assert.Equal(silver + loot, (int)Harness.Me.Data["bankBalances"]["silver"]);
-		Assert.True(CentralCache.info.honor > honor);
+		Assert.Equal(20, honor);
+		Assert.Equal(honor, CentralCache.info.honor);
+		Assert.Equal(honor, (int)Harness.Me.Data["honor"]);
+		Assert.Equal(100 - honor, (int)_target.Data["honor"]);
 		Assert.False(new BattlePendingData().GetPVPNotPenalizePlayer());
 		Assert.Empty(Harness.Exceptions);
 	}

@@ -148,6 +148,35 @@ namespace StubServer
 			return new JObject { { "awardForChar", awards }, { "playerLevel", level.DeepClone() } };
 		}
 
+		/// <summary>Why a castle can't be attacked (the error PVPCastleStartRequest reads), or 0: the player's own, one
+		/// below the lowest level the Pvp table lets the attacker's level fight, one under a peace treaty, an ally's.</summary>
+		static int Refusal(Player p, Player t)
+		{
+			if (t == p || (int)Level(t)["level"] < (int)S.Table["Pvp"]["BattleLevel"][(int)Level(p)["level"] - 1]["lowestEnemyLevel"]) return 644;
+			if (GameState.Time(t.Data["peaceTreaties"]["expiration"]) > DateTime.UtcNow) return 615;
+			return GuildOf(p) != null && GuildOf(p) == GuildOf(t) ? 677 : 0;
+		}
+
+		/// <summary>The Pvp table's row for a raid's result: the last whose share of defenders killed and castle
+		/// destruction the raid reached.</summary>
+		static JToken Outcome(int killed, int defenders, float castleRemainingLife)
+		{
+			float share = defenders == 0 ? 1 : (float)killed / defenders;
+			return S.Table["Pvp"]["Attacking"]["DefendingHeroesKilledPercent"]
+				.Last(row => share >= (float)row["defendingHeroesKilledPercent"] && 1 - castleRemainingLife >= (float)row["minimumCastleDestructionRatio"]);
+		}
+
+		/// <summary>The honour a win over the target gives (HonorCalculator.GetBestPossibleResult): the Elo chance of the
+		/// win and the attacker's K factor of the ranking rates, at most the target's honour and credit.</summary>
+		static int HonorForWin(Player p, Player t)
+		{
+			int honor = (int)p.Data["honor"], enemy = (int)t.Data["honor"];
+			double chance = 1 / (1 + Math.Pow(10, (enemy - honor) / (double)S.Table["Constants"]["powDivisorForElo"]));
+			JToken rate = S.Settings["rankingRates"].FirstOrDefault(x => honor >= (float)x["honor"]);
+			int k = rate == null ? 0 : (int)rate["kFactor"];
+			return Math.Min((int)Math.Round(k * (1 - chance)), enemy + (int)Castle(t)["honorBonus"]["honorExtraCredit"]);
+		}
+
 		static JObject Castle(Player p)
 		{
 			return new JObject
@@ -562,6 +591,8 @@ namespace StubServer
 			{
 				Player p = Me(r);
 				int count = (int)r.Body["qtt"];
+				// The towers hold three archers each (CachePVP.GetMaxNumberOfArchersInGarrison).
+				if (count < 1 || (int)Keep(p)["archerCount"] + count > 3 * (int)ResearchRow(p, "Tower")["towerQuantity"]) throw new ApiError(600);
 				S.Pay(p, "silver", count * (int)ResearchRow(p, "Archer")["archerCostInSilver"]);
 				Keep(p)["archerCount"] = (int)Keep(p)["archerCount"] + count;
 				return Ok();
@@ -747,9 +778,7 @@ namespace StubServer
 			on("POST /pvp/attack/start", r =>
 			{
 				Player p = Me(r), t = Target((string)r.Body["targetId"]);
-				if (t == p) throw new ApiError(644);
-				if (GameState.Time(t.Data["peaceTreaties"]["expiration"]) > DateTime.UtcNow) throw new ApiError(615);
-				if (GuildOf(p) != null && GuildOf(p) == GuildOf(t)) throw new ApiError(677);
+				if (Refusal(p, t) != 0) throw new ApiError(Refusal(p, t));
 				if ((string)r.Body["mode"] == "on") Keep(p)["catapultNeedsReload"] = true;
 				p.Data["peaceTreaties"]["expiration"] = null;
 				JObject descriptor = (JObject)S.Settings["pvpDescriptor"].DeepClone();
@@ -770,8 +799,12 @@ namespace StubServer
 			{
 				Player p = Target((string)r.Body["playerId"]), t = Target((string)r.Body["targetId"]);
 				JObject award = Award(p, r.Body["remainingLife"]);
-				bool won = (float)r.Body["castleRemainingLife"] <= 0;
-				int silver = won ? S.Balance(t, "silver") / 10 : 0, stone = won ? S.Balance(t, "stone") / 10 : 0, honor = won ? 10 : 0;
+				JToken outcome = Outcome((int)r.Body["defendingHeroesKilled"], (int)r.Body["totalDefendingHeroes"], (float)r.Body["castleRemainingLife"]);
+				bool won = (bool)outcome["victory"];
+				float raided = (float)outcome["raidedResources"];
+				int silver = (int)(S.Balance(t, "silver") * raided), stone = (int)(S.Balance(t, "stone") * raided);
+				int honor = (int)Math.Round(HonorForWin(p, t) * (float)outcome["honorPointsFactor"]);
+				t.Data["honor"] = Math.Max(0, (int)t.Data["honor"] - honor);
 				S.Pay(t, "silver", silver);
 				S.Pay(t, "stone", stone);
 				S.Pay(p, "silver", -silver);
@@ -793,9 +826,14 @@ namespace StubServer
 			on("GET /pvp/token/{token}/findenemies", r =>
 			{
 				Player p = Me(r);
-				Player t = S.Players.Where(x => x != p).OrderBy(x => Math.Abs((int)x.Data["x"] - (int)p.Data["x"]) + Math.Abs((int)x.Data["y"] - (int)p.Data["y"])).FirstOrDefault();
-				JObject s = t == null ? null : new JObject { { "enemyId", t.Id }, { "x", t.Data["x"] }, { "y", t.Data["y"] } };
-				return new JObject { { "resource", s }, { "honor", s }, { "distance", s } };
+				// The castles that can be attacked, nearest first; the richest and the one worth the most honour.
+				List<Player> targets = S.Players.Where(x => x != p && Refusal(p, x) == 0).OrderBy(x => Math.Abs((int)x.Data["x"] - (int)p.Data["x"]) + Math.Abs((int)x.Data["y"] - (int)p.Data["y"])).ToList();
+				Func<Player, JObject> suggestion = t => t == null ? null : new JObject { { "enemyId", t.Id }, { "x", t.Data["x"] }, { "y", t.Data["y"] } };
+				return new JObject
+				{
+					{ "resource", suggestion(targets.OrderByDescending(t => S.Balance(t, "silver") + S.Balance(t, "stone")).FirstOrDefault()) },
+					{ "honor", suggestion(targets.OrderByDescending(t => HonorForWin(p, t)).FirstOrDefault()) }, { "distance", suggestion(targets.FirstOrDefault()) }
+				};
 			});
 			on("POST /pvp/peacetreaty/buy", r =>
 			{
