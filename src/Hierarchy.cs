@@ -146,6 +146,6 @@ public static class Hierarchy
 	private static Transform TransformOf(Object target)
 	{
 		GameObject gameObject = target as GameObject;
-		return gameObject != null ? gameObject.transform : ((Component)target).transform;
+		return (object)gameObject != null ? gameObject.transform : ((Component)target).transform;
 	}
 }

@@ -300,6 +300,7 @@ public partial class GameHost
 			CastleParts(bank);
 			bank.battleHUD = Assembled<IngameInterface>("battleHUD");
 			bank.battleHUD._surrenderIcon.gameObject.AddComponent<InOutAnimation>();
+			bank.battleHUD._battleTimeout.gameObject.AddComponent<InOutAnimation>();
 			// The skill slots along the bottom left of the screen (the interface camera sees 15 by 10 units).
 			bank.battleHUD._skillButtonsFrame.slots = Enumerable.Range(0, 4).Select(i => Part<Transform>(bank.battleHUD._skillButtonsFrame, "Slot" + i, typeof(InOutAnimation))).ToArray();
 			for (int i = 0; i < 4; i++) bank.battleHUD._skillButtonsFrame.slots[i].position = new Vector3(-6f + 1.5f * i, -4f, 0f);
@@ -412,7 +413,7 @@ public partial class GameHost
 		else if (scene.StartsWith("AdditiveScene"))
 			root.AddComponent<PrefabBankWeather>().screenEffectsPrefab = Prefab("ScreenEffects", typeof(ScreenEffectOptimized));
 		else if (scene == "AdditiveModeHomeCastle") HomeCastleBank(root);
-		else if (scene == "AdditiveModePVPCastle") root.AddComponent<PrefabBankModePVPCastle>();
+		else if (scene == "AdditiveModePVPCastle") PVPCastleBank(root);
 		else if (scene == "AdditiveModeCombatTutorial")
 		{
 			TutorialCombatCastleRoot castle = Stage<TutorialCombatCastleRoot>("TutorialCombatCastle");
@@ -522,6 +523,8 @@ public partial class GameHost
 	private static GameObject Character(string name, Type script, CharType type)
 	{
 		GameObject prefab = Prefab(name, new[] { script }.Concat(Attacks(type)).ToArray());
+		// The fighters remember what befalls them (the PVP teams' minds read it; other modes switch it off).
+		prefab.GetComponent<CharController>().HasMemory = true;
 		foreach (Skill skill in prefab.GetComponents<Skill>()) skill._owner = prefab.GetComponent<CharController>();
 		foreach (RangedAttackSkill attack in prefab.GetComponents<RangedAttackSkill>()) attack.projectileName = new[] { "Projectile" };
 		// The special skills' tuning (the prefabs', not in the project): a cooldown, a duration, the berserker's speed-up.
