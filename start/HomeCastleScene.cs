@@ -67,6 +67,7 @@ public partial class GameHost
 		researchRow.gameObject.AddComponent<UIListItem>();
 		Set(hud._hurryPanel, "_upgradeBuildingOngoingPrefab", buildingRow);
 		Set(hud._hurryPanel, "_upgradeResearchOngoingPrefab", researchRow);
+		KeepHurryRows(hud._hurryPanel);
 		bank.upgradeBuildingButtonPrefab = BuildingButton("upgradeBuildingButton");
 		bank.buildBuildingButtonPrefab = BuildingButton("buildBuildingButton");
 		bank.constructBuildingButtonPrefab = BuildingButton("constructBuildingButton");
@@ -99,6 +100,7 @@ public partial class GameHost
 		// A menu's list rows are list items.
 		menus.keepPopup.keepContent = Assembled<KeepContent>("keepContent").gameObject;
 		menus.keepPopup.keepContent.AddComponent<UIListItem>();
+		KeepHurryButton(menus.keepPopup.keepContent.GetComponent<KeepContent>());
 	}
 
 	/// <summary>The Battle scene's bank's parts that the castle's popups show.</summary>
