@@ -68,6 +68,7 @@ public partial class GameHost
 		Set(hud._hurryPanel, "_upgradeBuildingOngoingPrefab", buildingRow);
 		Set(hud._hurryPanel, "_upgradeResearchOngoingPrefab", researchRow);
 		KeepHurryRows(hud._hurryPanel);
+		HonorHUDPart(hud.playerInfoHUD);
 		bank.upgradeBuildingButtonPrefab = BuildingButton("upgradeBuildingButton");
 		bank.buildBuildingButtonPrefab = BuildingButton("buildBuildingButton");
 		bank.constructBuildingButtonPrefab = BuildingButton("constructBuildingButton");
@@ -101,6 +102,7 @@ public partial class GameHost
 		menus.keepPopup.keepContent = Assembled<KeepContent>("keepContent").gameObject;
 		menus.keepPopup.keepContent.AddComponent<UIListItem>();
 		KeepHurryButton(menus.keepPopup.keepContent.GetComponent<KeepContent>());
+		AccountStats(menus.playerAccountPopup);
 	}
 
 	/// <summary>The Battle scene's bank's parts that the castle's popups show.</summary>

@@ -1,7 +1,8 @@
 // The PVP castle's part of the scenes the game loads (see GameHost): AdditiveModePVPCastle's castle stage, with its
 // gate and door, and the archer garrison's towers (one for each tower a castle can have and the one being built),
 // each with its three archer posts, its model for each keep level and the ragdoll a falling archer leaves; the
-// tower archer. No art: the models are blank.
+// tower archer. The castle's PVP parts: the hurry panel's keep rows, the keep row's hurry, the player's honour on the
+// HUD and the account stats. No art: the models are blank.
 using System.Linq;
 using UnityEngine;
 
@@ -74,5 +75,22 @@ public partial class GameHost
 	{
 		row.ongoingNode._hurryButton.scriptWithMethodToInvoke = row.ongoingNode;
 		row.ongoingNode._hurryButton.methodToInvoke = "HurryClicked";
+	}
+
+	/// <summary>The player's honour beside the player's name and level on the castle's HUD.</summary>
+	private static void HonorHUDPart(PlayerInfoHUD info)
+	{
+		Assemble(Part<HonorHUD>(info, "honorHUD"), 1);
+	}
+
+	/// <summary>The account stats (level, honour, rank, guild) in the account popup.</summary>
+	private static void AccountStats(PlayerAccountPopup account)
+	{
+		PlayerAccountStats stats = (PlayerAccountStats)Assemble(Part<PlayerAccountStats>(account, "accountStats"), 3);
+		// The guild crest's atlas: no art, so no backgrounds, symbols or colours.
+		stats._guildCrest.gameObject.AddComponent<MeshRenderer>();
+		stats._guildCrest._guildCrestData = ScriptableObject.CreateInstance<GuildCrestData>();
+		stats._guildCrest._guildCrestData._colors = new Color[0];
+		stats._guildCrest._guildCrestData._backgroundInfo = stats._guildCrest._guildCrestData._symbolInfo = new GuildCrestRenderInfo[0];
 	}
 }
