@@ -30,30 +30,34 @@ public partial class GameHost
 		Environment.SetEnvironmentVariable("GAME_CDN_URL", server.CDNUrl);
 		Environment.SetEnvironmentVariable("GAME_SERVER_PICKER_CDN_URL", server.ServerPickerCDNUrl);
 		Environment.SetEnvironmentVariable("GAME_S3_BUCKET_URL", server.CDNUrl);
-		Environment.SetEnvironmentVariable("GAME_SUPPORT_URL", server.BaseUrl + "/support");
+		Environment.SetEnvironmentVariable("GAME_SUPPORT_URL", server.SupportUrl);
 		Environment.SetEnvironmentVariable("GAME_SECRET", server.Secret);
 		if (GameInfo.ServerUrl != server.ServerUrl)
 		{
-			// GameInfo was read before in this process: the same settings, through its fields.
+			// GameInfo was read before in this process (the tests start several hosts): the same settings, through its fields.
 			GameInfo.SetNewServerUrl(server.ServerUrl);
 			GameInfo.SetNewChatUrl(server.ChatServerUrl);
 			GameInfo.SetNewPushUrl(server.PushServerUrl);
 			GameInfo.SetNewCDNUrl(server.CDNUrl);
 			GameInfo.SetNewS3BucketUrl(server.CDNUrl);
 			GameInfo.serverPickerCDNUrl = server.ServerPickerCDNUrl;
+			GameInfo.SupportUrl = server.SupportUrl;
+			GameInfo.Secret = server.Secret;
 		}
 	}
 
 	/// <summary>Starts the server stand-in on 127.0.0.1 with the game data of dataDir, points the game at it,
-	/// loads the first scene and runs the frame that wakes it. saveDir holds the device's files (none: a fresh
-	/// temporary one, a new user). The game keeps static state, so one start per process.</summary>
+	/// loads the first scene and runs the frame that wakes it. saveDir holds the device's files and the server's
+	/// state (none: a fresh temporary one, a new user). The game keeps static state, so one start per process.</summary>
 	public static GameHost Start(string dataDir, string saveDir = null)
 	{
 		GameHost host = new GameHost();
-		host.Server = GameServer.Start(dataDir, 0);
+		if (saveDir == null) saveDir = host._tempDir = Path.Combine(Path.GetTempPath(), "game-start-" + Guid.NewGuid().ToString("N"));
+		Directory.CreateDirectory(saveDir);
+		// The server's state lasts between starts on the same save folder, as a server's does.
+		host.Server = GameServer.Start(dataDir, 0, Path.Combine(saveDir, "server-state.json"));
 		PointGameAt(host.Server);
 		Engine.Reset();
-		if (saveDir == null) saveDir = host._tempDir = Path.Combine(Path.GetTempPath(), "game-start-" + Guid.NewGuid().ToString("N"));
 		Engine.PersistentDataPath = Path.Combine(saveDir, "persistent");
 		// The build packs the new player's login answer into the asset bundle.
 		Engine.TextAssets["anonLogin"] = host.Server.AnonLoginJson();
@@ -188,8 +192,8 @@ public partial class GameHost
 	/// <summary>Presses a button of the open native alert.</summary>
 	public void Alert(string label) { EtceteraAndroid.PressAlertButton(label); }
 
-	/// <summary>The plain stand-in for the renderer: the texts and controls on screen, each with its path, and the open
-	/// native alert. Parts of an object that the engine stand-in gave as blank placeholders (not in the scene) are
+	/// <summary>The plain stand-in for the renderer: the texts and controls on screen, each with its path, the open
+	/// native alert and the pages opened in the browser. Parts of an object that the engine stand-in gave as blank placeholders (not in the scene) are
 	/// shown through the field that holds them: "Object/Child.field.field" (not the prefabs that banks and fields
 	/// named ...Prefab hold).</summary>
 	public string Screen()
@@ -200,6 +204,9 @@ public partial class GameHost
 		foreach (Component c in live) Describe(c, PathOf(c.transform), 0, sb, seen);
 		if (EtceteraAndroid.OpenAlert != null)
 			sb.AppendLine("  alert: " + string.Join(" | ", EtceteraAndroid.OpenAlert));
+		// The pages the device's browser was sent to.
+		if (WebBrowser.LastUrl != null) sb.AppendLine("  browser: " + WebBrowser.LastUrl);
+		foreach (string url in Engine.OpenedUrls) sb.AppendLine("  opened: " + url);
 		return sb.ToString();
 	}
 

@@ -20,7 +20,7 @@ public static class Program
 		int maxFrames = int.MaxValue;
 		string data = "data", save = null;
 		double speed = 1;
-		GameInfo.forceTutorialState = args.Contains("--skip-tutorial");
+		bool skipTutorial = args.Contains("--skip-tutorial");
 		args = args.Where(a => a != "--skip-tutorial").ToArray();
 		for (int i = 0; i + 1 < args.Length; i += 2)
 		{
@@ -34,7 +34,9 @@ public static class Program
 		BlockingCollection<string> lines = new BlockingCollection<string>();
 		new Thread(() => { string l; while ((l = Console.ReadLine()) != null) lines.Add(l); lines.CompleteAdding(); }) { IsBackground = true }.Start();
 
+		// The host sets the game's settings before anything reads them (GameInfo reads them all at its first use).
 		GameHost host = GameHost.Start(data, save);
+		GameInfo.forceTutorialState = skipTutorial;
 		host.Speed = speed;
 		int hold = 0;
 		GameManager.State? wait = null;

@@ -7,11 +7,11 @@ using Xunit;
 
 public class StartTests
 {
-	[Fact]
-	public void NewUserGoesFromTheLoginScreenThroughTheTutorialBattleToTheHomeCastle()
+	/// <summary>Runs the start with the arguments and the typed input; its output, after it ended with code 0.</summary>
+	private static string Start(string args, string input)
 	{
 		string exe = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Start.exe");
-		ProcessStartInfo start = new ProcessStartInfo("mono", "\"" + exe + "\" --until HomeCastle --frames 9000 --speed 10")
+		ProcessStartInfo start = new ProcessStartInfo("mono", "\"" + exe + "\" " + args + " --speed 10")
 		{
 			WorkingDirectory = Path.GetDirectoryName(BattleRig.DataDir),
 			RedirectStandardOutput = true,
@@ -20,13 +20,48 @@ public class StartTests
 		};
 		using (Process run = Process.Start(start))
 		{
-			// The new user's input, as the README's example types it.
-			run.StandardInput.Write(File.ReadAllText(Path.Combine(start.WorkingDirectory, "start", "newuser.txt")));
+			run.StandardInput.Write(input);
 			run.StandardInput.Close();
 			string output = run.StandardOutput.ReadToEnd();
 			run.WaitForExit();
 			Assert.True(run.ExitCode == 0, output);
-			Assert.Matches(@"state LoginScreen[\s\S]*constants-A\.sig[\s\S]*state TutorialBattle[\s\S]*state HomeCastle", output);
+			return output;
 		}
+	}
+
+	/// <summary>The typed input that opens the player's profile in the home castle and renames the player.</summary>
+	private const string Rename = "wait HomeCastle\nframes 300\npress staterChestOfferPopupPrefab(Clone)/_closeButton\nframes 100\n"
+		+ "press homeCastleHUD(Clone)/playerInfoHUD/_playerProfileButton\nwait playerAccountPopup(Clone)/_renameButton\nframes 60\n"
+		+ "press playerAccountPopup(Clone)/_renameButton\nframes 30\nclear playerAccountPopup(Clone)/_usernameField {0}\n"
+		+ "press playerAccountPopup(Clone)/_confirmButton\nframes 100\nscreen\n";
+
+	[Fact]
+	public void NewUserGoesFromTheLoginScreenThroughTheTutorialBattleToTheHomeCastle()
+	{
+		// The new user's input, as the README's example types it.
+		string output = Start("--until HomeCastle --frames 9000", File.ReadAllText(Path.Combine(Path.GetDirectoryName(BattleRig.DataDir), "start", "newuser.txt")));
+		Assert.Matches(@"state LoginScreen[\s\S]*constants-A\.sig[\s\S]*state TutorialBattle[\s\S]*state HomeCastle", output);
+	}
+
+	[Fact]
+	public void ASecondStartOnTheSameSaveLogsTheSamePlayerInWithWhatTheFirstChanged()
+	{
+		string save = Path.Combine(Path.GetTempPath(), "game-relogin-" + Guid.NewGuid().ToString("N"));
+		try
+		{
+			Assert.Contains("nameLabel: text \"Galahad\"", Start("--skip-tutorial --frames 1200 --save " + save, string.Format(Rename, "Galahad")));
+			string second = Start("--skip-tutorial --frames 500 --save " + save, "wait HomeCastle\nframes 200\nscreen\n");
+			Assert.DoesNotContain("/players/register", second);
+			Assert.Contains("nameLabel: text \"Galahad\"", second);
+		}
+		finally { Directory.Delete(save, true); }
+	}
+
+	[Fact]
+	public void RenameRefusesAnEmptyName()
+	{
+		string output = Start("--skip-tutorial --frames 1000", string.Format(Rename, ""));
+		Assert.Contains("_invalidUsernameLabel: text \"The name is too short.", output);
+		Assert.DoesNotContain("RenameUserRequest", output);
 	}
 }

@@ -280,7 +280,13 @@ namespace StubServer
 			Action<string, Func<Req, object>> on = (route, handler) => server.On("game", route, handler);
 
 			// version check, registration and login
-			on("GET /version/{platform}", r => new JObject((JObject)S.Settings["version"]) { { "spreadsheetVersion", S.Table["Constants"]["spreadsheetVersion"] } });
+			on("GET /version/{platform}", r =>
+			{
+				// The store's download link, a path of this server's address where data/ gives one.
+				JObject version = new JObject((JObject)S.Settings["version"]) { { "spreadsheetVersion", S.Table["Constants"]["spreadsheetVersion"] } };
+				version["download"] = new Uri(new Uri(server.BaseUrl), (string)version["download"]).ToString();
+				return version;
+			});
 			on("POST /a-b-testing/tutorial/define-version", r => new JObject { { "tutorial", S.NewPlayer["player"]["tutorialVersion"] } });
 			on("POST /players/register", r =>
 			{

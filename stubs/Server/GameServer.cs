@@ -46,12 +46,14 @@ namespace StubServer
 		public string CDNUrl { get { return BaseUrl + "/cdn"; } }
 		public string ServerPickerCDNUrl { get { return BaseUrl + "/picker"; } }
 		public string PushServerUrl { get { return BaseUrl + "/push"; } }
+		public string SupportUrl { get { return BaseUrl + "/support"; } }
 		public GameState State { get; private set; }
 		/// <summary>The key the client signs ids with (GameInfo.Secret); from data/server.json "secret".</summary>
 		public string Secret { get { return State.Secret; } set { State.Secret = value; } }
 
-		/// <summary>Starts on http://127.0.0.1:port/ (0: a free port) with the game data of dataDir.</summary>
-		public static GameServer Start(string dataDir, int port = 0)
+		/// <summary>Starts on http://127.0.0.1:port/ (0: a free port) with the game data of dataDir; its state is kept
+		/// in stateFile between starts (null: in memory only).</summary>
+		public static GameServer Start(string dataDir, int port = 0, string stateFile = null)
 		{
 			if (port == 0)
 			{
@@ -62,7 +64,7 @@ namespace StubServer
 			}
 			GameServer server = new GameServer();
 			server.BaseUrl = "http://127.0.0.1:" + port;
-			server.State = new GameState(dataDir);
+			server.State = new GameState(dataDir, stateFile);
 			GameRoutes.Register(server);
 			ChatRoutes.Register(server);
 			Cdn.Register(server);
@@ -166,7 +168,8 @@ namespace StubServer
 						lock (Gate)
 						{
 							GameRoutes.S = State;
-							return route.Value(req);
+							try { return route.Value(req); }
+							finally { State.Save(); }
 						}
 					}
 				}

@@ -1,10 +1,12 @@
 // Stand-in for the game server's storage: the players (their login and player JSON in the shape the client reads,
-// changed in place by the requests), guilds and chat rooms, and the game data read from data/.
+// changed in place by the requests), guilds and chat rooms, and the game data read from data/. Given a file, the
+// state lasts between starts, as a server's does: read from it at start, written to it after each request.
 using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Security.Cryptography;
 using System.Text;
+using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 
 namespace StubServer
@@ -30,15 +32,34 @@ namespace StubServer
 		public readonly Dictionary<string, List<JObject>> Rooms = new Dictionary<string, List<JObject>>();
 		/// <summary>Key of Identifiers.GetSignature on the client (GameInfo.Secret): signature = SHA1 hex of value + key.</summary>
 		public string Secret;
+		/// <summary>Where the players, guilds and rooms are kept between starts (null: in memory only).</summary>
+		public readonly string StateFile;
 		private int _next;
 
-		public GameState(string dataDir)
+		public GameState(string dataDir, string stateFile = null)
 		{
 			DataDir = dataDir;
 			Table = Load("table.json");
 			Settings = Load("server.json");
 			NewPlayer = Load("player.json");
 			Secret = (string)Settings["secret"];
+			StateFile = stateFile;
+			if (stateFile == null || !File.Exists(stateFile))
+				return;
+			JObject kept = JObject.Parse(File.ReadAllText(stateFile));
+			_next = (int)kept["next"];
+			Players.AddRange(kept["players"].ToObject<List<Player>>());
+			foreach (JProperty guild in ((JObject)kept["guilds"]).Properties())
+				Guilds[guild.Name] = (JObject)guild.Value;
+			foreach (JProperty room in ((JObject)kept["rooms"]).Properties())
+				Rooms[room.Name] = room.Value.ToObject<List<JObject>>();
+		}
+
+		/// <summary>Writes the players, guilds and rooms to StateFile.</summary>
+		public void Save()
+		{
+			if (StateFile != null)
+				File.WriteAllText(StateFile, JsonConvert.SerializeObject(new { next = _next, players = Players, guilds = Guilds, rooms = Rooms }));
 		}
 
 		public JObject Load(string name)
