@@ -314,6 +314,8 @@ namespace StubServer
 		/// <summary>The guilds and other players of data/server.json: each castle at its offset from a new player's, in its guild.</summary>
 		static void Others()
 		{
+			// A state kept from an earlier start holds them already.
+			if (S.Players.Count > 0) return;
 			foreach (JObject guild in S.Settings["guilds"] ?? new JArray())
 				S.Guilds[(string)guild["_id"]] = (JObject)guild.DeepClone();
 			foreach (JObject other in S.Settings["others"] ?? new JArray())
@@ -355,7 +357,13 @@ namespace StubServer
 			Action<string, Func<Req, object>> on = (route, handler) => server.On("game", route, handler);
 
 			// version check, registration and login
-			on("GET /version/{platform}", r => new JObject((JObject)S.Settings["version"]) { { "spreadsheetVersion", S.Table["Constants"]["spreadsheetVersion"] } });
+			on("GET /version/{platform}", r =>
+			{
+				// The store's download link, a path of this server's address where data/ gives one.
+				JObject version = new JObject((JObject)S.Settings["version"]) { { "spreadsheetVersion", S.Table["Constants"]["spreadsheetVersion"] } };
+				version["download"] = new Uri(new Uri(server.BaseUrl), (string)version["download"]).ToString();
+				return version;
+			});
 			on("POST /a-b-testing/tutorial/define-version", r => new JObject { { "tutorial", S.NewPlayer["player"]["tutorialVersion"] } });
 			on("POST /players/register", r =>
 			{
