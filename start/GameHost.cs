@@ -222,6 +222,7 @@ public partial class GameHost
 		foreach (Component c in live) Describe(c, PathOf(c.transform), 0, sb, seen);
 		if (EtceteraAndroid.OpenAlert != null)
 			sb.AppendLine("  alert: " + string.Join(" | ", EtceteraAndroid.OpenAlert));
+		foreach (string drawn in GUI.Drawn) sb.AppendLine("  gui: " + drawn);
 		foreach (Notifications.LocalNotification n in Notifications.Scheduled)
 			sb.AppendLine("  notification in " + n.secondsFromNow + " s: \"" + n.message + "\"");
 		return sb.ToString();
@@ -404,6 +405,7 @@ public partial class GameHost
 	{
 		GameObject root = new GameObject(scene);
 		string rest;
+		if (DevelopmentScene(root, scene)) return;
 		if (Tail(scene, "AdditiveCharBarbarian", out rest)) Bank<PrefabBankBarbarian>(root, "charType", Enum.Parse(typeof(EnemyCharType), "Barbarian" + rest));
 		else if (Tail(scene, "AdditiveChar", out rest))
 		{

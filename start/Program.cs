@@ -2,7 +2,8 @@
 // each state GameManager enters; reads the player's input as lines from the console:
 //   press <path>   type <path> <text> (appends)   clear <path> [<text>] (empties the field first, as the keyboard's
 //   delete would)   alert <button>   screen   frames <n>   wait <State>   wait <path> (until it shows)
-//   pause   resume   (the device suspends and resumes the app)
+//   pause   resume   (the device suspends and resumes the app)   scene <name> (a development scene, added)
+//   gui <label> (a button or toggle of the immediate-mode GUI)   guitype <n> <text> (its n-th text field, from 0)
 //   touch <x> <y> [frames]   drag <x> <y> <x2> <y2> [frames]   (screen pixels from the bottom left; the next line
 //   waits until the finger is lifted)   touch <path> [frames]   drag <path> to <path> [frames]   (at the objects)
 // A path names objects by their names from the root ("Root/Child/Leaf"); a step "Name[n]" takes the n-th (from 0) of
@@ -84,6 +85,9 @@ public static class Program
 			case "alert": host.Alert(line.Substring(6).Trim()); break;
 			case "screen": Console.Write(host.Screen()); break;
 			case "pause": Engine.Pause(true); break;
+			case "gui": GUI.PendingClick = line.Substring(4).Trim(); break;
+			case "guitype": GUI.PendingField = int.Parse(words[1]); GUI.PendingText = words.Length > 2 ? words[2] : ""; break;
+			case "scene": Application.LoadLevelAdditive(words[1]); break;
 			case "resume": Engine.Pause(false); break;
 			case "frames": hold = int.Parse(words[1]); break;
 			case "touch":
@@ -109,7 +113,7 @@ public static class Program
 				if (Enum.TryParse(words[1], out state)) wait = state;
 				else _waitFor = line.Substring(5).Trim();
 				break;
-			default: Console.WriteLine("commands: press <path> | type <path> <text> | clear <path> [<text>] | alert <button> | screen | pause | resume | frames <n> | wait <State> | wait <path> | touch <x> <y> [frames] | drag <x> <y> <x2> <y2> [frames] | touch <path> [frames] | drag <path> to <path> [frames]"); break;
+			default: Console.WriteLine("commands: press <path> | type <path> <text> | clear <path> [<text>] | alert <button> | screen | pause | resume | scene <name> | gui <label> | guitype <n> <text> | frames <n> | wait <State> | wait <path> | touch <x> <y> [frames] | drag <x> <y> <x2> <y2> [frames] | touch <path> [frames] | drag <path> to <path> [frames]"); break;
 			}
 		}
 		catch (Exception e)

@@ -13,6 +13,7 @@ public partial class GameHost
 		card._disabledButton = new SpriteBase[0];
 		card._costButton.gameObject.AddComponent<BoxCollider>();
 		card._specialOffersButtons.gameObject.AddComponent<BoxCollider>();
+		Part<SpriteText>(card._specialOffersButtons, "label", typeof(MeshRenderer));
 		foreach (ChestIconBank icons in new[] { card.iconBank, menus.goldSellerPopup.popularOfferContent.iconBank })
 		{
 			icons.chestIcons = Enumerable.Range(0, 6).Select(i => Prefab("chestIcon" + i)).ToArray();

@@ -1,5 +1,6 @@
 // Stand-in for the AdColony and AppLovin video ad plug-ins. Ads are not rebuilt: a video is always available,
-// shows nothing, and reports its view as finished, so the game's own reward code runs.
+// shows nothing, and reports its view as finished, so the game's own reward code runs; AppLovin's server reports a
+// rewarded view of the user the game named (AdColony is given none).
 using System;
 using UnityEngine;
 
@@ -30,6 +31,7 @@ public static class AppLovin
 {
 	// The plug-in answers by a message to this object's onAppLovinEventReceived.
 	private static string _listener;
+	private static string _user;
 
 	public static void SetUnityAdListener(string gameObjectName)
 	{
@@ -38,7 +40,7 @@ public static class AppLovin
 
 	public static void InitializeSdk() { }
 
-	public static void SetRewardedVideoUsername(string username) { }
+	public static void SetRewardedVideoUsername(string username) { _user = username; }
 
 	public static bool IsIncentInterstitialReady()
 	{
@@ -55,6 +57,7 @@ public static class AppLovin
 			if (listener != null)
 			{
 				listener.SendMessage("onAppLovinEventReceived", "DISPLAYEDREWARDED");
+				PluginEvents.RewardedView(_user);
 				listener.SendMessage("onAppLovinEventReceived", "HIDDENREWARDED");
 			}
 		});

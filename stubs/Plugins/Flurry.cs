@@ -1,6 +1,7 @@
 // Stand-in for the Flurry analytics and ads plug-in (FlurryAndroid, FlurryAndroidManager, FlurryAdPlacement).
 // Analytics calls are accepted and dropped; an ad space always has an ad, which shows nothing and reports
-// the view as finished, so the game's own reward code runs.
+// the view as finished, so the game's own reward code runs; Flurry's server reports the rewarded view of the user
+// its "user_info" cookie names.
 using System;
 using System.Collections.Generic;
 
@@ -40,9 +41,11 @@ public static class FlurryAndroid
 
 	public static void logEvent(string eventName, Dictionary<string, string> parameters, bool isTimed) { }
 
-	public static void clearUserCookies() { }
+	private static readonly Dictionary<string, string> _cookies = new Dictionary<string, string>();
 
-	public static void addUserCookie(string key, string value) { }
+	public static void clearUserCookies() { _cookies.Clear(); }
+
+	public static void addUserCookie(string key, string value) { _cookies[key] = value; }
 
 	public static void checkIfAdIsAvailable(string adSpace, FlurryAdPlacement placement, long timeout)
 	{
@@ -56,6 +59,8 @@ public static class FlurryAndroid
 
 	public static void displayAd(string adSpace, FlurryAdPlacement placement, long timeout)
 	{
+		string user;
+		if (_cookies.TryGetValue("user_info", out user)) PluginEvents.RewardedView(user);
 		FlurryAndroidManager.VideoCompleted(adSpace);
 	}
 }

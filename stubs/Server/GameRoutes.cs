@@ -338,13 +338,16 @@ namespace StubServer
 			});
 			on("POST /players/connectPlayServices", r => { Player p = Me(r); p.Login["playServicesId"] = r.Body["playServicesId"]; p.Login["playServicesUsername"] = r.Body["playServicesUsername"]; return Ok(); });
 			on("POST /players/playservices/migrate", r => { Me(r); Target((string)r.Body["targetId"]); return Ok(); });
-			on("POST /players/{id}/login", r =>
+			Func<string, string, object> login = (id, signature) =>
 			{
-				Player p = S.ById(r["id"]);
-				if (p == null || S.Sign(p.Id) != (string)r.Body["signature"]) throw new ApiError(602);
+				Player p = S.ById(id);
+				if (p == null || S.Sign(p.Id) != signature) throw new ApiError(602);
 				S.Tick(p);
 				return LoginResponse(p);
-			});
+			};
+			on("POST /players/{id}/login", r => login(r["id"], (string)r.Body["signature"]));
+			// The signed login by address alone, which the security test tries.
+			on("GET /players/{id}/signature/{signature}", r => login(r["id"], r["signature"]));
 			on("POST /players/keepmealive", r => { Me(r); return Ok(); });
 			on("POST /players/identifier-for-advertising", r => Ok());
 			on("POST /players/rating", r => { Me(r).Data["rating"] = true; return Ok(); });
@@ -713,12 +716,41 @@ namespace StubServer
 			};
 			on("POST /players/inAppBuy/android", r => buy(r, true));
 			on("POST /inapps/simulate", r => buy(r, false));
+			// Rewarded views, as the ad networks report them: every watchVideos.quantity views in a row earn its reward in gold to collect.
+			Func<Player, JObject> videos = p => (JObject)(p.Server["videos"] ?? (p.Server["videos"] = new JObject { { "goldToCollect", 0 }, { "totalVideosWatched", 0 }, { "videosWatchedInARow", 0 } }));
 			on("GET /video-ads/status/{token}", r =>
 			{
 				Player p = Me(r);
-				return new JObject { { "gold", S.Balance(p, "gold") }, { "silver", S.Balance(p, "silver") }, { "goldToCollect", 0 }, { "totalVideosWatched", 0 }, { "videosWatchedInARow", 0 } };
+				JObject status = (JObject)videos(p).DeepClone();
+				status["gold"] = S.Balance(p, "gold");
+				status["silver"] = S.Balance(p, "silver");
+				return status;
 			});
-			on("POST /video-ads/collect", r => { Me(r); return new JObject { { "collected", 0 } }; });
+			on("POST /video-ads/postback", r =>
+			{
+				string[] user = ((string)r.Body["user"] ?? "").Split(':');
+				Player p = S.ById(user[0]);
+				if (p == null || user.Length < 2 || p.Token != user[1]) throw new ApiError(602);
+				JObject v = videos(p);
+				JToken watch = S.Table["RewardedActions"]["watchVideos"];
+				v["totalVideosWatched"] = (int)v["totalVideosWatched"] + 1;
+				v["videosWatchedInARow"] = (int)v["videosWatchedInARow"] + 1;
+				if ((int)v["videosWatchedInARow"] >= (int)watch["quantity"])
+				{
+					v["videosWatchedInARow"] = 0;
+					v["goldToCollect"] = (int)v["goldToCollect"] + (int)watch["reward"];
+				}
+				return Ok();
+			});
+			on("POST /video-ads/collect", r =>
+			{
+				Player p = Me(r);
+				JObject v = videos(p);
+				int collected = (int)v["goldToCollect"];
+				v["goldToCollect"] = 0;
+				S.Pay(p, "gold", -collected);
+				return new JObject { { "collected", collected } };
+			});
 			on("POST /craft", r =>
 			{
 				Player p = Me(r);
@@ -811,7 +843,7 @@ namespace StubServer
 				S.Pay(p, "silver", -silver);
 				S.Pay(p, "stone", -stone);
 				p.Data["honor"] = (int)p.Data["honor"] + honor;
-				p.Login["attacks"] = (int)p.Login["attacks"] + 1;
+				t.Login["attacks"] = (int)t.Login["attacks"] + 1;
 				award["collectedResources"] = new JObject { { "silver", silver }, { "stone", stone } };
 				award["gainedHonor"] = new JObject { { "honorPoints", honor }, { "honorBonus", 0 } };
 				if (t.Server["attacks"] == null) t.Server["attacks"] = new JArray();

@@ -67,6 +67,9 @@ namespace UnityEngine
                 if (!co._done && Ready(co)) Advance(co);
             _coroutines.RemoveAll(c => c._done);
             ForRunning("LateUpdate");
+            GUI.BeginPass();
+            ForRunning("OnGUI");
+            GUI.EndPass();
             for (int i; (i = _destroys.FindIndex(d => d.Value <= Time.time)) >= 0; )
             {
                 Object due = _destroys[i].Key;
@@ -94,6 +97,8 @@ namespace UnityEngine
             Application.loadedLevelName = "";
             QuitRequested = false;
             OpenedUrls.Clear();
+            GUI.Drawn.Clear();
+            GUI.PendingClick = null;
             Resources._cache.Clear();
         }
 
