@@ -230,6 +230,7 @@ public partial class GameHost
 		// The pages the device's browser was sent to.
 		if (WebBrowser.LastUrl != null) sb.AppendLine("  browser: " + WebBrowser.LastUrl);
 		foreach (string url in Engine.OpenedUrls) sb.AppendLine("  opened: " + url);
+		foreach (string drawn in GUI.Drawn) sb.AppendLine("  gui: " + drawn);
 		foreach (Notifications.LocalNotification n in Notifications.Scheduled)
 			sb.AppendLine("  notification in " + n.secondsFromNow + " s: \"" + n.message + "\"");
 		return sb.ToString();
@@ -408,6 +409,7 @@ public partial class GameHost
 	{
 		GameObject root = new GameObject(scene);
 		string rest;
+		if (DevelopmentScene(root, scene)) return;
 		if (Tail(scene, "AdditiveCharBarbarian", out rest)) Bank<PrefabBankBarbarian>(root, "charType", Enum.Parse(typeof(EnemyCharType), "Barbarian" + rest));
 		else if (Tail(scene, "AdditiveChar", out rest))
 		{
