@@ -3,6 +3,7 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Text.RegularExpressions;
 using Xunit;
 
 public class StartTests
@@ -55,6 +56,19 @@ public class StartTests
 			Assert.Contains("nameLabel: text \"Galahad\"", second);
 		}
 		finally { Directory.Delete(save, true); }
+	}
+
+	[Fact]
+	public void QuestTappedOnTheWorldMapIsFoughtAndWonAndItsSilverReachesTheCastleBank()
+	{
+		string output = Start("--skip-tutorial --frames 4000", "wait HomeCastle\nframes 150\npress staterChestOfferPopupPrefab(Clone)/_closeButton\nframes 60\nscreen\n"
+			+ "touch 100 300 60\nwait WorldMap\nframes 250\ntouch MapController/Quadrant 6,6/Quest @ (103, 100)\nframes 60\npress questMapPopup(Clone)/_enterQuestButton\n"
+			+ "wait Battle\nframes 300\ntouch 850 300 400\nwait resultScreen(Clone)/_scrollList/awardContent(Clone)/itemButton\nframes 100\n"
+			+ "press resultScreen(Clone)/_scrollList/awardContent(Clone)/itemButton\nframes 100\npress resultScreen(Clone)/_cardBoardAnchor/cardBoard(Clone)/_cardsAnchor/card(Clone)\n"
+			+ "frames 300\ntouch 480 320\nframes 400\npress resultScreen(Clone)/_castleButton\nwait HomeCastle\nframes 100\nscreen\n");
+		Assert.Matches(@"state WorldMap[\s\S]*quests/start[\s\S]*state Battle[\s\S]*quests/finish[\s\S]*state HomeCastle", output);
+		MatchCollection silver = Regex.Matches(output, "SilverHUD/amountLabel: text \"(\\d+)\"");
+		Assert.True(int.Parse(silver[silver.Count - 1].Groups[1].Value) > int.Parse(silver[0].Groups[1].Value), output);
 	}
 
 	[Fact]
