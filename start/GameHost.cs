@@ -30,30 +30,34 @@ public partial class GameHost
 		Environment.SetEnvironmentVariable("GAME_CDN_URL", server.CDNUrl);
 		Environment.SetEnvironmentVariable("GAME_SERVER_PICKER_CDN_URL", server.ServerPickerCDNUrl);
 		Environment.SetEnvironmentVariable("GAME_S3_BUCKET_URL", server.CDNUrl);
-		Environment.SetEnvironmentVariable("GAME_SUPPORT_URL", server.BaseUrl + "/support");
+		Environment.SetEnvironmentVariable("GAME_SUPPORT_URL", server.SupportUrl);
 		Environment.SetEnvironmentVariable("GAME_SECRET", server.Secret);
 		if (GameInfo.ServerUrl != server.ServerUrl)
 		{
-			// GameInfo was read before in this process: the same settings, through its fields.
+			// GameInfo was read before in this process (the tests start several hosts): the same settings, through its fields.
 			GameInfo.SetNewServerUrl(server.ServerUrl);
 			GameInfo.SetNewChatUrl(server.ChatServerUrl);
 			GameInfo.SetNewPushUrl(server.PushServerUrl);
 			GameInfo.SetNewCDNUrl(server.CDNUrl);
 			GameInfo.SetNewS3BucketUrl(server.CDNUrl);
 			GameInfo.serverPickerCDNUrl = server.ServerPickerCDNUrl;
+			GameInfo.SupportUrl = server.SupportUrl;
+			GameInfo.Secret = server.Secret;
 		}
 	}
 
 	/// <summary>Starts the server stand-in on 127.0.0.1 with the game data of dataDir, points the game at it,
-	/// loads the first scene and runs the frame that wakes it. saveDir holds the device's files (none: a fresh
-	/// temporary one, a new user). The game keeps static state, so one start per process.</summary>
+	/// loads the first scene and runs the frame that wakes it. saveDir holds the device's files and the server's
+	/// state (none: a fresh temporary one, a new user). The game keeps static state, so one start per process.</summary>
 	public static GameHost Start(string dataDir, string saveDir = null)
 	{
 		GameHost host = new GameHost();
-		host.Server = GameServer.Start(dataDir, 0);
+		if (saveDir == null) saveDir = host._tempDir = Path.Combine(Path.GetTempPath(), "game-start-" + Guid.NewGuid().ToString("N"));
+		Directory.CreateDirectory(saveDir);
+		// The server's state lasts between starts on the same save folder, as a server's does.
+		host.Server = GameServer.Start(dataDir, 0, Path.Combine(saveDir, "server-state.json"));
 		PointGameAt(host.Server);
 		Engine.Reset();
-		if (saveDir == null) saveDir = host._tempDir = Path.Combine(Path.GetTempPath(), "game-start-" + Guid.NewGuid().ToString("N"));
 		Engine.PersistentDataPath = Path.Combine(saveDir, "persistent");
 		// The build packs the new player's login answer into the asset bundle.
 		Engine.TextAssets["anonLogin"] = host.Server.AnonLoginJson();
@@ -211,7 +215,8 @@ public partial class GameHost
 	public void Alert(string label) { EtceteraAndroid.PressAlertButton(label); }
 
 	/// <summary>The plain stand-in for the renderer: the texts and controls on screen, each with its path, the open
-	/// native alert and the local notifications the device holds. Parts of an object that the engine stand-in gave as blank placeholders (not in the scene) are
+	/// native alert, the pages opened in the browser and the local notifications the device holds. Parts of an object
+	/// that the engine stand-in gave as blank placeholders (not in the scene) are
 	/// shown through the field that holds them: "Object/Child.field.field" (not the prefabs that banks and fields
 	/// named ...Prefab hold).</summary>
 	public string Screen()
@@ -222,6 +227,10 @@ public partial class GameHost
 		foreach (Component c in live) Describe(c, PathOf(c.transform), 0, sb, seen);
 		if (EtceteraAndroid.OpenAlert != null)
 			sb.AppendLine("  alert: " + string.Join(" | ", EtceteraAndroid.OpenAlert));
+		// The pages the device's browser was sent to.
+		if (WebBrowser.LastUrl != null) sb.AppendLine("  browser: " + WebBrowser.LastUrl);
+		foreach (string url in Engine.OpenedUrls) sb.AppendLine("  opened: " + url);
+		foreach (string drawn in GUI.Drawn) sb.AppendLine("  gui: " + drawn);
 		foreach (Notifications.LocalNotification n in Notifications.Scheduled)
 			sb.AppendLine("  notification in " + n.secondsFromNow + " s: \"" + n.message + "\"");
 		return sb.ToString();
@@ -334,6 +343,7 @@ public partial class GameHost
 			CastleParts(bank);
 			bank.battleHUD = Assembled<IngameInterface>("battleHUD");
 			bank.battleHUD._surrenderIcon.gameObject.AddComponent<InOutAnimation>();
+			bank.battleHUD._battleTimeout.gameObject.AddComponent<InOutAnimation>();
 			// The skill slots along the bottom left of the screen (the interface camera sees 15 by 10 units).
 			bank.battleHUD._skillButtonsFrame.slots = Enumerable.Range(0, 4).Select(i => Part<Transform>(bank.battleHUD._skillButtonsFrame, "Slot" + i, typeof(InOutAnimation))).ToArray();
 			for (int i = 0; i < 4; i++) bank.battleHUD._skillButtonsFrame.slots[i].position = new Vector3(-6f + 1.5f * i, -4f, 0f);
@@ -399,6 +409,7 @@ public partial class GameHost
 	{
 		GameObject root = new GameObject(scene);
 		string rest;
+		if (DevelopmentScene(root, scene)) return;
 		if (Tail(scene, "AdditiveCharBarbarian", out rest)) Bank<PrefabBankBarbarian>(root, "charType", Enum.Parse(typeof(EnemyCharType), "Barbarian" + rest));
 		else if (Tail(scene, "AdditiveChar", out rest))
 		{
@@ -445,7 +456,7 @@ public partial class GameHost
 		else if (scene.StartsWith("AdditiveScene"))
 			root.AddComponent<PrefabBankWeather>().screenEffectsPrefab = Prefab("ScreenEffects", typeof(ScreenEffectOptimized));
 		else if (scene == "AdditiveModeHomeCastle") HomeCastleBank(root);
-		else if (scene == "AdditiveModePVPCastle") root.AddComponent<PrefabBankModePVPCastle>();
+		else if (scene == "AdditiveModePVPCastle") PVPCastleBank(root);
 		else if (scene == "AdditiveModeCombatTutorial")
 		{
 			TutorialCombatCastleRoot castle = Stage<TutorialCombatCastleRoot>("TutorialCombatCastle");
@@ -476,8 +487,8 @@ public partial class GameHost
 			tutorial.heroChains = Prefab("heroChains", typeof(Animation));
 		}
 		else if (scene == "AdditiveHerald") HeraldBank(root);
-		else if (scene == "AdditivePrincess") root.AddComponent<PrefabBankPrincess>();
-		else if (scene == "AdditiveEscort") root.AddComponent<PrefabBankEscort>();
+		else if (scene == "AdditivePrincess") PrincessBank(root.AddComponent<PrefabBankPrincess>());
+		else if (scene == "AdditiveEscort") EscortBank(root.AddComponent<PrefabBankEscort>());
 	}
 
 	/// <summary>The result screen with its parts, the prefabs of its cards and the board where the reward card is
@@ -559,6 +570,8 @@ public partial class GameHost
 	private static GameObject Character(string name, Type script, CharType type)
 	{
 		GameObject prefab = Prefab(name, new[] { script }.Concat(Attacks(type)).ToArray());
+		// The fighters remember what befalls them (the PVP teams' minds read it; other modes switch it off).
+		prefab.GetComponent<CharController>().HasMemory = true;
 		foreach (Skill skill in prefab.GetComponents<Skill>()) skill._owner = prefab.GetComponent<CharController>();
 		foreach (RangedAttackSkill attack in prefab.GetComponents<RangedAttackSkill>()) attack.projectileName = new[] { "Projectile" };
 		// The special skills' tuning (the prefabs', not in the project): a cooldown, a duration, the berserker's speed-up.

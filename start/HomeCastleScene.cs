@@ -68,6 +68,8 @@ public partial class GameHost
 		researchRow.gameObject.AddComponent<UIListItem>();
 		Set(hud._hurryPanel, "_upgradeBuildingOngoingPrefab", buildingRow);
 		Set(hud._hurryPanel, "_upgradeResearchOngoingPrefab", researchRow);
+		KeepHurryRows(hud._hurryPanel);
+		HonorHUDPart(hud.playerInfoHUD);
 		bank.upgradeBuildingButtonPrefab = BuildingButton("upgradeBuildingButton");
 		bank.buildBuildingButtonPrefab = BuildingButton("buildBuildingButton");
 		bank.constructBuildingButtonPrefab = BuildingButton("constructBuildingButton");
@@ -103,6 +105,8 @@ public partial class GameHost
 		// A menu's list rows are list items.
 		menus.keepPopup.keepContent = Assembled<KeepContent>("keepContent").gameObject;
 		menus.keepPopup.keepContent.AddComponent<UIListItem>();
+		KeepHurryButton(menus.keepPopup.keepContent.GetComponent<KeepContent>());
+		AccountStats(menus.playerAccountPopup);
 	}
 
 	/// <summary>The Battle scene's bank's parts that the castle's popups show.</summary>
