@@ -1,4 +1,7 @@
+using System;
+using System.Collections.Generic;
 using System.Linq;
+using StubServer;
 using UnityEngine;
 using Xunit;
 
@@ -32,14 +35,15 @@ public class RankingTests
 		card.gameObject.AddComponent<UIListItem>();
 		RankingPopup popup = Harness.Authored<RankingPopup>(p => { });
 		popup._hallOfFameTab._scrollList._itemPrefab = card.gameObject;
-		string me = (string)Harness.Me.Login["username"];
 
 		popup.Init();
 		Assert.True(Harness.Until(() => popup._scrollList.Count >= 4));
-		string[] rows = Rows(popup._scrollList).Split(',');
-		Assert.Equal("1 Founder 100, 2 Rowena 40, 3 Osric 10", string.Join(",", rows.Take(3)));
-		int rank = Harness.Server.State.Players.OrderByDescending(p => (int)p.Data["honor"]).ToList().IndexOf(Harness.Me) + 1;
-		Assert.Equal(" " + rank + " " + me + " 0 *", rows.Single(r => r.EndsWith("*")));
+		// Other tests' players are ranked too: the data's players are in the server's order, the player at the server's rank.
+		List<Player> order = Harness.Server.State.Players.OrderByDescending(p => (int)p.Data["honor"]).ToList();
+		string[] rows = Rows(popup._scrollList).Split(new[] { ", " }, StringSplitOptions.None);
+		foreach (Player p in order.Where(p => new[] { "Founder", "Rowena", "Osric" }.Contains((string)p.Login["username"])).Concat(new[] { Harness.Me }))
+			Assert.Contains((order.IndexOf(p) + 1) + " " + p.Login["username"] + " " + p.Data["honor"] + (p == Harness.Me ? " *" : ""), rows);
+		Assert.Single(rows, r => r.EndsWith("*"));
 
 		popup._guildsTabButton.SimulatePress();
 		Assert.True(Harness.Until(() => popup._scrollList.Count > 0 && popup._scrollList.GetItem(0).gameObject.GetComponent<RankingCell>()._nameLabel.Text == "Founders"));
