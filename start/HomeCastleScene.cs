@@ -98,6 +98,7 @@ public partial class GameHost
 				team.heroesCamera = Enumerable.Range(0, 3).Select(i => Part<Camera>(team, "HeroCamera" + i, typeof(Camera), typeof(PositionToViewport))).ToArray();
 			}
 		}
+		ShopCards(menus);
 		// A menu's list rows are list items.
 		menus.keepPopup.keepContent = Assembled<KeepContent>("keepContent").gameObject;
 		menus.keepPopup.keepContent.AddComponent<UIListItem>();
@@ -149,6 +150,8 @@ public partial class GameHost
 		herald.animationController = Part<HeraldAnimationController>(herald, "AnimationController");
 		herald.missionBubble = Part<Transform>(herald, "MissionBubble").gameObject;
 		herald.bellSoundEmitter = herald.GetComponent<AudioSource>();
+		// Beside its building (the Tavern), clear of the building's button.
+		herald._anchorOffsetX = 1.5f;
 		root.AddComponent<PrefabBankHerald>().prefab = herald;
 	}
 
