@@ -30,30 +30,34 @@ public partial class GameHost
 		Environment.SetEnvironmentVariable("GAME_CDN_URL", server.CDNUrl);
 		Environment.SetEnvironmentVariable("GAME_SERVER_PICKER_CDN_URL", server.ServerPickerCDNUrl);
 		Environment.SetEnvironmentVariable("GAME_S3_BUCKET_URL", server.CDNUrl);
-		Environment.SetEnvironmentVariable("GAME_SUPPORT_URL", server.BaseUrl + "/support");
+		Environment.SetEnvironmentVariable("GAME_SUPPORT_URL", server.SupportUrl);
 		Environment.SetEnvironmentVariable("GAME_SECRET", server.Secret);
 		if (GameInfo.ServerUrl != server.ServerUrl)
 		{
-			// GameInfo was read before in this process: the same settings, through its fields.
+			// GameInfo was read before in this process (the tests start several hosts): the same settings, through its fields.
 			GameInfo.SetNewServerUrl(server.ServerUrl);
 			GameInfo.SetNewChatUrl(server.ChatServerUrl);
 			GameInfo.SetNewPushUrl(server.PushServerUrl);
 			GameInfo.SetNewCDNUrl(server.CDNUrl);
 			GameInfo.SetNewS3BucketUrl(server.CDNUrl);
 			GameInfo.serverPickerCDNUrl = server.ServerPickerCDNUrl;
+			GameInfo.SupportUrl = server.SupportUrl;
+			GameInfo.Secret = server.Secret;
 		}
 	}
 
 	/// <summary>Starts the server stand-in on 127.0.0.1 with the game data of dataDir, points the game at it,
-	/// loads the first scene and runs the frame that wakes it. saveDir holds the device's files (none: a fresh
-	/// temporary one, a new user). The game keeps static state, so one start per process.</summary>
+	/// loads the first scene and runs the frame that wakes it. saveDir holds the device's files and the server's
+	/// state (none: a fresh temporary one, a new user). The game keeps static state, so one start per process.</summary>
 	public static GameHost Start(string dataDir, string saveDir = null)
 	{
 		GameHost host = new GameHost();
-		host.Server = GameServer.Start(dataDir, 0);
+		if (saveDir == null) saveDir = host._tempDir = Path.Combine(Path.GetTempPath(), "game-start-" + Guid.NewGuid().ToString("N"));
+		Directory.CreateDirectory(saveDir);
+		// The server's state lasts between starts on the same save folder, as a server's does.
+		host.Server = GameServer.Start(dataDir, 0, Path.Combine(saveDir, "server-state.json"));
 		PointGameAt(host.Server);
 		Engine.Reset();
-		if (saveDir == null) saveDir = host._tempDir = Path.Combine(Path.GetTempPath(), "game-start-" + Guid.NewGuid().ToString("N"));
 		Engine.PersistentDataPath = Path.Combine(saveDir, "persistent");
 		// The build packs the new player's login answer into the asset bundle.
 		Engine.TextAssets["anonLogin"] = host.Server.AnonLoginJson();
@@ -211,7 +215,8 @@ public partial class GameHost
 	public void Alert(string label) { EtceteraAndroid.PressAlertButton(label); }
 
 	/// <summary>The plain stand-in for the renderer: the texts and controls on screen, each with its path, the open
-	/// native alert and the local notifications the device holds. Parts of an object that the engine stand-in gave as blank placeholders (not in the scene) are
+	/// native alert, the pages opened in the browser and the local notifications the device holds. Parts of an object
+	/// that the engine stand-in gave as blank placeholders (not in the scene) are
 	/// shown through the field that holds them: "Object/Child.field.field" (not the prefabs that banks and fields
 	/// named ...Prefab hold).</summary>
 	public string Screen()
@@ -222,6 +227,10 @@ public partial class GameHost
 		foreach (Component c in live) Describe(c, PathOf(c.transform), 0, sb, seen);
 		if (EtceteraAndroid.OpenAlert != null)
 			sb.AppendLine("  alert: " + string.Join(" | ", EtceteraAndroid.OpenAlert));
+		// The pages the device's browser was sent to.
+		if (WebBrowser.LastUrl != null) sb.AppendLine("  browser: " + WebBrowser.LastUrl);
+		foreach (string url in Engine.OpenedUrls) sb.AppendLine("  opened: " + url);
+		foreach (string drawn in GUI.Drawn) sb.AppendLine("  gui: " + drawn);
 		foreach (Notifications.LocalNotification n in Notifications.Scheduled)
 			sb.AppendLine("  notification in " + n.secondsFromNow + " s: \"" + n.message + "\"");
 		return sb.ToString();
@@ -232,6 +241,7 @@ public partial class GameHost
 		if (c is UIButton) sb.AppendLine("  " + path + ": button \"" + ((UIButton)c).Text + "\"");
 		else if (c is UITextField) sb.AppendLine("  " + path + ": field \"" + ((UITextField)c).Text + "\"");
 		else if (c is SpriteText && ((SpriteText)c).Text.Length > 0) sb.AppendLine("  " + path + ": text \"" + ((SpriteText)c).Text + "\"");
+		else if (c is UpperLayerObject && ((UpperLayerObject)c).Contents.info != null) sb.AppendLine("  " + path + ": map " + ((UpperLayerObject)c).Contents.contentsType + MapSprites(c));
 		if (depth < 3 && !c.GetType().Name.Contains("Bank"))
 			foreach (FieldInfo f in c.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
 			{
@@ -338,7 +348,7 @@ public partial class GameHost
 			bank.battleHUD._skillButtonsFrame.slots = Enumerable.Range(0, 4).Select(i => Part<Transform>(bank.battleHUD._skillButtonsFrame, "Slot" + i, typeof(InOutAnimation))).ToArray();
 			for (int i = 0; i < 4; i++) bank.battleHUD._skillButtonsFrame.slots[i].position = new Vector3(-6f + 1.5f * i, -4f, 0f);
 			bank.battleHUD._battleMinimap._minimapElements = Enum.GetValues(typeof(BattleMinimap.Icon)).Cast<BattleMinimap.Icon>()
-				.Select(icon => new BattleMinimap.MinimapElement { _type = icon, _icon = Prefab("Icon" + icon, typeof(InOutAnimation)) }).ToArray();
+				.Select(icon => new BattleMinimap.MinimapElement { _type = icon, _icon = Prefab("Icon" + icon, typeof(InOutAnimation), typeof(Animation)) }).ToArray();
 			// The skills' effects; those picked by element have one for each.
 			bank.particles = new PrefabBankParticles { wizardDefaultWeapon = new[] { Effect("wizardDefaultWeapon") } };
 			foreach (FieldInfo f in typeof(PrefabBankParticles).GetFields().Where(f => f.GetValue(bank.particles) == null))
@@ -363,9 +373,10 @@ public partial class GameHost
 			bank.skillReadyFeedback = Prefab("skillReadyFeedback", typeof(SkillReadyFeedback), typeof(Animation)).GetComponent<SkillReadyFeedback>();
 			bank.criticalIcon = Prefab("criticalIcon", typeof(InOutAnimation), typeof(SimpleSprite));
 			bank.resultScreen = ResultScreen();
+			QuestBattleParts(bank);
 			bank.skillMappings = Enum.GetValues(typeof(SkillId)).Cast<SkillId>()
 				.Select(id => new SkillButtonMapping { id = id, iconPrefab = Prefab("Skill" + id, typeof(PackedSprite), typeof(MeshRenderer)).GetComponent<PackedSprite>() }).ToArray();
-			new GameObject("MenuPrefabBank").AddComponent<MenuPrefabBank>();
+			new GameObject("MenuPrefabBank").AddComponent<MenuPrefabBank>().feedbackPrefab = FeedbackLabel();
 			Menus(new GameObject("PrefabBankManagement").AddComponent<PrefabBankManagement>());
 			new GameObject("InputInfo").AddComponent<InputInfo>();
 			new GameObject("ObjectPool").AddComponent<ObjectPool>().pools = new[] { Pool<CharShadow>("CharShadow", typeof(PackedSprite), typeof(MeshRenderer)), Pool<JumpingNumber>("JumpingNumber", typeof(SpriteText), typeof(MeshRenderer)) };
@@ -377,14 +388,7 @@ public partial class GameHost
 			effectLayer.frontLayer.AddComponent<MeshRenderer>();
 			break;
 		case "WorldMap":
-			Camera().AddComponent<CameraController>();
-			GuiCamera();
-			new GameObject("MapController").AddComponent<MapController>();
-			new GameObject("MapPrefabBank").AddComponent<MapPrefabBank>();
-			new GameObject("MenuPrefabBank").AddComponent<MenuPrefabBank>();
-			new GameObject("PrefabBankManagement").AddComponent<PrefabBankManagement>();
-			new GameObject("InputInfo").AddComponent<InputInfo>();
-			new GameObject("ObjectPool").AddComponent<ObjectPool>();
+			WorldMapScene();
 			break;
 		case "EventPresentation":
 			Camera();
@@ -405,6 +409,7 @@ public partial class GameHost
 	{
 		GameObject root = new GameObject(scene);
 		string rest;
+		if (DevelopmentScene(root, scene)) return;
 		if (Tail(scene, "AdditiveCharBarbarian", out rest)) Bank<PrefabBankBarbarian>(root, "charType", Enum.Parse(typeof(EnemyCharType), "Barbarian" + rest));
 		else if (Tail(scene, "AdditiveChar", out rest))
 		{
@@ -418,7 +423,11 @@ public partial class GameHost
 		}
 		else if (Tail(scene, "AdditivePet", out rest))
 			Bank<PrefabBankPet>(root, "petType", Enum.GetValues(typeof(PetType)).Cast<PetType>().First(t => t < PetType.Number && Enumerable.Range(0, 4).Any(f => AdditiveSceneLoader.GetAdditiveLevelForPet(t, f) == scene)));
-		else if (Tail(scene, "AdditiveBackground", out rest)) Bank<PrefabBankBackground>(root, "stage", Enum.Parse(typeof(Stage), rest));
+		else if (Tail(scene, "AdditiveBackground", out rest))
+		{
+			Bank<PrefabBankBackground>(root, "stage", Enum.Parse(typeof(Stage), rest));
+			StageBackground(root, rest);
+		}
 		else if (Tail(scene, "AdditiveStage", out rest))
 		{
 			// The stage's enemies: a character script and its model, as the hero prefabs, and the steps its mind
@@ -438,6 +447,7 @@ public partial class GameHost
 				enemy.isEnemy = true;
 				enemy.enemyType = t;
 				enemy.modelPrefab = Model("Model" + t);
+				EnemyAttack(enemy);
 				return new EnemyTypeToPrefabMapping { type = t, prefab = enemy.gameObject };
 			}).ToArray();
 		}
@@ -567,11 +577,11 @@ public partial class GameHost
 	}
 
 	/// <summary>A character's model: its animation and the bones the code finds by name (where weapon effects
-	/// start, and the projectile a ranged attacker throws).</summary>
+	/// start: ModelAttachPoints' bones of each kind of hero; and the projectile a ranged attacker throws).</summary>
 	private static GameObject Model(string name)
 	{
 		GameObject model = Prefab(name, typeof(Animation));
-		Part<Transform>(model.transform, "ParticlePoint");
+		foreach (string bone in new[] { "ParticlePoint", "ParticlePoint1", "ParticlePoint2", "ParticlePoint3", "ParticlePoint001" }) Part<Transform>(model.transform, bone);
 		Part<MeshRenderer>(model.transform, "Projectile");
 		return model;
 	}
@@ -593,7 +603,7 @@ public partial class GameHost
 	/// one layer each (no texture: the art is not here).</summary>
 	private static T Stage<T>(string name) where T : Component
 	{
-		GameObject stage = Prefab(name, typeof(T), typeof(StageBackground), typeof(Terrain));
+		GameObject stage = Prefab(name, new[] { typeof(T), typeof(StageBackground), typeof(Terrain) }.Distinct().ToArray());
 		StageBackground background = stage.GetComponent<StageBackground>();
 		background.backLayer = Prefab("BackLayer", typeof(Background)).GetComponent<Background>();
 		background.frontLayer = Prefab("FrontLayer", typeof(Background)).GetComponent<Background>();

@@ -148,6 +148,29 @@ namespace StubServer
 			return new JObject { { "awardForChar", awards }, { "playerLevel", level.DeepClone() } };
 		}
 
+		/// <summary>Counts toward the player's accepted missions of this objective as the game's Mission does: from its
+		/// questLevelMin up, never past its quantity.</summary>
+		static void Progress(Player p, string objective, int amount, int questLevel)
+		{
+			foreach (JToken m in p.Data["missions"])
+				if ((string)m["startedTime"] != null && (string)m["objective"] == objective && questLevel >= (int)m["questLevelMin"])
+					m["leftQuantity"] = Math.Max(0, (int)m["leftQuantity"] - amount);
+		}
+
+		/// <summary>The mission after table Missions row "id", in SchemaMissionLogin's shape; null past the last row.</summary>
+		static JObject NextMission(int id)
+		{
+			JToken row = S.Table["Missions"]["Missions"].FirstOrDefault(x => (int)x["id"] == id + 1);
+			if (row == null) return null;
+			return new JObject
+			{
+				{ "_id", S.NewId() }, { "startedTime", null }, { "endTime", null }, { "leftQuantity", row["quantity"] }, { "missionId", row["id"] },
+				{ "questLevelMin", row["questlevelmin"] }, { "missionType", row["missiontype"] }, { "text", row["text"] }, { "objective", row["objective"] },
+				{ "reward", row["reward"] }, { "rewardType", row["rewardtype"] }, { "amount", row["amount"] }, { "expiration", GameState.Now(3600.0 * (int)row["expiretimehours"]) },
+				{ "category", row["category"] }, { "finished", false }, { "quantity", row["quantity"] }, { "missionTimeHours", row["missiontimehours"] }, { "craftForHero", null }, { "staticId", row["id"] }
+			};
+		}
+
 		/// <summary>Why a castle can't be attacked (the error PVPCastleStartRequest reads), or 0: the player's own, one
 		/// below the lowest level the Pvp table lets the attacker's level fight, one under a peace treaty, an ally's.</summary>
 		static int Refusal(Player p, Player t)
@@ -175,29 +198,6 @@ namespace StubServer
 			JToken rate = S.Settings["rankingRates"].FirstOrDefault(x => honor >= (float)x["honor"]);
 			int k = rate == null ? 0 : (int)rate["kFactor"];
 			return Math.Min((int)Math.Round(k * (1 - chance)), enemy + (int)Castle(t)["honorBonus"]["honorExtraCredit"]);
-		}
-
-		/// <summary>Counts toward the player's accepted missions of this objective as the game's Mission does: from its
-		/// questLevelMin up, never past its quantity.</summary>
-		static void Progress(Player p, string objective, int amount, int questLevel)
-		{
-			foreach (JToken m in p.Data["missions"])
-				if ((string)m["startedTime"] != null && (string)m["objective"] == objective && questLevel >= (int)m["questLevelMin"])
-					m["leftQuantity"] = Math.Max(0, (int)m["leftQuantity"] - amount);
-		}
-
-		/// <summary>The mission after table Missions row "id", in SchemaMissionLogin's shape; null past the last row.</summary>
-		static JObject NextMission(int id)
-		{
-			JToken row = S.Table["Missions"]["Missions"].FirstOrDefault(x => (int)x["id"] == id + 1);
-			if (row == null) return null;
-			return new JObject
-			{
-				{ "_id", S.NewId() }, { "startedTime", null }, { "endTime", null }, { "leftQuantity", row["quantity"] }, { "missionId", row["id"] },
-				{ "questLevelMin", row["questlevelmin"] }, { "missionType", row["missiontype"] }, { "text", row["text"] }, { "objective", row["objective"] },
-				{ "reward", row["reward"] }, { "rewardType", row["rewardtype"] }, { "amount", row["amount"] }, { "expiration", GameState.Now(3600.0 * (int)row["expiretimehours"]) },
-				{ "category", row["category"] }, { "finished", false }, { "quantity", row["quantity"] }, { "missionTimeHours", row["missiontimehours"] }, { "craftForHero", null }, { "staticId", row["id"] }
-			};
 		}
 
 		static JObject Castle(Player p)
@@ -311,6 +311,30 @@ namespace StubServer
 			Changed(guild);
 		}
 
+		/// <summary>The guilds and other players of data/server.json: each castle at its offset from a new player's, in its guild.</summary>
+		static void Others()
+		{
+			// A state kept from an earlier start holds them already.
+			if (S.Players.Count > 0) return;
+			foreach (JObject guild in S.Settings["guilds"] ?? new JArray())
+				S.Guilds[(string)guild["_id"]] = (JObject)guild.DeepClone();
+			foreach (JObject other in S.Settings["others"] ?? new JArray())
+			{
+				Player p = S.Create(null);
+				S.Others++;
+				p.Login["username"] = other["username"];
+				p.Data["honor"] = other["honor"];
+				p.Data["x"] = (int)S.NewPlayer["player"]["x"] + (int)other["dx"];
+				p.Data["y"] = (int)S.NewPlayer["player"]["y"] + (int)other["dy"];
+				p.Data["groupCoords"] = new JArray((float)p.Data["x"], (float)p.Data["y"]);
+				p.Login["castleCoords"] = new JArray(p.Data["x"], p.Data["y"]);
+				if (other["guild"] == null) continue;
+				JObject guild = S.Guilds[(string)other["guild"]];
+				if ((string)other["role"] == "leader") guild["leader"] = Member(p);
+				Join(p, guild, (string)other["role"]);
+			}
+		}
+
 		static void Changed(JObject guild) { guild["versionControl"] = (int)guild["versionControl"] + 1; }
 
 		static JObject SearchInfo(JObject guild)
@@ -329,10 +353,17 @@ namespace StubServer
 		public static void Register(GameServer server)
 		{
 			S = server.State;
+			Others();
 			Action<string, Func<Req, object>> on = (route, handler) => server.On("game", route, handler);
 
 			// version check, registration and login
-			on("GET /version/{platform}", r => new JObject((JObject)S.Settings["version"]) { { "spreadsheetVersion", S.Table["Constants"]["spreadsheetVersion"] } });
+			on("GET /version/{platform}", r =>
+			{
+				// The store's download link, a path of this server's address where data/ gives one.
+				JObject version = new JObject((JObject)S.Settings["version"]) { { "spreadsheetVersion", S.Table["Constants"]["spreadsheetVersion"] } };
+				version["download"] = new Uri(new Uri(server.BaseUrl), (string)version["download"]).ToString();
+				return version;
+			});
 			on("POST /a-b-testing/tutorial/define-version", r => new JObject { { "tutorial", S.NewPlayer["player"]["tutorialVersion"] } });
 			on("POST /players/register", r =>
 			{
@@ -367,13 +398,16 @@ namespace StubServer
 			});
 			on("POST /players/connectPlayServices", r => { Player p = Me(r); p.Login["playServicesId"] = r.Body["playServicesId"]; p.Login["playServicesUsername"] = r.Body["playServicesUsername"]; return Ok(); });
 			on("POST /players/playservices/migrate", r => { Me(r); Target((string)r.Body["targetId"]); return Ok(); });
-			on("POST /players/{id}/login", r =>
+			Func<string, string, object> login = (id, signature) =>
 			{
-				Player p = S.ById(r["id"]);
-				if (p == null || S.Sign(p.Id) != (string)r.Body["signature"]) throw new ApiError(602);
+				Player p = S.ById(id);
+				if (p == null || S.Sign(p.Id) != signature) throw new ApiError(602);
 				S.Tick(p);
 				return LoginResponse(p);
-			});
+			};
+			on("POST /players/{id}/login", r => login(r["id"], (string)r.Body["signature"]));
+			// The signed login by address alone, which the security test tries.
+			on("GET /players/{id}/signature/{signature}", r => login(r["id"], r["signature"]));
 			on("POST /players/keepmealive", r => { Me(r); return Ok(); });
 			on("POST /players/identifier-for-advertising", r => Ok());
 			on("POST /players/rating", r => { Me(r).Data["rating"] = true; return Ok(); });
@@ -744,12 +778,41 @@ namespace StubServer
 			};
 			on("POST /players/inAppBuy/android", r => buy(r, true));
 			on("POST /inapps/simulate", r => buy(r, false));
+			// Rewarded views, as the ad networks report them: every watchVideos.quantity views in a row earn its reward in gold to collect.
+			Func<Player, JObject> videos = p => (JObject)(p.Server["videos"] ?? (p.Server["videos"] = new JObject { { "goldToCollect", 0 }, { "totalVideosWatched", 0 }, { "videosWatchedInARow", 0 } }));
 			on("GET /video-ads/status/{token}", r =>
 			{
 				Player p = Me(r);
-				return new JObject { { "gold", S.Balance(p, "gold") }, { "silver", S.Balance(p, "silver") }, { "goldToCollect", 0 }, { "totalVideosWatched", 0 }, { "videosWatchedInARow", 0 } };
+				JObject status = (JObject)videos(p).DeepClone();
+				status["gold"] = S.Balance(p, "gold");
+				status["silver"] = S.Balance(p, "silver");
+				return status;
 			});
-			on("POST /video-ads/collect", r => { Me(r); return new JObject { { "collected", 0 } }; });
+			on("POST /video-ads/postback", r =>
+			{
+				string[] user = ((string)r.Body["user"] ?? "").Split(':');
+				Player p = S.ById(user[0]);
+				if (p == null || user.Length < 2 || p.Token != user[1]) throw new ApiError(602);
+				JObject v = videos(p);
+				JToken watch = S.Table["RewardedActions"]["watchVideos"];
+				v["totalVideosWatched"] = (int)v["totalVideosWatched"] + 1;
+				v["videosWatchedInARow"] = (int)v["videosWatchedInARow"] + 1;
+				if ((int)v["videosWatchedInARow"] >= (int)watch["quantity"])
+				{
+					v["videosWatchedInARow"] = 0;
+					v["goldToCollect"] = (int)v["goldToCollect"] + (int)watch["reward"];
+				}
+				return Ok();
+			});
+			on("POST /video-ads/collect", r =>
+			{
+				Player p = Me(r);
+				JObject v = videos(p);
+				int collected = (int)v["goldToCollect"];
+				v["goldToCollect"] = 0;
+				S.Pay(p, "gold", -collected);
+				return new JObject { { "collected", collected } };
+			});
 			on("POST /craft", r =>
 			{
 				Player p = Me(r);
@@ -844,7 +907,7 @@ namespace StubServer
 				S.Pay(p, "silver", -silver);
 				S.Pay(p, "stone", -stone);
 				p.Data["honor"] = (int)p.Data["honor"] + honor;
-				p.Login["attacks"] = (int)p.Login["attacks"] + 1;
+				t.Login["attacks"] = (int)t.Login["attacks"] + 1;
 				award["collectedResources"] = new JObject { { "silver", silver }, { "stone", stone } };
 				award["gainedHonor"] = new JObject { { "honorPoints", honor }, { "honorBonus", 0 } };
 				if (t.Server["attacks"] == null) t.Server["attacks"] = new JArray();
