@@ -886,7 +886,8 @@ namespace StubServer
 				descriptor["archerCount"] = Keep(t)["archerCount"];
 				descriptor["totalHp"] = S.Table["Building"]["Keep"][(int)Keep(t)["level"]]["baseHp"];
 				descriptor["gateLevel"] = t.Data["researches"]["gate"]["current"]["level"];
-				descriptor["gateHp"] = ResearchRow(t, "Gate")["hp"];
+				// A bombard opens the raid with the attacker's catapult's damage to the gate.
+				descriptor["gateHp"] = Math.Max(0, (float)ResearchRow(t, "Gate")["hp"] - ((string)r.Body["mode"] == "on" ? (float)ResearchRow(p, "Catapult")["damage"] : 0));
 				descriptor["archerLevel"] = t.Data["researches"]["archer"]["current"]["level"];
 				descriptor["archerDamage"] = ResearchRow(t, "Archer")["damage"];
 				descriptor["towerCount"] = ResearchRow(t, "Tower")["towerQuantity"];
