@@ -502,7 +502,8 @@ public partial class GameHost
 		award.itemButton.AddComponent<UIButton>();
 		foreach (GameObject amount in new[] { award.silverContainer, award.stoneContainer, award.goldContainer, award.honorContainer, award.levelContainer }) Part<SpriteText>(amount.transform, "Value");
 		screen._victoryContent = Assembled<VictoryContent>("victoryContent").gameObject;
-		foreach (GameObject card in new[] { screen._awardContent, screen._victoryContent }) card.AddComponent<UIListItemContainer>();
+		screen._defeatContent = Prefab("defeatContent");
+		foreach (GameObject card in new[] { screen._awardContent, screen._victoryContent, screen._defeatContent }) card.AddComponent<UIListItemContainer>();
 		screen._cardBoardPrefab = Assembled<CardBoard>("cardBoard");
 		screen._cardBoardPrefab.cardPrefab = Assembled<SurpriseCard>("card").gameObject;
 		UIButton cardButton = screen._cardBoardPrefab.cardPrefab.AddComponent<UIButton>();

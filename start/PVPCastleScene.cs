@@ -2,7 +2,7 @@
 // gate and door, and the archer garrison's towers (one for each tower a castle can have and the one being built),
 // each with its three archer posts, its model for each keep level and the ragdoll a falling archer leaves; the
 // tower archer. The castle's PVP parts: the hurry panel's keep rows, the keep row's hurry, the player's honour on the
-// HUD and the account stats. No art: the models are blank.
+// HUD and the account stats; the catapult's shot on the map. No art: the models are blank.
 using System.Linq;
 using UnityEngine;
 
@@ -87,10 +87,14 @@ public partial class GameHost
 	private static void AccountStats(PlayerAccountPopup account)
 	{
 		PlayerAccountStats stats = (PlayerAccountStats)Assemble(Part<PlayerAccountStats>(account, "accountStats"), 3);
-		// The guild crest's atlas: no art, so no backgrounds, symbols or colours.
 		stats._guildCrest.gameObject.AddComponent<MeshRenderer>();
-		stats._guildCrest._guildCrestData = ScriptableObject.CreateInstance<GuildCrestData>();
-		stats._guildCrest._guildCrestData._colors = new Color[0];
-		stats._guildCrest._guildCrestData._backgroundInfo = stats._guildCrest._guildCrestData._symbolInfo = new GuildCrestRenderInfo[0];
+		stats._guildCrest._guildCrestData = Crests();
+	}
+
+	/// <summary>The catapult's shot on the map: its projectile trails particles (its first child).</summary>
+	private static void CatapultShot(BombardAnimation shot)
+	{
+		shot.projectilePrefab = Prefab("catapultProjectile");
+		Part<ParticleSystem>(shot.projectilePrefab.transform, "Trail");
 	}
 }

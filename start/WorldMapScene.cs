@@ -62,6 +62,7 @@ public partial class GameHost
 		// The map's popups and labels, each with its parts.
 		foreach (FieldInfo f in typeof(MapPrefabBank).GetFields().Where(f => f.GetValue(bank) == null && typeof(MonoBehaviour).IsAssignableFrom(f.FieldType)))
 			f.SetValue(bank, MapPart(f.Name, f.FieldType, quests));
+		CatapultShot(bank.bombardAnimation);
 	}
 
 	/// <summary>For the screen: how many enemies an object of the map shows.</summary>
