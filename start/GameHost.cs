@@ -501,9 +501,11 @@ public partial class GameHost
 		AwardContent award = screen._awardContent.GetComponent<AwardContent>();
 		award.itemButton.AddComponent<UIButton>();
 		foreach (GameObject amount in new[] { award.silverContainer, award.stoneContainer, award.goldContainer, award.honorContainer, award.levelContainer }) Part<SpriteText>(amount.transform, "Value");
+		award._honorFeedbackLabel.gameObject.AddComponent<Animation>();
 		screen._victoryContent = Assembled<VictoryContent>("victoryContent").gameObject;
 		screen._defeatContent = Prefab("defeatContent");
-		foreach (GameObject card in new[] { screen._awardContent, screen._victoryContent, screen._defeatContent }) card.AddComponent<UIListItemContainer>();
+		screen._deadHeroContent = Assembled<DeadHeroContent>("deadHeroContent").gameObject;
+		foreach (GameObject card in new[] { screen._awardContent, screen._victoryContent, screen._defeatContent, screen._deadHeroContent }) card.AddComponent<UIListItemContainer>();
 		screen._cardBoardPrefab = Assembled<CardBoard>("cardBoard");
 		screen._cardBoardPrefab.cardPrefab = Assembled<SurpriseCard>("card").gameObject;
 		UIButton cardButton = screen._cardBoardPrefab.cardPrefab.AddComponent<UIButton>();
