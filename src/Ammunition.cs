@@ -23,7 +23,8 @@ public class Ammunition
 	private AmmoList _ammoList;
 
 	/// <summary>
-	/// The shell prefab picked last, matched by reference against the AmmoList entries.
+	/// The shell prefab picked last, matched by reference against the AmmoList entries; built from image
+	/// names, the first named part (the look of a skill's own projectiles).
 	/// </summary>
 	public GameObject img;
 
@@ -47,6 +48,7 @@ public class Ammunition
 				image.renderer.enabled = false;
 			}
 			_images.Add(image.gameObject);
+			if (img == null) img = image.gameObject;
 		}
 	}
 
