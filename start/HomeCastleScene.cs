@@ -82,6 +82,7 @@ public partial class GameHost
 		// The upgrade popup's description lines: a text, and a bar with its icons.
 		bank.upgradeBuildingPopupPrefab.descriptionLabelPrefab = Prefab("descriptionLabel", typeof(SpriteText), typeof(MeshRenderer)).GetComponent<SpriteText>();
 		bank.upgradeBuildingPopupPrefab.descriptionBarPrefab = Assembled<UpgradeBuildingPopupBar>("descriptionBar");
+		PeaceTreatyIcons(bank.peaceTreatyPopupPrefab);
 	}
 
 	/// <summary>The castle's building menus and popups, each with its parts; a team display has a button and a

@@ -2,7 +2,7 @@
 // gate and door, and the archer garrison's towers (one for each tower a castle can have and the one being built),
 // each with its three archer posts, its model for each keep level and the ragdoll a falling archer leaves; the
 // tower archer. The castle's PVP parts: the hurry panel's keep rows, the keep row's hurry, the player's honour on the
-// HUD and the account stats; the catapult's shot on the map. No art: the models are blank.
+// HUD and the account stats; the catapult's shot on the map; the treaty offers' icons. No art: the models are blank.
 using System.Linq;
 using UnityEngine;
 
@@ -96,5 +96,12 @@ public partial class GameHost
 	{
 		shot.projectilePrefab = Prefab("catapultProjectile");
 		Part<ParticleSystem>(shot.projectilePrefab.transform, "Trail");
+	}
+
+	/// <summary>The treaty popup's offers: the icon under each one's feedback anchor, which fades as the treaty is bought.</summary>
+	private static void PeaceTreatyIcons(PeaceTreatyPopup popup)
+	{
+		foreach (PeaceTreatyPopupButton offer in new[] { popup._short, popup._average, popup._long })
+			Part<PackedSprite>(offer._feedbackAnchor, "Icon", typeof(MeshRenderer));
 	}
 }
