@@ -349,8 +349,6 @@ public partial class GameHost
 			for (int i = 0; i < 4; i++) bank.battleHUD._skillButtonsFrame.slots[i].position = new Vector3(-6f + 1.5f * i, -4f, 0f);
 			bank.battleHUD._battleMinimap._minimapElements = Enum.GetValues(typeof(BattleMinimap.Icon)).Cast<BattleMinimap.Icon>()
 				.Select(icon => new BattleMinimap.MinimapElement { _type = icon, _icon = Prefab("Icon" + icon, typeof(InOutAnimation), typeof(Animation)) }).ToArray();
-			// The flashes on the minimap's icons (the castle's fall).
-			foreach (GameObject fx in new[] { bank.battleHUD._battleMinimap._warningFx, bank.battleHUD._battleMinimap._objectiveFx }) fx.AddComponent<Animation>();
 			// The skills' effects; those picked by element have one for each.
 			bank.particles = new PrefabBankParticles { wizardDefaultWeapon = new[] { Effect("wizardDefaultWeapon") } };
 			foreach (FieldInfo f in typeof(PrefabBankParticles).GetFields().Where(f => f.GetValue(bank.particles) == null))
@@ -505,9 +503,8 @@ public partial class GameHost
 		foreach (GameObject amount in new[] { award.silverContainer, award.stoneContainer, award.goldContainer, award.honorContainer, award.levelContainer }) Part<SpriteText>(amount.transform, "Value");
 		award._honorFeedbackLabel.gameObject.AddComponent<Animation>();
 		screen._victoryContent = Assembled<VictoryContent>("victoryContent").gameObject;
-		screen._defeatContent = Prefab("defeatContent");
 		screen._deadHeroContent = Assembled<DeadHeroContent>("deadHeroContent").gameObject;
-		foreach (GameObject card in new[] { screen._awardContent, screen._victoryContent, screen._defeatContent, screen._deadHeroContent }) card.AddComponent<UIListItemContainer>();
+		foreach (GameObject card in new[] { screen._awardContent, screen._victoryContent, screen._deadHeroContent }) card.AddComponent<UIListItemContainer>();
 		screen._cardBoardPrefab = Assembled<CardBoard>("cardBoard");
 		screen._cardBoardPrefab.cardPrefab = Assembled<SurpriseCard>("card").gameObject;
 		UIButton cardButton = screen._cardBoardPrefab.cardPrefab.AddComponent<UIButton>();
