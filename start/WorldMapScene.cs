@@ -59,9 +59,16 @@ public partial class GameHost
 		group._heroAnchorList = Enumerable.Range(0, 3).Select(i => Part<Transform>(group, "HeroAnchor" + i)).ToArray();
 		group._barAnchorList = Enumerable.Range(0, 3).Select(i => Part<Transform>(group, "BarAnchor" + i)).ToArray();
 		bank.playerGroup = group;
+		// The rows of the popups' lists are items of their lists.
+		bank.battleLogCell = MapPart<BattleLogCell>("battleLogCell", quests);
+		bank.rankingCell = MapPart<RankingCell>("rankingCell", quests);
+		BookmarkContent bookmark = MapPart<BookmarkContent>("bookmarkContent", quests);
+		foreach (Component row in new Component[] { bank.battleLogCell, bank.rankingCell, bookmark }) row.gameObject.AddComponent<UIListItemContainer>();
+		bank.feedbackPrefab = Prefab("feedbackLabel", typeof(FeedbackLabel), typeof(SpriteText), typeof(MeshRenderer)).GetComponent<FeedbackLabel>();
 		// The map's popups and labels, each with its parts.
 		foreach (FieldInfo f in typeof(MapPrefabBank).GetFields().Where(f => f.GetValue(bank) == null && typeof(MonoBehaviour).IsAssignableFrom(f.FieldType)))
 			f.SetValue(bank, MapPart(f.Name, f.FieldType, quests));
+		bank.bookmarksPopup._contentPrefab = bookmark;
 	}
 
 	/// <summary>For the screen: how many enemies an object of the map shows.</summary>
