@@ -21,6 +21,8 @@ public partial class GameHost
 		WorldMapHUD hud = MapPart<WorldMapHUD>("worldMapHUD", quests);
 		hud._suggestionAnchors = Enumerable.Range(0, 3).Select(i => Part<Transform>(hud, "SuggestionAnchor" + i)).ToArray();
 		hud._questButtonPrefab = MapPart<WorldMapQuestButton>("questButton", quests);
+		hud._travelUI._fastTravelButton.scriptWithMethodToInvoke = hud._travelUI;
+		hud._travelUI._fastTravelButton.methodToInvoke = "OnFastTravelPressed";
 		controller._hud = (WorldMapHUD)UnityEngine.Object.Instantiate(hud);
 		controller._hud.name = "worldMapHUD";
 		MapBank(new GameObject("MapPrefabBank").AddComponent<MapPrefabBank>(), quests);
@@ -69,6 +71,7 @@ public partial class GameHost
 		foreach (FieldInfo f in typeof(MapPrefabBank).GetFields().Where(f => f.GetValue(bank) == null && typeof(MonoBehaviour).IsAssignableFrom(f.FieldType)))
 			f.SetValue(bank, MapPart(f.Name, f.FieldType, quests));
 		bank.bookmarksPopup._contentPrefab = bookmark;
+		bank.rankingIconsPrefabBank._titleIcons = Enum.GetNames(typeof(RankingTitles)).Select(title => Prefab("Title" + title, typeof(PackedSprite), typeof(MeshRenderer))).ToArray();
 	}
 
 	/// <summary>For the screen: how many enemies an object of the map shows.</summary>
@@ -114,6 +117,7 @@ public partial class GameHost
 			if ((c is SpriteRoot || c is SpriteText || c is GuildCrest) && c.GetComponent<MeshRenderer>() == null) c.gameObject.AddComponent<MeshRenderer>();
 			if (c is WorldMapQuestButton && c.GetComponent<UIButton>() == null) c.gameObject.AddComponent<UIButton>();
 			if (c is GuildCrest) ((GuildCrest)c)._guildCrestData = Crests();
+			if (c is SearchList) ((SearchList)c)._suggestionLabel.AddComponent<MeshRenderer>();
 			FieldInfo data = c.GetType().GetField("_questData");
 			if (data != null && data.FieldType == typeof(QuestData)) data.SetValue(c, quests);
 		}
