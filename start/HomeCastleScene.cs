@@ -102,6 +102,8 @@ public partial class GameHost
 		// A menu's list rows are list items.
 		menus.keepPopup.keepContent = Assembled<KeepContent>("keepContent").gameObject;
 		menus.keepPopup.keepContent.AddComponent<UIListItem>();
+		menus.warmasterPopup.warMasterContent = Assembled<WarMasterContent>("warMasterContent").gameObject;
+		menus.warmasterPopup.warMasterContent.AddComponent<UIListItem>();
 		KeepHurryButton(menus.keepPopup.keepContent.GetComponent<KeepContent>());
 		AccountStats(menus.playerAccountPopup);
 	}
