@@ -2,6 +2,7 @@ using System.Linq;
 using JsonFx.Json;
 using Newtonsoft.Json.Linq;
 using StubServer;
+using UnityEngine;
 using Xunit;
 
 public class LoginTests
@@ -63,5 +64,33 @@ public class LoginTests
 		Assert.Equal(sent["player"]["completeCharInfos"].Count(), response.player.completeCharInfos.Length);
 		string again = JsonWriter.Serialize(response);
 		Assert.Equal(again, JsonWriter.Serialize(JsonReader.Deserialize<LoginRequest.LoginResponse>(again)));
+	}
+
+	[Fact]
+	public void AnUndefinedTutorialVersionIsAssignedInTurnAndRegisteredWithItsNextStep()
+	{
+		string anonLogin = Engine.TextAssets["anonLogin"];
+		JObject undefined = JObject.Parse(anonLogin);
+		undefined["player"]["tutorialVersion"] = (int)TutorialVersion.Undefined;
+		Engine.TextAssets["anonLogin"] = undefined.ToString();
+		try
+		{
+			// Two new players in a row get both versions; version A's next step is the truce, B's its castle.
+			TutorialVersion[] versions = new TutorialVersion[2];
+			for (int i = 0; i < 2; i++)
+			{
+				Harness.Reset();
+				ValteRixPlayerPrefs.Wipe();
+				Harness.Login();
+				versions[i] = CacheTutorial.GetTutorialVersion();
+				Assert.Equal(versions[i] == TutorialVersion.tutorialA ? MainTutorialType.PeaceTreaty : MainTutorialType.Battle, CacheTutorial.GetMainTutorialStateEnum());
+			}
+			Assert.Equal(new[] { TutorialVersion.tutorialA, TutorialVersion.tutorialB }, versions.OrderBy(v => v).ToArray());
+		}
+		finally
+		{
+			Engine.TextAssets["anonLogin"] = anonLogin;
+			ValteRixPlayerPrefs.Wipe();
+		}
 	}
 }

@@ -77,6 +77,18 @@ namespace StubServer
 			}
 		}
 
+		/// <summary>A registered player: the tutorial version the client plays, and its battle tutorial recorded done,
+		/// as the client registers only after it (on entering the home castle); version A's next step, the truce the
+		/// battle earns (HomeTutorial's truce step), with it.</summary>
+		static JObject Registered(Player p, Req r)
+		{
+			if (r.Body["tutorial"] != null) p.Data["tutorialVersion"] = r.Body["tutorial"];
+			// The main tutorial's state (MainTutorialType: Battle 10, PeaceTreaty 15), then the tavern's.
+			bool a = Name(p.Data["tutorialVersion"], new[] { "tutorialA", "tutorialB", "Count", "Undefined" }) == "tutorialA";
+			p.Data["tutorialState"] = new JArray(a ? 15 : 10, 0);
+			return new JObject { { "_id", p.Id }, { "signature", S.Sign(p.Id) } };
+		}
+
 		static string Ranking(Player p)
 		{
 			return p.Id + ":" + p.Login["username"] + ":" + p.Data["honor"] + ":" + Level(p)["level"] + ":" + p.Data["x"] + ":" + p.Data["y"];
@@ -287,19 +299,15 @@ namespace StubServer
 				version["download"] = new Uri(new Uri(server.BaseUrl), (string)version["download"]).ToString();
 				return version;
 			});
-			on("POST /a-b-testing/tutorial/define-version", r => new JObject { { "tutorial", S.NewPlayer["player"]["tutorialVersion"] } });
-			on("POST /players/register", r =>
-			{
-				Player p = S.Create((string)r.Body["claimId"]);
-				if (r.Body["tutorial"] != null) p.Data["tutorialVersion"] = r.Body["tutorial"];
-				return new JObject { { "_id", p.Id }, { "signature", S.Sign(p.Id) } };
-			});
+			// The A/B test's tutorial versions go to the new players in turn.
+			on("POST /a-b-testing/tutorial/define-version", r => new JObject { { "tutorial", S.Players.Count % 2 } });
+			on("POST /players/register", r => Registered(S.Create((string)r.Body["claimId"]), r));
 			on("POST /players/register/playservices", r =>
 			{
 				Player p = S.Create((string)r.Body["claimId"]);
 				p.Login["playServicesId"] = r.Body["playServicesId"];
 				p.Login["playServicesUsername"] = r.Body["playServicesUsername"];
-				return new JObject { { "_id", p.Id }, { "signature", S.Sign(p.Id) } };
+				return Registered(p, r);
 			});
 			on("POST /players/claim", r =>
 			{
