@@ -294,6 +294,7 @@ public partial class GameHost
 			GameObject hudFade = Child(login, "HudFade");
 			hudFade.AddComponent<Camera>();
 			controller._hudFade = hudFade.AddComponent<FadeOutController>();
+			LoginParts(controller);
 			break;
 		case "Battle":
 			// The scene's cameras are orthographic, in front of the world; the camera's tuning (one entry, which the

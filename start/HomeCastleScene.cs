@@ -77,6 +77,8 @@ public partial class GameHost
 			if (f.FieldType == typeof(StarterChestOfferPopup) || f.FieldType == typeof(DailyRewardPopup)) ChestPreview(popup);
 			f.SetValue(bank, Assemble(popup.GetComponent(f.FieldType), 3));
 		}
+		// The starter chest offer's black frame is drawn (a quad).
+		bank.staterChestOfferPopupPrefab._blackFrame.AddComponent<MeshRenderer>();
 		// The upgrade popup's description lines: a text, and a bar with its icons.
 		bank.upgradeBuildingPopupPrefab.descriptionLabelPrefab = Prefab("descriptionLabel", typeof(SpriteText), typeof(MeshRenderer)).GetComponent<SpriteText>();
 		bank.upgradeBuildingPopupPrefab.descriptionBarPrefab = Assembled<UpgradeBuildingPopupBar>("descriptionBar");

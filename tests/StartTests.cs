@@ -7,8 +7,9 @@ using Xunit;
 
 public class StartTests
 {
-	/// <summary>Runs the start with the arguments and the typed input; its output, after it ended with code 0.</summary>
-	private static string Start(string args, string input)
+	/// <summary>Runs the start with the arguments and the typed input (signIn: the Play Services player signed in on the
+	/// device); its output, after it ended with code 0.</summary>
+	private static string Start(string args, string input, string signIn = null)
 	{
 		string exe = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Start.exe");
 		ProcessStartInfo start = new ProcessStartInfo("mono", "\"" + exe + "\" " + args + " --speed 10")
@@ -18,6 +19,11 @@ public class StartTests
 			RedirectStandardInput = true,
 			UseShellExecute = false
 		};
+		if (signIn != null)
+		{
+			start.EnvironmentVariables["GAME_SIGNIN_PLAYER_ID"] = signIn;
+			start.EnvironmentVariables["GAME_SIGNIN_PLAYER_NAME"] = signIn;
+		}
 		using (Process run = Process.Start(start))
 		{
 			run.StandardInput.Write(input);
@@ -53,6 +59,20 @@ public class StartTests
 			string second = Start("--skip-tutorial --frames 500 --save " + save, "wait HomeCastle\nframes 200\nscreen\n");
 			Assert.DoesNotContain("/players/register", second);
 			Assert.Contains("nameLabel: text \"Galahad\"", second);
+		}
+		finally { Directory.Delete(save, true); }
+	}
+
+	[Fact]
+	public void ASignInOnAnotherAccountShowsTheConflictAndANewGameEndsInANewAccount()
+	{
+		string save = Path.Combine(Path.GetTempPath(), "game-conflict-" + Guid.NewGuid().ToString("N"));
+		try
+		{
+			Assert.Contains("/players/register/playservices", Start("--skip-tutorial --until HomeCastle --frames 400 --save " + save, "", "g-1"));
+			string second = Start("--skip-tutorial --until HomeCastle --frames 600 --save " + save, "wait LoginScreen/accountConflictPopup\nscreen\n"
+				+ "press LoginScreen/accountConflictPopup/_remoteAccount/_choosebutton\n", "g-2");
+			Assert.Matches(@"_localAccount/_gameCenterName: text ""g-1""[\s\S]*_remoteAccount/_gameCenterName: text ""g-2""[\s\S]*/players/register/playservices[\s\S]*state HomeCastle", second);
 		}
 		finally { Directory.Delete(save, true); }
 	}

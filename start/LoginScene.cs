@@ -1,0 +1,20 @@
+// The login screen's parts of its scene (see GameHost): the account-conflict popup, hidden until the login finds the
+// signed-in Play Services player on another account, with a panel for each of the two accounts (its texts, the
+// linked and unlinked icons, its choose button) and the warning it asks before leaving an unlinked account.
+using System.Linq;
+using UnityEngine;
+
+public partial class GameHost
+{
+	private static void LoginParts(LoginScreenController controller)
+	{
+		AccountConflictPopup prefab = Assembled<AccountConflictPopup>("accountConflictPopup");
+		foreach (AccountContent account in new[] { prefab._localAccount, prefab._remoteAccount })
+			account._gameCenterIcon = Enumerable.Range(0, 4).Select(i => Part<PackedSprite>(account, "GameCenterIcon" + i, typeof(MeshRenderer))).ToArray();
+		AccountConflictPopup popup = (AccountConflictPopup)UnityEngine.Object.Instantiate(prefab);
+		popup.name = prefab.name;
+		popup.transform.parent = controller.transform;
+		popup.gameObject.SetActiveRecursively(false);
+		controller._accountConflictPopup = popup;
+	}
+}
