@@ -147,17 +147,39 @@ public partial class GameHost
 	private readonly System.Diagnostics.Stopwatch _clock = System.Diagnostics.Stopwatch.StartNew();
 	private double _frameDue;
 
-	/// <summary>The active object at a path of the hierarchy ("Root/Child/Leaf"), or null.</summary>
+	/// <summary>The active object at a path of the hierarchy ("Root/Child/Leaf"), or null. A step "Name[n]" takes the
+	/// n-th (from 0) of the same-named objects there ("Building/Floor/Button[1]": the second floor's button).</summary>
 	public static GameObject Find(string path)
 	{
-		string[] parts = path.Trim('/').Split(new[] { '/' }, 2);
+		string[] parts = path.Trim('/').Split('/');
+		int skip;
+		string root = Nth(parts[0], out skip);
 		foreach (GameObject go in UnityEngine.Object.FindObjectsOfType(typeof(GameObject)))
 		{
-			if (go.transform.parent != null || go.name != parts[0]) continue;
-			Transform t = parts.Length == 1 ? go.transform : go.transform.Find(parts[1]);
+			if (go.transform.parent != null || go.name != root || skip-- > 0) continue;
+			Transform t = go.transform;
+			for (int i = 1; i < parts.Length && t != null; i++)
+			{
+				int nth;
+				string name = Nth(parts[i], out nth);
+				Transform parent = t;
+				t = null;
+				for (int c = 0; c < parent.childCount && t == null; c++)
+					if (parent.GetChild(c).name == name && nth-- == 0) t = parent.GetChild(c);
+			}
 			if (t != null && t.gameObject.activeInHierarchy) return t.gameObject;
+			if (root != parts[0]) return null;
 		}
 		return null;
+	}
+
+	/// <summary>A path step's name, and which of the same-named objects it takes ("Name[n]"; "Name": the first).</summary>
+	private static string Nth(string step, out int nth)
+	{
+		int open = step.LastIndexOf('[');
+		if (open > 0 && step.EndsWith("]") && int.TryParse(step.Substring(open + 1, step.Length - open - 2), out nth)) return step.Substring(0, open);
+		nth = 0;
+		return step;
 	}
 
 	/// <summary>The screen point (pixels from the bottom left) of the object at a path: a part of the interface (a
@@ -193,7 +215,8 @@ public partial class GameHost
 	public void Alert(string label) { EtceteraAndroid.PressAlertButton(label); }
 
 	/// <summary>The plain stand-in for the renderer: the texts and controls on screen, each with its path, the open
-	/// native alert and the pages opened in the browser. Parts of an object that the engine stand-in gave as blank placeholders (not in the scene) are
+	/// native alert, the pages opened in the browser and the local notifications the device holds. Parts of an object
+	/// that the engine stand-in gave as blank placeholders (not in the scene) are
 	/// shown through the field that holds them: "Object/Child.field.field" (not the prefabs that banks and fields
 	/// named ...Prefab hold).</summary>
 	public string Screen()
@@ -207,6 +230,9 @@ public partial class GameHost
 		// The pages the device's browser was sent to.
 		if (WebBrowser.LastUrl != null) sb.AppendLine("  browser: " + WebBrowser.LastUrl);
 		foreach (string url in Engine.OpenedUrls) sb.AppendLine("  opened: " + url);
+		foreach (string drawn in GUI.Drawn) sb.AppendLine("  gui: " + drawn);
+		foreach (Notifications.LocalNotification n in Notifications.Scheduled)
+			sb.AppendLine("  notification in " + n.secondsFromNow + " s: \"" + n.message + "\"");
 		return sb.ToString();
 	}
 
@@ -215,6 +241,7 @@ public partial class GameHost
 		if (c is UIButton) sb.AppendLine("  " + path + ": button \"" + ((UIButton)c).Text + "\"");
 		else if (c is UITextField) sb.AppendLine("  " + path + ": field \"" + ((UITextField)c).Text + "\"");
 		else if (c is SpriteText && ((SpriteText)c).Text.Length > 0) sb.AppendLine("  " + path + ": text \"" + ((SpriteText)c).Text + "\"");
+		else if (c is UpperLayerObject && ((UpperLayerObject)c).Contents.info != null) sb.AppendLine("  " + path + ": map " + ((UpperLayerObject)c).Contents.contentsType + MapSprites(c));
 		if (depth < 3 && !c.GetType().Name.Contains("Bank"))
 			foreach (FieldInfo f in c.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
 			{
@@ -247,7 +274,14 @@ public partial class GameHost
 		return target;
 	}
 
-	public static string PathOf(Transform t) { return t.parent == null ? t.name : PathOf(t.parent) + "/" + t.name; }
+	/// <summary>The path Find takes to the object ("Name[n]" where same-named objects stand before it).</summary>
+	public static string PathOf(Transform t)
+	{
+		if (t.parent == null) return t.name;
+		int nth = 0;
+		for (int c = 0; t.parent.GetChild(c) != t; c++) if (t.parent.GetChild(c).name == t.name) nth++;
+		return PathOf(t.parent) + "/" + t.name + (nth > 0 ? "[" + nth + "]" : "");
+	}
 
 	// ---- scenes, as Unity would load them from the build ----
 
@@ -310,11 +344,12 @@ public partial class GameHost
 			CastleParts(bank);
 			bank.battleHUD = Assembled<IngameInterface>("battleHUD");
 			bank.battleHUD._surrenderIcon.gameObject.AddComponent<InOutAnimation>();
+			bank.battleHUD._battleTimeout.gameObject.AddComponent<InOutAnimation>();
 			// The skill slots along the bottom left of the screen (the interface camera sees 15 by 10 units).
 			bank.battleHUD._skillButtonsFrame.slots = Enumerable.Range(0, 4).Select(i => Part<Transform>(bank.battleHUD._skillButtonsFrame, "Slot" + i, typeof(InOutAnimation))).ToArray();
 			for (int i = 0; i < 4; i++) bank.battleHUD._skillButtonsFrame.slots[i].position = new Vector3(-6f + 1.5f * i, -4f, 0f);
 			bank.battleHUD._battleMinimap._minimapElements = Enum.GetValues(typeof(BattleMinimap.Icon)).Cast<BattleMinimap.Icon>()
-				.Select(icon => new BattleMinimap.MinimapElement { _type = icon, _icon = Prefab("Icon" + icon, typeof(InOutAnimation)) }).ToArray();
+				.Select(icon => new BattleMinimap.MinimapElement { _type = icon, _icon = Prefab("Icon" + icon, typeof(InOutAnimation), typeof(Animation)) }).ToArray();
 			// The skills' effects; those picked by element have one for each.
 			bank.particles = new PrefabBankParticles { wizardDefaultWeapon = new[] { Effect("wizardDefaultWeapon") } };
 			foreach (FieldInfo f in typeof(PrefabBankParticles).GetFields().Where(f => f.GetValue(bank.particles) == null))
@@ -339,9 +374,10 @@ public partial class GameHost
 			bank.skillReadyFeedback = Prefab("skillReadyFeedback", typeof(SkillReadyFeedback), typeof(Animation)).GetComponent<SkillReadyFeedback>();
 			bank.criticalIcon = Prefab("criticalIcon", typeof(InOutAnimation), typeof(SimpleSprite));
 			bank.resultScreen = ResultScreen();
+			QuestBattleParts(bank);
 			bank.skillMappings = Enum.GetValues(typeof(SkillId)).Cast<SkillId>()
 				.Select(id => new SkillButtonMapping { id = id, iconPrefab = Prefab("Skill" + id, typeof(PackedSprite), typeof(MeshRenderer)).GetComponent<PackedSprite>() }).ToArray();
-			new GameObject("MenuPrefabBank").AddComponent<MenuPrefabBank>();
+			new GameObject("MenuPrefabBank").AddComponent<MenuPrefabBank>().feedbackPrefab = FeedbackLabel();
 			Menus(new GameObject("PrefabBankManagement").AddComponent<PrefabBankManagement>());
 			new GameObject("InputInfo").AddComponent<InputInfo>();
 			new GameObject("ObjectPool").AddComponent<ObjectPool>().pools = new[] { Pool<CharShadow>("CharShadow", typeof(PackedSprite), typeof(MeshRenderer)), Pool<JumpingNumber>("JumpingNumber", typeof(SpriteText), typeof(MeshRenderer)) };
@@ -353,14 +389,7 @@ public partial class GameHost
 			effectLayer.frontLayer.AddComponent<MeshRenderer>();
 			break;
 		case "WorldMap":
-			Camera().AddComponent<CameraController>();
-			GuiCamera();
-			new GameObject("MapController").AddComponent<MapController>();
-			new GameObject("MapPrefabBank").AddComponent<MapPrefabBank>();
-			new GameObject("MenuPrefabBank").AddComponent<MenuPrefabBank>();
-			new GameObject("PrefabBankManagement").AddComponent<PrefabBankManagement>();
-			new GameObject("InputInfo").AddComponent<InputInfo>();
-			new GameObject("ObjectPool").AddComponent<ObjectPool>();
+			WorldMapScene();
 			break;
 		case "EventPresentation":
 			Camera();
@@ -381,6 +410,7 @@ public partial class GameHost
 	{
 		GameObject root = new GameObject(scene);
 		string rest;
+		if (DevelopmentScene(root, scene)) return;
 		if (Tail(scene, "AdditiveCharBarbarian", out rest)) Bank<PrefabBankBarbarian>(root, "charType", Enum.Parse(typeof(EnemyCharType), "Barbarian" + rest));
 		else if (Tail(scene, "AdditiveChar", out rest))
 		{
@@ -394,7 +424,11 @@ public partial class GameHost
 		}
 		else if (Tail(scene, "AdditivePet", out rest))
 			Bank<PrefabBankPet>(root, "petType", Enum.GetValues(typeof(PetType)).Cast<PetType>().First(t => t < PetType.Number && Enumerable.Range(0, 4).Any(f => AdditiveSceneLoader.GetAdditiveLevelForPet(t, f) == scene)));
-		else if (Tail(scene, "AdditiveBackground", out rest)) Bank<PrefabBankBackground>(root, "stage", Enum.Parse(typeof(Stage), rest));
+		else if (Tail(scene, "AdditiveBackground", out rest))
+		{
+			Bank<PrefabBankBackground>(root, "stage", Enum.Parse(typeof(Stage), rest));
+			StageBackground(root, rest);
+		}
 		else if (Tail(scene, "AdditiveStage", out rest))
 		{
 			// The stage's enemies: a character script and its model, as the hero prefabs, and the steps its mind
@@ -414,6 +448,7 @@ public partial class GameHost
 				enemy.isEnemy = true;
 				enemy.enemyType = t;
 				enemy.modelPrefab = Model("Model" + t);
+				EnemyAttack(enemy);
 				return new EnemyTypeToPrefabMapping { type = t, prefab = enemy.gameObject };
 			}).ToArray();
 		}
@@ -422,7 +457,7 @@ public partial class GameHost
 		else if (scene.StartsWith("AdditiveScene"))
 			root.AddComponent<PrefabBankWeather>().screenEffectsPrefab = Prefab("ScreenEffects", typeof(ScreenEffectOptimized));
 		else if (scene == "AdditiveModeHomeCastle") HomeCastleBank(root);
-		else if (scene == "AdditiveModePVPCastle") root.AddComponent<PrefabBankModePVPCastle>();
+		else if (scene == "AdditiveModePVPCastle") PVPCastleBank(root);
 		else if (scene == "AdditiveModeCombatTutorial")
 		{
 			TutorialCombatCastleRoot castle = Stage<TutorialCombatCastleRoot>("TutorialCombatCastle");
@@ -532,6 +567,8 @@ public partial class GameHost
 	private static GameObject Character(string name, Type script, CharType type)
 	{
 		GameObject prefab = Prefab(name, new[] { script }.Concat(Attacks(type)).ToArray());
+		// The fighters remember what befalls them (the PVP teams' minds read it; other modes switch it off).
+		prefab.GetComponent<CharController>().HasMemory = true;
 		foreach (Skill skill in prefab.GetComponents<Skill>()) skill._owner = prefab.GetComponent<CharController>();
 		foreach (RangedAttackSkill attack in prefab.GetComponents<RangedAttackSkill>()) attack.projectileName = new[] { "Projectile" };
 		// The special skills' tuning (the prefabs', not in the project): a cooldown, a duration, the berserker's speed-up.
@@ -541,11 +578,11 @@ public partial class GameHost
 	}
 
 	/// <summary>A character's model: its animation and the bones the code finds by name (where weapon effects
-	/// start, and the projectile a ranged attacker throws).</summary>
+	/// start: ModelAttachPoints' bones of each kind of hero; and the projectile a ranged attacker throws).</summary>
 	private static GameObject Model(string name)
 	{
 		GameObject model = Prefab(name, typeof(Animation));
-		Part<Transform>(model.transform, "ParticlePoint");
+		foreach (string bone in new[] { "ParticlePoint", "ParticlePoint1", "ParticlePoint2", "ParticlePoint3", "ParticlePoint001" }) Part<Transform>(model.transform, bone);
 		Part<MeshRenderer>(model.transform, "Projectile");
 		return model;
 	}
@@ -567,7 +604,7 @@ public partial class GameHost
 	/// one layer each (no texture: the art is not here).</summary>
 	private static T Stage<T>(string name) where T : Component
 	{
-		GameObject stage = Prefab(name, typeof(T), typeof(StageBackground), typeof(Terrain));
+		GameObject stage = Prefab(name, new[] { typeof(T), typeof(StageBackground), typeof(Terrain) }.Distinct().ToArray());
 		StageBackground background = stage.GetComponent<StageBackground>();
 		background.backLayer = Prefab("BackLayer", typeof(Background)).GetComponent<Background>();
 		background.frontLayer = Prefab("FrontLayer", typeof(Background)).GetComponent<Background>();

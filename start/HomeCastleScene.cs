@@ -67,6 +67,8 @@ public partial class GameHost
 		researchRow.gameObject.AddComponent<UIListItem>();
 		Set(hud._hurryPanel, "_upgradeBuildingOngoingPrefab", buildingRow);
 		Set(hud._hurryPanel, "_upgradeResearchOngoingPrefab", researchRow);
+		KeepHurryRows(hud._hurryPanel);
+		HonorHUDPart(hud.playerInfoHUD);
 		bank.upgradeBuildingButtonPrefab = BuildingButton("upgradeBuildingButton");
 		bank.buildBuildingButtonPrefab = BuildingButton("buildBuildingButton");
 		bank.constructBuildingButtonPrefab = BuildingButton("constructBuildingButton");
@@ -98,9 +100,12 @@ public partial class GameHost
 				team.heroesCamera = Enumerable.Range(0, 3).Select(i => Part<Camera>(team, "HeroCamera" + i, typeof(Camera), typeof(PositionToViewport))).ToArray();
 			}
 		}
+		ShopCards(menus);
 		// A menu's list rows are list items.
 		menus.keepPopup.keepContent = Assembled<KeepContent>("keepContent").gameObject;
 		menus.keepPopup.keepContent.AddComponent<UIListItem>();
+		KeepHurryButton(menus.keepPopup.keepContent.GetComponent<KeepContent>());
+		AccountStats(menus.playerAccountPopup);
 	}
 
 	/// <summary>The Battle scene's bank's parts that the castle's popups show.</summary>
@@ -147,6 +152,8 @@ public partial class GameHost
 		herald.animationController = Part<HeraldAnimationController>(herald, "AnimationController");
 		herald.missionBubble = Part<Transform>(herald, "MissionBubble").gameObject;
 		herald.bellSoundEmitter = herald.GetComponent<AudioSource>();
+		// Beside its building (the Tavern), clear of the building's button.
+		herald._anchorOffsetX = 1.5f;
 		root.AddComponent<PrefabBankHerald>().prefab = herald;
 	}
 

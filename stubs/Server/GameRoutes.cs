@@ -160,6 +160,58 @@ namespace StubServer
 			return new JObject { { "awardForChar", awards }, { "playerLevel", level.DeepClone() } };
 		}
 
+		/// <summary>Counts toward the player's accepted missions of this objective as the game's Mission does: from its
+		/// questLevelMin up, never past its quantity.</summary>
+		static void Progress(Player p, string objective, int amount, int questLevel)
+		{
+			foreach (JToken m in p.Data["missions"])
+				if ((string)m["startedTime"] != null && (string)m["objective"] == objective && questLevel >= (int)m["questLevelMin"])
+					m["leftQuantity"] = Math.Max(0, (int)m["leftQuantity"] - amount);
+		}
+
+		/// <summary>The mission after table Missions row "id", in SchemaMissionLogin's shape; null past the last row.</summary>
+		static JObject NextMission(int id)
+		{
+			JToken row = S.Table["Missions"]["Missions"].FirstOrDefault(x => (int)x["id"] == id + 1);
+			if (row == null) return null;
+			return new JObject
+			{
+				{ "_id", S.NewId() }, { "startedTime", null }, { "endTime", null }, { "leftQuantity", row["quantity"] }, { "missionId", row["id"] },
+				{ "questLevelMin", row["questlevelmin"] }, { "missionType", row["missiontype"] }, { "text", row["text"] }, { "objective", row["objective"] },
+				{ "reward", row["reward"] }, { "rewardType", row["rewardtype"] }, { "amount", row["amount"] }, { "expiration", GameState.Now(3600.0 * (int)row["expiretimehours"]) },
+				{ "category", row["category"] }, { "finished", false }, { "quantity", row["quantity"] }, { "missionTimeHours", row["missiontimehours"] }, { "craftForHero", null }, { "staticId", row["id"] }
+			};
+		}
+
+		/// <summary>Why a castle can't be attacked (the error PVPCastleStartRequest reads), or 0: the player's own, one
+		/// below the lowest level the Pvp table lets the attacker's level fight, one under a peace treaty, an ally's.</summary>
+		static int Refusal(Player p, Player t)
+		{
+			if (t == p || (int)Level(t)["level"] < (int)S.Table["Pvp"]["BattleLevel"][(int)Level(p)["level"] - 1]["lowestEnemyLevel"]) return 644;
+			if (GameState.Time(t.Data["peaceTreaties"]["expiration"]) > DateTime.UtcNow) return 615;
+			return GuildOf(p) != null && GuildOf(p) == GuildOf(t) ? 677 : 0;
+		}
+
+		/// <summary>The Pvp table's row for a raid's result: the last whose share of defenders killed and castle
+		/// destruction the raid reached.</summary>
+		static JToken Outcome(int killed, int defenders, float castleRemainingLife)
+		{
+			float share = defenders == 0 ? 1 : (float)killed / defenders;
+			return S.Table["Pvp"]["Attacking"]["DefendingHeroesKilledPercent"]
+				.Last(row => share >= (float)row["defendingHeroesKilledPercent"] && 1 - castleRemainingLife >= (float)row["minimumCastleDestructionRatio"]);
+		}
+
+		/// <summary>The honour a win over the target gives (HonorCalculator.GetBestPossibleResult): the Elo chance of the
+		/// win and the attacker's K factor of the ranking rates, at most the target's honour and credit.</summary>
+		static int HonorForWin(Player p, Player t)
+		{
+			int honor = (int)p.Data["honor"], enemy = (int)t.Data["honor"];
+			double chance = 1 / (1 + Math.Pow(10, (enemy - honor) / (double)S.Table["Constants"]["powDivisorForElo"]));
+			JToken rate = S.Settings["rankingRates"].FirstOrDefault(x => honor >= (float)x["honor"]);
+			int k = rate == null ? 0 : (int)rate["kFactor"];
+			return Math.Min((int)Math.Round(k * (1 - chance)), enemy + (int)Castle(t)["honorBonus"]["honorExtraCredit"]);
+		}
+
 		static JObject Castle(Player p)
 		{
 			return new JObject
@@ -271,6 +323,30 @@ namespace StubServer
 			Changed(guild);
 		}
 
+		/// <summary>The guilds and other players of data/server.json: each castle at its offset from a new player's, in its guild.</summary>
+		static void Others()
+		{
+			// A state kept from an earlier start holds them already.
+			if (S.Players.Count > 0) return;
+			foreach (JObject guild in S.Settings["guilds"] ?? new JArray())
+				S.Guilds[(string)guild["_id"]] = (JObject)guild.DeepClone();
+			foreach (JObject other in S.Settings["others"] ?? new JArray())
+			{
+				Player p = S.Create(null);
+				S.Others++;
+				p.Login["username"] = other["username"];
+				p.Data["honor"] = other["honor"];
+				p.Data["x"] = (int)S.NewPlayer["player"]["x"] + (int)other["dx"];
+				p.Data["y"] = (int)S.NewPlayer["player"]["y"] + (int)other["dy"];
+				p.Data["groupCoords"] = new JArray((float)p.Data["x"], (float)p.Data["y"]);
+				p.Login["castleCoords"] = new JArray(p.Data["x"], p.Data["y"]);
+				if (other["guild"] == null) continue;
+				JObject guild = S.Guilds[(string)other["guild"]];
+				if ((string)other["role"] == "leader") guild["leader"] = Member(p);
+				Join(p, guild, (string)other["role"]);
+			}
+		}
+
 		static void Changed(JObject guild) { guild["versionControl"] = (int)guild["versionControl"] + 1; }
 
 		static JObject SearchInfo(JObject guild)
@@ -289,6 +365,7 @@ namespace StubServer
 		public static void Register(GameServer server)
 		{
 			S = server.State;
+			Others();
 			Action<string, Func<Req, object>> on = (route, handler) => server.On("game", route, handler);
 
 			// version check, registration and login
@@ -329,13 +406,16 @@ namespace StubServer
 			});
 			on("POST /players/connectPlayServices", r => { Player p = Me(r); p.Login["playServicesId"] = r.Body["playServicesId"]; p.Login["playServicesUsername"] = r.Body["playServicesUsername"]; return Ok(); });
 			on("POST /players/playservices/migrate", r => { Me(r); Target((string)r.Body["targetId"]); return Ok(); });
-			on("POST /players/{id}/login", r =>
+			Func<string, string, object> login = (id, signature) =>
 			{
-				Player p = S.ById(r["id"]);
-				if (p == null || S.Sign(p.Id) != (string)r.Body["signature"]) throw new ApiError(602);
+				Player p = S.ById(id);
+				if (p == null || S.Sign(p.Id) != signature) throw new ApiError(602);
 				S.Tick(p);
 				return LoginResponse(p);
-			});
+			};
+			on("POST /players/{id}/login", r => login(r["id"], (string)r.Body["signature"]));
+			// The signed login by address alone, which the security test tries.
+			on("GET /players/{id}/signature/{signature}", r => login(r["id"], r["signature"]));
 			on("POST /players/keepmealive", r => { Me(r); return Ok(); });
 			on("POST /players/identifier-for-advertising", r => Ok());
 			on("POST /players/rating", r => { Me(r).Data["rating"] = true; return Ok(); });
@@ -534,10 +614,11 @@ namespace StubServer
 				Player p = Me(r);
 				JToken m = p.Data["missions"].FirstOrDefault(x => (string)x["_id"] == (string)r.Body["missionId"]);
 				if (m == null) throw new ApiError(602);
-				JObject next = (JObject)S.NewPlayer["player"]["missions"][0].DeepClone();
-				next["_id"] = S.NewId();
-				m.Replace(next);
-				return new JObject { { "reward", new JObject { { "loot", GiveLoot(p, S.Settings["loot"]) } } }, { "newMission", next } };
+				if ((string)m["startedTime"] == null || (int)m["leftQuantity"] > 0) throw new ApiError(600);
+				JToken loot = GiveLoot(p, new JObject { { "type", 1 }, { "item", m["rewardType"] }, { "desc", new JObject { { "value", m["amount"] } } } });
+				JObject next = NextMission((int)m["missionId"]);
+				if (next == null) m.Remove(); else m.Replace(next);
+				return new JObject { { "reward", new JObject { { "loot", loot } } }, { "newMission", next } };
 			});
 
 			// buildings, researches, keep and armory
@@ -576,8 +657,11 @@ namespace StubServer
 			{
 				Player p = Me(r);
 				int count = (int)r.Body["qtt"];
+				// The towers hold three archers each (CachePVP.GetMaxNumberOfArchersInGarrison).
+				if (count < 1 || (int)Keep(p)["archerCount"] + count > 3 * (int)ResearchRow(p, "Tower")["towerQuantity"]) throw new ApiError(600);
 				S.Pay(p, "silver", count * (int)ResearchRow(p, "Archer")["archerCostInSilver"]);
 				Keep(p)["archerCount"] = (int)Keep(p)["archerCount"] + count;
+				Progress(p, "HireArcher", 1, int.MaxValue);
 				return Ok();
 			});
 			on("POST /players/buildings/keep/archers/buy/instantly", r => { S.Pay(Me(r), "gold", (int)r.Body["cost"]); return Ok(); });
@@ -684,22 +768,59 @@ namespace StubServer
 			});
 			on("POST XXX", r => new JObject { { "rewards", new JArray() }, { "charType", 0 }, { "inventoryFull", false } });
 			on("GET /inapps/token/{token}", r => { Me(r); return S.Settings["inapps"]; });
-			Func<Req, object> buy = r =>
+			Func<Req, bool, object> buy = (r, receipted) =>
 			{
 				Player p = Me(r);
 				JToken package = S.Settings["inapps"][(string)r.Body["inapp"] ?? ""];
-				if (package == null) throw new ApiError(641);
+				string receipt = (string)r.Body["receipt"];
+				// A store purchase is credited once, for its receipt of a known pack.
+				if (package == null || (receipted && string.IsNullOrEmpty(receipt))) throw new ApiError(641);
+				if (receipted)
+				{
+					if (p.Server["receipts"] == null) p.Server["receipts"] = new JArray();
+					if (p.Server["receipts"].Any(x => (string)x == receipt)) throw new ApiError(642);
+					((JArray)p.Server["receipts"]).Add(receipt);
+				}
 				S.Pay(p, "gold", -(int)package["gold"]);
 				return Ok();
 			};
-			on("POST /players/inAppBuy/android", buy);
-			on("POST /inapps/simulate", buy);
+			on("POST /players/inAppBuy/android", r => buy(r, true));
+			on("POST /inapps/simulate", r => buy(r, false));
+			// Rewarded views, as the ad networks report them: every watchVideos.quantity views in a row earn its reward in gold to collect.
+			Func<Player, JObject> videos = p => (JObject)(p.Server["videos"] ?? (p.Server["videos"] = new JObject { { "goldToCollect", 0 }, { "totalVideosWatched", 0 }, { "videosWatchedInARow", 0 } }));
 			on("GET /video-ads/status/{token}", r =>
 			{
 				Player p = Me(r);
-				return new JObject { { "gold", S.Balance(p, "gold") }, { "silver", S.Balance(p, "silver") }, { "goldToCollect", 0 }, { "totalVideosWatched", 0 }, { "videosWatchedInARow", 0 } };
+				JObject status = (JObject)videos(p).DeepClone();
+				status["gold"] = S.Balance(p, "gold");
+				status["silver"] = S.Balance(p, "silver");
+				return status;
 			});
-			on("POST /video-ads/collect", r => { Me(r); return new JObject { { "collected", 0 } }; });
+			on("POST /video-ads/postback", r =>
+			{
+				string[] user = ((string)r.Body["user"] ?? "").Split(':');
+				Player p = S.ById(user[0]);
+				if (p == null || user.Length < 2 || p.Token != user[1]) throw new ApiError(602);
+				JObject v = videos(p);
+				JToken watch = S.Table["RewardedActions"]["watchVideos"];
+				v["totalVideosWatched"] = (int)v["totalVideosWatched"] + 1;
+				v["videosWatchedInARow"] = (int)v["videosWatchedInARow"] + 1;
+				if ((int)v["videosWatchedInARow"] >= (int)watch["quantity"])
+				{
+					v["videosWatchedInARow"] = 0;
+					v["goldToCollect"] = (int)v["goldToCollect"] + (int)watch["reward"];
+				}
+				return Ok();
+			});
+			on("POST /video-ads/collect", r =>
+			{
+				Player p = Me(r);
+				JObject v = videos(p);
+				int collected = (int)v["goldToCollect"];
+				v["goldToCollect"] = 0;
+				S.Pay(p, "gold", -collected);
+				return new JObject { { "collected", collected } };
+			});
 			on("POST /craft", r =>
 			{
 				Player p = Me(r);
@@ -748,6 +869,7 @@ namespace StubServer
 					S.Pay(p, "silver", -(int)r.Body["silverCollected"]);
 					S.Pay(p, "stone", -(int)r.Body["stoneCollected"]);
 					S.Pay(p, "gold", -(int)r.Body["goldCollected"]);
+					Progress(p, (string)quest["mode"], 1, (int)S.Settings["questDescriptor"]["level"]);
 				}
 				award["collectedResources"] = new JObject { { "silver", r.Body["silverCollected"] }, { "stone", r.Body["stoneCollected"] } };
 				return award;
@@ -761,9 +883,7 @@ namespace StubServer
 			on("POST /pvp/attack/start", r =>
 			{
 				Player p = Me(r), t = Target((string)r.Body["targetId"]);
-				if (t == p) throw new ApiError(644);
-				if (GameState.Time(t.Data["peaceTreaties"]["expiration"]) > DateTime.UtcNow) throw new ApiError(615);
-				if (GuildOf(p) != null && GuildOf(p) == GuildOf(t)) throw new ApiError(677);
+				if (Refusal(p, t) != 0) throw new ApiError(Refusal(p, t));
 				if ((string)r.Body["mode"] == "on") Keep(p)["catapultNeedsReload"] = true;
 				p.Data["peaceTreaties"]["expiration"] = null;
 				JObject descriptor = (JObject)S.Settings["pvpDescriptor"].DeepClone();
@@ -784,14 +904,18 @@ namespace StubServer
 			{
 				Player p = Target((string)r.Body["playerId"]), t = Target((string)r.Body["targetId"]);
 				JObject award = Award(p, r.Body["remainingLife"]);
-				bool won = (float)r.Body["castleRemainingLife"] <= 0;
-				int silver = won ? S.Balance(t, "silver") / 10 : 0, stone = won ? S.Balance(t, "stone") / 10 : 0, honor = won ? 10 : 0;
+				JToken outcome = Outcome((int)r.Body["defendingHeroesKilled"], (int)r.Body["totalDefendingHeroes"], (float)r.Body["castleRemainingLife"]);
+				bool won = (bool)outcome["victory"];
+				float raided = (float)outcome["raidedResources"];
+				int silver = (int)(S.Balance(t, "silver") * raided), stone = (int)(S.Balance(t, "stone") * raided);
+				int honor = (int)Math.Round(HonorForWin(p, t) * (float)outcome["honorPointsFactor"]);
+				t.Data["honor"] = Math.Max(0, (int)t.Data["honor"] - honor);
 				S.Pay(t, "silver", silver);
 				S.Pay(t, "stone", stone);
 				S.Pay(p, "silver", -silver);
 				S.Pay(p, "stone", -stone);
 				p.Data["honor"] = (int)p.Data["honor"] + honor;
-				p.Login["attacks"] = (int)p.Login["attacks"] + 1;
+				t.Login["attacks"] = (int)t.Login["attacks"] + 1;
 				award["collectedResources"] = new JObject { { "silver", silver }, { "stone", stone } };
 				award["gainedHonor"] = new JObject { { "honorPoints", honor }, { "honorBonus", 0 } };
 				if (t.Server["attacks"] == null) t.Server["attacks"] = new JArray();
@@ -807,9 +931,14 @@ namespace StubServer
 			on("GET /pvp/token/{token}/findenemies", r =>
 			{
 				Player p = Me(r);
-				Player t = S.Players.Where(x => x != p).OrderBy(x => Math.Abs((int)x.Data["x"] - (int)p.Data["x"]) + Math.Abs((int)x.Data["y"] - (int)p.Data["y"])).FirstOrDefault();
-				JObject s = t == null ? null : new JObject { { "enemyId", t.Id }, { "x", t.Data["x"] }, { "y", t.Data["y"] } };
-				return new JObject { { "resource", s }, { "honor", s }, { "distance", s } };
+				// The castles that can be attacked, nearest first; the richest and the one worth the most honour.
+				List<Player> targets = S.Players.Where(x => x != p && Refusal(p, x) == 0).OrderBy(x => Math.Abs((int)x.Data["x"] - (int)p.Data["x"]) + Math.Abs((int)x.Data["y"] - (int)p.Data["y"])).ToList();
+				Func<Player, JObject> suggestion = t => t == null ? null : new JObject { { "enemyId", t.Id }, { "x", t.Data["x"] }, { "y", t.Data["y"] } };
+				return new JObject
+				{
+					{ "resource", suggestion(targets.OrderByDescending(t => S.Balance(t, "silver") + S.Balance(t, "stone")).FirstOrDefault()) },
+					{ "honor", suggestion(targets.OrderByDescending(t => HonorForWin(p, t)).FirstOrDefault()) }, { "distance", suggestion(targets.FirstOrDefault()) }
+				};
 			});
 			on("POST /pvp/peacetreaty/buy", r =>
 			{

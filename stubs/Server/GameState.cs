@@ -32,6 +32,8 @@ namespace StubServer
 		public readonly Dictionary<string, List<JObject>> Rooms = new Dictionary<string, List<JObject>>();
 		/// <summary>Key of Identifiers.GetSignature on the client (GameInfo.Secret): signature = SHA1 hex of value + key.</summary>
 		public string Secret;
+		/// <summary>How many of Players are the others data/server.json places (a new player's place does not count them).</summary>
+		public int Others;
 		/// <summary>Where the players, guilds and rooms are kept between starts (null: in memory only).</summary>
 		public readonly string StateFile;
 		private int _next;
@@ -48,6 +50,7 @@ namespace StubServer
 				return;
 			JObject kept = JObject.Parse(File.ReadAllText(stateFile));
 			_next = (int)kept["next"];
+			Others = (int)kept["others"];
 			Players.AddRange(kept["players"].ToObject<List<Player>>());
 			foreach (JProperty guild in ((JObject)kept["guilds"]).Properties())
 				Guilds[guild.Name] = (JObject)guild.Value;
@@ -59,7 +62,7 @@ namespace StubServer
 		public void Save()
 		{
 			if (StateFile != null)
-				File.WriteAllText(StateFile, JsonConvert.SerializeObject(new { next = _next, players = Players, guilds = Guilds, rooms = Rooms }));
+				File.WriteAllText(StateFile, JsonConvert.SerializeObject(new { next = _next, others = Others, players = Players, guilds = Guilds, rooms = Rooms }));
 		}
 
 		public JObject Load(string name)
@@ -104,7 +107,7 @@ namespace StubServer
 			p.Login["token"] = p.Token;
 			p.Login["username"] = "Player" + _next;
 			p.Login["created"] = Now();
-			int spot = Players.Count;
+			int spot = Players.Count - Others;
 			p.Data["x"] = (int)p.Data["x"] + 7 * (spot % 5);
 			p.Data["y"] = (int)p.Data["y"] + 7 * (spot / 5);
 			p.Data["groupCoords"] = new JArray((float)p.Data["x"], (float)p.Data["y"]);

@@ -56,6 +56,7 @@ namespace UnityEngine
             foreach (MonoBehaviour mb in _behaviours.ToArray())
                 if (mb._onEnabled && !mb._started) { mb._started = true; Message(mb, "Start"); }
             ForRunning("FixedUpdate");
+            Physics.Step(Time.deltaTime);
             ForRunning("Update");
             foreach (Invocation inv in _invokes.ToArray())
             {
@@ -67,6 +68,9 @@ namespace UnityEngine
                 if (!co._done && Ready(co)) Advance(co);
             _coroutines.RemoveAll(c => c._done);
             ForRunning("LateUpdate");
+            GUI.BeginPass();
+            ForRunning("OnGUI");
+            GUI.EndPass();
             for (int i; (i = _destroys.FindIndex(d => d.Value <= Time.time)) >= 0; )
             {
                 Object due = _destroys[i].Key;
@@ -94,6 +98,8 @@ namespace UnityEngine
             Application.loadedLevelName = "";
             QuitRequested = false;
             OpenedUrls.Clear();
+            GUI.Drawn.Clear();
+            GUI.PendingClick = null;
             Resources._cache.Clear();
         }
 
