@@ -39,7 +39,7 @@ public class StartTests
 	private const string Rename = "wait HomeCastle\nframes 300\npress staterChestOfferPopupPrefab(Clone)/_closeButton\nframes 100\n"
 		+ "press homeCastleHUD(Clone)/playerInfoHUD/_playerProfileButton\nwait playerAccountPopup(Clone)/_renameButton\nframes 60\n"
 		+ "press playerAccountPopup(Clone)/_renameButton\nframes 30\nclear playerAccountPopup(Clone)/_usernameField {0}\n"
-		+ "press playerAccountPopup(Clone)/_confirmButton\nframes 100\nscreen\n";
+		+ "press playerAccountPopup(Clone)/_confirmButton\nframes 300\nscreen\n";
 
 	[Fact]
 	public void NewUserGoesFromTheLoginScreenThroughTheTutorialBattleToTheHomeCastle()
@@ -55,7 +55,7 @@ public class StartTests
 		string save = Path.Combine(Path.GetTempPath(), "game-relogin-" + Guid.NewGuid().ToString("N"));
 		try
 		{
-			Assert.Contains("nameLabel: text \"Galahad\"", Start("--skip-tutorial --frames 1200 --save " + save, string.Format(Rename, "Galahad")));
+			Assert.Contains("nameLabel: text \"Galahad\"", Start("--skip-tutorial --frames 1500 --save " + save, string.Format(Rename, "Galahad")));
 			string second = Start("--skip-tutorial --frames 500 --save " + save, "wait HomeCastle\nframes 200\nscreen\n");
 			Assert.DoesNotContain("/players/register", second);
 			Assert.Contains("nameLabel: text \"Galahad\"", second);
@@ -78,9 +78,41 @@ public class StartTests
 	}
 
 	[Fact]
+	public void TutorialBIsPlayedFromCollectingTheSilverOn()
+	{
+		// The game data with the new player on tutorial version B.
+		string data = Path.Combine(Path.GetTempPath(), "game-data-b-" + Guid.NewGuid().ToString("N"));
+		Directory.CreateDirectory(data);
+		try
+		{
+			foreach (string file in Directory.GetFiles(BattleRig.DataDir)) File.Copy(file, Path.Combine(data, Path.GetFileName(file)));
+			string player = Path.Combine(data, "player.json");
+			File.WriteAllText(player, File.ReadAllText(player).Replace("\"tutorialVersion\": 0,", "\"tutorialVersion\": 1,"));
+			string output = Start("--frames 700 --data " + data, "wait TutorialBattle\nframes 100\nscreen\ntouch 100 300 80\nframes 30\nscreen\n");
+			Assert.Matches(@"COLLECT silver[\s\S]*GET CLOSE to the enemy", output);
+		}
+		finally { Directory.Delete(data, true); }
+	}
+
+	[Fact]
+	public void SupportOnTheErrorAlertOpensTheSupportAddressOfTheSettings()
+	{
+		string save = Path.Combine(Path.GetTempPath(), "game-support-" + Guid.NewGuid().ToString("N"));
+		try
+		{
+			Start("--skip-tutorial --until HomeCastle --frames 400 --save " + save, "");
+			// A server that no longer knows the saved player.
+			File.Delete(Path.Combine(save, "server-state.json"));
+			string output = Start("--skip-tutorial --frames 800 --save " + save, "wait LoginScreen\nframes 600\nalert Support\nframes 10\nscreen\n");
+			Assert.Matches(@"alert: Invalid player[\s\S]*browser: http://127\.0\.0\.1:\d+/support", output);
+		}
+		finally { Directory.Delete(save, true); }
+	}
+
+	[Fact]
 	public void RenameRefusesAnEmptyName()
 	{
-		string output = Start("--skip-tutorial --frames 1000", string.Format(Rename, ""));
+		string output = Start("--skip-tutorial --frames 1500", string.Format(Rename, ""));
 		Assert.Contains("_invalidUsernameLabel: text \"The name is too short.", output);
 		Assert.DoesNotContain("RenameUserRequest", output);
 	}
