@@ -563,6 +563,8 @@ public class LoginScreenController : MonoBehaviour
 	{	
 		CentralCache.Wipe();
 		ValteRixPlayerPrefs.Wipe();
+		// The popup's new user flag is set again after the wipe so the wipe cannot clear it.
+		CentralCache.newUser = true;
 		GotoState(LoginScreenStates.Login);
 	}
 
