@@ -378,7 +378,7 @@ namespace StubServer
 				return version;
 			});
 			// The A/B test's tutorial versions go to the new players in turn.
-			on("POST /a-b-testing/tutorial/define-version", r => new JObject { { "tutorial", S.Players.Count % 2 } });
+			on("POST /a-b-testing/tutorial/define-version", r => new JObject { { "tutorial", (S.Players.Count - S.Others) % 2 } });
 			on("POST /players/register", r => Registered(S.Create((string)r.Body["claimId"]), r));
 			on("POST /players/register/playservices", r =>
 			{
