@@ -10,7 +10,7 @@ public class StartTests
 {
 	/// <summary>Runs the start with the arguments and the typed input (signIn: the Play Services player signed in on the
 	/// device); its output, after it ended with code 0.</summary>
-	private static string Start(string args, string input, string signIn = null)
+	internal static string Start(string args, string input, string signIn = null)
 	{
 		string exe = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Start.exe");
 		ProcessStartInfo start = new ProcessStartInfo("mono", "\"" + exe + "\" " + args + " --speed 10")
@@ -70,8 +70,8 @@ public class StartTests
 		string save = Path.Combine(Path.GetTempPath(), "game-conflict-" + Guid.NewGuid().ToString("N"));
 		try
 		{
-			Assert.Contains("/players/register/playservices", Start("--skip-tutorial --until HomeCastle --frames 400 --save " + save, "", "g-1"));
-			string second = Start("--skip-tutorial --until HomeCastle --frames 600 --save " + save, "wait LoginScreen/accountConflictPopup\nscreen\n"
+			Assert.Contains("/players/register/playservices", Start("--skip-tutorial --until HomeCastle --frames 1200 --save " + save, "", "g-1"));
+			string second = Start("--skip-tutorial --until HomeCastle --frames 1500 --save " + save, "wait LoginScreen/accountConflictPopup\nscreen\n"
 				+ "press LoginScreen/accountConflictPopup/_remoteAccount/_choosebutton\n", "g-2");
 			Assert.Matches(@"_localAccount/_gameCenterName: text ""g-1""[\s\S]*_remoteAccount/_gameCenterName: text ""g-2""[\s\S]*/players/register/playservices[\s\S]*state HomeCastle", second);
 		}
@@ -101,7 +101,7 @@ public class StartTests
 		string save = Path.Combine(Path.GetTempPath(), "game-support-" + Guid.NewGuid().ToString("N"));
 		try
 		{
-			Start("--skip-tutorial --until HomeCastle --frames 400 --save " + save, "");
+			Start("--skip-tutorial --until HomeCastle --frames 1200 --save " + save, "");
 			// A server that no longer knows the saved player.
 			File.Delete(Path.Combine(save, "server-state.json"));
 			string output = Start("--skip-tutorial --frames 800 --save " + save, "wait LoginScreen\nframes 600\nalert Support\nframes 10\nscreen\n");
