@@ -21,12 +21,13 @@ public class ItemsTests
 		Assert.Equal(melee, CacheTrainHeroInfo.GetTrainHeroInfo().charId);
 		Assert.Equal(silver - 100, (int)Harness.Me.Data["bankBalances"]["silver"]);
 
-		Assert.True(Harness.Run(new CompleteHurryHeroTrainingRequest(melee, new Price(Currency.Gold, 5))));
+		// The hurry costs the time left at the speed-up table's rate (6 minutes at 10 gold an hour: 1), not the training's gold price.
+		Assert.True(Harness.Run(new CompleteHurryHeroTrainingRequest(melee, new Price(Currency.Gold, 1))));
 		Assert.Null(CacheTrainHeroInfo.GetTrainHeroInfo());
 		Assert.Equal(2, CacheTeamInfo.GetCharInfo(CharType.Melee).level);
 		Assert.Equal(2, (int)ServerHero(CharType.Melee)["level"]);
-		Assert.Equal(new[] { silver - 100, gold - 5 }, new[] { CacheTeamInfo.GetBankBalance(Currency.Silver), CacheTeamInfo.GetBankBalance(Currency.Gold) });
-		Assert.Equal(gold - 5, (int)Harness.Me.Data["bankBalances"]["gold"]);
+		Assert.Equal(new[] { silver - 100, gold - 1 }, new[] { CacheTeamInfo.GetBankBalance(Currency.Silver), CacheTeamInfo.GetBankBalance(Currency.Gold) });
+		Assert.Equal(gold - 1, (int)Harness.Me.Data["bankBalances"]["gold"]);
 		Assert.Empty(Harness.Exceptions);
 	}
 

@@ -203,6 +203,12 @@ namespace StubServer
 			return Name(r.Body["buildingType"], BuildingTypes) + "/" + (int)r.Body["floor"];
 		}
 
+		/// <summary>The hurry's price of a second (the Speedup table's gold for its minutes).</summary>
+		static float GoldPerSecond()
+		{
+			return (float)S.Table["Speedup"]["costInGold"] / (60 * (float)S.Table["Speedup"]["timeInMinutes"]);
+		}
+
 		static JToken BuildingNext(Player p, string key)
 		{
 			string[] parts = key.Split('/');
@@ -353,12 +359,19 @@ namespace StubServer
 				string res = ((string)r.Body["resource"]).ToLowerInvariant();
 				int floor = (int)r.Body["floor"];
 				string building = res == "silver" ? "Silvermint" : "Stonecutter";
-				JToken row = S.Table["Building"][building][(int)S.Upgradeable(p, building + "/" + floor)["level"]];
 				string production = res == "silver" ? "productionSilverPerHour" : "productionStonePerHour";
-				JValue last = (JValue)p.Data["lastCollected"][res][floor];
-				double hours = (DateTime.UtcNow - GameState.Time(last)).TotalHours;
-				int collected = (int)Math.Min((float)row[production] * hours, (int)row[res == "silver" ? "storageLimitSilver" : "storageLimitStone"]);
-				last.Value = GameState.Now();
+				JArray floors = (JArray)p.Data["buildings"][building];
+				// A floor the building lacks (the client sends 10) collects them all, as the client then restarts every floor.
+				int collected = 0;
+				for (int f = 0; f < floors.Count; f++)
+				{
+					if (floor >= 0 && floor < floors.Count && f != floor) continue;
+					JToken row = S.Table["Building"][building][(int)floors[f]["current"]["level"]];
+					JValue last = (JValue)p.Data["lastCollected"][res][f];
+					double hours = (DateTime.UtcNow - GameState.Time(last)).TotalHours;
+					collected += (int)Math.Min((float)row[production] * hours, (int)row[res == "silver" ? "storageLimitSilver" : "storageLimitStone"]);
+					last.Value = GameState.Now();
+				}
 				return new JObject { { "collectedNow", collected }, { "newBalance", S.Pay(p, res, -collected) } };
 			});
 			on("POST /players/convert/resource/value", r =>
@@ -372,7 +385,7 @@ namespace StubServer
 			on("POST /players/builders/buy", r =>
 			{
 				Player p = Me(r);
-				JToken builder = S.Table["Builder"]["builder" + p.Data["numOfBuilders"]];
+				JToken builder = S.Table["Builder"]["builder" + ((int)p.Data["numOfBuilders"] + 1)];
 				if (builder == null) throw new ApiError(600);
 				S.Pay(p, "gold", (int)builder["price"]);
 				p.Data["numOfBuilders"] = (int)p.Data["numOfBuilders"] + 1;
@@ -476,9 +489,14 @@ namespace StubServer
 				JToken row = S.Table["Building"]["Petshop"].Concat(S.Table["Set"]["Pets"]["pets"]).FirstOrDefault(x => (int)x["petId"] == (int)r.Body["pet"] && (string)x["petName"] != "");
 				if (row == null) throw new ApiError(600);
 				if ((int)row["gold"] > 0) S.Pay(p, "gold", (int)row["gold"]); else S.Pay(p, "silver", (int)row["silver"]);
-				string id = S.NewId();
-				((JArray)p.Data["playerPets"]).Add(new JObject { { "_id", id }, { "petType", row["petType"] }, { "level", 1 }, { "xpRatio", 0 }, { "owned", true } });
-				return new JObject { { "_id", id } };
+				// The player's list holds the shop's pets; the one bought becomes owned (a pet not listed joins the list).
+				JArray pets = (JArray)p.Data["playerPets"];
+				JObject pet = (JObject)pets.FirstOrDefault(x => (string)x["petType"] == (string)row["petType"]);
+				if (pet == null) pets.Add(pet = new JObject { { "petType", row["petType"] }, { "xpRatio", 0 } });
+				pet["_id"] = S.NewId();
+				pet["level"] = 1;
+				pet["owned"] = true;
+				return new JObject { { "_id", pet["_id"] } };
 			});
 			on("GET /players/token/{token}/mercenaries/generate", r =>
 			{
@@ -542,8 +560,12 @@ namespace StubServer
 				string key = BuildingKey(r);
 				JToken row = BuildingNext(p, key);
 				if (row == null) throw new ApiError(600);
-				int gold = (int)Math.Ceiling((int)row["upgradeTimeInMinutes"] * 60 * (float)S.Table["Speedup"]["costInGold"] / (60 * (float)S.Table["Speedup"]["timeInMinutes"]));
-				Hurry(p, key, gold + (int)row["upgradeCostGold"]);
+				// The time's gold, and the resource cost turned into gold at the exchange rate (rounded up).
+				int gold = (int)Math.Ceiling((int)row["upgradeTimeInMinutes"] * 60 * GoldPerSecond());
+				int silver = (int)row["upgradeCostSilver"], stone = (int)row["upgradeCostStone"];
+				gold += silver > 0 ? (int)Math.Ceiling((float)silver / (float)S.Settings["exchange"]["silver"])
+					: stone > 0 ? (int)Math.Ceiling((float)stone / (float)S.Settings["exchange"]["stone"]) : (int)row["upgradeCostGold"];
+				Hurry(p, key, gold);
 				return new JObject { { "buildings", p.Data["buildings"] }, { "exchange", S.Settings["exchange"] }, { "playerLevel", Level(p) } };
 			});
 			on("POST /players/buildings/warmaster/research", r =>
@@ -597,18 +619,21 @@ namespace StubServer
 				armory["training"] = null;
 				return new JObject { { "_id", hero["_id"] }, { "training", false } };
 			});
-			Func<Req, object> trainNow = r =>
+			// Training now costs the table's gold price; hurrying a training costs the time left, as the client prices it.
+			Func<Req, bool, object> trainNow = (r, hurry) =>
 			{
 				Player p = Me(r);
 				JObject hero = S.Hero(p, (string)r.Body["charId"]);
-				S.Pay(p, "gold", (int)S.Table["TrainingHero"][(int)hero["charInfo"]["level"] - 1]["costInGold"]);
+				JToken row = S.Table["TrainingHero"][(int)hero["charInfo"]["level"] - 1], training = p.Data["buildings"]["Armory"][0]["current"]["training"];
+				double left = hurry && training != null && training.Type != JTokenType.Null ? (GameState.Time(training["startedAt"]).AddHours((float)row["timeInHours"]) - DateTime.UtcNow).TotalSeconds : 0;
+				S.Pay(p, "gold", hurry ? (int)Math.Ceiling(Math.Max(0, (int)left) * GoldPerSecond()) : (int)row["costInGold"]);
 				hero["charInfo"]["level"] = (int)hero["charInfo"]["level"] + 1;
 				hero["charInfo"]["xpRatio"] = 0;
 				p.Data["buildings"]["Armory"][0]["current"]["training"] = null;
 				return new JObject { { "exchange", S.Settings["exchange"] }, { "playerLevel", Level(p) } };
 			};
-			on("POST /players/buildings/armory/training/premium", trainNow);
-			on("POST /players/buildings/armory/training/instantly", trainNow);
+			on("POST /players/buildings/armory/training/premium", r => trainNow(r, false));
+			on("POST /players/buildings/armory/training/instantly", r => trainNow(r, true));
 
 			// bazaar, scrolls, purchases, rewards and crafting
 			on("GET /players/token/{token}/buildings/bazaar/chests", r => Me(r).Server["chests"]);
