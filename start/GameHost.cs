@@ -341,6 +341,8 @@ public partial class GameHost
 				{
 					entries = Enum.GetValues(typeof(DamageElement)).Cast<DamageElement>().Select(element => new ParticlesByElementEntry { element = element, prefab = Effect(f.Name + element) }).ToArray()
 				});
+			// The armory's level-up effect plays its animation.
+			bank.particles.levelUpArmory.AddComponent<Animation>();
 			bank.weaponParticles = new PrefabBankWeaponParticles();
 			bank.weaponParticles.particles = Enum.GetValues(typeof(WeaponParticleEffectStyle)).Cast<WeaponParticleEffectStyle>().Select(style => new WeaponParticleEffectStyleMapping
 			{
@@ -361,7 +363,9 @@ public partial class GameHost
 			bank.skillMappings = Enum.GetValues(typeof(SkillId)).Cast<SkillId>()
 				.Select(id => new SkillButtonMapping { id = id, iconPrefab = Prefab("Skill" + id, typeof(PackedSprite), typeof(MeshRenderer)).GetComponent<PackedSprite>() }).ToArray();
 			// The menus' floating messages ("not enough...", amounts gained): a text.
-			new GameObject("MenuPrefabBank").AddComponent<MenuPrefabBank>().feedbackPrefab = Prefab("feedbackLabel", typeof(SpriteText), typeof(MeshRenderer), typeof(FeedbackLabel)).GetComponent<FeedbackLabel>();
+			MenuPrefabBank menuBank = new GameObject("MenuPrefabBank").AddComponent<MenuPrefabBank>();
+			menuBank.feedbackPrefab = Prefab("feedbackLabel", typeof(SpriteText), typeof(MeshRenderer), typeof(FeedbackLabel)).GetComponent<FeedbackLabel>();
+			MenuIcons(menuBank);
 			Menus(new GameObject("PrefabBankManagement").AddComponent<PrefabBankManagement>());
 			new GameObject("InputInfo").AddComponent<InputInfo>();
 			new GameObject("ObjectPool").AddComponent<ObjectPool>().pools = new[] { Pool<CharShadow>("CharShadow", typeof(PackedSprite), typeof(MeshRenderer)), Pool<JumpingNumber>("JumpingNumber", typeof(SpriteText), typeof(MeshRenderer)) };
@@ -413,7 +417,7 @@ public partial class GameHost
 			root.GetComponent<PrefabBankPlayerChar>().modelPrefab = hero.modelPrefab;
 		}
 		else if (Tail(scene, "AdditivePet", out rest))
-			Bank<PrefabBankPet>(root, "petType", Enum.GetValues(typeof(PetType)).Cast<PetType>().First(t => t < PetType.Number && Enumerable.Range(0, 4).Any(f => AdditiveSceneLoader.GetAdditiveLevelForPet(t, f) == scene)));
+			PetBank(root, Enum.GetValues(typeof(PetType)).Cast<PetType>().First(t => t < PetType.Number && Enumerable.Range(0, 4).Any(f => AdditiveSceneLoader.GetAdditiveLevelForPet(t, f) == scene)));
 		else if (Tail(scene, "AdditiveBackground", out rest)) Bank<PrefabBankBackground>(root, "stage", Enum.Parse(typeof(Stage), rest));
 		else if (Tail(scene, "AdditiveStage", out rest))
 		{

@@ -20,13 +20,15 @@ public partial class GameHost
 		Part<GuildWarWinnersButton>(castle, "GuildWarWinners").transform.localPosition = new Vector3(-13f, 0f, 0f);
 		ConstructionEffectAnimationController effect = Assembled<ConstructionEffectAnimationController>("constructionEffect");
 		effect._constructionAnimation.clip = new AnimationClip { name = "construction" };
+		Planks(effect);
 		for (int i = 0; i < CastleRow.Length; i++)
 		{
 			BuildingType type = CastleRow[i];
 			BuildingBasicInfo info = CacheHomeCastle.GetBuildingBasicInfo(type);
 			int floors = info == null ? 0 : info.floors.Length;
-			Building building = Part<Building>(castle, type.ToString(), floors > 1 ? typeof(MultipleFloorBuilding) : typeof(SingleFloorBuilding));
+			Building building = Part<Building>(castle, type.ToString(), Collects(type) ? typeof(ResourceCollect) : floors > 1 ? typeof(MultipleFloorBuilding) : typeof(SingleFloorBuilding));
 			building.buildingType = type;
+			if (building is ResourceCollect) Collector((ResourceCollect)building);
 			building.sceneToExitTo = type.ToString();
 			Part<BoxCollider>(building, "Button");
 			building.extraBaseFloor = (BuildingBaseFloorController)Assemble(Part<BuildingBaseFloorController>(building, "BaseFloor"), 1);
@@ -60,6 +62,7 @@ public partial class GameHost
 		}).ToArray();
 		// The peace HUD opens the bank's treaty popup; its own reference to one is left empty.
 		UnityEngine.Object.DestroyImmediate(hud.peaceHUD.peaceTreatyPopup.gameObject);
+		CastleHUDParts(hud);
 		hud._hurryPanel.GetComponentInChildren<UIScrollList>().gameObject.AddComponent<BoxCollider>();
 		// The hurry panel's rows, items of its list.
 		UpgradeOngoingHUD buildingRow = Assembled<UpgradeBuildingOngoing>("upgradeBuildingOngoing"), researchRow = Assembled<UpgradeResearchOngoing>("upgradeResearchOngoing");
@@ -93,12 +96,13 @@ public partial class GameHost
 			foreach (TeamDisplay team in menu.GetComponentsInChildren<TeamDisplay>(true))
 			{
 				team.buttons = Enumerable.Range(0, 3).Select(i => (TeamDisplayButton)Assemble(Part<TeamDisplayButton>(team, "Button" + i), 2)).ToArray();
-				team.heroesCamera = Enumerable.Range(0, 3).Select(i => Part<Camera>(team, "HeroCamera" + i, typeof(Camera), typeof(PositionToViewport))).ToArray();
+				team.heroesCamera = Enumerable.Range(0, 3).Select(i => Part<Camera>(team, "HeroCamera" + i, typeof(Camera), typeof(PositionToViewport), typeof(CameraSelection))).ToArray();
 			}
 		}
 		// A menu's list rows are list items.
 		menus.keepPopup.keepContent = Assembled<KeepContent>("keepContent").gameObject;
 		menus.keepPopup.keepContent.AddComponent<UIListItem>();
+		MenuContents(menus);
 	}
 
 	/// <summary>The Battle scene's bank's parts that the castle's popups show.</summary>
@@ -107,7 +111,7 @@ public partial class GameHost
 		bank.trainHeroUpgradeInfo = Prefab("trainHeroUpgradeInfo", typeof(PackedSprite), typeof(MeshRenderer));
 	}
 
-	/// <summary>The icon bank's icons of the castle's buildings and their upgrades: one for each.</summary>
+	/// <summary>The icon bank's icons of the castle's buildings and their upgrades, pets and heroes: one for each.</summary>
 	private static void BuildingIcons(IconBankManager icons)
 	{
 		Func<string, GameObject> icon = name => Prefab("Icon" + name, typeof(PackedSprite), typeof(MeshRenderer));
@@ -116,6 +120,7 @@ public partial class GameHost
 		icons._researchIcons = lists(typeof(WarmasterResearch));
 		icons._keepUpgradeIcons = Enum.GetNames(typeof(KeepUpgradeIcon)).Select(icon).ToArray();
 		icons._petIcons = Enum.GetNames(typeof(PetType)).Select(icon).ToArray();
+		icons._characterIcons = Enum.GetNames(typeof(CharType)).Select(icon).ToArray();
 	}
 
 	/// <summary>The list of a chest's contents: a frame for each rarity, and the labelled slot each icon goes in.</summary>
@@ -154,6 +159,7 @@ public partial class GameHost
 		BuilderController builder = Prefab("Builder", typeof(BuilderController)).GetComponent<BuilderController>();
 		builder.modelPrefab = Prefab("BuilderModel" + scene.Substring("AdditiveBuilder".Length), typeof(BuilderSkin), typeof(Animation));
 		Set(builder.modelPrefab.GetComponent<BuilderSkin>(), "_builderSkins", new[] { new BuilderSkin.BuilderSkinData() });
+		BuilderClips(builder.modelPrefab.GetComponent<Animation>());
 		root.AddComponent<PrefabBankBuilder>().prefab = builder;
 	}
 

@@ -1,6 +1,7 @@
 // The start command: runs the game on the engine stand-in against the server stand-in (see GameHost), printing
 // each state GameManager enters; reads the player's input as lines from the console:
 //   press <path>   type <path> <text>   alert <button>   screen   frames <n>   wait <State>   wait <path> (until it shows)
+//   server <key>   (the server stand-in's record of the player under that key, e.g. bankBalances)
 //   touch <x> <y> [frames]   drag <x> <y> <x2> <y2> [frames]   (screen pixels from the bottom left; the next line
 //   waits until the finger is lifted)   touch <path> [frames]   drag <path> to <path> [frames]   (at the objects)
 // A path names objects by their names from the root ("Root/Child/Leaf"); a step "Name[n]" takes the n-th (from 0) of
@@ -80,6 +81,7 @@ public static class Program
 			case "type": host.Type(words[1], words.Length > 2 ? words[2].Replace("\\n", "\n") : ""); break;
 			case "alert": host.Alert(line.Substring(6).Trim()); break;
 			case "screen": Console.Write(host.Screen()); break;
+			case "server": foreach (StubServer.Player p in host.Server.State.Players) Console.WriteLine("  server " + words[1] + ": " + p.Data[words[1]].ToString(Newtonsoft.Json.Formatting.None)); break;
 			case "frames": hold = int.Parse(words[1]); break;
 			case "touch":
 			case "drag":
@@ -104,7 +106,7 @@ public static class Program
 				if (Enum.TryParse(words[1], out state)) wait = state;
 				else _waitFor = line.Substring(5).Trim();
 				break;
-			default: Console.WriteLine("commands: press <path> | type <path> <text> | alert <button> | screen | frames <n> | wait <State> | wait <path> | touch <x> <y> [frames] | drag <x> <y> <x2> <y2> [frames] | touch <path> [frames] | drag <path> to <path> [frames]"); break;
+			default: Console.WriteLine("commands: press <path> | type <path> <text> | alert <button> | screen | server <key> | frames <n> | wait <State> | wait <path> | touch <x> <y> [frames] | drag <x> <y> <x2> <y2> [frames] | touch <path> [frames] | drag <path> to <path> [frames]"); break;
 			}
 		}
 		catch (Exception e)
