@@ -17,6 +17,8 @@ public partial class GameHost
 		menus.tavernPopup.tavernContent = Assembled<TavernContent>("tavernContent").gameObject;
 		menus.petshopPopup.petShopContent = Assembled<PetShopContent>("petShopContent").gameObject;
 		foreach (GameObject row in new[] { menus.warmasterPopup.warMasterContent, menus.tavernPopup.tavernContent, menus.petshopPopup.petShopContent }) row.AddComponent<UIListItem>();
+		// A mercenary's guild crest is drawn by a renderer on its object.
+		menus.tavernPopup.tavernContent.GetComponent<TavernContent>()._guildCrest.gameObject.AddComponent<MeshRenderer>();
 		// The pet's model stands in its row's container.
 		Part<Transform>(Part<Transform>(menus.petshopPopup.petShopContent.transform, "Container"), "3 - PetContainer");
 		foreach (TeamDisplayPlus plus in new Component[] { menus.tavernPopup, menus.petshopPopup }.SelectMany(m => m.GetComponentsInChildren<TeamDisplayPlus>(true)))

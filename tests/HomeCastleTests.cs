@@ -1,4 +1,6 @@
+using System.Linq;
 using Newtonsoft.Json.Linq;
+using StubServer;
 using Xunit;
 
 public class HomeCastleTests
@@ -48,5 +50,74 @@ public class HomeCastleTests
 		Assert.True(CacheHomeCastle.GetResearchBasicInfo(WarmasterResearch.Archer).schemaResearch.current.upgradeRatio > 0f);
 		Assert.True((float)Harness.Me.Data["researches"]["archer"]["current"]["upgradeRatio"] > 0f);
 		Assert.Empty(Harness.Exceptions);
+	}
+
+	[Fact]
+	public void PremiumUpgradeCostsBothSidesTheClientsPrice()
+	{
+		int gold = CacheTeamInfo.GetBankBalance(Currency.Gold);
+		// The time's gold and the silver cost in gold: 2 minutes and 500 silver, 1 + 50.
+		int price = TBTable.Info.Building.GetBuildingNextLvl(Keep()).GetHurryUpgradePrice().amount;
+
+		Assert.True(Harness.Run(new UpgradeBuildingPremiumRequest(BuildingType.Keep, 0)));
+		Assert.Equal(2, (int)ServerKeep()["level"]);
+		Assert.Equal(gold - price, CacheTeamInfo.GetBankBalance(Currency.Gold));
+		Assert.Equal(gold - price, (int)Harness.Me.Data["bankBalances"]["gold"]);
+	}
+
+	[Fact]
+	public void CollectingSilverTakesWhatEveryFloorMadeUpToItsStorage()
+	{
+		// Two hours since the first floor (level 1: 100 an hour) was emptied; the others are not built.
+		((JArray)Harness.Me.Data["lastCollected"]["silver"])[0] = GameState.Now(-7200);
+		int silver = (int)Harness.Me.Data["bankBalances"]["silver"];
+
+		CollectRequest collect = new CollectRequest(Currency.Silver, 10);
+		Assert.True(Harness.Run(collect));
+		Assert.Equal(200, collect.currencyValue);
+		Assert.Equal(silver + 200, (int)Harness.Me.Data["bankBalances"]["silver"]);
+		Assert.Equal(4, ((JArray)Harness.Me.Data["buildings"]["Silvermint"]).Count);
+		Assert.True((TimeUtil.GetCorrectedUTCNow() - CacheTeamInfo.GetCollectTime(Currency.Silver, 3)).TotalSeconds < 60);
+	}
+
+	[Fact]
+	public void HiringTheSecondBuilderPaysItsPriceOnBothSides()
+	{
+		int gold = CacheTeamInfo.GetBankBalance(Currency.Gold), price = CacheBuilders.GetNextBuilderPrice();
+
+		Assert.Equal(50, price);
+		Assert.True(Harness.Run(new HireNewBuilder(new Price(Currency.Gold, price))));
+		Assert.Equal(2, CacheBuilders.GetAvailableBuildersCount());
+		Assert.Equal(2, (int)Harness.Me.Data["numOfBuilders"]);
+		Assert.Equal(gold - 50, CacheTeamInfo.GetBankBalance(Currency.Gold));
+		Assert.Equal(gold - 50, (int)Harness.Me.Data["bankBalances"]["gold"]);
+	}
+
+	[Fact]
+	public void AHiredMercenaryIsPaidAndOwnedOnTheServer()
+	{
+		MercenaryListRequest list = new MercenaryListRequest();
+		Assert.True(Harness.Run(list));
+		SchemaMercenary offer = list.mercenaryList[0];
+		int gold = CacheTeamInfo.GetBankBalance(Currency.Gold);
+
+		Assert.True(Harness.Run(new BuyMercenaryRequest(offer)));
+		Assert.Equal(gold - offer.GetPrice().amount, CacheTeamInfo.GetBankBalance(Currency.Gold));
+		Assert.Equal(gold - offer.GetPrice().amount, (int)Harness.Me.Data["bankBalances"]["gold"]);
+		Assert.True((bool)Harness.Me.Data["playerMercenaries"].Single(m => (string)m["_id"] == offer._id)["owned"]);
+	}
+
+	[Fact]
+	public void ABoughtPetIsTheShopsListedPetNowOwned()
+	{
+		int silver = CacheTeamInfo.GetBankBalance(Currency.Silver);
+
+		Assert.True(Harness.Run(new BuyPetRequest(PetType.Food, 1, new Price(Currency.Silver, 100))));
+		JToken pet = Harness.Me.Data["playerPets"].Single(p => (string)p["petType"] == "Food");
+		Assert.True((bool)pet["owned"]);
+		Assert.Equal((string)pet["_id"], CacheTeamInfo.GetPet(PetType.Food)._id);
+		Assert.Equal(2, ((JArray)Harness.Me.Data["playerPets"]).Count);
+		Assert.Equal(silver - 100, CacheTeamInfo.GetBankBalance(Currency.Silver));
+		Assert.Equal(silver - 100, (int)Harness.Me.Data["bankBalances"]["silver"]);
 	}
 }
