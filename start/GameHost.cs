@@ -30,30 +30,34 @@ public partial class GameHost
 		Environment.SetEnvironmentVariable("GAME_CDN_URL", server.CDNUrl);
 		Environment.SetEnvironmentVariable("GAME_SERVER_PICKER_CDN_URL", server.ServerPickerCDNUrl);
 		Environment.SetEnvironmentVariable("GAME_S3_BUCKET_URL", server.CDNUrl);
-		Environment.SetEnvironmentVariable("GAME_SUPPORT_URL", server.BaseUrl + "/support");
+		Environment.SetEnvironmentVariable("GAME_SUPPORT_URL", server.SupportUrl);
 		Environment.SetEnvironmentVariable("GAME_SECRET", server.Secret);
 		if (GameInfo.ServerUrl != server.ServerUrl)
 		{
-			// GameInfo was read before in this process: the same settings, through its fields.
+			// GameInfo was read before in this process (the tests start several hosts): the same settings, through its fields.
 			GameInfo.SetNewServerUrl(server.ServerUrl);
 			GameInfo.SetNewChatUrl(server.ChatServerUrl);
 			GameInfo.SetNewPushUrl(server.PushServerUrl);
 			GameInfo.SetNewCDNUrl(server.CDNUrl);
 			GameInfo.SetNewS3BucketUrl(server.CDNUrl);
 			GameInfo.serverPickerCDNUrl = server.ServerPickerCDNUrl;
+			GameInfo.SupportUrl = server.SupportUrl;
+			GameInfo.Secret = server.Secret;
 		}
 	}
 
 	/// <summary>Starts the server stand-in on 127.0.0.1 with the game data of dataDir, points the game at it,
-	/// loads the first scene and runs the frame that wakes it. saveDir holds the device's files (none: a fresh
-	/// temporary one, a new user). The game keeps static state, so one start per process.</summary>
+	/// loads the first scene and runs the frame that wakes it. saveDir holds the device's files and the server's
+	/// state (none: a fresh temporary one, a new user). The game keeps static state, so one start per process.</summary>
 	public static GameHost Start(string dataDir, string saveDir = null)
 	{
 		GameHost host = new GameHost();
-		host.Server = GameServer.Start(dataDir, 0);
+		if (saveDir == null) saveDir = host._tempDir = Path.Combine(Path.GetTempPath(), "game-start-" + Guid.NewGuid().ToString("N"));
+		Directory.CreateDirectory(saveDir);
+		// The server's state lasts between starts on the same save folder, as a server's does.
+		host.Server = GameServer.Start(dataDir, 0, Path.Combine(saveDir, "server-state.json"));
 		PointGameAt(host.Server);
 		Engine.Reset();
-		if (saveDir == null) saveDir = host._tempDir = Path.Combine(Path.GetTempPath(), "game-start-" + Guid.NewGuid().ToString("N"));
 		Engine.PersistentDataPath = Path.Combine(saveDir, "persistent");
 		// The build packs the new player's login answer into the asset bundle.
 		Engine.TextAssets["anonLogin"] = host.Server.AnonLoginJson();
@@ -196,20 +200,23 @@ public partial class GameHost
 		control.SimulatePress();
 	}
 
-	/// <summary>Types text into the text field at the path; a '\n' commits it.</summary>
-	public void Type(string path, string text)
+	/// <summary>Types text into the text field at the path; a '\n' commits it. clear: the keyboard first deletes
+	/// what the field holds.</summary>
+	public void Type(string path, string text, bool clear = false)
 	{
 		UITextField field = Resolve(path) as UITextField;
 		if (field == null) throw new ArgumentException("no text field at " + path);
 		field.SimulatePress();
+		if (clear) field.Text = "";
 		field.TypeText(text);
 	}
 
 	/// <summary>Presses a button of the open native alert.</summary>
 	public void Alert(string label) { EtceteraAndroid.PressAlertButton(label); }
 
-	/// <summary>The plain stand-in for the renderer: the texts and controls on screen, each with its path, and the open
-	/// native alert. Parts of an object that the engine stand-in gave as blank placeholders (not in the scene) are
+	/// <summary>The plain stand-in for the renderer: the texts and controls on screen, each with its path, the open
+	/// native alert, the pages opened in the browser and the local notifications the device holds. Parts of an object
+	/// that the engine stand-in gave as blank placeholders (not in the scene) are
 	/// shown through the field that holds them: "Object/Child.field.field" (not the prefabs that banks and fields
 	/// named ...Prefab hold).</summary>
 	public string Screen()
@@ -220,6 +227,12 @@ public partial class GameHost
 		foreach (Component c in live) Describe(c, PathOf(c.transform), 0, sb, seen);
 		if (EtceteraAndroid.OpenAlert != null)
 			sb.AppendLine("  alert: " + string.Join(" | ", EtceteraAndroid.OpenAlert));
+		// The pages the device's browser was sent to.
+		if (WebBrowser.LastUrl != null) sb.AppendLine("  browser: " + WebBrowser.LastUrl);
+		foreach (string url in Engine.OpenedUrls) sb.AppendLine("  opened: " + url);
+		foreach (string drawn in GUI.Drawn) sb.AppendLine("  gui: " + drawn);
+		foreach (Notifications.LocalNotification n in Notifications.Scheduled)
+			sb.AppendLine("  notification in " + n.secondsFromNow + " s: \"" + n.message + "\"");
 		return sb.ToString();
 	}
 
@@ -228,6 +241,7 @@ public partial class GameHost
 		if (c is UIButton) sb.AppendLine("  " + path + ": button \"" + ((UIButton)c).Text + "\"");
 		else if (c is UITextField) sb.AppendLine("  " + path + ": field \"" + ((UITextField)c).Text + "\"");
 		else if (c is SpriteText && ((SpriteText)c).Text.Length > 0) sb.AppendLine("  " + path + ": text \"" + ((SpriteText)c).Text + "\"");
+		else if (c is UpperLayerObject && ((UpperLayerObject)c).Contents.info != null) sb.AppendLine("  " + path + ": map " + ((UpperLayerObject)c).Contents.contentsType + MapSprites(c));
 		if (depth < 3 && !c.GetType().Name.Contains("Bank"))
 			foreach (FieldInfo f in c.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
 			{
@@ -329,11 +343,12 @@ public partial class GameHost
 			CastleParts(bank);
 			bank.battleHUD = Assembled<IngameInterface>("battleHUD");
 			bank.battleHUD._surrenderIcon.gameObject.AddComponent<InOutAnimation>();
+			bank.battleHUD._battleTimeout.gameObject.AddComponent<InOutAnimation>();
 			// The skill slots along the bottom left of the screen (the interface camera sees 15 by 10 units).
 			bank.battleHUD._skillButtonsFrame.slots = Enumerable.Range(0, 4).Select(i => Part<Transform>(bank.battleHUD._skillButtonsFrame, "Slot" + i, typeof(InOutAnimation))).ToArray();
 			for (int i = 0; i < 4; i++) bank.battleHUD._skillButtonsFrame.slots[i].position = new Vector3(-6f + 1.5f * i, -4f, 0f);
 			bank.battleHUD._battleMinimap._minimapElements = Enum.GetValues(typeof(BattleMinimap.Icon)).Cast<BattleMinimap.Icon>()
-				.Select(icon => new BattleMinimap.MinimapElement { _type = icon, _icon = Prefab("Icon" + icon, typeof(InOutAnimation)) }).ToArray();
+				.Select(icon => new BattleMinimap.MinimapElement { _type = icon, _icon = Prefab("Icon" + icon, typeof(InOutAnimation), typeof(Animation)) }).ToArray();
 			// The skills' effects; those picked by element have one for each.
 			bank.particles = new PrefabBankParticles { wizardDefaultWeapon = new[] { Effect("wizardDefaultWeapon") } };
 			foreach (FieldInfo f in typeof(PrefabBankParticles).GetFields().Where(f => f.GetValue(bank.particles) == null))
@@ -360,11 +375,11 @@ public partial class GameHost
 			bank.skillReadyFeedback = Prefab("skillReadyFeedback", typeof(SkillReadyFeedback), typeof(Animation)).GetComponent<SkillReadyFeedback>();
 			bank.criticalIcon = Prefab("criticalIcon", typeof(InOutAnimation), typeof(SimpleSprite));
 			bank.resultScreen = ResultScreen();
+			QuestBattleParts(bank);
 			bank.skillMappings = Enum.GetValues(typeof(SkillId)).Cast<SkillId>()
 				.Select(id => new SkillButtonMapping { id = id, iconPrefab = Prefab("Skill" + id, typeof(PackedSprite), typeof(MeshRenderer)).GetComponent<PackedSprite>() }).ToArray();
-			// The menus' floating messages ("not enough...", amounts gained): a text.
 			MenuPrefabBank menuBank = new GameObject("MenuPrefabBank").AddComponent<MenuPrefabBank>();
-			menuBank.feedbackPrefab = Prefab("feedbackLabel", typeof(SpriteText), typeof(MeshRenderer), typeof(FeedbackLabel)).GetComponent<FeedbackLabel>();
+			menuBank.feedbackPrefab = FeedbackLabel();
 			MenuIcons(menuBank);
 			Menus(new GameObject("PrefabBankManagement").AddComponent<PrefabBankManagement>());
 			new GameObject("InputInfo").AddComponent<InputInfo>();
@@ -377,14 +392,7 @@ public partial class GameHost
 			effectLayer.frontLayer.AddComponent<MeshRenderer>();
 			break;
 		case "WorldMap":
-			Camera().AddComponent<CameraController>();
-			GuiCamera();
-			new GameObject("MapController").AddComponent<MapController>();
-			new GameObject("MapPrefabBank").AddComponent<MapPrefabBank>();
-			new GameObject("MenuPrefabBank").AddComponent<MenuPrefabBank>();
-			new GameObject("PrefabBankManagement").AddComponent<PrefabBankManagement>();
-			new GameObject("InputInfo").AddComponent<InputInfo>();
-			new GameObject("ObjectPool").AddComponent<ObjectPool>();
+			WorldMapScene();
 			break;
 		case "EventPresentation":
 			Camera();
@@ -405,6 +413,7 @@ public partial class GameHost
 	{
 		GameObject root = new GameObject(scene);
 		string rest;
+		if (DevelopmentScene(root, scene)) return;
 		if (Tail(scene, "AdditiveCharBarbarian", out rest)) Bank<PrefabBankBarbarian>(root, "charType", Enum.Parse(typeof(EnemyCharType), "Barbarian" + rest));
 		else if (Tail(scene, "AdditiveChar", out rest))
 		{
@@ -418,7 +427,11 @@ public partial class GameHost
 		}
 		else if (Tail(scene, "AdditivePet", out rest))
 			PetBank(root, Enum.GetValues(typeof(PetType)).Cast<PetType>().First(t => t < PetType.Number && Enumerable.Range(0, 4).Any(f => AdditiveSceneLoader.GetAdditiveLevelForPet(t, f) == scene)));
-		else if (Tail(scene, "AdditiveBackground", out rest)) Bank<PrefabBankBackground>(root, "stage", Enum.Parse(typeof(Stage), rest));
+		else if (Tail(scene, "AdditiveBackground", out rest))
+		{
+			Bank<PrefabBankBackground>(root, "stage", Enum.Parse(typeof(Stage), rest));
+			StageBackground(root, rest);
+		}
 		else if (Tail(scene, "AdditiveStage", out rest))
 		{
 			// The stage's enemies: a character script and its model, as the hero prefabs, and the steps its mind
@@ -438,6 +451,7 @@ public partial class GameHost
 				enemy.isEnemy = true;
 				enemy.enemyType = t;
 				enemy.modelPrefab = Model("Model" + t);
+				EnemyAttack(enemy);
 				return new EnemyTypeToPrefabMapping { type = t, prefab = enemy.gameObject };
 			}).ToArray();
 		}
@@ -446,7 +460,7 @@ public partial class GameHost
 		else if (scene.StartsWith("AdditiveScene"))
 			root.AddComponent<PrefabBankWeather>().screenEffectsPrefab = Prefab("ScreenEffects", typeof(ScreenEffectOptimized));
 		else if (scene == "AdditiveModeHomeCastle") HomeCastleBank(root);
-		else if (scene == "AdditiveModePVPCastle") root.AddComponent<PrefabBankModePVPCastle>();
+		else if (scene == "AdditiveModePVPCastle") PVPCastleBank(root);
 		else if (scene == "AdditiveModeCombatTutorial")
 		{
 			TutorialCombatCastleRoot castle = Stage<TutorialCombatCastleRoot>("TutorialCombatCastle");
@@ -556,6 +570,8 @@ public partial class GameHost
 	private static GameObject Character(string name, Type script, CharType type)
 	{
 		GameObject prefab = Prefab(name, new[] { script }.Concat(Attacks(type)).ToArray());
+		// The fighters remember what befalls them (the PVP teams' minds read it; other modes switch it off).
+		prefab.GetComponent<CharController>().HasMemory = true;
 		foreach (Skill skill in prefab.GetComponents<Skill>()) skill._owner = prefab.GetComponent<CharController>();
 		foreach (RangedAttackSkill attack in prefab.GetComponents<RangedAttackSkill>()) attack.projectileName = new[] { "Projectile" };
 		// The special skills' tuning (the prefabs', not in the project): a cooldown, a duration, the berserker's speed-up.
@@ -591,7 +607,7 @@ public partial class GameHost
 	/// one layer each (no texture: the art is not here).</summary>
 	private static T Stage<T>(string name) where T : Component
 	{
-		GameObject stage = Prefab(name, typeof(T), typeof(StageBackground), typeof(Terrain));
+		GameObject stage = Prefab(name, new[] { typeof(T), typeof(StageBackground), typeof(Terrain) }.Distinct().ToArray());
 		StageBackground background = stage.GetComponent<StageBackground>();
 		background.backLayer = Prefab("BackLayer", typeof(Background)).GetComponent<Background>();
 		background.frontLayer = Prefab("FrontLayer", typeof(Background)).GetComponent<Background>();

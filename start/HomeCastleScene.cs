@@ -70,6 +70,8 @@ public partial class GameHost
 		researchRow.gameObject.AddComponent<UIListItem>();
 		Set(hud._hurryPanel, "_upgradeBuildingOngoingPrefab", buildingRow);
 		Set(hud._hurryPanel, "_upgradeResearchOngoingPrefab", researchRow);
+		KeepHurryRows(hud._hurryPanel);
+		HonorHUDPart(hud.playerInfoHUD);
 		bank.upgradeBuildingButtonPrefab = BuildingButton("upgradeBuildingButton");
 		bank.buildBuildingButtonPrefab = BuildingButton("buildBuildingButton");
 		bank.constructBuildingButtonPrefab = BuildingButton("constructBuildingButton");
@@ -99,9 +101,12 @@ public partial class GameHost
 				team.heroesCamera = Enumerable.Range(0, 3).Select(i => Part<Camera>(team, "HeroCamera" + i, typeof(Camera), typeof(PositionToViewport), typeof(CameraSelection))).ToArray();
 			}
 		}
+		ShopCards(menus);
 		// A menu's list rows are list items.
 		menus.keepPopup.keepContent = Assembled<KeepContent>("keepContent").gameObject;
 		menus.keepPopup.keepContent.AddComponent<UIListItem>();
+		KeepHurryButton(menus.keepPopup.keepContent.GetComponent<KeepContent>());
+		AccountStats(menus.playerAccountPopup);
 		MenuContents(menus);
 	}
 
@@ -150,6 +155,8 @@ public partial class GameHost
 		herald.animationController = Part<HeraldAnimationController>(herald, "AnimationController");
 		herald.missionBubble = Part<Transform>(herald, "MissionBubble").gameObject;
 		herald.bellSoundEmitter = herald.GetComponent<AudioSource>();
+		// Beside its building (the Tavern), clear of the building's button.
+		herald._anchorOffsetX = 1.5f;
 		root.AddComponent<PrefabBankHerald>().prefab = herald;
 	}
 

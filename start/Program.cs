@@ -1,6 +1,9 @@
 // The start command: runs the game on the engine stand-in against the server stand-in (see GameHost), printing
 // each state GameManager enters; reads the player's input as lines from the console:
-//   press <path>   type <path> <text>   alert <button>   screen   frames <n>   wait <State>   wait <path> (until it shows)
+//   press <path>   type <path> <text> (appends)   clear <path> [<text>] (empties the field first, as the keyboard's
+//   delete would)   alert <button>   screen   frames <n>   wait <State>   wait <path> (until it shows)
+//   pause   resume   (the device suspends and resumes the app)   scene <name> (a development scene, added)
+//   gui <label> (a button or toggle of the immediate-mode GUI)   guitype <n> <text> (its n-th text field, from 0)
 //   server <key>   (the server stand-in's record of the player under that key, e.g. bankBalances)
 //   touch <x> <y> [frames]   drag <x> <y> <x2> <y2> [frames]   (screen pixels from the bottom left; the next line
 //   waits until the finger is lifted)   touch <path> [frames]   drag <path> to <path> [frames]   (at the objects)
@@ -22,7 +25,7 @@ public static class Program
 		int maxFrames = int.MaxValue;
 		string data = "data", save = null;
 		double speed = 1;
-		GameInfo.forceTutorialState = args.Contains("--skip-tutorial");
+		bool skipTutorial = args.Contains("--skip-tutorial");
 		args = args.Where(a => a != "--skip-tutorial").ToArray();
 		for (int i = 0; i + 1 < args.Length; i += 2)
 		{
@@ -36,7 +39,9 @@ public static class Program
 		BlockingCollection<string> lines = new BlockingCollection<string>();
 		new Thread(() => { string l; while ((l = Console.ReadLine()) != null) lines.Add(l); lines.CompleteAdding(); }) { IsBackground = true }.Start();
 
+		// The host sets the game's settings before anything reads them (GameInfo reads them all at its first use).
 		GameHost host = GameHost.Start(data, save);
+		GameInfo.forceTutorialState = skipTutorial;
 		host.Speed = speed;
 		int hold = 0;
 		GameManager.State? wait = null;
@@ -78,10 +83,16 @@ public static class Program
 			switch (words[0])
 			{
 			case "press": host.Press(line.Substring(6).Trim()); break;
-			case "type": host.Type(words[1], words.Length > 2 ? words[2].Replace("\\n", "\n") : ""); break;
+			case "type":
+			case "clear": host.Type(words[1], words.Length > 2 ? words[2].Replace("\\n", "\n") : "", words[0] == "clear"); break;
 			case "alert": host.Alert(line.Substring(6).Trim()); break;
 			case "screen": Console.Write(host.Screen()); break;
 			case "server": foreach (StubServer.Player p in host.Server.State.Players) Console.WriteLine("  server " + words[1] + ": " + p.Data[words[1]].ToString(Newtonsoft.Json.Formatting.None)); break;
+			case "pause": Engine.Pause(true); break;
+			case "gui": GUI.PendingClick = line.Substring(4).Trim(); break;
+			case "guitype": GUI.PendingField = int.Parse(words[1]); GUI.PendingText = words.Length > 2 ? words[2] : ""; break;
+			case "scene": Application.LoadLevelAdditive(words[1]); break;
+			case "resume": Engine.Pause(false); break;
 			case "frames": hold = int.Parse(words[1]); break;
 			case "touch":
 			case "drag":
@@ -106,7 +117,7 @@ public static class Program
 				if (Enum.TryParse(words[1], out state)) wait = state;
 				else _waitFor = line.Substring(5).Trim();
 				break;
-			default: Console.WriteLine("commands: press <path> | type <path> <text> | alert <button> | screen | server <key> | frames <n> | wait <State> | wait <path> | touch <x> <y> [frames] | drag <x> <y> <x2> <y2> [frames] | touch <path> [frames] | drag <path> to <path> [frames]"); break;
+			default: Console.WriteLine("commands: press <path> | type <path> <text> | clear <path> [<text>] | alert <button> | screen | server <key> | pause | resume | scene <name> | gui <label> | guitype <n> <text> | frames <n> | wait <State> | wait <path> | touch <x> <y> [frames] | drag <x> <y> <x2> <y2> [frames] | touch <path> [frames] | drag <path> to <path> [frames]"); break;
 			}
 		}
 		catch (Exception e)
