@@ -87,7 +87,7 @@ public static class Program
 			case "clear": host.Type(words[1], words.Length > 2 ? words[2].Replace("\\n", "\n") : "", words[0] == "clear"); break;
 			case "alert": host.Alert(line.Substring(6).Trim()); break;
 			case "screen": Console.Write(host.Screen()); break;
-			case "server": foreach (StubServer.Player p in host.Server.State.Players) Console.WriteLine("  server " + words[1] + ": " + p.Data[words[1]].ToString(Newtonsoft.Json.Formatting.None)); break;
+			case "server": Console.WriteLine("  server " + words[1] + ": " + host.Server.State.ById(PlayerId.CoreUserId).Data[words[1]].ToString(Newtonsoft.Json.Formatting.None)); break;
 			case "pause": Engine.Pause(true); break;
 			case "gui": GUI.PendingClick = line.Substring(4).Trim(); break;
 			case "guitype": GUI.PendingField = int.Parse(words[1]); GUI.PendingText = words.Length > 2 ? words[2] : ""; break;
