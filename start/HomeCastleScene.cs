@@ -92,13 +92,14 @@ public partial class GameHost
 			f.SetValue(menus, menu);
 			foreach (TeamDisplay team in menu.GetComponentsInChildren<TeamDisplay>(true))
 			{
-				team.buttons = Enumerable.Range(0, 3).Select(i => (TeamDisplayButton)Assemble(Part<TeamDisplayButton>(team, "Button" + i), 2)).ToArray();
-				team.heroesCamera = Enumerable.Range(0, 3).Select(i => Part<Camera>(team, "HeroCamera" + i, typeof(Camera), typeof(PositionToViewport))).ToArray();
+				team.buttons = Enumerable.Range(0, 3).Select(i => (TeamDisplayButton)Assemble(Part<TeamDisplayButton>(team, "Button" + i, typeof(UIButton)), 2)).ToArray();
+				team.heroesCamera = Enumerable.Range(0, 3).Select(i => Part<Camera>(team, "HeroCamera" + i, typeof(Camera), typeof(PositionToViewport), typeof(CameraSelection))).ToArray();
 			}
 		}
 		// A menu's list rows are list items.
 		menus.keepPopup.keepContent = Assembled<KeepContent>("keepContent").gameObject;
 		menus.keepPopup.keepContent.AddComponent<UIListItem>();
+		ItemMenus(menus);
 	}
 
 	/// <summary>The Battle scene's bank's parts that the castle's popups show.</summary>

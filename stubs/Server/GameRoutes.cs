@@ -696,12 +696,13 @@ namespace StubServer
 				int count = Math.Max(1, (int)r.Body["numOfCraft"]);
 				bool gold = Name(r.Body["craftCost"], new[] { "Silver", "Gold" }) == "Gold";
 				S.Pay(p, gold ? "gold" : "silver", count * (int)cost[gold ? "gold" : "silver"]);
-				JArray crafted = new JArray();
+				JArray crafted = new JArray(), order = (JArray)hero["charInfo"]["inventoryOrder"];
 				for (int i = 0; i < count; i++)
 				{
 					JObject item = GiveItem(p, hero, slot);
 					if (item == null) throw new ApiError(603);
-					crafted.Add(new JObject { { "item", item }, { "position", item["position"] } });
+					// Where the item went: its index in the hero's inventory order (the backpack's are 5 to 12).
+					crafted.Add(new JObject { { "item", item }, { "position", order.ToList().FindIndex(t => (int)t == (int)item["position"]) } });
 				}
 				float ratio = (float)mastery["xpRatio"] + 0.25f * count;
 				if (ratio >= 1) { mastery["level"] = (int)mastery["level"] + 1; ratio -= 1; }
