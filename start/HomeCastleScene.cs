@@ -9,7 +9,7 @@ using UnityEngine;
 public partial class GameHost
 {
 	private static readonly BuildingType[] CastleRow = { BuildingType.Petshop, BuildingType.Warmaster, BuildingType.Stonecutter, BuildingType.Silvermint,
-		BuildingType.Armory, BuildingType.Keep, BuildingType.Blacksmith, BuildingType.Tavern, BuildingType.Warehouse };
+		BuildingType.Armory, BuildingType.Keep, BuildingType.Blacksmith, BuildingType.Tavern, BuildingType.Warehouse, BuildingType.Bazaar };
 
 	private static void HomeCastleBank(GameObject root)
 	{
@@ -29,7 +29,8 @@ public partial class GameHost
 			building.buildingType = type;
 			building.sceneToExitTo = type.ToString();
 			Part<BoxCollider>(building, "Button");
-			building.extraBaseFloor = (BuildingBaseFloorController)Assemble(Part<BuildingBaseFloorController>(building, "BaseFloor"), 1);
+			// A building with no floors (the bazaar) has no base floor either.
+			building.extraBaseFloor = floors == 0 ? None<BuildingBaseFloorController>() : (BuildingBaseFloorController)Assemble(Part<BuildingBaseFloorController>(building, "BaseFloor"), 1);
 			building.floors = Enumerable.Range(0, floors).Select(f => (BuildingFloorController)Assemble(Part<BuildingFloorController>(building, "Floor" + f), 1)).ToArray();
 			// Each floor's buttons hang above the building, clear of the building's own button.
 			for (int f = 0; f < floors; f++)
@@ -37,7 +38,7 @@ public partial class GameHost
 				building.floors[f]._constructionEffectPrefab = effect;
 				building.floors[f]._upgradeButtonAnchor.localPosition = building.floors[f]._buildButtonAnchor.localPosition = new Vector3(0f, 2f + f, 0f);
 			}
-			building.extraBaseFloor._constructionEffectPrefab = effect;
+			if (floors > 0) building.extraBaseFloor._constructionEffectPrefab = effect;
 			// Placed once its parts are in (a part keeps its place in the world when it is hung on).
 			building.transform.localPosition = new Vector3(-12f + 3f * i, 0f, 0f);
 		}
@@ -67,6 +68,8 @@ public partial class GameHost
 		researchRow.gameObject.AddComponent<UIListItem>();
 		Set(hud._hurryPanel, "_upgradeBuildingOngoingPrefab", buildingRow);
 		Set(hud._hurryPanel, "_upgradeResearchOngoingPrefab", researchRow);
+		KeepHurryRows(hud._hurryPanel);
+		HonorHUDPart(hud.playerInfoHUD);
 		bank.upgradeBuildingButtonPrefab = BuildingButton("upgradeBuildingButton");
 		bank.buildBuildingButtonPrefab = BuildingButton("buildBuildingButton");
 		bank.constructBuildingButtonPrefab = BuildingButton("constructBuildingButton");
@@ -80,6 +83,7 @@ public partial class GameHost
 		// The upgrade popup's description lines: a text, and a bar with its icons.
 		bank.upgradeBuildingPopupPrefab.descriptionLabelPrefab = Prefab("descriptionLabel", typeof(SpriteText), typeof(MeshRenderer)).GetComponent<SpriteText>();
 		bank.upgradeBuildingPopupPrefab.descriptionBarPrefab = Assembled<UpgradeBuildingPopupBar>("descriptionBar");
+		DailyRewardParts(bank.dailyRewardPopupPrefab);
 	}
 
 	/// <summary>The castle's building menus and popups, each with its parts; a team display has a button and a
@@ -96,10 +100,14 @@ public partial class GameHost
 				team.heroesCamera = Enumerable.Range(0, 3).Select(i => Part<Camera>(team, "HeroCamera" + i, typeof(Camera), typeof(PositionToViewport), typeof(CameraSelection))).ToArray();
 			}
 		}
+		ShopCards(menus);
 		// A menu's list rows are list items.
 		menus.keepPopup.keepContent = Assembled<KeepContent>("keepContent").gameObject;
 		menus.keepPopup.keepContent.AddComponent<UIListItem>();
+		KeepHurryButton(menus.keepPopup.keepContent.GetComponent<KeepContent>());
+		AccountStats(menus.playerAccountPopup);
 		ItemMenus(menus);
+		BazaarParts(menus.bazaarPopup);
 	}
 
 	/// <summary>The Battle scene's bank's parts that the castle's popups show.</summary>
@@ -146,6 +154,8 @@ public partial class GameHost
 		herald.animationController = Part<HeraldAnimationController>(herald, "AnimationController");
 		herald.missionBubble = Part<Transform>(herald, "MissionBubble").gameObject;
 		herald.bellSoundEmitter = herald.GetComponent<AudioSource>();
+		// Beside its building (the Tavern), clear of the building's button.
+		herald._anchorOffsetX = 1.5f;
 		root.AddComponent<PrefabBankHerald>().prefab = herald;
 	}
 

@@ -1,6 +1,7 @@
 // The items' parts of the castle's menus (see GameHost): the blacksmith's and the warehouse's hero panels with the
-// hero's inventory (equipped slots, backpack, sell mode), the blacksmith's anvil, the warehouse's slot groups.
-// No art: sprites are blank, animations have their clips with no frames.
+// hero's inventory (equipped slots, backpack, sell mode), the blacksmith's anvil, the warehouse's slot groups; the
+// bazaar's rows, its lottery board and its ceremony; the daily reward popup's days, grab button, end message and
+// lottery; the scrolls' icons. No art: sprites are blank, animations have their clips with no frames.
 using System;
 using System.Linq;
 using UnityEngine;
@@ -76,5 +77,87 @@ public partial class GameHost
 	{
 		if (typeof(SpriteRoot).IsAssignableFrom(typeof(T)) || typeof(SpriteText).IsAssignableFrom(typeof(T))) scripts = scripts.Concat(new[] { typeof(MeshRenderer) }).ToArray();
 		return Enumerable.Range(0, count).Select(i => (T)Assemble(Part<T>(prefab, name + i, scripts), 2)).ToArray();
+	}
+
+	/// <summary>The bazaar's rows (list items), its lottery's card board and the ceremony's parts: a chest model and
+	/// background for each chest, the items' places and each rarity's effect, the end message.</summary>
+	private static void BazaarParts(MenuBazaarController bazaar)
+	{
+		bazaar._bazaarContentPrefab = Assembled<BazaarContent>("bazaarContent").gameObject;
+		bazaar._bazaarContentPrefab.AddComponent<UIListItem>();
+		bazaar._lotteryPrefab = CardBoard();
+		BazaarCeremony ceremony = bazaar._bazaarCerimonyController;
+		ceremony.gameObject.AddComponent<Animation>();
+		ceremony.gameObject.AddComponent<BoxCollider>();
+		ceremony._whiteFlash.gameObject.AddComponent<AnimationEventListener>();
+		ceremony._whiteFlash.clip = new AnimationClip { name = "whiteFlash" };
+		ceremony._startAnimationClip = new AnimationClip { name = "ceremonyStart" };
+		ceremony._endAnimationClip = new AnimationClip { name = "ceremonyEnd" };
+		ceremony._cerimonyContainers = ceremony._giftCerimonyContainers = Enum.GetValues(typeof(BazaarAsset)).Cast<BazaarAsset>().Select(type =>
+		{
+			GameObject model = (GameObject)Resources.Load("CeremonyContainer" + type, typeof(GameObject));
+			if (model.GetComponent<LootContainerModel>() == null) Assemble(model.AddComponent<Animation>().gameObject.AddComponent<LootContainerModel>(), 1);
+			return new BazaarCeremony.CerimonyContainers { _type = type, _modelAsset = new ResourcesAsset { _path = "CeremonyContainer" + type }, _background = Prefab("CeremonyBackground" + type) };
+		}).ToArray();
+		ceremony._endMessagePrefab = EndMessage("endMessage").gameObject;
+		BazaarCerimonyContentPack items = ceremony._contentItemPainel;
+		items._cerimonyContent.gameObject.AddComponent<Animation>();
+		items._cerimonyContent._rarityFx = Enum.GetValues(typeof(ItemRarity)).Cast<ItemRarity>()
+			.Select(r => new BazaarCerimonyContent.ContentRarityFx { _rarity = r, _particle = Prefab("RarityFx" + r) }).ToArray();
+		items._itemAnchors = Parts<Transform>(items, "ItemAnchor", 5);
+		ItemIcons(items._itemIconBank);
+		ceremony._contentScrollPanel._scrollAnchors = Parts<Transform>(ceremony._contentScrollPanel, "ScrollAnchor", 5);
+	}
+
+	/// <summary>The message that ends a ceremony: its animation, the loot's containers and the items' icons.</summary>
+	private static BazaarCerimonyEndMessage EndMessage(string name)
+	{
+		BazaarCerimonyEndMessage message = Assembled<BazaarCerimonyEndMessage>(name);
+		message.gameObject.AddComponent<Animation>().clip = new AnimationClip { name = name };
+		ItemIcons(message._itemIcons);
+		LootContainers(message._lootContainerBank);
+		return message;
+	}
+
+	/// <summary>The daily reward popup: a day's card, the grab button and check, the end message, the lottery's board,
+	/// the days' places, the assistant's animations.</summary>
+	private static void DailyRewardParts(DailyRewardPopup daily)
+	{
+		daily.gameObject.AddComponent<Animation>();
+		InOut(daily.gameObject);
+		InOut(daily._mainDailyContent.gameObject);
+		daily._contentPrefab = Assembled<DailyPrizesContent>("dailyContent").gameObject;
+		InOut(daily._contentPrefab);
+		DailyPrizesContentButton grab = Assembled<DailyPrizesContentButton>("grabCheck");
+		grab._grabButton.gameObject.AddComponent<BoxCollider>();
+		InOut(grab.gameObject);
+		daily._grabCheckPrefab = grab.gameObject;
+		daily._ceremonyPrefab = EndMessage("dailyEndMessage").gameObject;
+		daily._lotteryPrefab = CardBoard().gameObject;
+		daily._contentAnchors = Parts<Transform>(daily, "ContentAnchor", 7);
+		daily._iconScales = new[] { 1f, 1f, 1f, 1f, 1f };
+		Animation assistant = daily._gameAssistent.AddComponent<Animation>();
+		foreach (string clip in new[] { "teleport_in_positive", "idle_positive" }) assistant.AddClip(new AnimationClip { name = clip }, clip);
+		daily._blackFrame.AddComponent<MeshRenderer>();
+		LootContainers(daily._lootContainerBank);
+		ItemIcons(daily._itemIconBank);
+	}
+
+	/// <summary>An object that comes in and goes out with its two clips.</summary>
+	private static void InOut(GameObject go)
+	{
+		if (go.GetComponent<Animation>() == null) go.AddComponent<Animation>();
+		InOutAnimation inOut = go.GetComponent<InOutAnimation>() ?? go.AddComponent<InOutAnimation>();
+		inOut._inAnimation = new AnimationClip { name = "in" };
+		inOut._outAnimation = new AnimationClip { name = "out" };
+	}
+
+	/// <summary>The scrolls' icons and their feedback icons: one for each scroll and kind.</summary>
+	private static void ScrollIcons(IconBankManager icons)
+	{
+		Func<string, IconBankManager.IconList[]> lists = name => Enum.GetNames(typeof(ScrollAsset)).Select(scroll => new IconBankManager.IconList
+			{ icons = Enum.GetNames(typeof(ScrollType)).Select(type => Prefab(name + scroll + type, typeof(PackedSprite))).ToArray() }).ToArray();
+		icons._scrollIcons = lists("Icon");
+		icons._scrollFeedbacks = lists("Feedback");
 	}
 }
