@@ -75,6 +75,11 @@ public class BazaarContentWrapper
 
 	protected virtual GameObject CreateIcon()
 	{
+		// A guild vault's gift chests (one row per vault level and purchase) show the purchase's chest.
+		if (_type == BazaarAsset.GuildVaultGiftChest)
+		{
+			return _content._bazaarIconBank.GetGuildVaultIcon(((CacheGuildVaultChest)_cacheChests.Peek()).InAppType);
+		}
 		return _content._bazaarIconBank.GetIcon(_type);
 	}
 

@@ -85,6 +85,8 @@ public partial class GameHost
 	{
 		bazaar._bazaarContentPrefab = Assembled<BazaarContent>("bazaarContent").gameObject;
 		bazaar._bazaarContentPrefab.AddComponent<UIListItem>();
+		// A gift chest's look for each purchase that gives one.
+		bazaar._bazaarContentPrefab.GetComponent<BazaarContent>()._bazaarIconBank._guildVaultChests = Enumerable.Range(1, 6).Select(i => new ResourcesAsset { _path = "GuildVaultChest" + i }).ToArray();
 		bazaar._lotteryPrefab = CardBoard();
 		BazaarCeremony ceremony = bazaar._bazaarCerimonyController;
 		ceremony.gameObject.AddComponent<Animation>();
@@ -107,6 +109,7 @@ public partial class GameHost
 		items._itemAnchors = Parts<Transform>(items, "ItemAnchor", 5);
 		ItemIcons(items._itemIconBank);
 		ceremony._contentScrollPanel._scrollAnchors = Parts<Transform>(ceremony._contentScrollPanel, "ScrollAnchor", 5);
+		ceremony._contentScrollPanel._scrollContent.gameObject.AddComponent<Animation>();
 	}
 
 	/// <summary>The message that ends a ceremony: its animation, the loot's containers and the items' icons.</summary>
@@ -116,6 +119,7 @@ public partial class GameHost
 		message.gameObject.AddComponent<Animation>().clip = new AnimationClip { name = name };
 		ItemIcons(message._itemIcons);
 		LootContainers(message._lootContainerBank);
+		Part<SpriteText>(message._lootDetailsPanel._lootLabel, "Text", typeof(MeshRenderer));
 		return message;
 	}
 

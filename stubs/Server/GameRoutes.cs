@@ -64,6 +64,27 @@ namespace StubServer
 			};
 		}
 
+		/// <summary>A daily reward is due once a calendar day (UTC): to a registered player that has claimed none today.</summary>
+		static bool DailyRewardDue(Player p)
+		{
+			return GameState.Time(p.Server["dailyRewardClaimed"]).Date < DateTime.UtcNow.Date;
+		}
+
+		static readonly Random Draw = new Random();
+
+		/// <summary>The prize of the day after the last claimed (the Daily table's 28 days, round after round) as a loot
+		/// bag: a resource in a bag, or a chest's lottery: one of the resources its Bazaar entry holds, drawn.</summary>
+		static JObject DailyPrize(Player p)
+		{
+			JToken prize = S.Table["Daily"]["Prizes"]["Day" + ((int)p.Data["lastDailyRewardDay"] % 28 + 1)];
+			string kind = (string)prize["prizeType2"];
+			if ((string)prize["prizeType1"] != "Chest")
+				return new JObject { { "type", 1 }, { "item", kind }, { "desc", new JObject { { "value", prize["amount"] } } } };
+			JProperty[] contents = ((JObject)S.Table["Bazaar"][kind]).Properties().Where(x => x.Name == "gold" || x.Name == "silver" || x.Name == "stone").ToArray();
+			JProperty drawn = contents[Draw.Next(contents.Length)];
+			return new JObject { { "type", 4 }, { "item", char.ToUpperInvariant(drawn.Name[0]) + drawn.Name.Substring(1) }, { "desc", new JObject { { "value", drawn.Value } } } };
+		}
+
 		/// <summary>The login response of a new player that no server knows yet (the client's "anonLogin" asset).</summary>
 		public static string AnonLoginJson(GameState state)
 		{
@@ -403,6 +424,7 @@ namespace StubServer
 				Player p = S.ById(id);
 				if (p == null || S.Sign(p.Id) != signature) throw new ApiError(602);
 				S.Tick(p);
+				p.Login["hasDailyReward"] = DailyRewardDue(p);
 				return LoginResponse(p);
 			};
 			on("POST /players/{id}/login", r => login(r["id"], (string)r.Body["signature"]));
@@ -426,9 +448,12 @@ namespace StubServer
 			on("POST /players/dailyReward", r =>
 			{
 				Player p = Me(r);
+				if (!DailyRewardDue(p)) throw new ApiError(600);
+				JObject loot = DailyPrize(p);
 				p.Login["hasDailyReward"] = false;
+				p.Server["dailyRewardClaimed"] = GameState.Now();
 				p.Data["lastDailyRewardDay"] = (int)p.Data["lastDailyRewardDay"] + 1;
-				return new JObject { { "loot", GiveLoot(p, S.Settings["loot"]) } };
+				return new JObject { { "loot", GiveLoot(p, loot) } };
 			});
 
 			// resources and the world map

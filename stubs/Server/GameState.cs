@@ -124,8 +124,13 @@ namespace StubServer
 				foreach (JValue v in (JArray)res.Value)
 					v.Value = Now();
 			p.Data["lastActivity"] = Now();
+			// A guild vault's gift chest is of the vault's level and comes from a member's purchase: the new player has no
+			// guild, so the first level (a vault of no credits, Guild.VaultLevel) and the first pack; other chests have neither.
 			foreach (JToken type in (JArray)NewPlayer["chests"] ?? new JArray())
-				((JArray)p.Server["chests"]).Add(new JObject { { "_id", NewId() }, { "type", type }, { "vaultLevel", 0 }, { "giftFromPurchase", 0 } });
+			{
+				int gift = (string)type == "GuildVaultGiftChest" ? 1 : 0;
+				((JArray)p.Server["chests"]).Add(new JObject { { "_id", NewId() }, { "type", type }, { "vaultLevel", gift }, { "giftFromPurchase", gift } });
+			}
 			Players.Add(p);
 			return p;
 		}
