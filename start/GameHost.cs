@@ -114,9 +114,11 @@ public partial class GameHost
 		Engine.Step();
 		// EZ GUI's input loop gives the control under a landing finger its press, and its tap or release when the
 		// finger lifts (on it or off it); the stand-in UIManager hit-tests no touches, so the host does.
-		if (fed != null && _control != null && (fed.Value.phase == TouchPhase.Began || fed.Value.phase == TouchPhase.Ended))
+		// A finger moving on it drags it.
+		if (fed != null && _control != null && fed.Value.phase != TouchPhase.Stationary)
 		{
-			POINTER_INFO ptr = new POINTER_INFO { evt = fed.Value.phase == TouchPhase.Began ? POINTER_INFO.INPUT_EVENT.PRESS : _controlRelease, devicePos = fed.Value.position, targetObj = _control };
+			POINTER_INFO.INPUT_EVENT evt = fed.Value.phase == TouchPhase.Began ? POINTER_INFO.INPUT_EVENT.PRESS : fed.Value.phase == TouchPhase.Moved ? POINTER_INFO.INPUT_EVENT.DRAG : _controlRelease;
+			POINTER_INFO ptr = new POINTER_INFO { evt = evt, devicePos = fed.Value.position, targetObj = _control, ray = GUICamera.Instance.camera.ScreenPointToRay(fed.Value.position) };
 			_control.OnInput(ref ptr);
 			if (fed.Value.phase == TouchPhase.Ended) _control = null;
 		}

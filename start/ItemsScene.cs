@@ -30,6 +30,7 @@ public partial class GameHost
 			WarehouseSlots group = (WarehouseSlots)Assemble(Part<WarehouseSlots>(warehouse.warehouseController, "warehouseSlots" + i), 1);
 			group._parent = warehouse;
 			group.slots = Parts<Transform>(group, "slot", 6);
+			for (int j = 0; j < 6; j++) group.slots[j].localPosition = new Vector3(1.5f + 0.5f * j, 0.5f - 0.5f * i, 0f);
 			group._unlockButtonPrefab = Assembled<SlotLock>("_unlockButtonPrefab");
 			group._unlockButtonPrefab.gameObject.AddComponent<Animation>().AddClip(new AnimationClip { name = "unlock" }, "unlock");
 			group._unlockButtonPrefab._effect.particleSystems = new ParticleSystem[0];
@@ -60,8 +61,14 @@ public partial class GameHost
 		inventory.inventoryController = (CharacterContentInventory)Assemble(inventory.GetComponent<CharacterContentInventory>(), 2);
 		inventory.backpackController = (CharacterContentBackpack)Assemble(inventory.GetComponent<CharacterContentBackpack>(), 2);
 		Assemble(inventory, 3);
+		// The equipped slots in a row, the backpack's two rows of four below, apart (an item is dropped on a slot).
 		inventory.inventoryController.inventorySlots = Parts<Transform>(inventory.inventoryController, "inventorySlot", 5);
 		inventory.backpackController.backpackSlots = Parts<Transform>(inventory.backpackController, "backpackSlot", 8);
+		for (int i = 0; i < 8; i++)
+		{
+			if (i < 5) inventory.inventoryController.inventorySlots[i].localPosition = new Vector3(-1f + 0.5f * i, 0.5f, 0f);
+			inventory.backpackController.backpackSlots[i].localPosition = new Vector3(-1f + 0.5f * (i % 4), -0.5f * (1 + i / 4), 0f);
+		}
 		inventory.heroCamera.gameObject.AddComponent<PositionToViewport>();
 		inventory._colors = new[] { Color.red, Color.white, Color.green, Color.white };
 		ItemIcons(inventory.itemIconBank);

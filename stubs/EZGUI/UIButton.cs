@@ -20,6 +20,7 @@ public class UIButton : AutoSpriteBase, IUIObject
     protected CONTROL_STATE state;
     protected EZInputDelegate inputDelegate;
     protected bool dragging;
+    private Vector3 dragStart;
 
     public CONTROL_STATE controlState
     {
@@ -49,6 +50,14 @@ public class UIButton : AutoSpriteBase, IUIObject
                 this.spriteText.Text = value;
             }
         }
+    }
+
+    // EZ GUI touches a control through a box collider of its size, which it adds where the control has none.
+    public override void SetSize(float width, float height)
+    {
+        base.SetSize(width, height);
+        BoxCollider box = this.GetComponent<BoxCollider>() ?? this.gameObject.AddComponent<BoxCollider>();
+        box.size = new Vector3(width, height, 0f);
     }
 
     public int GetStateIndex(string stateName)
@@ -101,7 +110,13 @@ public class UIButton : AutoSpriteBase, IUIObject
                 {
                     this.dragging = true;
                     this.DropHandled = false;
+                    this.dragStart = this.transform.localPosition;
                     this.SendDragDrop(EZDragDropEvent.Begin);
+                }
+                if (this.dragging)
+                {
+                    // The control follows the finger, at its own depth.
+                    this.transform.position = ptr.ray.GetPoint((this.transform.position.z - ptr.ray.origin.z) / ptr.ray.direction.z);
                 }
                 break;
             case POINTER_INFO.INPUT_EVENT.TAP:
@@ -122,13 +137,14 @@ public class UIButton : AutoSpriteBase, IUIObject
     }
 
     // A drag ends by cancelling: the object's scripts hear CancelDone (where they look for a drop target),
-    // then Cancelled once it is back in place.
+    // then Cancelled once it is back where the drag began.
     public void CancelDrag()
     {
         if (this.dragging)
         {
             this.dragging = false;
             this.SendDragDrop(EZDragDropEvent.CancelDone);
+            this.transform.localPosition = this.dragStart;
             this.SendDragDrop(EZDragDropEvent.Cancelled);
         }
     }
