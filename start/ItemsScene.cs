@@ -39,12 +39,26 @@ public partial class GameHost
 		}).ToArray();
 		menus.warehousePopup.warehouseContent = warehouse.gameObject;
 
+		// Their description areas tell of an item too (its stats, its set); the blacksmith's of a craft.
+		menus.blacksmithPopup.descriptionArea = ItemsDescription<DescriptionTabBlacksmith>(menus.blacksmithPopup.descriptionArea);
+		menus.warehousePopup.descriptionArea = ItemsDescription<DescriptionItemsArea>(menus.warehousePopup.descriptionArea);
 		foreach (BaseABContent content in new BaseABContent[] { smith, warehouse })
 		{
 			Part<Transform>(content, "Inventory");
 			content.inventoryPrefab = Inventory();
 			Drawn(content);
 		}
+	}
+
+	/// <summary>A menu's description area that tells of items, in place of the plain one.</summary>
+	private static T ItemsDescription<T>(DescriptionArea plain) where T : DescriptionItemsArea
+	{
+		T area = Part<T>(plain.transform.parent, plain.name);
+		UnityEngine.Object.DestroyImmediate(plain.gameObject);
+		Assemble(area, 2);
+		area._itemSetInfoButton.gameObject.AddComponent<BoxCollider>();
+		Drawn(area);
+		return area;
 	}
 
 	/// <summary>Every part of a prefab is drawn (its art is a sprite): each gets a renderer where it has none.</summary>
@@ -163,12 +177,14 @@ public partial class GameHost
 		inOut._outAnimation = new AnimationClip { name = "out" };
 	}
 
-	/// <summary>The scrolls' icons and their feedback icons: one for each scroll and kind.</summary>
+	/// <summary>The scrolls' icons and their feedback icons (one for each scroll and kind), and the pets' sprites, which a
+	/// set's bonus shows.</summary>
 	private static void ScrollIcons(IconBankManager icons)
 	{
 		Func<string, IconBankManager.IconList[]> lists = name => Enum.GetNames(typeof(ScrollAsset)).Select(scroll => new IconBankManager.IconList
 			{ icons = Enum.GetNames(typeof(ScrollType)).Select(type => Prefab(name + scroll + type, typeof(PackedSprite))).ToArray() }).ToArray();
 		icons._scrollIcons = lists("Icon");
 		icons._scrollFeedbacks = lists("Feedback");
+		icons._petSpriteIcons = Enum.GetNames(typeof(PetType)).Select(pet => Prefab("PetSprite" + pet, typeof(PackedSprite))).ToArray();
 	}
 }
