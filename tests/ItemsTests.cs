@@ -45,6 +45,22 @@ public class ItemsTests
 	}
 
 	[Fact]
+	public void ASetsBonusCountsOnceTwoOfItsPartsAreWorn()
+	{
+		System.Func<float> critical = () =>
+		{
+			CharInformation melee = CacheTeamInfo.GetCharInformationForHero(CharType.Melee);
+			return StatusController.CalculateInitialStats(melee.GetCharStats(), melee.inventory, CharType.Melee, null).critical;
+		};
+		float none = critical();
+		// The new player's backpack holds the Oakrystal axe and helm.
+		CacheTeamInfo.SwapItems(CharType.Melee, 5, CacheTeamInfo.GetServerSlotOrder(EquipSlot.Weapon));
+		Assert.Equal(none, critical());
+		CacheTeamInfo.SwapItems(CharType.Melee, 6, CacheTeamInfo.GetServerSlotOrder(EquipSlot.Helm));
+		Assert.Equal(none + 0.05f, critical(), 4);
+	}
+
+	[Fact]
 	public void CraftedItemJoinsTheHeroInventoryAndRaisesMastery()
 	{
 		int silver = (int)Harness.Me.Data["bankBalances"]["silver"];
@@ -54,7 +70,8 @@ public class ItemsTests
 		Assert.True(Harness.Run(craft));
 		Item item = craft.result.craftedItems.Single().item;
 		Assert.Contains(CacheTeamInfo.GetCharInfo(CharType.Healer).inventory, i => i != null && i._id == item._id);
-		Assert.Contains(item.position, CacheTeamInfo.GetCharInfo(CharType.Healer).inventoryOrder);
+		// The answer tells where the item went, as the anvil's animation places it.
+		Assert.Equal(System.Array.IndexOf(CacheTeamInfo.GetCharInfo(CharType.Healer).inventoryOrder, item.position), craft.result.craftedItems.Single().position);
 		Assert.Contains(ServerHero(CharType.Healer)["inventory"], i => (string)i["_id"] == item._id);
 		Assert.True(CacheHomeCastle.GetCompleteBlacksmithSkills().FromSlot(EquipSlot.Weapon).xpRatio > xp);
 		Assert.Equal(silver - 50, (int)Harness.Me.Data["bankBalances"]["silver"]);

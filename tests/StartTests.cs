@@ -8,7 +8,7 @@ using Xunit;
 public class StartTests
 {
 	/// <summary>Runs the start with the arguments and the typed input; its output, after it ended with code 0.</summary>
-	private static string Start(string args, string input)
+	internal static string Start(string args, string input)
 	{
 		string exe = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Start.exe");
 		ProcessStartInfo start = new ProcessStartInfo("mono", "\"" + exe + "\" " + args + " --speed 10")

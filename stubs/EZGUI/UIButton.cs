@@ -52,12 +52,16 @@ public class UIButton : AutoSpriteBase, IUIObject
         }
     }
 
-    // EZ GUI touches a control through a box collider of its size, which it adds where the control has none.
+    // EZ GUI touches a control through a box collider of its size, which it adds where the control has none; here a
+    // draggable control gets one (a drop switches it off and on), the others are hit by the host.
     public override void SetSize(float width, float height)
     {
         base.SetSize(width, height);
-        BoxCollider box = this.GetComponent<BoxCollider>() ?? this.gameObject.AddComponent<BoxCollider>();
-        box.size = new Vector3(width, height, 0f);
+        if (this.IsDraggable)
+        {
+            BoxCollider box = this.GetComponent<BoxCollider>() ?? this.gameObject.AddComponent<BoxCollider>();
+            box.size = new Vector3(width, height, 0f);
+        }
     }
 
     public int GetStateIndex(string stateName)

@@ -1,0 +1,36 @@
+// The warehouse and the bazaar as a player reaches them from the start (see StartTests): the team walks to
+// the building (a finger held on the right edge) and taps it.
+using System.Linq;
+using Xunit;
+
+public class ItemsStartTests
+{
+	private static string Walk(int steps, string building)
+	{
+		return "wait HomeCastle\nframes 300\npress staterChestOfferPopupPrefab(Clone)/_closeButton\nframes 100\n"
+			+ string.Concat(Enumerable.Repeat("touch 900 300 3\nframes 60\n", steps)) + "touch HomeCastle(Clone)/" + building + "/Button\nframes 400\n";
+	}
+
+	[Fact]
+	public void TheWarehouseEquipsADraggedItem()
+	{
+		const string inventory = "warehousePopup(Clone)/warehouseContent(Clone)/Inventory/inventory(Clone)/";
+		string output = StartTests.Start("--skip-tutorial --frames 2000", Walk(5, "Warehouse").Replace("touch HomeCastle(Clone)/Warehouse",
+			"press HomeCastle(Clone)/Warehouse/UpgradeInterface/buildBuildingButton(Clone)/uiButton\nframes 200\n"
+			+ "press upgradeBuildingPopupPrefab(Clone)/hurryUpgradeButton/_button\nframes 300\ntouch HomeCastle(Clone)/Warehouse")
+			+ "drag " + inventory + "backpackSlot1/ItemIcon/ItemIconDragButton to " + inventory + "inventorySlot0/ItemIcon/ItemIconDragButton\nframes 100\nscreen\n");
+		Assert.Contains("Request UpdateInventoryRequest completed successfully.", output);
+		Assert.Contains(inventory + "_armorStat/statValue: text \"7\"", output);
+	}
+
+	[Fact]
+	public void TheBazaarsTreasureDrawsItsLootOnTheCardBoard()
+	{
+		string output = StartTests.Start("--skip-tutorial --frames 2200", Walk(6, "Bazaar")
+			+ "press bazaarPopup(Clone)/_contentList/scrollList/bazaarContent(Clone)/_buyButton\nframes 400\n"
+			+ "press cardBoard(Clone)/_cardsAnchor/card(Clone)\nframes 300\nscreen\n");
+		Assert.Contains("Request UseLotteryRequest completed successfully.", output);
+		Assert.Contains("GoldHUD/amountLabel: text \"90\"", output);
+		Assert.Matches("(Silver|Stone)HUD/amountLabel: text \"2100\"", output);
+	}
+}
