@@ -114,9 +114,11 @@ public partial class GameHost
 		Engine.Step();
 		// EZ GUI's input loop gives the control under a landing finger its press, and its tap or release when the
 		// finger lifts (on it or off it); the stand-in UIManager hit-tests no touches, so the host does.
-		if (fed != null && _control != null && (fed.Value.phase == TouchPhase.Began || fed.Value.phase == TouchPhase.Ended))
+		// A finger moving on it drags it.
+		if (fed != null && _control != null && fed.Value.phase != TouchPhase.Stationary)
 		{
-			POINTER_INFO ptr = new POINTER_INFO { evt = fed.Value.phase == TouchPhase.Began ? POINTER_INFO.INPUT_EVENT.PRESS : _controlRelease, devicePos = fed.Value.position, targetObj = _control };
+			POINTER_INFO.INPUT_EVENT evt = fed.Value.phase == TouchPhase.Began ? POINTER_INFO.INPUT_EVENT.PRESS : fed.Value.phase == TouchPhase.Moved ? POINTER_INFO.INPUT_EVENT.DRAG : _controlRelease;
+			POINTER_INFO ptr = new POINTER_INFO { evt = evt, devicePos = fed.Value.position, targetObj = _control, ray = GUICamera.Instance.camera.ScreenPointToRay(fed.Value.position) };
 			_control.OnInput(ref ptr);
 			if (fed.Value.phase == TouchPhase.Ended) _control = null;
 		}
@@ -316,6 +318,7 @@ public partial class GameHost
 			manager._iconBankManagerPrefab = Prefab("IconBankManager", typeof(IconBankManager));
 			BuildingIcons(manager._iconBankManagerPrefab.GetComponent<IconBankManager>());
 			RewardIcons(manager._iconBankManagerPrefab.GetComponent<IconBankManager>());
+			ScrollIcons(manager._iconBankManagerPrefab.GetComponent<IconBankManager>());
 			new GameObject("PrefabBankChar").AddComponent<PrefabBankChar>()._builderData = Builders();
 			PrefabBankLevelProgression progression = new GameObject("PrefabBankLevelProgression").AddComponent<PrefabBankLevelProgression>();
 			progression.levelProgressionPlayer = Progression(typeof(CharType));
@@ -512,16 +515,26 @@ public partial class GameHost
 		screen._missionContent = Assembled<MissionContent>("missionContent").gameObject;
 		MissionIcons(screen._missionContent.GetComponent<MissionContent>()._missionIconBank);
 		foreach (GameObject card in new[] { screen._awardContent, screen._victoryContent, screen._deadHeroContent, screen._missionContent }) card.AddComponent<UIListItemContainer>();
-		screen._cardBoardPrefab = Assembled<CardBoard>("cardBoard");
-		screen._cardBoardPrefab.cardPrefab = Assembled<SurpriseCard>("card").gameObject;
-		UIButton cardButton = screen._cardBoardPrefab.cardPrefab.AddComponent<UIButton>();
+		screen._cardBoardPrefab = CardBoard();
+		LootContainers(screen._iconBank);
+		ItemIcons(screen._itemIconBank);
+		return screen.gameObject;
+	}
+
+	/// <summary>The board where a reward card is drawn (eight cards, each a button), as the result screen, the
+	/// bazaar's lottery and the daily reward show it.</summary>
+	private static CardBoard CardBoard()
+	{
+		CardBoard board = Assembled<CardBoard>("cardBoard");
+		board.cardPrefab = Assembled<SurpriseCard>("card").gameObject;
+		UIButton cardButton = board.cardPrefab.AddComponent<UIButton>();
 		cardButton.scriptWithMethodToInvoke = cardButton.GetComponent<SurpriseCard>();
 		cardButton.methodToInvoke = "ClickCard";
-		screen._cardBoardPrefab._whiteFlash.gameObject.AddComponent<AnimationEventListener>();
-		Part<SpriteText>(screen._cardBoardPrefab._lootDetailsPanel._lootLabel, "Text");
-		foreach (LootContainerBank containers in new[] { screen._iconBank, screen._cardBoardPrefab._iconBank }) LootContainers(containers);
-		foreach (ItemIconBank items in new[] { screen._itemIconBank, screen._cardBoardPrefab._itemIconBank }) ItemIcons(items);
-		return screen.gameObject;
+		board._whiteFlash.gameObject.AddComponent<AnimationEventListener>();
+		Part<SpriteText>(board._lootDetailsPanel._lootLabel, "Text");
+		LootContainers(board._iconBank);
+		ItemIcons(board._itemIconBank);
+		return board;
 	}
 
 	/// <summary>The icons of the rewards: each resource's and a mercenary's.</summary>

@@ -9,7 +9,7 @@ using UnityEngine;
 public partial class GameHost
 {
 	private static readonly BuildingType[] CastleRow = { BuildingType.Petshop, BuildingType.Warmaster, BuildingType.Stonecutter, BuildingType.Silvermint,
-		BuildingType.Armory, BuildingType.Keep, BuildingType.Blacksmith, BuildingType.Tavern, BuildingType.Warehouse };
+		BuildingType.Armory, BuildingType.Keep, BuildingType.Blacksmith, BuildingType.Tavern, BuildingType.Warehouse, BuildingType.Bazaar };
 
 	private static void HomeCastleBank(GameObject root)
 	{
@@ -32,7 +32,8 @@ public partial class GameHost
 			if (building is ResourceCollect) Collector((ResourceCollect)building);
 			building.sceneToExitTo = type.ToString();
 			Part<BoxCollider>(building, "Button");
-			building.extraBaseFloor = (BuildingBaseFloorController)Assemble(Part<BuildingBaseFloorController>(building, "BaseFloor"), 1);
+			// A building with no floors (the bazaar) has no base floor either.
+			building.extraBaseFloor = floors == 0 ? None<BuildingBaseFloorController>() : (BuildingBaseFloorController)Assemble(Part<BuildingBaseFloorController>(building, "BaseFloor"), 1);
 			building.floors = Enumerable.Range(0, floors).Select(f => (BuildingFloorController)Assemble(Part<BuildingFloorController>(building, "Floor" + f), 1)).ToArray();
 			// Each floor's buttons hang above the building, clear of the building's own button.
 			for (int f = 0; f < floors; f++)
@@ -40,7 +41,7 @@ public partial class GameHost
 				building.floors[f]._constructionEffectPrefab = effect;
 				building.floors[f]._upgradeButtonAnchor.localPosition = building.floors[f]._buildButtonAnchor.localPosition = new Vector3(0f, 2f + f, 0f);
 			}
-			building.extraBaseFloor._constructionEffectPrefab = effect;
+			if (floors > 0) building.extraBaseFloor._constructionEffectPrefab = effect;
 			// Placed once its parts are in (a part keeps its place in the world when it is hung on).
 			building.transform.localPosition = new Vector3(-12f + 3f * i, 0f, 0f);
 		}
@@ -91,6 +92,7 @@ public partial class GameHost
 		PeaceTreatyIcons(bank.peaceTreatyPopupPrefab);
 		SeasonWinners(winners, bank.endSeasonPopup);
 		BannerBank(root);
+		DailyRewardParts(bank.dailyRewardPopupPrefab);
 	}
 
 	/// <summary>The castle's building menus and popups, each with its parts; a team display has a button and a
@@ -103,7 +105,7 @@ public partial class GameHost
 			f.SetValue(menus, menu);
 			foreach (TeamDisplay team in menu.GetComponentsInChildren<TeamDisplay>(true))
 			{
-				team.buttons = Enumerable.Range(0, 3).Select(i => (TeamDisplayButton)Assemble(Part<TeamDisplayButton>(team, "Button" + i), 2)).ToArray();
+				team.buttons = Enumerable.Range(0, 3).Select(i => (TeamDisplayButton)Assemble(Part<TeamDisplayButton>(team, "Button" + i, typeof(UIButton)), 2)).ToArray();
 				team.heroesCamera = Enumerable.Range(0, 3).Select(i => Part<Camera>(team, "HeroCamera" + i, typeof(Camera), typeof(PositionToViewport), typeof(CameraSelection))).ToArray();
 			}
 		}
@@ -116,6 +118,8 @@ public partial class GameHost
 		KeepHurryButton(menus.keepPopup.keepContent.GetComponent<KeepContent>());
 		AccountStats(menus.playerAccountPopup);
 		MenuContents(menus);
+		ItemMenus(menus);
+		BazaarParts(menus.bazaarPopup);
 	}
 
 	/// <summary>The Battle scene's bank's parts that the castle's popups show.</summary>
