@@ -1,5 +1,7 @@
 using System;
 using System.Collections;
+using JsonFx.Json;
+using static SchemaTBTable;
 using UnityEngine;
 
 /// <summary>
@@ -31,6 +33,7 @@ public class ChatManager : MonoBehaviour
 	private ChatTab _tab = ChatTab.General;
 	private bool _available;
 	private bool _initialized;
+	private bool _notSent;
 	private string _itemInfo = string.Empty;
 	private string _playerInfo = string.Empty;
 
@@ -85,6 +88,7 @@ public class ChatManager : MonoBehaviour
 		{
 			_initialized = true;
 			_serverHandler.EventNewMessages += OnNewMessages;
+			_serverHandler.EventMessageNotSent += OnMessageNotSent;
 			StartCoroutine(_serverHandler.Init());
 		}
 	}
@@ -193,9 +197,44 @@ public class ChatManager : MonoBehaviour
 			{
 				continue;
 			}
-			ChatContent content = Instantiate(_messagePrefab) as ChatContent;
-			content.Init(message.message, message.senderData, tab);
-			_messageList.AddItem(content.gameObject);
+			AddRow(message.message, message.senderData, tab);
+		}
+	}
+
+	private void AddRow(string message, string senderData, ChatTab tab)
+	{
+		ChatContent content = Instantiate(_messagePrefab) as ChatContent;
+		content.Init(message, senderData, tab);
+		_messageList.AddItem(content.gameObject);
+	}
+
+	/// <summary>
+	/// A refused send is told in the tab as a system line: the flood wait, or that the message did not go.
+	/// </summary>
+	private void OnMessageNotSent(ChatServerHandler.ErrorType error, ChatTab tab)
+	{
+		_notSent = true;
+		if (tab != _tab || !_chatWindow.active)
+		{
+			return;
+		}
+		ChatContent.ContentMessage info = new ChatContent.ContentMessage();
+		bool flood = error == ChatServerHandler.ErrorType.Flood;
+		info.ownerName = flood ? ChatServerHandler.GetFloodMessageHeader : string.Empty;
+		info.message = flood ? "Please wait " + TBTable.Info.Constants.chatMinTimeBetweenMessages + " seconds before sending a new message." : "Your message was not sent.";
+		AddRow(JsonWriter.Serialize(info), ChatServerHandler.GetSystemBroadcastHeader, tab);
+	}
+
+	/// <summary>
+	/// The player's own message is shown once sent: the polls leave out the player's own messages.
+	/// </summary>
+	private IEnumerator Send(string message, ChatTab tab)
+	{
+		_notSent = false;
+		yield return StartCoroutine(_serverHandler.SendChatMessage(message, tab));
+		if (!_notSent && tab == _tab && _chatWindow.active)
+		{
+			AddRow(message, string.Empty, tab);
 		}
 	}
 
@@ -238,7 +277,7 @@ public class ChatManager : MonoBehaviour
 		{
 			return;
 		}
-		StartCoroutine(_serverHandler.SendChatMessage(ChatContent.ContentToString(text, _itemInfo, _playerInfo), _tab));
+		StartCoroutine(Send(ChatContent.ContentToString(text, _itemInfo, _playerInfo), _tab));
 		_inputField.Text = string.Empty;
 		_itemInfo = string.Empty;
 		_playerInfo = string.Empty;

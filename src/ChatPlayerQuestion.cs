@@ -53,6 +53,8 @@ public class ChatPlayerQuestion : MonoBehaviour
         _recruitButton.scriptWithMethodToInvoke = this;
         _recruitButton.methodToInvoke = "RecruitButton";
 
+        // The children show once the frame has animated in (see OnEnable).
+        _inOutAnimation.EventInAnimationFinished += OnEnable;
         _inOutAnimation.EventOutAnimationFinished += FinishedOutAnimation;
         // Height captured before any Show so that repeated Shows with the recruit button do not
         // keep growing the background.

@@ -61,6 +61,15 @@ public class InOutAnimation : MonoBehaviour
 
 	private void Sample(AnimationClip clip)
 	{
+		// A clip that is playing is rewound to its start and plays on.
+		if (_playing && _clip == clip)
+		{
+			if (_started)
+			{
+				Begin();
+			}
+			return;
+		}
 		_playing = false;
 		_outAfterIn = false;
 		InPlayed = false;

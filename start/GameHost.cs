@@ -268,8 +268,7 @@ public partial class GameHost
 			manager._growMobileManagerPrefab = Prefab("GrowMobileManager", typeof(GrowMobileManager));
 			manager._adColonyManagerPrefab = Prefab("AdColonyManager");
 			manager._appLovinManagerPrefab = Prefab("AppLovinManager", typeof(AppLovinManager));
-			manager._chatPrefab = Prefab("Chat", typeof(ChatServerHandler), typeof(ChatManager));
-			manager._chatPrefab.GetComponent<ChatManager>()._serverHandler = manager._chatPrefab.GetComponent<ChatServerHandler>();
+			manager._chatPrefab = ChatPrefab();
 			manager._iconBankManagerPrefab = Prefab("IconBankManager", typeof(IconBankManager));
 			BuildingIcons(manager._iconBankManagerPrefab.GetComponent<IconBankManager>());
 			RewardIcons(manager._iconBankManagerPrefab.GetComponent<IconBankManager>());
