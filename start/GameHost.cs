@@ -345,7 +345,7 @@ public partial class GameHost
 			Camera().AddComponent<CameraController>();
 			GuiCamera();
 			new GameObject("MapController").AddComponent<MapController>();
-			new GameObject("MapPrefabBank").AddComponent<MapPrefabBank>();
+			SocialMapParts(new GameObject("MapPrefabBank").AddComponent<MapPrefabBank>());
 			new GameObject("MenuPrefabBank").AddComponent<MenuPrefabBank>();
 			new GameObject("PrefabBankManagement").AddComponent<PrefabBankManagement>();
 			new GameObject("InputInfo").AddComponent<InputInfo>();

@@ -21,6 +21,7 @@ public partial class GameHost
 		foreach (ChatContent row in new[] { chat._messagePrefab, chat._preview })
 		{
 			row._muteButton.gameObject.AddComponent<BoxCollider>();
+			row._messageContent._guildCrest._guildCrestData = GuildCrests();
 			foreach (UIButton answer in new[] { row._chatQuestion._yesButton, row._chatQuestion._noButton, row._chatQuestion._recruitButton })
 				answer.spriteText = Part<SpriteText>(answer, "Label", typeof(MeshRenderer));
 			row._chatQuestion._inOutAnimation._inAnimation = new AnimationClip { name = "questionIn" };
@@ -29,5 +30,123 @@ public partial class GameHost
 				if (part.GetComponent<Renderer>() == null) part.AddComponent<MeshRenderer>();
 		}
 		return chat.gameObject;
+	}
+
+	/// <summary>The world map bank's guild popups and the ranking popup's friends tab, with what their prefabs hold
+	/// beyond their parts: tab buttons, list rows, the crest popup, the leave confirmation, the vault's gift rows;
+	/// the friends logged on (their rows, the invitation rewards, the invite popup) and off.</summary>
+	private static void SocialMapParts(MapPrefabBank bank)
+	{
+		NoGuildPopupController ng = bank.noGuildPopupController = bank.noGuildPopupController ?? Assembled<NoGuildPopupController>("noGuildPopup");
+		ng._tabButtonList = new[] { "CreateTab", "SearchTab" }.Select(n => LabelledPart<UIButton>(ng, n)).ToArray();
+		ng._inviteList._itemPrefab = ListItem<InviteContent>("inviteContent");
+		ng._searchTab._contentPrefab = ListItem<SearchGuildContent>("searchGuildContent");
+		ng._createGuildTab._guildCrestPopupPrefab = CrestPopup();
+		GuildPopupController gp = bank.guildPopupController = bank.guildPopupController ?? Assembled<GuildPopupController>("guildPopup");
+		gp._tabButtonList = Enum.GetNames(typeof(GuildPopupController.Tabs)).Select(n => LabelledPart<UIButton>(gp, n + "Tab")).ToArray();
+		gp._membersTab._scrollList._itemPrefab = ListItem<GuildMemberContent>("guildMemberContent");
+		gp._searchTab._contentPrefab = ListItem<SearchPlayerContent>("searchPlayerContent");
+		gp._seasonReportTab._scrollList._itemPrefab = ListItem<GuildMemberContent>("seasonReportContent");
+		gp._guildStatus = new[] { GuildStatus.Open, GuildStatus.Closed, GuildStatus.AtWar };
+		gp._guildStatusColors = new[] { Color.green, Color.red, Color.yellow };
+		foreach (string answer in new[] { "OK", "Cancel" })
+		{
+			UIButton button = LabelledPart<UIButton>(gp._leaveGuildPopup, answer + "Button");
+			button.scriptWithMethodToInvoke = gp._leaveGuildPopup;
+			button.methodToInvoke = "On" + answer + "Clicked";
+		}
+		// The vault's rows of four gifts, each showing the icon of the purchase it came from.
+		GiftContainerContent gifts = Assembled<GiftContainerContent>("giftContainerContent");
+		gifts._giftContents = Enumerable.Range(0, GiftContainerContent._giftLimit).Select(i => (GiftContent)Assemble(Part<GiftContent>(gifts, "Gift" + i), 2)).ToArray();
+		gifts._giftIcons = Enum.GetNames(typeof(GuildVaultGiftReason)).Skip(1).Select(reason =>
+		{
+			Part<SimpleSprite>(((GameObject)Resources.Load("GiftIcon" + reason, typeof(GameObject))).transform, "Icon", typeof(MeshRenderer));
+			return new ResourcesAsset { _path = "GiftIcon" + reason };
+		}).ToArray();
+		gp._guildVaultTab._scrollList._itemPrefab = gifts.gameObject;
+		gifts.gameObject.AddComponent<UIListItem>();
+		// The friends tab: logged off, a login; logged on, the friends who play, the invitation rewards and the invite popup.
+		RankingPopup rp = bank.rankingPopup = bank.rankingPopup ?? Assembled<RankingPopup>("rankingPopup");
+		FriendsContentLoggedOn on = Assembled<FriendsContentLoggedOn>("friendsLoggedOn");
+		on._scrollList._itemPrefab = ListItem<RankingCell>("friendCell");
+		Assemble(Part<InviteFriendsRewards>(on, "inviteFriendsRewards"), 2);
+		InviteFriendsPopup invite = Assembled<InviteFriendsPopup>("inviteFriendsPopup");
+		invite.gameObject.AddComponent<InOutAnimation>();
+		invite._scrollList._itemPrefab = ListItem<FriendsColumnContainer>("friendsColumn");
+		on._inviteFriendsPopupPrefab = invite.gameObject;
+		rp._friendsTab._friendsContentLoggedOnPrefab = on.gameObject;
+		FriendsContentLoggedOff off = Assembled<FriendsContentLoggedOff>("friendsLoggedOff");
+		off._accountConflictPopupPrefab = Assembled<AccountConflictPopup>("accountConflictPopup");
+		rp._friendsTab._friendsContentLoggedOffPrefab = off.gameObject;
+		Part<FriendsCounterNotification>(rp._friendsTabButton, "friendsCounter", typeof(MeshRenderer));
+		foreach (Component popup in new Component[] { ng, gp, rp, on, invite, off, off._accountConflictPopupPrefab })
+			Drawn(popup);
+	}
+
+	/// <summary>A row of a list: the script with its parts, a list item touched through its collider.</summary>
+	private static GameObject ListItem<T>(string name) where T : Component
+	{
+		T item = Assembled<T>(name);
+		item.gameObject.AddComponent<UIListItem>();
+		item.gameObject.AddComponent<BoxCollider>();
+		Drawn(item);
+		return item.gameObject;
+	}
+
+	/// <summary>A part with its label drawn (a button's text).</summary>
+	private static T LabelledPart<T>(Component parent, string name) where T : UIButton
+	{
+		T button = Part<T>(parent, name);
+		button.spriteText = Part<SpriteText>(button, "Label", typeof(MeshRenderer));
+		return button;
+	}
+
+	/// <summary>Everything under root drawn by a renderer, buttons' texts labelled, crests with the crests' atlas.</summary>
+	private static void Drawn(Component root)
+	{
+		foreach (UIButton button in root.GetComponentsInChildren<UIButton>(true))
+			if (button.spriteText == null) button.spriteText = Part<SpriteText>(button, "Label");
+		foreach (Transform t in root.GetComponentsInChildren<Transform>(true))
+			if (t.gameObject.GetComponent<Renderer>() == null) t.gameObject.AddComponent<MeshRenderer>();
+		foreach (GuildCrest crest in root.GetComponentsInChildren<GuildCrest>(true)) crest._guildCrestData = GuildCrests();
+		foreach (GuildCrestColorPicker picker in root.GetComponentsInChildren<GuildCrestColorPicker>(true)) picker._guildCrestData = GuildCrests();
+	}
+
+	/// <summary>The crest popup: three backgrounds, symbols and colours to pick, each a button, and its OK button.</summary>
+	private static GuildCrestPopupController CrestPopup()
+	{
+		GuildCrestPopupController popup = Assembled<GuildCrestPopupController>("crestPopup");
+		popup._crestPrefab = Assembled<GuildCrest>("crest");
+		Drawn(popup._crestPrefab);
+		popup._crestBackgroundAnchors = Enumerable.Range(0, 3).Select(i => Part<Transform>(popup, "Background" + i, typeof(UIButton))).ToArray();
+		popup._crestSymbolAnchors = Enumerable.Range(0, 3).Select(i => Part<Transform>(popup, "Symbol" + i, typeof(UIButton))).ToArray();
+		popup._crestColorPickers = Enumerable.Range(0, 3).Select(i => Part<GuildCrestColorPicker>(popup, "Color" + i, typeof(UIButton))).ToArray();
+		foreach (Transform selector in new[] { popup._backgroundCrestSelector, popup._symbolCrestSelector, popup._colorCrestSelector }) selector.gameObject.AddComponent<Animation>();
+		UIButton ok = LabelledPart<UIButton>(popup, "OkButton");
+		ok.scriptWithMethodToInvoke = popup;
+		ok.methodToInvoke = "OnOkButtonPressed";
+		Drawn(popup);
+		return popup;
+	}
+
+	private static GuildCrestData _guildCrests;
+
+	/// <summary>The crests' atlas: three colours, backgrounds and symbols.</summary>
+	private static GuildCrestData GuildCrests()
+	{
+		if (_guildCrests != null) return _guildCrests;
+		_guildCrests = ScriptableObject.CreateInstance<GuildCrestData>();
+		_guildCrests._colors = new[] { Color.red, Color.blue, Color.green };
+		_guildCrests._backgroundInfo = Enumerable.Range(0, 3).Select(i => new GuildCrestRenderInfo(new Vector2(i * 64, 0), new Vector2(i * 64 + 64, 64))).ToArray();
+		_guildCrests._symbolInfo = Enumerable.Range(0, 3).Select(i => new GuildCrestRenderInfo(new Vector2(i * 64, 64), new Vector2(i * 64 + 64, 128))).ToArray();
+		_guildCrests._material = new Material(Shader.Find("Diffuse")) { mainTexture = new Texture2D(256, 128) };
+		return _guildCrests;
+	}
+
+	/// <summary>The account popup's Facebook panel: the linked name, the login button and its description.</summary>
+	private static void AccountFacebook(PlayerAccountPopup popup)
+	{
+		PlayerAccountFacebook facebook = (PlayerAccountFacebook)Assemble(Part<PlayerAccountFacebook>(popup, "facebookPanel"), 1);
+		Drawn(facebook);
 	}
 }

@@ -1,6 +1,7 @@
 // Stand-in for the Facebook and Game Center plug-ins (FacebookAndroid, FacebookManager, Facebook,
 // GameCenterBinding, GameCenterManager). Sign-in is not rebuilt: one local player signs in, with the id and name
-// of the settings GAME_SIGNIN_PLAYER_ID and GAME_SIGNIN_PLAYER_NAME (environment), and has no friends.
+// of the settings GAME_SIGNIN_PLAYER_ID and GAME_SIGNIN_PLAYER_NAME (environment), and the Facebook friends of
+// GAME_SIGNIN_PLAYER_FRIENDS ("id:name,id:name"); a request dialog to friends of the player goes through.
 // With no id set, sign-in is not available.
 using System;
 using System.Collections.Generic;
@@ -10,6 +11,21 @@ internal static class LocalPlayerSetting
 	public static string Id { get { return Environment.GetEnvironmentVariable("GAME_SIGNIN_PLAYER_ID") ?? string.Empty; } }
 
 	public static string Name { get { return Environment.GetEnvironmentVariable("GAME_SIGNIN_PLAYER_NAME") ?? string.Empty; } }
+
+	/// <summary>The friends' ids and names, as the Graph answers them.</summary>
+	public static List<object> Friends
+	{
+		get
+		{
+			List<object> friends = new List<object>();
+			foreach (string friend in (Environment.GetEnvironmentVariable("GAME_SIGNIN_PLAYER_FRIENDS") ?? string.Empty).Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries))
+			{
+				string[] idName = friend.Split(new[] { ':' }, 2);
+				friends.Add(new Dictionary<string, object> { { "id", idName[0].Trim() }, { "name", idName.Length > 1 ? idName[1].Trim() : idName[0].Trim() } });
+			}
+			return friends;
+		}
+	}
 }
 
 public static class FacebookManager
@@ -18,6 +34,8 @@ public static class FacebookManager
 	public static event Action<string> loginFailedEvent;
 	public static event Action<string> dialogCompletedWithUrlEvent;
 	public static event Action<string> dialogFailedEvent;
+
+	internal static void DialogCompleted(string url) { PluginEvents.Later(() => { if (dialogCompletedWithUrlEvent != null) dialogCompletedWithUrlEvent(url); }); }
 
 	internal static void SessionOpened() { PluginEvents.Later(() => { if (sessionOpenedEvent != null) sessionOpenedEvent(); }); }
 	internal static void LoginFailed(string error) { PluginEvents.Later(() => { if (loginFailedEvent != null) loginFailedEvent(error); }); }
@@ -51,10 +69,24 @@ public static class FacebookAndroid
 		_session = false;
 	}
 
-	// With no friends there is nobody to send a request to.
+	// A request goes to friends of the player only; the dialog answers its URL with the recipients.
 	public static void showDialog(string dialogType, Dictionary<string, string> parameters)
 	{
-		FacebookManager.DialogFailed("no friends");
+		string to;
+		parameters.TryGetValue("to", out to);
+		string[] ids = (to ?? string.Empty).Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
+		List<string> friends = LocalPlayerSetting.Friends.ConvertAll(f => (string)((Dictionary<string, object>)f)["id"]);
+		if (!_session || dialogType != "apprequests" || ids.Length == 0 || !Array.TrueForAll(ids, friends.Contains))
+		{
+			FacebookManager.DialogFailed(_session ? "no such friends" : "no session");
+			return;
+		}
+		string url = "fbconnect://success?request=" + DateTime.UtcNow.Ticks;
+		for (int i = 0; i < ids.Length; i++)
+		{
+			url += "&to%5B" + i + "%5D=" + Uri.EscapeDataString(ids[i]);
+		}
+		FacebookManager.DialogCompleted(url);
 	}
 }
 
@@ -72,7 +104,8 @@ public class Facebook
 		}
 		else
 		{
-			result["data"] = new List<object>();
+			// me/friends and me/invitable_friends: every friend (the server tells which of them play).
+			result["data"] = LocalPlayerSetting.Friends;
 		}
 		string error = FacebookAndroid.isSessionValid() ? null : "no session";
 		PluginEvents.Later(() => completionHandler(error, result));

@@ -261,6 +261,27 @@ namespace StubServer
 
 		static void Changed(JObject guild) { guild["versionControl"] = (int)guild["versionControl"] + 1; }
 
+		/// <summary>A purchase fills the buyer's guild vault with the package's gold as credits and gives each other
+		/// member a gift signed by the buyer, of the vault's level (the table's rule, as SchemaTBTableGuild's), named
+		/// after the package (GuildVaultGiftReason); it lasts the settings' vaultGiftHours.</summary>
+		static void VaultGifts(Player buyer, string package, int gold)
+		{
+			JObject guild = GuildOf(buyer);
+			int reason = Array.IndexOf(new[] { "Unknown", "Inapp1", "Inapp2", "Inapp3", "Inapp4", "Inapp5", "Inapp6" }, package);
+			if (guild == null || reason < 0) return;
+			int credits = (int)guild["vaultCredits"] + gold;
+			guild["vaultCredits"] = credits;
+			int[] next = S.Table["Guild"]["VaultLevel"].Select(l => (int)l["nextLevel"]).ToArray();
+			int level = credits >= next[next.Length - 2] ? next.Length : Math.Max(1, Array.FindIndex(next, n => credits < n) + 1);
+			foreach (JToken member in new[] { guild["leader"] }.Concat(guild["guardians"]).Concat(guild["ordinaries"]).Where(m => (string)m["playerId"] != buyer.Id))
+				((JArray)Target((string)member["playerId"]).Server["vaultGifts"]).Add(new JObject
+				{
+					{ "_id", S.NewId() }, { "vaultLevel", level }, { "signedBy", buyer.Login["username"] }, { "expireAt", GameState.Now(3600 * (double)S.Settings["vaultGiftHours"]) },
+					{ "giftFromPurchase", reason }, { "giftRedeemed", false }
+				});
+			Changed(guild);
+		}
+
 		static JObject SearchInfo(JObject guild)
 		{
 			return new JObject { { "_id", guild["_id"] }, { "crest", guild["crest"] }, { "guildName", guild["guildName"] }, { "honorPoints", guild["honorPoints"] }, { "level", 1 } };
@@ -676,6 +697,7 @@ namespace StubServer
 				JToken package = S.Settings["inapps"][(string)r.Body["inapp"] ?? ""];
 				if (package == null) throw new ApiError(641);
 				S.Pay(p, "gold", -(int)package["gold"]);
+				VaultGifts(p, (string)r.Body["inapp"], (int)package["gold"]);
 				return Ok();
 			};
 			on("POST /players/inAppBuy/android", buy);
@@ -861,16 +883,32 @@ namespace StubServer
 				if (p == null) throw new ApiError(602);
 				return new JObject { { "_id", p.Id }, { "username", p.Login["username"] }, { "honor", p.Data["honor"] }, { "playerLevel", Level(p) }, { "bankBalances", p.Data["bankBalances"] } };
 			});
+			// The friends who play: players linked to the Facebook ids the player saved last.
 			Func<Req, JArray> friends = r =>
 			{
-				Me(r);
-				HashSet<string> ids = new HashSet<string>((r.Body["facebookIds"] ?? new JArray()).Select(t => (string)t));
+				Player me = Me(r);
+				if (r.Body["facebookIds"] != null) me.Server["facebookFriends"] = r.Body["facebookIds"];
+				HashSet<string> ids = new HashSet<string>(me.Server["facebookFriends"].Select(t => (string)t));
 				return new JArray(S.Players.Where(x => ids.Contains((string)x.Login["facebookId"])).Select(x => new JObject { { "_id", x.Id }, { "username", x.Login["username"] }, { "x", x.Data["x"] }, { "y", x.Data["y"] }, { "honor", x.Data["honor"] }, { "playerLevel", Level(x) }, { "facebookId", x.Login["facebookId"] } }));
 			};
-			on("POST /facebook/saveFriends", r => new JObject { { "friends", friends(r) }, { "collectedPrizes", new JArray() } });
+			on("POST /facebook/saveFriends", r => new JObject { { "friends", friends(r) }, { "collectedPrizes", Me(r).Server["collectedPrizes"] } });
 			on("GET /facebook/friends/{token}", r => new JObject { { "friends", friends(r) } });
-			on("GET /facebook/prizes/{token}", r => { Me(r); return new JObject { { "collectedPrizes", new JArray() } }; });
-			on("POST /facebook/prizes/collect", r => { Me(r); return new JObject { { "gold", 0 } }; });
+			on("GET /facebook/prizes/{token}", r => new JObject { { "collectedPrizes", Me(r).Server["collectedPrizes"] } });
+			// The invitation prizes (the table's Friend prizes, as SchemaTBTableFriend reads them): every prize up to the
+			// highest whose friends the invited friends who play reach, not collected yet.
+			on("POST /facebook/prizes/collect", r =>
+			{
+				Player p = Me(r);
+				int invitations = friends(r).Count;
+				JArray collected = (JArray)p.Server["collectedPrizes"];
+				List<string> due = Enumerable.Range(1, 5).Select(i => "Prize" + i).TakeWhile((prize, i) => i == 0 || invitations >= (int)S.Table["Friend"]["Prizes"][prize]["friends"])
+					.Where(prize => !collected.Any(c => (string)c == prize)).ToList();
+				if (invitations == 0 || due.Count == 0) throw new ApiError(600);
+				int gold = due.Sum(prize => (int)S.Table["Friend"]["Prizes"][prize]["gold"]);
+				foreach (string prize in due) collected.Add(prize);
+				S.Pay(p, "gold", -gold);
+				return new JObject { { "gold", gold } };
+			});
 
 			// guilds
 			on("POST /guilds/create", r =>
@@ -913,7 +951,7 @@ namespace StubServer
 				Player p = Me(r);
 				JObject guild = GuildOf(p);
 				if (guild != null && (int)guild["versionControl"] == (int)r.Body["versionControl"]) return "OK";
-				return new JObject { { "guild", guild }, { "report", new JArray() }, { "vaultGifts", new JArray() } };
+				return new JObject { { "guild", guild }, { "report", new JArray() }, { "vaultGifts", guild == null ? new JArray() : p.Server["vaultGifts"] } };
 			});
 			// before "/guilds/{guildId}/...", which would take "suggested" for a guild id
 			on("GET /guilds/suggested/token/{token}", r => { Me(r); return new JObject { { "guilds", new JArray(S.Guilds.Values.Where(g => (int)g["guildStatus"] == 2).Select(SearchInfo)) } }; });
@@ -1001,7 +1039,17 @@ namespace StubServer
 				else Leave(p, guild);
 				return Ok();
 			});
-			on("POST /guilds/redeem-gift", r => { Me(r); throw new ApiError(680); });
+			// A claimed gift becomes a vault chest of the player's bazaar; an expired one is gone (680).
+			on("POST /guilds/redeem-gift", r =>
+			{
+				Player p = Me(r);
+				JToken gift = p.Server["vaultGifts"].FirstOrDefault(g => (string)g["_id"] == (string)r.Body["giftId"]);
+				if (gift == null) throw new ApiError(602);
+				gift.Remove();
+				if (GameState.Time(gift["expireAt"]) <= DateTime.UtcNow) throw new ApiError(680);
+				((JArray)p.Server["chests"]).Add(new JObject { { "_id", gift["_id"] }, { "type", "GuildVaultGiftChest" }, { "vaultLevel", gift["vaultLevel"] }, { "giftFromPurchase", gift["giftFromPurchase"] } });
+				return Ok();
+			});
 
 			// debug routes of ServerTester, and the push server
 			on("GET /200", r => "OK");

@@ -16,7 +16,7 @@ namespace StubServer
 		public string ClaimId;
 		public JObject Login;   // SchemaLogin
 		public JObject Data;    // SchemaPlayer
-		public JObject Server = new JObject { { "chests", new JArray() }, { "timers", new JObject() }, { "invites", new JArray() } };
+		public JObject Server = new JObject { { "chests", new JArray() }, { "timers", new JObject() }, { "invites", new JArray() }, { "vaultGifts", new JArray() }, { "facebookFriends", new JArray() }, { "collectedPrizes", new JArray() } };
 	}
 
 	public class GameState
