@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using JsonFx.Json;
-using static SchemaTBTable;
 using UnityEngine;
 
 /// <summary>

@@ -1,8 +1,13 @@
 // The start command: runs the game on the engine stand-in against the server stand-in (see GameHost), printing
 // each state GameManager enters; reads the player's input as lines from the console:
-//   press <path>   type <path> <text>   alert <button>   screen   frames <n>   wait <State>   wait <path> (until it shows)
+//   press <path>   type <path> <text> (appends)   clear <path> [<text>] (empties the field first, as the keyboard's
+//   delete would)   alert <button>   screen   frames <n>   wait <State>   wait <path> (until it shows)
+//   pause   resume   (the device suspends and resumes the app)   scene <name> (a development scene, added)
+//   gui <label> (a button or toggle of the immediate-mode GUI)   guitype <n> <text> (its n-th text field, from 0)
 //   touch <x> <y> [frames]   drag <x> <y> <x2> <y2> [frames]   (screen pixels from the bottom left; the next line
 //   waits until the finger is lifted)   touch <path> [frames]   drag <path> to <path> [frames]   (at the objects)
+// A path names objects by their names from the root ("Root/Child/Leaf"); a step "Name[n]" takes the n-th (from 0) of
+// the same-named objects there ("HomeCastle(Clone)/Stonecutter/Floor1[0]", a list's "Row[2]").
 // Usage: Start.exe [--until <State>] [--frames <n>] [--speed <x>] [--data <folder>] [--save <folder>] [--skip-tutorial]
 // (--skip-tutorial: the debug menu's SkipTutorial, the login reports both tutorials finished)
 using System;
@@ -19,7 +24,7 @@ public static class Program
 		int maxFrames = int.MaxValue;
 		string data = "data", save = null;
 		double speed = 1;
-		GameInfo.forceTutorialState = args.Contains("--skip-tutorial");
+		bool skipTutorial = args.Contains("--skip-tutorial");
 		args = args.Where(a => a != "--skip-tutorial").ToArray();
 		for (int i = 0; i + 1 < args.Length; i += 2)
 		{
@@ -33,7 +38,9 @@ public static class Program
 		BlockingCollection<string> lines = new BlockingCollection<string>();
 		new Thread(() => { string l; while ((l = Console.ReadLine()) != null) lines.Add(l); lines.CompleteAdding(); }) { IsBackground = true }.Start();
 
+		// The host sets the game's settings before anything reads them (GameInfo reads them all at its first use).
 		GameHost host = GameHost.Start(data, save);
+		GameInfo.forceTutorialState = skipTutorial;
 		host.Speed = speed;
 		int hold = 0;
 		GameManager.State? wait = null;
@@ -75,9 +82,15 @@ public static class Program
 			switch (words[0])
 			{
 			case "press": host.Press(line.Substring(6).Trim()); break;
-			case "type": host.Type(words[1], words.Length > 2 ? words[2].Replace("\\n", "\n") : ""); break;
+			case "type":
+			case "clear": host.Type(words[1], words.Length > 2 ? words[2].Replace("\\n", "\n") : "", words[0] == "clear"); break;
 			case "alert": host.Alert(line.Substring(6).Trim()); break;
 			case "screen": Console.Write(host.Screen()); break;
+			case "pause": Engine.Pause(true); break;
+			case "gui": GUI.PendingClick = line.Substring(4).Trim(); break;
+			case "guitype": GUI.PendingField = int.Parse(words[1]); GUI.PendingText = words.Length > 2 ? words[2] : ""; break;
+			case "scene": Application.LoadLevelAdditive(words[1]); break;
+			case "resume": Engine.Pause(false); break;
 			case "frames": hold = int.Parse(words[1]); break;
 			case "touch":
 			case "drag":
@@ -102,7 +115,7 @@ public static class Program
 				if (Enum.TryParse(words[1], out state)) wait = state;
 				else _waitFor = line.Substring(5).Trim();
 				break;
-			default: Console.WriteLine("commands: press <path> | type <path> <text> | alert <button> | screen | frames <n> | wait <State> | wait <path> | touch <x> <y> [frames] | drag <x> <y> <x2> <y2> [frames] | touch <path> [frames] | drag <path> to <path> [frames]"); break;
+			default: Console.WriteLine("commands: press <path> | type <path> <text> | clear <path> [<text>] | alert <button> | screen | pause | resume | scene <name> | gui <label> | guitype <n> <text> | frames <n> | wait <State> | wait <path> | touch <x> <y> [frames] | drag <x> <y> <x2> <y2> [frames] | touch <path> [frames] | drag <path> to <path> [frames]"); break;
 			}
 		}
 		catch (Exception e)

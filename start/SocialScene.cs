@@ -21,7 +21,7 @@ public partial class GameHost
 		foreach (ChatContent row in new[] { chat._messagePrefab, chat._preview })
 		{
 			row._muteButton.gameObject.AddComponent<BoxCollider>();
-			row._messageContent._guildCrest._guildCrestData = GuildCrests();
+			row._messageContent._guildCrest._guildCrestData = Crests();
 			foreach (UIButton answer in new[] { row._chatQuestion._yesButton, row._chatQuestion._noButton, row._chatQuestion._recruitButton })
 				answer.spriteText = Part<SpriteText>(answer, "Label", typeof(MeshRenderer));
 			row._chatQuestion._inOutAnimation._inAnimation = new AnimationClip { name = "questionIn" };
@@ -32,17 +32,19 @@ public partial class GameHost
 		return chat.gameObject;
 	}
 
-	/// <summary>The world map bank's guild popups and the ranking popup's friends tab, with what their prefabs hold
-	/// beyond their parts: tab buttons, list rows, the crest popup, the leave confirmation, the vault's gift rows;
+	/// <summary>The world map bank's guild popups and the ranking popup's friends tab (see MapBank), with what their
+	/// prefabs hold beyond their parts: tab buttons, list rows, the crest popup, the leave confirmation, the vault's gift rows;
 	/// the friends logged on (their rows, the invitation rewards, the invite popup) and off.</summary>
 	private static void SocialMapParts(MapPrefabBank bank)
 	{
-		NoGuildPopupController ng = bank.noGuildPopupController = bank.noGuildPopupController ?? Assembled<NoGuildPopupController>("noGuildPopup");
+		NoGuildPopupController ng = bank.noGuildPopupController;
 		ng._tabButtonList = new[] { "CreateTab", "SearchTab" }.Select(n => LabelledPart<UIButton>(ng, n)).ToArray();
 		ng._inviteList._itemPrefab = ListItem<InviteContent>("inviteContent");
 		ng._searchTab._contentPrefab = ListItem<SearchGuildContent>("searchGuildContent");
 		ng._createGuildTab._guildCrestPopupPrefab = CrestPopup();
-		GuildPopupController gp = bank.guildPopupController = bank.guildPopupController ?? Assembled<GuildPopupController>("guildPopup");
+		// The feedback the popups show (a name refused, a member invited): a text.
+		bank.feedbackPrefab = FeedbackLabel();
+		GuildPopupController gp = bank.guildPopupController;
 		gp._tabButtonList = Enum.GetNames(typeof(GuildPopupController.Tabs)).Select(n => LabelledPart<UIButton>(gp, n + "Tab")).ToArray();
 		gp._membersTab._scrollList._itemPrefab = ListItem<GuildMemberContent>("guildMemberContent");
 		gp._searchTab._contentPrefab = ListItem<SearchPlayerContent>("searchPlayerContent");
@@ -51,13 +53,16 @@ public partial class GameHost
 		gp._guildStatusColors = new[] { Color.green, Color.red, Color.yellow };
 		foreach (string answer in new[] { "OK", "Cancel" })
 		{
-			UIButton button = LabelledPart<UIButton>(gp._leaveGuildPopup, answer + "Button");
+			UIButton button = LabelledPart<UIButton>(gp._leaveGuildPopup, answer == "OK" ? "OkButton" : "CancelButton");
 			button.scriptWithMethodToInvoke = gp._leaveGuildPopup;
 			button.methodToInvoke = "On" + answer + "Clicked";
 		}
 		// The vault's rows of four gifts, each showing the icon of the purchase it came from.
 		GiftContainerContent gifts = Assembled<GiftContainerContent>("giftContainerContent");
 		gifts._giftContents = Enumerable.Range(0, GiftContainerContent._giftLimit).Select(i => (GiftContent)Assemble(Part<GiftContent>(gifts, "Gift" + i), 2)).ToArray();
+		// A gift is grabbed while its button is inside the list's area.
+		foreach (GiftContent gift in gifts._giftContents) gift._grabButton.gameObject.AddComponent<BoxCollider>();
+		gp._guildVaultTab._scrollList.gameObject.AddComponent<BoxCollider>();
 		gifts._giftIcons = Enum.GetNames(typeof(GuildVaultGiftReason)).Skip(1).Select(reason =>
 		{
 			Part<SimpleSprite>(((GameObject)Resources.Load("GiftIcon" + reason, typeof(GameObject))).transform, "Icon", typeof(MeshRenderer));
@@ -66,7 +71,7 @@ public partial class GameHost
 		gp._guildVaultTab._scrollList._itemPrefab = gifts.gameObject;
 		gifts.gameObject.AddComponent<UIListItem>();
 		// The friends tab: logged off, a login; logged on, the friends who play, the invitation rewards and the invite popup.
-		RankingPopup rp = bank.rankingPopup = bank.rankingPopup ?? Assembled<RankingPopup>("rankingPopup");
+		RankingPopup rp = bank.rankingPopup;
 		FriendsContentLoggedOn on = Assembled<FriendsContentLoggedOn>("friendsLoggedOn");
 		on._scrollList._itemPrefab = ListItem<RankingCell>("friendCell");
 		Assemble(Part<InviteFriendsRewards>(on, "inviteFriendsRewards"), 2);
@@ -108,8 +113,8 @@ public partial class GameHost
 			if (button.spriteText == null) button.spriteText = Part<SpriteText>(button, "Label");
 		foreach (Transform t in root.GetComponentsInChildren<Transform>(true))
 			if (t.gameObject.GetComponent<Renderer>() == null) t.gameObject.AddComponent<MeshRenderer>();
-		foreach (GuildCrest crest in root.GetComponentsInChildren<GuildCrest>(true)) crest._guildCrestData = GuildCrests();
-		foreach (GuildCrestColorPicker picker in root.GetComponentsInChildren<GuildCrestColorPicker>(true)) picker._guildCrestData = GuildCrests();
+		foreach (GuildCrest crest in root.GetComponentsInChildren<GuildCrest>(true)) crest._guildCrestData = Crests();
+		foreach (GuildCrestColorPicker picker in root.GetComponentsInChildren<GuildCrestColorPicker>(true)) picker._guildCrestData = Crests();
 	}
 
 	/// <summary>The crest popup: three backgrounds, symbols and colours to pick, each a button, and its OK button.</summary>
@@ -127,20 +132,6 @@ public partial class GameHost
 		ok.methodToInvoke = "OnOkButtonPressed";
 		Drawn(popup);
 		return popup;
-	}
-
-	private static GuildCrestData _guildCrests;
-
-	/// <summary>The crests' atlas: three colours, backgrounds and symbols.</summary>
-	private static GuildCrestData GuildCrests()
-	{
-		if (_guildCrests != null) return _guildCrests;
-		_guildCrests = ScriptableObject.CreateInstance<GuildCrestData>();
-		_guildCrests._colors = new[] { Color.red, Color.blue, Color.green };
-		_guildCrests._backgroundInfo = Enumerable.Range(0, 3).Select(i => new GuildCrestRenderInfo(new Vector2(i * 64, 0), new Vector2(i * 64 + 64, 64))).ToArray();
-		_guildCrests._symbolInfo = Enumerable.Range(0, 3).Select(i => new GuildCrestRenderInfo(new Vector2(i * 64, 64), new Vector2(i * 64 + 64, 128))).ToArray();
-		_guildCrests._material = new Material(Shader.Find("Diffuse")) { mainTexture = new Texture2D(256, 128) };
-		return _guildCrests;
 	}
 
 	/// <summary>The account popup's Facebook panel: the linked name, the login button and its description.</summary>
