@@ -34,7 +34,7 @@ public partial class GameHost
 
 	/// <summary>The world map bank's guild popups and the ranking popup's friends tab (see MapBank), with what their
 	/// prefabs hold beyond their parts: tab buttons, list rows, the crest popup, the leave confirmation, the vault's gift rows;
-	/// the friends logged on (their rows, the invitation rewards, the invite popup) and off.</summary>
+	/// the friends logged on (their rows, the invite popup with the invitation rewards) and off.</summary>
 	private static void SocialMapParts(MapPrefabBank bank)
 	{
 		NoGuildPopupController ng = bank.noGuildPopupController;
@@ -74,10 +74,21 @@ public partial class GameHost
 		RankingPopup rp = bank.rankingPopup;
 		FriendsContentLoggedOn on = Assembled<FriendsContentLoggedOn>("friendsLoggedOn");
 		on._scrollList._itemPrefab = ListItem<RankingCell>("friendCell");
-		Assemble(Part<InviteFriendsRewards>(on, "inviteFriendsRewards"), 2);
+		// The friends' rows show the icon of their title; the ranking's rows are list items (the tabs share the list).
+		bank.rankingCell = ListItem<RankingCell>("rankingCell").GetComponent<RankingCell>();
+		bank.rankingIconsPrefabBank._titleIcons = Enum.GetNames(typeof(RankingTitles)).Select(title => Prefab("TitleIcon" + title, typeof(MeshRenderer))).ToArray();
 		InviteFriendsPopup invite = Assembled<InviteFriendsPopup>("inviteFriendsPopup");
 		invite.gameObject.AddComponent<InOutAnimation>();
+		// The invitation rewards, with a bar whose five checkpoints each have a label locked and unlocked.
+		InvitationsProgressBar bar = ((InviteFriendsRewards)Assemble(Part<InviteFriendsRewards>(invite, "inviteFriendsRewards"), 2))._progressBar;
+		bar._lockedCheckPointLabels = Enumerable.Range(0, 5).Select(i => Part<SpriteText>(bar, "Locked" + i, typeof(MeshRenderer))).ToArray();
+		bar._unlockedCheckPointLabels = Enumerable.Range(0, 5).Select(i => Part<SpriteText>(bar, "Unlocked" + i, typeof(MeshRenderer))).ToArray();
 		invite._scrollList._itemPrefab = ListItem<FriendsColumnContainer>("friendsColumn");
+		// A row of four friends to pick, each with its check button, name and picture.
+		FriendsColumnContainer column = invite._scrollList._itemPrefab.GetComponent<FriendsColumnContainer>();
+		column._friendContainerAnchor = Enumerable.Range(0, 4).Select(i => Part<Transform>(column, "Friend" + i)).ToArray();
+		column._friendContainerPrefab = Assembled<FriendContainer>("friendContainer").gameObject;
+		Drawn(column._friendContainerPrefab.transform);
 		on._inviteFriendsPopupPrefab = invite.gameObject;
 		rp._friendsTab._friendsContentLoggedOnPrefab = on.gameObject;
 		FriendsContentLoggedOff off = Assembled<FriendsContentLoggedOff>("friendsLoggedOff");

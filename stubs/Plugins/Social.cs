@@ -21,7 +21,9 @@ internal static class LocalPlayerSetting
 			foreach (string friend in (Environment.GetEnvironmentVariable("GAME_SIGNIN_PLAYER_FRIENDS") ?? string.Empty).Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries))
 			{
 				string[] idName = friend.Split(new[] { ':' }, 2);
-				friends.Add(new Dictionary<string, object> { { "id", idName[0].Trim() }, { "name", idName.Length > 1 ? idName[1].Trim() : idName[0].Trim() } });
+				// No pictures here: an empty address.
+				Dictionary<string, object> picture = new Dictionary<string, object> { { "data", new Dictionary<string, object> { { "url", string.Empty } } } };
+				friends.Add(new Dictionary<string, object> { { "id", idName[0].Trim() }, { "name", idName.Length > 1 ? idName[1].Trim() : idName[0].Trim() }, { "picture", picture } });
 			}
 			return friends;
 		}
