@@ -79,6 +79,7 @@ public partial class GameHost
 			if (f.FieldType == typeof(StarterChestOfferPopup) || f.FieldType == typeof(DailyRewardPopup)) ChestPreview(popup);
 			f.SetValue(bank, Assemble(popup.GetComponent(f.FieldType), 3));
 		}
+		WarWinners(castle, bank.endSeasonPopup);
 		// The upgrade popup's description lines: a text, and a bar with its icons.
 		bank.upgradeBuildingPopupPrefab.descriptionLabelPrefab = Prefab("descriptionLabel", typeof(SpriteText), typeof(MeshRenderer)).GetComponent<SpriteText>();
 		bank.upgradeBuildingPopupPrefab.descriptionBarPrefab = Assembled<UpgradeBuildingPopupBar>("descriptionBar");

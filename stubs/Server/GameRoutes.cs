@@ -1003,7 +1003,17 @@ namespace StubServer
 				return found;
 			});
 			on("POST /seasons/markSeasonResultsAsSeen", r => { Player p = Me(r); p.Data["lastSeasonResultsSeen"] = p.Data["season"]["seasonNumber"]; return Ok(); });
-			on("GET /seasons/winners", r => S.Settings["hallOfFame"]);
+			// The winners: the three guilds of most honour, each with its leader and its member of most honour.
+			on("GET /seasons/winners", r => new JArray(new JObject
+			{
+				{ "seasonNumber", (int)S.NewPlayer["player"]["season"]["seasonNumber"] - 1 },
+				{ "topGuilds", new JArray(S.Guilds.Values.OrderByDescending(g => (int)g["honorPoints"]).Take(3).Select(g => new JObject
+				{
+					{ "guildId", g["_id"] }, { "guildName", g["guildName"] }, { "honor", g["honorPoints"] }, { "crest", g["crest"] }, { "earnedGold", 0 },
+					{ "leaderName", g["leader"] == null ? "" : g["leader"]["username"] },
+					{ "topPlayerName", new[] { g["leader"] }.Concat(g["guardians"]).Concat(g["ordinaries"]).Where(m => m != null).OrderByDescending(m => (int)m["honor"]).Select(m => (string)m["username"]).FirstOrDefault() ?? "" }
+				})) }
+			}));
 			on("POST /facebook/connect", r =>
 			{
 				Player p = Me(r);
