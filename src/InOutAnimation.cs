@@ -32,12 +32,12 @@ public class InOutAnimation : MonoBehaviour
 	/// </summary>
 	public void SampleInAnimationStart()
 	{
-		Sample(_inAnimation);
+		Sample(_inAnimation, true);
 	}
 
 	public void SampleOutAnimationStart()
 	{
-		Sample(_outAnimation);
+		Sample(_outAnimation, false);
 	}
 
 	public void PlayInAnimation(float delay = 0f)
@@ -59,10 +59,10 @@ public class InOutAnimation : MonoBehaviour
 		_outAfterIn = true;
 	}
 
-	private void Sample(AnimationClip clip)
+	private void Sample(AnimationClip clip, bool playingIn)
 	{
-		// A clip that is playing is rewound to its start and plays on.
-		if (_playing && _clip == clip)
+		// The in (out) clip that is playing is rewound to its start and plays on.
+		if (_playing && _playingIn == playingIn && _clip == clip)
 		{
 			if (_started)
 			{

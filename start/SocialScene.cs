@@ -9,7 +9,7 @@ public partial class GameHost
 {
 	/// <summary>The chat prefab: the window's parts, its message row (a list item, touched through its collider,
 	/// with its labels, options button and question) and the preview row.</summary>
-	private static GameObject ChatPrefab()
+	public static GameObject ChatPrefab()
 	{
 		// The server handler wakes first: the manager's Awake hides the window through it.
 		GameObject prefab = Prefab("Chat", typeof(ChatServerHandler), typeof(ChatManager));

@@ -51,7 +51,7 @@ public static class Harness
 			game._gcManagerPrefab = Prefab(typeof(GCManager));
 			game._analyticsManagerPrefab = Prefab(typeof(AnalyticsManager));
 			game._cacheManagerPrefab = Prefab(typeof(GuildManager));
-			game._chatPrefab = Prefab(typeof(ChatServerHandler), typeof(ChatManager));
+			game._chatPrefab = GameHost.ChatPrefab();
 			root.SetActive(true);
 			game.enabled = false;
 		});
