@@ -83,6 +83,7 @@ public partial class GameHost
 		// The upgrade popup's description lines: a text, and a bar with its icons.
 		bank.upgradeBuildingPopupPrefab.descriptionLabelPrefab = Prefab("descriptionLabel", typeof(SpriteText), typeof(MeshRenderer)).GetComponent<SpriteText>();
 		bank.upgradeBuildingPopupPrefab.descriptionBarPrefab = Assembled<UpgradeBuildingPopupBar>("descriptionBar");
+		PeaceTreatyIcons(bank.peaceTreatyPopupPrefab);
 	}
 
 	/// <summary>The castle's building menus and popups, each with its parts; a team display has a button and a
@@ -103,6 +104,8 @@ public partial class GameHost
 		// A menu's list rows are list items.
 		menus.keepPopup.keepContent = Assembled<KeepContent>("keepContent").gameObject;
 		menus.keepPopup.keepContent.AddComponent<UIListItem>();
+		menus.warmasterPopup.warMasterContent = Assembled<WarMasterContent>("warMasterContent").gameObject;
+		menus.warmasterPopup.warMasterContent.AddComponent<UIListItem>();
 		KeepHurryButton(menus.keepPopup.keepContent.GetComponent<KeepContent>());
 		AccountStats(menus.playerAccountPopup);
 		AccountFacebook(menus.playerAccountPopup);
