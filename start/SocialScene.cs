@@ -13,8 +13,8 @@ public partial class GameHost
 	{
 		// The server handler wakes first: the manager's Awake hides the window through it.
 		GameObject prefab = Prefab("Chat", typeof(ChatServerHandler), typeof(ChatManager));
+		prefab.GetComponent<ChatManager>()._serverHandler = prefab.GetComponent<ChatServerHandler>();
 		ChatManager chat = (ChatManager)Assemble(prefab.GetComponent<ChatManager>(), 3);
-		chat._serverHandler = prefab.GetComponent<ChatServerHandler>();
 		chat._messagePrefab = Assembled<ChatContent>("chatContent");
 		chat._messagePrefab.gameObject.AddComponent<UIListItem>();
 		chat._messagePrefab.gameObject.AddComponent<BoxCollider>();
