@@ -4,6 +4,7 @@
 //   delete would)   alert <button>   screen   frames <n>   wait <State>   wait <path> (until it shows)
 //   pause   resume   (the device suspends and resumes the app)   scene <name> (a development scene, added)
 //   gui <label> (a button or toggle of the immediate-mode GUI)   guitype <n> <text> (its n-th text field, from 0)
+//   server <key>   (the server stand-in's record of the player under that key, e.g. bankBalances)
 //   touch <x> <y> [frames]   drag <x> <y> <x2> <y2> [frames]   (screen pixels from the bottom left; the next line
 //   waits until the finger is lifted)   touch <path> [frames]   drag <path> to <path> [frames]   (at the objects)
 // A path names objects by their names from the root ("Root/Child/Leaf"); a step "Name[n]" takes the n-th (from 0) of
@@ -86,6 +87,7 @@ public static class Program
 			case "clear": host.Type(words[1], words.Length > 2 ? words[2].Replace("\\n", "\n") : "", words[0] == "clear"); break;
 			case "alert": host.Alert(line.Substring(6).Trim()); break;
 			case "screen": Console.Write(host.Screen()); break;
+			case "server": Console.WriteLine("  server " + words[1] + ": " + host.Server.State.ById(PlayerId.CoreUserId).Data[words[1]].ToString(Newtonsoft.Json.Formatting.None)); break;
 			case "pause": Engine.Pause(true); break;
 			case "gui": GUI.PendingClick = line.Substring(4).Trim(); break;
 			case "guitype": GUI.PendingField = int.Parse(words[1]); GUI.PendingText = words.Length > 2 ? words[2] : ""; break;
@@ -115,7 +117,7 @@ public static class Program
 				if (Enum.TryParse(words[1], out state)) wait = state;
 				else _waitFor = line.Substring(5).Trim();
 				break;
-			default: Console.WriteLine("commands: press <path> | type <path> <text> | clear <path> [<text>] | alert <button> | screen | pause | resume | scene <name> | gui <label> | guitype <n> <text> | frames <n> | wait <State> | wait <path> | touch <x> <y> [frames] | drag <x> <y> <x2> <y2> [frames] | touch <path> [frames] | drag <path> to <path> [frames]"); break;
+			default: Console.WriteLine("commands: press <path> | type <path> <text> | clear <path> [<text>] | alert <button> | screen | server <key> | pause | resume | scene <name> | gui <label> | guitype <n> <text> | frames <n> | wait <State> | wait <path> | touch <x> <y> [frames] | drag <x> <y> <x2> <y2> [frames] | touch <path> [frames] | drag <path> to <path> [frames]"); break;
 			}
 		}
 		catch (Exception e)

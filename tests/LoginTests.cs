@@ -1,6 +1,7 @@
 using System.Linq;
 using Newtonsoft.Json.Linq;
 using StubServer;
+using UnityEngine;
 using Xunit;
 
 public class LoginTests
@@ -46,5 +47,33 @@ public class LoginTests
 			Assert.Equal(DesyncErrorType.InvalidSignature, CentralCache.GetDesyncErrorType());
 		}
 		finally { Harness.Server.Secret = secret; }
+	}
+
+	[Fact]
+	public void AnUndefinedTutorialVersionIsAssignedInTurnAndRegisteredWithItsNextStep()
+	{
+		string anonLogin = Engine.TextAssets["anonLogin"];
+		JObject undefined = JObject.Parse(anonLogin);
+		undefined["player"]["tutorialVersion"] = (int)TutorialVersion.Undefined;
+		Engine.TextAssets["anonLogin"] = undefined.ToString();
+		try
+		{
+			// Two new players in a row get both versions; version A's next step is the truce, B's its castle.
+			TutorialVersion[] versions = new TutorialVersion[2];
+			for (int i = 0; i < 2; i++)
+			{
+				Harness.Reset();
+				ValteRixPlayerPrefs.Wipe();
+				Harness.Login();
+				versions[i] = CacheTutorial.GetTutorialVersion();
+				Assert.Equal(versions[i] == TutorialVersion.tutorialA ? MainTutorialType.PeaceTreaty : MainTutorialType.Battle, CacheTutorial.GetMainTutorialStateEnum());
+			}
+			Assert.Equal(new[] { TutorialVersion.tutorialA, TutorialVersion.tutorialB }, versions.OrderBy(v => v).ToArray());
+		}
+		finally
+		{
+			Engine.TextAssets["anonLogin"] = anonLogin;
+			ValteRixPlayerPrefs.Wipe();
+		}
 	}
 }
