@@ -25,7 +25,9 @@ public partial class GameHost
 		hud._travelUI._fastTravelButton.methodToInvoke = "OnFastTravelPressed";
 		controller._hud = (WorldMapHUD)UnityEngine.Object.Instantiate(hud);
 		controller._hud.name = "worldMapHUD";
-		MapBank(new GameObject("MapPrefabBank").AddComponent<MapPrefabBank>(), quests);
+		MapPrefabBank bank = new GameObject("MapPrefabBank").AddComponent<MapPrefabBank>();
+		MapBank(bank, quests);
+		SocialMapParts(bank);
 		new GameObject("MenuPrefabBank").AddComponent<MenuPrefabBank>();
 		new GameObject("PrefabBankManagement").AddComponent<PrefabBankManagement>();
 		new GameObject("InputInfo").AddComponent<InputInfo>();
@@ -97,14 +99,14 @@ public partial class GameHost
 		return quests;
 	}
 
-	/// <summary>The guild crests' atlas: one colour, one background and one symbol.</summary>
+	/// <summary>The guild crests' atlas: three colours, backgrounds and symbols (as the crest popup offers).</summary>
 	private static GuildCrestData Crests()
 	{
 		GuildCrestData crests = ScriptableObject.CreateInstance<GuildCrestData>();
-		crests._colors = new[] { Color.white };
-		crests._backgroundInfo = new[] { new GuildCrestRenderInfo(Vector2.zero, new Vector2(64f, 64f)) };
-		crests._symbolInfo = new[] { new GuildCrestRenderInfo(Vector2.zero, new Vector2(64f, 64f)) };
-		crests._material = new Material(Shader.Find("Diffuse")) { mainTexture = new Texture2D(128, 64) };
+		crests._colors = new[] { Color.white, Color.red, Color.blue };
+		crests._backgroundInfo = Enumerable.Range(0, 3).Select(i => new GuildCrestRenderInfo(new Vector2(64f * i, 0f), new Vector2(64f * i + 64f, 64f))).ToArray();
+		crests._symbolInfo = Enumerable.Range(0, 3).Select(i => new GuildCrestRenderInfo(new Vector2(64f * i, 64f), new Vector2(64f * i + 64f, 128f))).ToArray();
+		crests._material = new Material(Shader.Find("Diffuse")) { mainTexture = new Texture2D(192, 128) };
 		return crests;
 	}
 
