@@ -51,6 +51,23 @@ public class StartTests
 	}
 
 	[Fact]
+	public void HomeTutorialLeadsFromTheTruceIntoTheBarracksToHealTheHeroesAndOnToTheBalloon()
+	{
+		string save = Path.Combine(Path.GetTempPath(), "game-hometutorial-" + Guid.NewGuid().ToString("N"));
+		try
+		{
+			// A registered player whose battle tutorial the server has recorded done; the second start plays the rest.
+			Start("--skip-tutorial --until HomeCastle --frames 1200 --save " + save, "");
+			string heal = "barracksPopup(Clone)/contentList/scrollList/armoryContent(Clone)[{0}]/_lifeBar/_healButton", healed = "\nframes 60\npress ";
+			string output = Start("--frames 1200 --save " + save, "wait tutorialDialogRight(Clone)/_advanceButton\nscreen\npress tutorialDialogRight(Clone)/_advanceButton\n"
+				+ "wait tutorialDialogLeft(Clone)/_action\nframes 100\nscreen\ntouch 100 300 8\nframes 200\ntouch HomeCastle(Clone)/Armory/Button\nwait " + string.Format(heal, 1)
+				+ "\npress " + string.Format(heal, 1) + healed + string.Format(heal, 2) + healed + string.Format(heal, 6) + healed + "barracksPopup(Clone)/topBar/button\nframes 100\nscreen\n");
+			Assert.Matches(@"You earned a 72h Truce[\s\S]*Tap to enter the Barracks[\s\S]*inventory/armory[\s\S]*(chars/restoration[\s\S]*){3}TAP the balloon", output);
+		}
+		finally { Directory.Delete(save, true); }
+	}
+
+	[Fact]
 	public void ASecondStartOnTheSameSaveLogsTheSamePlayerInWithWhatTheFirstChanged()
 	{
 		string save = Path.Combine(Path.GetTempPath(), "game-relogin-" + Guid.NewGuid().ToString("N"));
