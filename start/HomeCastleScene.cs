@@ -84,7 +84,6 @@ public partial class GameHost
 			if (f.FieldType == typeof(StarterChestOfferPopup) || f.FieldType == typeof(DailyRewardPopup)) ChestPreview(popup);
 			f.SetValue(bank, Assemble(popup.GetComponent(f.FieldType), 3));
 		}
-		WarWinners(castle, bank.endSeasonPopup);
 		// The starter chest offer's black frame is drawn (a quad).
 		bank.staterChestOfferPopupPrefab._blackFrame.AddComponent<MeshRenderer>();
 		// The upgrade popup's description lines: a text, and a bar with its icons.

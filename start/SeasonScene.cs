@@ -33,5 +33,6 @@ public partial class GameHost
 			row._goldEarnedValue.transform.parent = Part<Transform>(row, "GoldEarned");
 			return row;
 		}).ToArray();
+		Dressed(popup);
 	}
 }

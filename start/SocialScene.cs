@@ -150,14 +150,4 @@ public partial class GameHost
 		PlayerAccountFacebook facebook = (PlayerAccountFacebook)Assemble(Part<PlayerAccountFacebook>(popup, "facebookPanel"), 1);
 		Dressed(facebook);
 	}
-
-	/// <summary>The guild war winners' banner (its tap area) and the end-of-season popup's three rows, each with its
-	/// gold in a container of its own.</summary>
-	private static void WarWinners(HomeCastleRoot castle, EndSeasonPopup popup)
-	{
-		castle.GetComponentInChildren<GuildWarWinnersButton>()._buttonArea = new Rect(0f, 0f, 3f, 6f);
-		popup._contents = Enumerable.Range(0, 3).Select(i => (EndSeasonContent)Assemble(Part<EndSeasonContent>(popup, "Content" + i), 2)).ToArray();
-		foreach (EndSeasonContent row in popup._contents) row._goldEarnedValue.transform.parent = Part<Transform>(row, "GoldContainer");
-		Dressed(popup);
-	}
 }

@@ -68,12 +68,10 @@ public partial class GameHost
 		bank.rankingCell = MapPart<RankingCell>("rankingCell", quests);
 		BookmarkContent bookmark = MapPart<BookmarkContent>("bookmarkContent", quests);
 		foreach (Component row in new Component[] { bank.battleLogCell, bank.rankingCell, bookmark }) row.gameObject.AddComponent<UIListItemContainer>();
-		bank.feedbackPrefab = Prefab("feedbackLabel", typeof(FeedbackLabel), typeof(SpriteText), typeof(MeshRenderer)).GetComponent<FeedbackLabel>();
 		// The map's popups and labels, each with its parts.
 		foreach (FieldInfo f in typeof(MapPrefabBank).GetFields().Where(f => f.GetValue(bank) == null && typeof(MonoBehaviour).IsAssignableFrom(f.FieldType)))
 			f.SetValue(bank, MapPart(f.Name, f.FieldType, quests));
 		bank.bookmarksPopup._contentPrefab = bookmark;
-		bank.rankingIconsPrefabBank._titleIcons = Enum.GetNames(typeof(RankingTitles)).Select(title => Prefab("Title" + title, typeof(PackedSprite), typeof(MeshRenderer))).ToArray();
 		CatapultShot(bank.bombardAnimation);
 		RankingBank(bank, quests);
 	}
