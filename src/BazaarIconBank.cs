@@ -21,7 +21,8 @@ public class BazaarIconBank : MonoBehaviour
 
 	/// <summary>
 	/// Each call instantiates a new copy of the prefab; the caller owns and must destroy it. Types
-	/// without a case return null (guild chests: GetGuildVaultIcon).
+	/// without a case, including guild chests, return null.
+	/// Guild chests have their icons from GetGuildVaultIcon.
 	/// </summary>
 	public GameObject GetIcon(BazaarAsset type)
 	{

@@ -85,7 +85,7 @@ public class CompleteTeamInfo
 
 		// The char dictionaries use CharTypeComparer; one built elsewhere without it may not match
 		// keys the same way.
-		completeCharInfos = new Dictionary<CharType, SchemaCharacter>(new CacheTeamInfo.CharTypeComparer());
+		completeCharInfos = new Dictionary<CharType, SchemaCharacter>(new CharTypeComparer());
 		bankBalances = new Dictionary<Currency, int>();
 		bankLimits = new Dictionary<Currency, int>();
 		lastCollectTime = new Dictionary<Currency, DateTime[]>();
@@ -122,7 +122,7 @@ public class CompleteTeamInfo
 		bankLimits[Currency.Gold] = int.MaxValue;
 
 		// The mission is fed the final stone capacity, so this must follow the warehouse loop.
-		CacheMission.TryReportManagementProgress(bankLimits[Currency.Stone], MissionPlayer.Objectives.Capacity);
+		CacheMission.TryReportManagementProgress(bankLimits[Currency.Stone], MissionResources.Objectives.Capacity);
 	}
 
 
@@ -316,7 +316,7 @@ public class CompleteTeamInfo
 
 	private static Dictionary<CharType, SchemaCharacter> BuildCompleteCharInfos(SchemaCharacter[] entries)
 	{
-		Dictionary<CharType, SchemaCharacter> completeCharInfos = new Dictionary<CharType, SchemaCharacter>(new CacheTeamInfo.CharTypeComparer());
+		Dictionary<CharType, SchemaCharacter> completeCharInfos = new Dictionary<CharType, SchemaCharacter>(new CharTypeComparer());
 		// One timestamp is shared so every character gets the same lastRestore.
 		var now = System.DateTime.UtcNow;
 		foreach (var entry in entries)

@@ -156,8 +156,8 @@ public class ItemContent : MonoBehaviour {
 		Hierarchy.SetLayerRecursively(icon, gameObject.layer);
 
 		if (slot == EquipSlot.Weapon || slot == EquipSlot.Sidearm) {
-			_swordIcon.renderer.enabled = CharTypeUtil.IsMelee(hero);
-			_bowIcon.renderer.enabled = !CharTypeUtil.IsMelee(hero);
+			_swordIcon.renderer.enabled = hero.IsMelee();
+			_bowIcon.renderer.enabled = !hero.IsMelee();
 			_hpIcon.renderer.enabled = false;
 			_damage_hp_ValueLabel.Text = minDmg + "-" + maxDmg;
 			// With no elemental damage, the whole armor container is hidden on weapons.

@@ -244,7 +244,7 @@ public class MenuWarMasterController : MenuBaseController, ContentListListener, 
 		else if (researchUpgradeOngoing != null && researchUpgradeOngoing.research != WarmasterResearch.Invalid && Time.time > _lastFeedbackTime)
 		{
 			_lastFeedbackTime = Time.time + 1;
-			ShowFeedback(WarmasterResearchUtil.GetName(researchUpgradeOngoing.research) + " in progress", warMasterContent._researchButton.transform.position + Vector3.back);
+			ShowFeedback(researchUpgradeOngoing.research.GetName() + " in progress", warMasterContent._researchButton.transform.position + Vector3.back);
 		}
 	}
 	

@@ -8,7 +8,7 @@ using UnityEngine;
 public class Mission : IMission
 {
 	protected CacheMission.MissionType _type;
-	protected int _requiredEnum;
+	protected RequiredEnum _requiredEnum;
 	protected int _questMinLvl;
 	protected int _currentAmmount;
 
@@ -132,5 +132,30 @@ public class Mission : IMission
 			return false;
 		_completeNotified = true;
 		return true;
+	}
+
+	/// <summary>
+	/// The value a mission asks for, of whichever enum the mission reads; held and compared as its int.
+	/// </summary>
+	protected struct RequiredEnum
+	{
+		private int _value;
+
+		private RequiredEnum(int value)
+		{
+			_value = value;
+		}
+
+		public static implicit operator int(RequiredEnum e) { return e._value; }
+		public static implicit operator RequiredEnum(IngameMode e) { return new RequiredEnum((int)e); }
+		public static implicit operator RequiredEnum(Stage e) { return new RequiredEnum((int)e); }
+		public static implicit operator RequiredEnum(CharType e) { return new RequiredEnum((int)e); }
+		public static implicit operator RequiredEnum(EnemyCharType e) { return new RequiredEnum((int)e); }
+		public static implicit operator RequiredEnum(MissionPVPRaid.RaidResource e) { return new RequiredEnum((int)e); }
+		public static explicit operator IngameMode(RequiredEnum e) { return (IngameMode)e._value; }
+		public static explicit operator Stage(RequiredEnum e) { return (Stage)e._value; }
+		public static explicit operator CharType(RequiredEnum e) { return (CharType)e._value; }
+		public static explicit operator EnemyCharType(RequiredEnum e) { return (EnemyCharType)e._value; }
+		public static explicit operator MissionPVPRaid.RaidResource(RequiredEnum e) { return (MissionPVPRaid.RaidResource)e._value; }
 	}
 }

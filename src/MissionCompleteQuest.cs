@@ -64,15 +64,15 @@ public class MissionCompleteQuest : Mission
         {
         case "Quest" :
             _criteria = CompletionCriteria.IngameMode;
-            _requiredEnum = (int)(IngameMode)Enum.Parse(typeof(IngameMode), req);
+            _requiredEnum = (IngameMode)Enum.Parse(typeof(IngameMode), req);
             break;
         case "Region" :
             _criteria = CompletionCriteria.Stage;
-            _requiredEnum = (int)(Stage)Enum.Parse(typeof(Stage), req);
+            _requiredEnum = (Stage)Enum.Parse(typeof(Stage), req);
             break;
         case "WinWithHero" :
             _criteria = CompletionCriteria.CharType;
-            _requiredEnum = (int)(CharType)Enum.Parse(typeof(CharType), req);
+            _requiredEnum = (CharType)Enum.Parse(typeof(CharType), req);
             break;
         }
     }

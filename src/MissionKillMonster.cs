@@ -15,7 +15,7 @@ public class MissionKillMonster : Mission
 
     public MissionKillMonster(SchemaMissionLogin sml, MissionReward reward) : base(sml, reward)
     {
-        _requiredEnum = (int)StringToEnemyCharType(sml.objective);
+        _requiredEnum = StringToEnemyCharType(sml.objective);
         _type = CacheMission.MissionType.KillMonster;
     }
 

@@ -9,7 +9,7 @@ public class MissionPVPRaid : Mission
 	
     public MissionPVPRaid(SchemaMissionLogin sml, MissionReward reward) : base(sml, reward)
     {
-        _requiredEnum = (int)StringToRaidResource(sml.objective);
+        _requiredEnum = StringToRaidResource(sml.objective);
         _type = CacheMission.MissionType.ResourceRaid;
     }
 	

@@ -55,3 +55,13 @@ public class MissionPlayer : Mission
 			IncreaseAmount(amount);
 	}
 }
+
+/// <summary>
+/// The resource objectives (Capacity) are reported under this name; they are MissionPlayer's Objectives.
+/// </summary>
+public abstract class MissionResources : MissionPlayer
+{
+	protected MissionResources(SchemaMissionLogin sml, MissionReward reward) : base(sml, reward)
+	{
+	}
+}

@@ -23,9 +23,9 @@ public class ScreenEffectOptimized : MonoBehaviour {
 	public RenderTexture _sourceTexture;
 	
 	/// <summary>
-	/// The list ImageEffectBase that make up the effects of this renderer.
+	/// The list ScreenEffectBase that make up the effects of this renderer.
 	/// </summary>
-	public ImageEffectBase[] screenEffects;
+	public ScreenEffectBase[] screenEffects;
 
 	private Camera[] _gameCameras;
 	private Camera _hookCamera;
@@ -110,6 +110,6 @@ public class ScreenEffectOptimized : MonoBehaviour {
 	[ContextMenu("Reset Effect List")]
 	public void AutoFillEffectList()
 	{
-		screenEffects = GetComponents<ImageEffectBase>();
+		screenEffects = GetComponents<ScreenEffectBase>();
 	}
 }

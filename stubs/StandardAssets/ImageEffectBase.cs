@@ -1,9 +1,9 @@
 // Stand-in for Unity's standard-asset script ImageEffectBase: a camera image effect that checks that the
-// platform supports it, and holds the material made from its shader.
+// platform supports it, and holds the material made from its shader. The game's copy derives from ScreenEffectBase.
 using UnityEngine;
 
 [RequireComponent(typeof(Camera))]
-public class ImageEffectBase : MonoBehaviour
+public class ImageEffectBase : ScreenEffectBase
 {
 	public Shader shader;
 
@@ -35,9 +35,5 @@ public class ImageEffectBase : MonoBehaviour
 		{
 			Object.DestroyImmediate(this._material);
 		}
-	}
-
-	public virtual void OnRenderImage(RenderTexture source, RenderTexture destination)
-	{
 	}
 }

@@ -1,0 +1,7 @@
+public static class CharTypeExtension
+{
+	public static bool IsMelee(this CharType type)
+	{
+		return CharTypeUtil.IsMelee(type);
+	}
+}
