@@ -23,7 +23,7 @@ public class BattleLogAnimatedChar : MonoBehaviour
 	/// </summary>
 	private void CreateAndSetupModel(CharType charType, int weaponTier, int armorTier, int helmTier, string animationName = "idle")
 	{
-		GameObject model = PrefabBankChar.Instance.CreateHeroModel(charType, weaponTier, armorTier, helmTier, PrefabBankChar.TextureLevel);
+		GameObject model = PrefabBankChar.Instance.CreateHeroModel(charType, weaponTier, armorTier, helmTier);
 		Hierarchy.ParentToAndResetLocals(model.transform, _modelAnchor);
 		
 		PlayerCharacterVisual visual = model.GetComponent<PlayerCharacterVisual>();

@@ -95,7 +95,7 @@ public static class CacheTeamInfo
 	/// <summary>
 	/// Equality on the enum value itself, used by Distinct when merging the two lineups.
 	/// </summary>
-	public class CharTypeComparer : IEqualityComparer<CharType>
+	private class CharTypeComparer : IEqualityComparer<CharType>
 	{
 		public CharTypeComparer()
 		{ }
@@ -700,6 +700,14 @@ public static class CacheTeamInfo
 		}
 
 		AddCurrency(price.currency, -price.amount);
+	}
+
+	/// <summary>
+	/// Gold is paid from the bank, as Pay above does; no caller pays with the inventory's gold.
+	/// </summary>
+	public static void Pay(Price price, bool useInventoryGold, bool buyingChest = false)
+	{
+		Pay(price, buyingChest);
 	}
 
 	public static bool CanPassBankLimit( Price price )

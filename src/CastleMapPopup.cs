@@ -386,7 +386,7 @@ public class CastleMapPopup : MonoBehaviour
         if (!_initComplete)
             return;
 
-        GUICamera.Instance.PositionHUDBasedOnWorldPosition(gameObject, _positionToFollow, false);
+        GUICamera.Instance.PositionHUDBasedOnWorldPosition(gameObject, _positionToFollow);
 
         // Same-guild and level-locked castles never become attackable while the popup is open, so
         // they skip the treaty check.

@@ -83,7 +83,12 @@ public class CharAnimationController
 		}
 	}
 	
-	public virtual void Attack01(float speed = 1f)
+	public void Attack01()
+	{
+		Attack01(1f);
+	}
+
+	public virtual void Attack01(float speed)
 	{
 		if (this.myAnimation == null)
 		{
@@ -114,7 +119,12 @@ public class CharAnimationController
 		}
 	}
 
-	public virtual void Special(float speed = 1f)
+	public void Special()
+	{
+		Special(1f);
+	}
+
+	public virtual void Special(float speed)
 	{
 		if (this.myAnimation == null)
 		{

@@ -728,7 +728,12 @@ public class CharController : Targetable, MovementControllerListener
 		return motionController.UseSkill(targetPos, target, slowdownFactor, true);
 	}
 
-	public void UseAnySkill(Vector3 targetPos, CharController target = null)
+	public void UseAnySkill(Vector3 targetPos)
+	{
+		UseAnySkill(targetPos, null);
+	}
+
+	public void UseAnySkill(Vector3 targetPos, CharController target)
 	{
 		motionController.UseAnySkill(targetPos, target);
 	}

@@ -89,7 +89,12 @@ public class DamageManager : MonoBehaviour
 		_commonDamageStrategy.ArmorTakeDamage(victim, ref damageInfo);
 	}
 
-	public float TakeDamage(CharController victim, float damage, bool critical = false)
+	public float TakeDamage(CharController victim, float damage)
+	{
+		return TakeDamage(victim, damage, false);
+	}
+
+	public float TakeDamage(CharController victim, float damage, bool critical)
 	{
 		// Null is always passed as the last argument, so callers of this overload cannot supply
 		// it.

@@ -15,7 +15,8 @@ public class EnemySpecification {
 	int enemyLevel = 1;
 	
 	public EnemySpecification() {}
-	public EnemySpecification(EnemyCharType enemyType, int level, float x = 0f, int direction = 1, float levelWeight = 1f) {
+	public EnemySpecification(EnemyCharType enemyType, int level, float x = 0f, int direction = 1) : this(enemyType, level, x, direction, 1f) {}
+	public EnemySpecification(EnemyCharType enemyType, int level, float x, int direction, float levelWeight) {
 		this.enemyType = enemyType;
 		enemyLevel = level;
 		this.x = x;

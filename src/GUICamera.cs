@@ -69,6 +69,10 @@ public class GUICamera : MonoBehaviour {
         hud.transform.position = Vector3Util.MoveXY(hud.transform.position, hudMoveTo);
     }
 
+    public void PositionHUDBasedOnWorldPosition(GameObject hud, Vector3 position) {
+        PositionHUDBasedOnWorldPosition(hud, position, false);
+    }
+
     public void PositionHUDBasedOnWorldPosition(GameObject hud, Vector3 position, Vector3 offset) {
         // translate world position to viewport position
         Vector3 viewportPosition = Camera.main.WorldToViewportPoint(position);

@@ -33,11 +33,15 @@ public class Hero : CharController{
 		MercenaryType = SchemaMercenary.SourceType.None;
 	}
 
+	public void InitHero(CharInformation charInformation) {
+		InitHero(charInformation, null, false);
+	}
+
 	/// <summary>
 	/// A pacifist's life percentage is left uninitialised. A dead character starts at zero life and
 	/// as a ghost.
 	/// </summary>
-	public virtual void InitHero(CharInformation charInformation, Pet pet = null, bool pacifist = false, SchemaMercenary.SourceType mercenaryType = SchemaMercenary.SourceType.None, bool antiGravity = false, bool castShadow = true) {
+	public virtual void InitHero(CharInformation charInformation, Pet pet, bool pacifist, SchemaMercenary.SourceType mercenaryType = SchemaMercenary.SourceType.None, bool antiGravity = false, bool castShadow = true) {
 		InvisibleToEnemy = false;
 		MercenaryType = mercenaryType;
 		CastShadow = castShadow;

@@ -220,7 +220,12 @@ public class MotionController
     }
 
     //*************************************//************************
-    public bool UseBasicAttack(bool interruptable = true)
+    public bool UseBasicAttack()
+    {
+        return UseBasicAttack(true);
+    }
+
+    public bool UseBasicAttack(bool interruptable)
     {
         if(mainAttack != null)
         {

@@ -6,7 +6,12 @@ using System.Collections;
 /// </summary>
 public static class PopupUtil
 {
-    public static TutorialDialog CreateDialog(string s, string s2, TutorialDialog.Side side = TutorialDialog.Side.Left, PortraitFace face = PortraitFace.GameAssistant, float yOffset = 0f, UIButton hiddenBtn = null)
+    public static TutorialDialog CreateDialog(string s, string s2)
+    {
+        return CreateDialog(s, s2, TutorialDialog.Side.Left, PortraitFace.GameAssistant);
+    }
+
+    public static TutorialDialog CreateDialog(string s, string s2, TutorialDialog.Side side, PortraitFace face, float yOffset = 0f, UIButton hiddenBtn = null)
     {
         TutorialDialog prefab = null;
         // Secondary sides reuse the same prefab as their main side; Init receives the exact side.

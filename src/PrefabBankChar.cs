@@ -169,6 +169,11 @@ public class PrefabBankChar : MonoBehaviour {
         return bankPlayerChar.CreateCharModel(tier, weaponEnabled, armorEnabled, helmEnabled, textureReductionLevel).gameObject;
     }
     
+    public GameObject CreateHeroModel(CharType charType, int weaponTier, int armorTier, int helmTier)
+    {
+        return CreateHeroModel(charType, weaponTier, armorTier, helmTier, PrefabBankChar.TextureLevel);
+    }
+
     public GameObject CreateHeroModel(CharType charType, int weaponTier, int armorTier, int helmTier, int textureReductionLevel)
     {
         PrefabBankPlayerChar bankPlayerChar = GetPrefabBankPlayerChar(charType);

@@ -38,7 +38,12 @@ public class PullSkillAnimationController : MonoBehaviour
         return myAnimation["specialCast"].length / speed;
     }
 
-    public float SpecialSending(float speed = 1f)
+    public float SpecialSending()
+    {
+        return SpecialSending(1f);
+    }
+
+    public float SpecialSending(float speed)
     {
         myAnimation["specialmid"].speed = speed;
         myAnimation.CrossFade("specialmid", 0.2f);

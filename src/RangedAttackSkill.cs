@@ -381,8 +381,13 @@ public class RangedAttackSkill : BasicAttackSkill
 		return new Vector3 (direction * (v * Mathf.Cos (theta)), v * Mathf.Sin (theta), 0);
 	}
 	
+	public static Vector3 FireHighArc(Vector3 initialPosition, Vector3 targetPosition)
+	{
+		return FireHighArc(initialPosition, targetPosition, 0f);
+	}
+
 	// high-arc version: adjust minVelocity to establish minimum arc height
-	public static Vector3 FireHighArc(Vector3 initialPosition, Vector3 targetPosition, float minVelocity = 0f)
+	public static Vector3 FireHighArc(Vector3 initialPosition, Vector3 targetPosition, float minVelocity)
 	{
 		Vector2 delta = Vector3Util.XY(targetPosition - initialPosition);
 		float gravity = Mathf.Abs(Physics.gravity.y);

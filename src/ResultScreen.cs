@@ -557,7 +557,12 @@ public class ResultScreen : MonoBehaviour
 		return _itemIconBank.GetIconForItem(item, item.charType, true, true);
 	}
 
-	public LootContainerModel CreateLootContainerInstance( int index, GameObject icon = null)
+	public LootContainerModel CreateLootContainerInstance( int index)
+	{
+		return CreateLootContainerInstance(index, null);
+	}
+
+	public LootContainerModel CreateLootContainerInstance( int index, GameObject icon)
 	{
 		LootContainerModel model = null;
 
@@ -573,7 +578,12 @@ public class ResultScreen : MonoBehaviour
 		return model;
 	}
 	
-	public GameObject GetSurpriseItemIcon(SurpriseItem item, int index = 0)
+	public GameObject GetSurpriseItemIcon(SurpriseItem item)
+	{
+		return GetSurpriseItemIcon(item, 0);
+	}
+
+	public GameObject GetSurpriseItemIcon(SurpriseItem item, int index)
 	{
 		switch(item)
 		{

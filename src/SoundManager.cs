@@ -356,12 +356,17 @@ public class SoundManager : MonoBehaviour
 		return null;
 	}
 	
+	public AudioSource PlaySoundEffect(AudioClip clip)
+	{
+		return PlaySoundEffect(clip, 1, false);
+	}
+
 	public AudioSource PlaySoundEffect(AudioClip clip, bool loop = false)
 	{
 		return PlaySoundEffect(clip, 1, loop);
 	}
 	
-	public AudioSource PlaySoundEffect(AudioClip clip, float volume, bool loop = false)
+	public AudioSource PlaySoundEffect(AudioClip clip, float volume = 1, bool loop = false)
 	{
 		// Search a free channel
 		if (_enableSFX == true && clip)

@@ -21,7 +21,7 @@ public class ThemedSeasonPopup : MonoBehaviour
 
 	private void Awake()
 	{
-		PopupManager.Instance.RegisterPopup(this, true, true);
+		PopupManager.Instance.RegisterPopup(this, modal: true, playSound: true);
 		_closeButton.scriptWithMethodToInvoke = this;
 		// The button calls OnClose by name, so renaming that method breaks the close button.
 		_closeButton.methodToInvoke = "OnClose";

@@ -40,7 +40,7 @@ public class UpgradeBuildingPremiumRequest : SingleServerRequest
 		Price hurryUpgradePrice = buildingNextLvl.GetHurryUpgradePrice();
 		// The hurry price is charged here in the constructor and not again on success, so the
 		// price has to be read before LevelUpBuilding changes the level.
-		CacheTeamInfo.Pay(hurryUpgradePrice, false);
+		CacheTeamInfo.Pay(hurryUpgradePrice, useInventoryGold: false);
 	}
 
 	protected override WWWRequest CreateWWWRequest()

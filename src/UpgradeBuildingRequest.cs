@@ -27,7 +27,7 @@ public class UpgradeBuildingRequest : SingleServerRequest
 		BuildingFloorInfo floorInfo = CacheHomeCastle.GetBuildingBasicInfo(_parameters.buildingType).GetFloorInfo(_parameters.floor);
 		Upgradeable current = floorInfo.schemaBuildingFloors.current;
 		SchemaTBTable.UpgradeableConsts buildingNextLvl = TBTable.Info.Building.GetBuildingNextLvl(current);
-		CacheTeamInfo.Pay(buildingNextLvl.GetUpgradePrice(), false);
+		CacheTeamInfo.Pay(buildingNextLvl.GetUpgradePrice(), useInventoryGold: false);
 	}
 
 	protected override WWWRequest CreateWWWRequest()

@@ -37,7 +37,7 @@ public class UpgradeResearchRequest : SingleServerRequest
 		// The price has to be read from the current level before the ratio marks the research as
 		// started.
 		SchemaTBTable.UpgradeableConsts researchNextLvl = TBTable.Info.WarmasterResearches.GetResearchNextLvl(schemaResearch.current);
-		CacheTeamInfo.Pay(researchNextLvl.GetUpgradePrice(), false);
+		CacheTeamInfo.Pay(researchNextLvl.GetUpgradePrice(), useInventoryGold: false);
 		schemaResearch.current.upgradeRatio = 1E-05f;
 		researchBasicInfo.lastUpdateTime = DateTime.UtcNow.Ticks;
 		AnalyticsManager.Instance.Logger.LogResearchStart(_parameters.research, researchBasicInfo.schemaResearch.current.level);

@@ -166,7 +166,12 @@ public static class VisualEffectsUtil
 		return VisualEffectsUtil.CreateVFXOnPosition(prefab, virtualizedPosition, lifeTime, direction);
 	}
 	
-	public static VisualEffect CreateVFXOnPosition(VisualEffect prefab, Vector3 position, float lifeTime, int direction = 1)
+	public static VisualEffect CreateVFXOnPosition(VisualEffect prefab, Vector3 position, float lifeTime)
+	{
+		return CreateVFXOnPosition(prefab, position, lifeTime, 1);
+	}
+
+	public static VisualEffect CreateVFXOnPosition(VisualEffect prefab, Vector3 position, float lifeTime, int direction)
 	{
 		GameObject go = ObjectPool.instance.Create(prefab.gameObject, position);
 		if (go != null)
