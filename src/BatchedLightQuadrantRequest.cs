@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
+using MiscUtils;
 
 /// <summary>
 /// Fetches occupation for a 3x3 block of neighbouring quadrants in one request, then splits it per

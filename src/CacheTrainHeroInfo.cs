@@ -1,6 +1,7 @@
 using System;
 using UnityEngine;
 using static SchemaCharacter;
+using SolveNix.Models;
 
 public static class CacheTrainHeroInfo
 {

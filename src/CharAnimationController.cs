@@ -1,3 +1,4 @@
+using GaltaTo;
 using UnityEngine;
 
 

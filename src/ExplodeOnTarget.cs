@@ -1,3 +1,4 @@
+using Legacy.Database;
 using System.Collections;
 using UnityEngine;
 

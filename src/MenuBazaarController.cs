@@ -1,6 +1,7 @@
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
+using Web.Gen3;
 
 /// <summary>
 /// Bazaar menu screen: builds the list of chests and owned scrolls, routes button presses to buy or

@@ -1,4 +1,5 @@
 using UnityEngine;
+using MiscUtils;
 
 /// <summary>
 /// Keeps the player ID encrypted in player prefs and holds the session token in memory only, so the

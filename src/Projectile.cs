@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections;
 using System;
+using Utils;
 using System.Collections.Generic;
 
 /// <summary>

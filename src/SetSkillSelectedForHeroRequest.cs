@@ -1,3 +1,4 @@
+using SchemaUtils;
 using System.Collections;
 using UnityEngine;
 

@@ -1,3 +1,4 @@
+using Midgard;
 
 /// <summary>
 /// Adds no behaviour of its own; everything comes from TeamActionStep.

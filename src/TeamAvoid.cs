@@ -1,3 +1,4 @@
+using Midgard;
 using UnityEngine;
 
 public class TeamAvoid : TeamActionStep

@@ -2,6 +2,7 @@ using UnityEngine;
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using Com.Galnovio.P31;
 
 public class TeamController : MonoBehaviour {
 	public const float safeDistance = 1f;

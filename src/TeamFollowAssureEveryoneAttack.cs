@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using Midgard;
 using UnityEngine;
 
 public class TeamFollowAssureEveryoneAttack : TeamFollowAssureAttack

@@ -1,3 +1,4 @@
+using Midgard;
 
 public class TeamMoveAgressive : TeamActionStep
 {

@@ -1,3 +1,5 @@
+using HeavyDutyInspector;
+using SchemaUtils;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;

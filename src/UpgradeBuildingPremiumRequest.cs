@@ -1,4 +1,5 @@
 using JsonFx.Json;
+using SchemaUtils;
 using System.Collections;
 
 /// <summary>

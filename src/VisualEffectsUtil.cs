@@ -1,4 +1,5 @@
 using UnityEngine;
+using io.fabrica.visualfx.particles;
 
 
 /// <summary>

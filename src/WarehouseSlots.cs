@@ -1,3 +1,4 @@
+using TellMeMore.com;
 using System;
 using UnityEngine;
 

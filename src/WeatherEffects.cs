@@ -1,4 +1,5 @@
 using System;
+using io.fabrica.visualfx.particles;
 using UnityEngine;
 
 

@@ -1,5 +1,7 @@
 using System;
 using UnityEngine;
+using Privetor.Zombie;
+using Privetor.Zombie.Client;
 
 /// <summary>
 /// Map button pointing at either a quest or an enemy castle; which one is decided by whether _quest

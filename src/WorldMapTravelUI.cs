@@ -1,4 +1,6 @@
 using System;
+using Privetor.Zombie;
+using Privetor.Zombie.Client;
 using UnityEngine;
 
 public class WorldMapTravelUI : MonoBehaviour
