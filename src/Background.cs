@@ -4,6 +4,9 @@ using UnityEngine;
 [System.Serializable]
 public class Layer
 {
+	// The Unity layer of the ground (CharShadow, Projectile): the default layer.
+	public const int Ground = (int)CollisionLayers.Default;
+
 	/// <summary>
 	/// Texture fractions run from textureInitY to textureEndY; an end of 0 is taken as 1 when the
 	/// layer is built.

@@ -529,7 +529,7 @@ public class BlacksmithContent : BaseABContent, LevelUpListener
         {
             if (!RatingPopup.IsPopupOpen())
             {
-                RatingPopup.Create(lastSelectedCost == CraftCost.Gold ? RatingEvent.CraftGold : RatingEvent.CraftSilver);
+                RatingPopup.Create(lastSelectedCost == CraftCost.Gold ? RatingEvent.ReceivePrismaticItem : RatingEvent.ReceiveArcaneItem);
             }
         }
     }

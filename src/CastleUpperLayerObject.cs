@@ -75,9 +75,9 @@ public class CastleUpperLayerObject : StaticUpperLayerObject {
 		{
 			int rangeIndex = CachePVP.GetRangeForHonor(infoCastle.HonorPoints);
 			
-			// Castle is treated as the intact castle; any other content type gets the
+			// EnemyHiveEntrance is treated as the intact castle; any other content type gets the
 			// destroyed mesh and aura.
-			if(_contents.contentsType == UpperTile.Castle)
+			if(_contents.contentsType == MapContentType.EnemyHiveEntrance)
 			{
 				meshFilter.mesh = MapPrefabBank.Instance.upperTileset.GetMesh(UpperTile.SpecialCastle, rangeIndex);
 				
@@ -96,7 +96,7 @@ public class CastleUpperLayerObject : StaticUpperLayerObject {
 		}
 		else if(CachePVP.IsRegionalChampion(infoCastle))
 		{
-			if(_contents.contentsType == UpperTile.Castle)
+			if(_contents.contentsType == MapContentType.EnemyHiveEntrance)
 			{
 				meshFilter.mesh = MapPrefabBank.Instance.upperTileset.GetMesh(UpperTile.RegionalCastle, 0);
 				_auraType = CastleAuraType.Regional;

@@ -1021,7 +1021,7 @@ public class CharController : Targetable, MovementControllerListener
 	{
 		get
 		{
-			return (!isEnemy) ? CollisionLayers.PlayerBody : CollisionLayers.EnemyBody;
+			return (!isEnemy) ? CollisionLayers.CHARACTER_LAYER_MY : CollisionLayers.CHARACTER_LAYER_ENEMY;
 		}
 	}
 
@@ -1029,7 +1029,7 @@ public class CharController : Targetable, MovementControllerListener
 	{
 		get
 		{
-			return (!isEnemy) ? CollisionLayers.EnemyBody : CollisionLayers.PlayerBody;
+			return (!isEnemy) ? CollisionLayers.CHARACTER_LAYER_ENEMY : CollisionLayers.CHARACTER_LAYER_MY;
 		}
 	}
 
@@ -1037,7 +1037,7 @@ public class CharController : Targetable, MovementControllerListener
 	{
 		get
 		{
-			return (!isEnemy) ? CollisionLayers.PlayerBuilding : CollisionLayers.EnemyBuilding;
+			return (!isEnemy) ? CollisionLayers.BUILDING_TEAM_8 : CollisionLayers.BUILDING_TEAM_7;
 		}
 	}
 
@@ -1045,7 +1045,7 @@ public class CharController : Targetable, MovementControllerListener
 	{
 		get
 		{
-			return (!isEnemy) ? CollisionLayers.EnemyBuilding : CollisionLayers.PlayerBuilding;
+			return (!isEnemy) ? CollisionLayers.BUILDING_TEAM_7 : CollisionLayers.BUILDING_TEAM_8;
 		}
 	}
 
@@ -1053,7 +1053,7 @@ public class CharController : Targetable, MovementControllerListener
 	{
 		get
 		{
-			return (!isEnemy) ? CollisionLayers.PlayerProjectiles : CollisionLayers.EnemyProjectiles;
+			return (!isEnemy) ? CollisionLayers.PROJECTILE_LAYER_0 : CollisionLayers.PROJECTILE_LAYER_1;
 		}
 	}
 

@@ -1,8 +1,9 @@
 /// <summary>
-/// Tank is 0, so an unset CharFunction reads as Tank.
+/// Tanker is 0, so an unset CharFunction reads as Tanker.
 /// </summary>
 public enum CharFunction {
-    Tank,
+    Tanker,
+    Tank = Tanker,
     Healer,
     DPS    
 }

@@ -10,7 +10,7 @@ public class CharShadow : MonoBehaviour
 	/// Raycast mask covering the ground layer only, so the shadow lands on ground and not on
 	/// characters.
 	/// </summary>
-	private const int groundLayerMask = 1 << (int)CollisionLayers.Default;
+	private const int groundLayerMask = 1 << (int)Layer.Ground;
 	private const float offsetY = 0.1f;
 
 	private Transform parentTransform;

@@ -31,6 +31,14 @@ public enum CollisionLayers {
 	PlayerProjectiles,
 	ProjectilePermeable,
 	EnemyProjectiles,
+	// CharController's names for the layers of each side: the player's side is team 8, as its bodies' layer
+	// is 8. They end with EnemyProjectiles, so NoCollision stays 25.
+	CHARACTER_LAYER_MY = PlayerBody,
+	CHARACTER_LAYER_ENEMY = EnemyBody,
+	BUILDING_TEAM_8 = PlayerBuilding,
+	BUILDING_TEAM_7 = EnemyBuilding,
+	PROJECTILE_LAYER_0 = PlayerProjectiles,
+	PROJECTILE_LAYER_1 = EnemyProjectiles,
 	NoCollision,
 	HeroPersonalCamera,
 	Loading,

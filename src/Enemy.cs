@@ -26,7 +26,7 @@ public override EnemyCharType EnemyType
     protected override void InitializeActions()
     {
         gameObject.layer = 10;
-        gameObject.tag = "Danger";
+        gameObject.tag = LayerTag.Tag.Danger.ToString();
         radar = new Radar(this, 0.3f);
         
 		// A BasicAttackSkill already on the object is kept, and no main attack is added or

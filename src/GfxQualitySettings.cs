@@ -27,6 +27,7 @@ public static class GfxQualitySettings
 	public enum GfxQuality
 	{
 		Low,
+		Optimized = Low,
 		Medium,
 		High,
 		Best,

@@ -214,7 +214,7 @@ public class IngameModeHomeCastle : IngameModeHomeCastleGeneric
 			yield return StartCoroutine(ShowTutorialHomeCastle3());
 		}
 
-		if(CacheTutorial.GetNextMainTutorialToDo() == MainTutorialType.End && CacheTutorial.GetTutorialVersion() == TutorialVersion.tutorialA)
+		if(CacheTutorial.GetNextMainTutorialToDo() == MainTutorialType.End && CacheTutorial.GetTutorialVersion() == TutorialVersion.Form)
 		{
 			yield return StartCoroutine(TutorialAftermath.ShowDialogCoroutine(this));
 		}

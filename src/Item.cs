@@ -235,9 +235,9 @@ public class Item
             }
 
             // Picks an effect from the count of non-damage passives, capped at the last
-            // non-elemental style. For example, zero such skills gives Magic1, and any
-            // count beyond the range gives Magic5.
-            effect = WeaponParticleEffectStyle.Magic1 + Mathf.Clamp(nonDamageSkills, 0, ((int)WeaponParticleEffectStyle.Magic5 - (int)WeaponParticleEffectStyle.Magic1));
+            // non-elemental style. For example, zero such skills gives NonElementalFirst, and any
+            // count beyond the range gives NonElementalLast.
+            effect = WeaponParticleEffectStyle.NonElementalFirst + Mathf.Clamp(nonDamageSkills, 0, ((int)WeaponParticleEffectStyle.NonElementalLast - (int)WeaponParticleEffectStyle.NonElementalFirst));
         }
 
         return effect;

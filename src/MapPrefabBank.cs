@@ -317,7 +317,7 @@ public class MapPrefabBank : MonoBehaviour
         if(!info.dead)
         {
             //mercenaries dont have any combat tiers
-            if(info.tierIndexes == null || info.tierIndexes.Length == 0 || info.source == (int)SchemaMercenary.SourceType.Default)
+            if(info.tierIndexes == null || info.tierIndexes.Length == 0 || info.source == SchemaAttackers.CharactersInfo.Source.Expeditions)
             {
                 return CreateBattleLogAnimatedChar(info.charType, -3); 
             }

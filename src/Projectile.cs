@@ -109,7 +109,7 @@ public class Projectile : MonoBehaviour
 				HitChar(target, 1);
 				AfterHit();
 			}
-			else if (other.gameObject.layer == (int)CollisionLayers.Default)
+			else if (other.gameObject.layer == (int)Layer.Ground)
 			{
 				AfterHit();
 			}

@@ -76,6 +76,12 @@ public class SchemaAttackers
         public bool dead;
         public int source;
 
+        // Values of source; the hired mercenaries, which have no combat tiers, are the default source.
+        public static class Source
+        {
+            public const int Expeditions = (int)SchemaMercenary.SourceType.Default;
+        }
+
         public CharactersInfo()
         {
             // NotPlayerType is the default when the data gives no hero type.

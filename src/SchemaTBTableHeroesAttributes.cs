@@ -153,9 +153,9 @@ public class SchemaTBTableHeroesAttributes //this is not a [Serializable] class 
             result.walkSpeed = WalkSpeed;
             result.vision = Vision;
 
-            // Summoner and Healer get the Spirit element; every other class gets Neutral.
+            // Summoner and Healer get the ArcherAttack element; every other class gets Physical.
             bool isArcher = charType == CharType.Summoner || charType == CharType.Healer;
-            DamageElement elem = isArcher ? DamageElement.Spirit : DamageElement.Neutral;
+            DamageElement elem = isArcher ? DamageElement.ArcherAttack : DamageElement.Physical;
             if (DamageBase != null)
             {
                 result.damage.AddDamageRange(new DamageRange(elem, DamageBase.GetMinValueAtLevel(level), DamageBase.GetMaxValueAtLevel(level)));
@@ -169,5 +169,28 @@ public class SchemaTBTableHeroesAttributes //this is not a [Serializable] class 
             return result;
         }
 
+    }
+
+    /// <summary>
+    /// The element of a hero's attack under this table's names, for GetStatsAtLevel: the Summoner's and Healer's
+    /// ArcherAttack is Spirit, the others' Physical is Neutral. It stands here, not in the game's DamageElement, whose
+    /// names the item frames and descriptions show by ToString and which a second name would change.
+    /// </summary>
+    private struct DamageElement
+    {
+        public static readonly DamageElement ArcherAttack = new DamageElement(global::DamageElement.Spirit);
+        public static readonly DamageElement Physical = new DamageElement(global::DamageElement.Neutral);
+
+        private readonly global::DamageElement _element;
+
+        private DamageElement(global::DamageElement element)
+        {
+            _element = element;
+        }
+
+        public static implicit operator global::DamageElement(DamageElement element)
+        {
+            return element._element;
+        }
     }
 }

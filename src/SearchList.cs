@@ -74,7 +74,7 @@ public class SearchList : MonoBehaviour
 		int count = 0;		
 		// Guild search reads the suggested or search cache; player search always reads the player
 		// cache.
-		if(_searchType == SearchRequest.SearchType.Guild)
+		if(_searchType == SearchRequest.SearchType.Search)
 		{
 			if(isSuggested)
 			{
@@ -156,7 +156,7 @@ public class SearchList : MonoBehaviour
 		IsProcessingRequest = true;
 
 		Coroutine<bool> failure = null;
-		if(_searchType == SearchRequest.SearchType.Guild)
+		if(_searchType == SearchRequest.SearchType.Search)
 		{
 			failure = GuildManager.Instance.SearchGuild(text);
 		}
@@ -209,7 +209,7 @@ public class SearchList : MonoBehaviour
 
 		// Guild search with an empty field loads suggestions, fetched only while the cache is
 		// null.
-		if((_searchType == SearchRequest.SearchType.Guild) && 
+		if((_searchType == SearchRequest.SearchType.Search) && 
 		   string.IsNullOrEmpty(_textField.Text) &&
 		   _lastText.Equals(_textField.Text))
 		{

@@ -9,6 +9,8 @@ public class SearchRequest : SingleServerRequest
 	public enum SearchType
 	{
 		Guild,
+		// SearchList's name for the guild search.
+		Search = Guild,
 		Name
 	}
 

@@ -63,7 +63,7 @@ public class SkillButtonFeedback : MonoBehaviour
 			_skillAreaRadius = Mathf.Min(_skillAreaRadius, 4f);
 			float scale = _skillAreaRadius / _spriteRadiusWidth;
 			Vector3 localScale = new Vector3(scale, scale, scale);
-			if (GfxQualitySettings.Quality == GfxQualitySettings.GfxQuality.Low)
+			if (GfxQualitySettings.Quality == GfxQualitySettings.GfxQuality.Optimized)
 			{
 				_spriteRadiusOptimized.transform.localScale = localScale;
 				_spriteRadiusOptimized.Color = color;
@@ -98,7 +98,7 @@ public class SkillButtonFeedback : MonoBehaviour
 		{
 			Vector3 position = _uiCamera.ScreenToWorldPoint(touch.touchPosition);
 			position.z = _buttonPos.z;
-			if (GfxQualitySettings.Quality == GfxQualitySettings.GfxQuality.Low)
+			if (GfxQualitySettings.Quality == GfxQualitySettings.GfxQuality.Optimized)
 			{
 				_spriteRadiusOptimized.transform.position = position;
 			}
@@ -114,7 +114,7 @@ public class SkillButtonFeedback : MonoBehaviour
 		if (_buttonPressed)
 		{
 			_buttonPressed = false;
-			if (GfxQualitySettings.Quality == GfxQualitySettings.GfxQuality.Low)
+			if (GfxQualitySettings.Quality == GfxQualitySettings.GfxQuality.Optimized)
 			{
 				_spriteRadiusOptimized.renderer.enabled = false;
 			}

@@ -30,4 +30,5 @@ public enum UpperTile : byte
     Blocked,
     Number, // number of elements
     Invalid, // special invalid element
+    GrassGround, // the grass region's ground (UpperTileRulesGrass)
 }

@@ -50,7 +50,7 @@ public static class UpperTileRulesGrass {
 	}
 	
 	private static void PostProcessGroundTile(CompleteTile tile, int hash) {
-		tile.contents = new CompleteTile.Contents(UpperTile.GrassTiny, hash);
+		tile.contents = new CompleteTile.Contents(UpperTile.GrassGround, hash);
 	}
 
 	private static void PostProcessObjectTile(CompleteTile tile, int hash) {

@@ -16,5 +16,8 @@ public enum WeaponParticleEffectStyle {
 	Magic3,
 	Magic4,
 	Magic5,
+	// The range of the non-elemental weapons' styles (Item), the one without a weapon first (MeleeAttackSkill).
+	NonElementalFirst = Magic1,
+	NonElementalLast = Magic5,
 	Number
 };
