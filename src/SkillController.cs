@@ -224,7 +224,7 @@ public class SkillController
 		if (h != null)
 		{
 			// Must list the same skill ids as the static overload below.
-			return h.skillId==SkillId.ArcherFireFlurry ||
+			return h.skillId==SkillId.BludgeonerDoomBlade ||
 				h.skillId==SkillId.CannonBombard ||
 				h.skillId==SkillId.HealerMindControl ||
 				h.skillId==SkillId.PikemanPull ||
@@ -235,7 +235,7 @@ public class SkillController
 	
 	public static bool IsAttackSkill(Hero h)
 	{	
-		return h.skillId==SkillId.ArcherFireFlurry ||
+		return h.skillId==SkillId.BludgeonerDoomBlade ||
 			   h.skillId==SkillId.CannonBombard ||
 			   h.skillId==SkillId.HealerMindControl ||
 			   h.skillId==SkillId.PikemanPull ||

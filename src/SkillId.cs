@@ -12,4 +12,6 @@ public enum SkillId {
 	WizardSunshield,
 	Number,
 	Invalid
+	// Listed by SkillController among the attack skills; it follows Invalid so that Number stays 8.
+	, BludgeonerDoomBlade
 }
