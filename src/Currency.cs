@@ -11,6 +11,8 @@ public enum Currency : int
     
     Dollar,
     Invalid
+    // Checked by UpgradeButton against the bank balance; no price is set in it.
+    , Food
 }
 
 // Character codes of the currency symbols in the symbol font

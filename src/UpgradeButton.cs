@@ -18,9 +18,9 @@ public class UpgradeButton : MonoBehaviour
         this.InternalInit(text, methodName, methodNameDisabled, methodScript);
         this._costLabel.parseColorTags = true;
         this._costLabel.SetColor(Color.white);
-        // Only Silver and Stone are checked against the bank balance; a balance equal to the amount
+        // Only Food and Stone are checked against the bank balance; a balance equal to the amount
         // counts as affordable, and other currencies always use their own colour.
-        if ((price.currency == Currency.Silver || price.currency == Currency.Stone) && (CacheTeamInfo.GetBankBalance(price.currency) < price.amount))
+        if ((price.currency == Currency.Food || price.currency == Currency.Stone) && (CacheTeamInfo.GetBankBalance(price.currency) < price.amount))
         {
             // The colour tag follows the symbol, so only the amount is tinted; this relies on
             // parseColorTags being set above.
