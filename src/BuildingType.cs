@@ -16,4 +16,8 @@ public enum BuildingType
 		Bazaar,
 	    Number,
 	    Invalid,
+	    // The menus LevelManager opens on the return to the castle: the plain home castle's Quest
+	    // opens none, and the energy store is the gold seller's (IngameModeHomeCastle).
+	    EnergyStore,
+	    Quest,
 }

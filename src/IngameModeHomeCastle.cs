@@ -851,6 +851,7 @@ public class IngameModeHomeCastle : IngameModeHomeCastleGeneric
 			case BuildingType.Tavern:
 				popupInstance = Instantiate(PrefabBankManagement.Instance.tavernPopup) as MenuBaseController;
 				break;
+			case BuildingType.EnergyStore:
 			case BuildingType.GoldSeller:
 				popupInstance = Instantiate(PrefabBankManagement.Instance.goldSellerPopup) as MenuBaseController;
 				break;

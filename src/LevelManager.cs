@@ -599,8 +599,8 @@ public class LevelManager : MonoBehaviour
 			{
 				if (endFlow == EndFlow.HomeCastle || endFlow == EndFlow.GoldSeller)
 				{
-					// Gold seller opens the gold seller menu; the plain home castle opens no menu.
-					this.EventGotoHomeCastle(new HomeCastleStartPoint(BuildingType.Invalid), endFlow == EndFlow.GoldSeller ? (BuildingType.GoldSeller) : BuildingType.Invalid);
+					// Gold seller opens the energy store; the plain home castle opens quest.
+					this.EventGotoHomeCastle(new HomeCastleStartPoint(BuildingType.Invalid), endFlow == EndFlow.GoldSeller ? (BuildingType.EnergyStore) : BuildingType.Quest);
 				}
 				else if (endFlow == EndFlow.Bazaar)
 				{
