@@ -3,7 +3,9 @@
 /// </summary>
 public class ClaimGuildVaultGiftRequest: SingleServerRequest
 {
-	public enum FailureReason {GiftExpired, Unknown, NoFailure}
+	// Server code 680 is the one refusal of a gift that can no longer be claimed; GuildManager calls it
+	// RewardAlreadyCollected.
+	public enum FailureReason {GiftExpired, Unknown, NoFailure, RewardAlreadyCollected = GiftExpired}
 
 	private Parameters _parameters;
 	private FailureReason _failureReason = FailureReason.NoFailure;

@@ -1010,9 +1010,9 @@ public class GuildManager : MonoBehaviour
         }
         else
         {
-            // An expired gift is still returned as a failure. The gift is removed locally
+            // Already collected is still returned as a failure. The gift is removed locally
             // anyway, so it stops being offered.
-            if (request.GetFailureReason() == ClaimGuildVaultGiftRequest.FailureReason.GiftExpired)
+            if (request.GetFailureReason() == ClaimGuildVaultGiftRequest.FailureReason.RewardAlreadyCollected)
             {
                 CacheGuildInternal.ClaimGuildVaultReward(rewardId);
             }

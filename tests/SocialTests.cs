@@ -92,7 +92,11 @@ public class SocialTests
 		Assert.Equal(ClaimGuildVaultGiftRequest.FailureReason.NoFailure, claim.Value);
 		Assert.True(Harness.Run(new LoadBazaarRequest()));
 		Assert.Single(CacheBazaar.GetChestsFromType(BazaarAsset.GuildVaultGiftChest));
-		Assert.False(Harness.Run(new ClaimGuildVaultGiftRequest(gift._id)));
+		// A second claim (another device's list) is refused as already collected, not as a broken request.
+		claim = GuildManager.Instance.ClaimGuildVaultReward(gift._id);
+		Assert.True(Harness.Finish(claim.coroutine));
+		Assert.Equal(ClaimGuildVaultGiftRequest.FailureReason.RewardAlreadyCollected, claim.Value);
+		Assert.False(CentralCache.IsDesynchronized());
 	}
 
 	[Fact]

@@ -1259,14 +1259,16 @@ namespace StubServer
 				else Leave(p, guild);
 				return Ok();
 			});
-			// A claimed gift becomes a vault chest of the player's bazaar; an expired one is gone (680).
+			// A claimed gift becomes a vault chest of the player's bazaar and stays listed as redeemed (the game drops
+			// those); an expired one is gone. Both can no longer be claimed (680).
 			on("POST /guilds/redeem-gift", r =>
 			{
 				Player p = Me(r);
 				JToken gift = p.Server["vaultGifts"].FirstOrDefault(g => (string)g["_id"] == (string)r.Body["giftId"]);
 				if (gift == null) throw new ApiError(602);
-				gift.Remove();
-				if (GameState.Time(gift["expireAt"]) <= DateTime.UtcNow) throw new ApiError(680);
+				if ((bool)gift["giftRedeemed"]) throw new ApiError(680);
+				if (GameState.Time(gift["expireAt"]) <= DateTime.UtcNow) { gift.Remove(); throw new ApiError(680); }
+				gift["giftRedeemed"] = true;
 				((JArray)p.Server["chests"]).Add(new JObject { { "_id", gift["_id"] }, { "type", "GuildVaultGiftChest" }, { "vaultLevel", gift["vaultLevel"] }, { "giftFromPurchase", gift["giftFromPurchase"] } });
 				return Ok();
 			});
