@@ -1026,7 +1026,7 @@ public class CharController : Targetable, MovementControllerListener
 	{
 		get
 		{
-			return (!isEnemy) ? CollisionLayers.PlayerBody : CollisionLayers.EnemyBody;
+			return (!isEnemy) ? CollisionLayers.CHARACTER_LAYER_MY : CollisionLayers.CHARACTER_LAYER_ENEMY;
 		}
 	}
 
@@ -1034,7 +1034,7 @@ public class CharController : Targetable, MovementControllerListener
 	{
 		get
 		{
-			return (!isEnemy) ? CollisionLayers.EnemyBody : CollisionLayers.PlayerBody;
+			return (!isEnemy) ? CollisionLayers.CHARACTER_LAYER_ENEMY : CollisionLayers.CHARACTER_LAYER_MY;
 		}
 	}
 
@@ -1042,7 +1042,7 @@ public class CharController : Targetable, MovementControllerListener
 	{
 		get
 		{
-			return (!isEnemy) ? CollisionLayers.PlayerBuilding : CollisionLayers.EnemyBuilding;
+			return (!isEnemy) ? CollisionLayers.BUILDING_TEAM_8 : CollisionLayers.BUILDING_TEAM_7;
 		}
 	}
 
@@ -1050,7 +1050,7 @@ public class CharController : Targetable, MovementControllerListener
 	{
 		get
 		{
-			return (!isEnemy) ? CollisionLayers.EnemyBuilding : CollisionLayers.PlayerBuilding;
+			return (!isEnemy) ? CollisionLayers.BUILDING_TEAM_7 : CollisionLayers.BUILDING_TEAM_8;
 		}
 	}
 
@@ -1058,7 +1058,7 @@ public class CharController : Targetable, MovementControllerListener
 	{
 		get
 		{
-			return (!isEnemy) ? CollisionLayers.PlayerProjectiles : CollisionLayers.EnemyProjectiles;
+			return (!isEnemy) ? CollisionLayers.PROJECTILE_LAYER_0 : CollisionLayers.PROJECTILE_LAYER_1;
 		}
 	}
 

@@ -214,7 +214,7 @@ public class IngameModeHomeCastle : IngameModeHomeCastleGeneric
 			yield return StartCoroutine(ShowTutorialHomeCastle3());
 		}
 
-		if(CacheTutorial.GetNextMainTutorialToDo() == MainTutorialType.End && CacheTutorial.GetTutorialVersion() == TutorialVersion.tutorialA)
+		if(CacheTutorial.GetNextMainTutorialToDo() == MainTutorialType.End && CacheTutorial.GetTutorialVersion() == TutorialVersion.Form)
 		{
 			yield return StartCoroutine(TutorialAftermath.ShowDialogCoroutine(this));
 		}
@@ -851,6 +851,7 @@ public class IngameModeHomeCastle : IngameModeHomeCastleGeneric
 			case BuildingType.Tavern:
 				popupInstance = Instantiate(PrefabBankManagement.Instance.tavernPopup) as MenuBaseController;
 				break;
+			case BuildingType.EnergyStore:
 			case BuildingType.GoldSeller:
 				popupInstance = Instantiate(PrefabBankManagement.Instance.goldSellerPopup) as MenuBaseController;
 				break;

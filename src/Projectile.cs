@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections;
 using System;
+using Utils;
 using System.Collections.Generic;
 
 /// <summary>
@@ -108,7 +109,7 @@ public class Projectile : MonoBehaviour
 				HitChar(target, 1);
 				AfterHit();
 			}
-			else if (other.gameObject.layer == (int)CollisionLayers.Default)
+			else if (other.gameObject.layer == (int)Layer.Ground)
 			{
 				AfterHit();
 			}
