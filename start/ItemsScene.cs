@@ -109,6 +109,9 @@ public partial class GameHost
 		// A gift chest's look for each purchase that gives one.
 		bazaar._bazaarContentPrefab.GetComponent<BazaarContent>()._bazaarIconBank._guildVaultChests = Enumerable.Range(1, 6).Select(i => new ResourcesAsset { _path = "GuildVaultChest" + i }).ToArray();
 		bazaar._lotteryPrefab = CardBoard();
+		// A used scroll's effect on its row: its clip and its particles.
+		bazaar._scrollFeedback = Prefab("scrollFeedback", typeof(Animation), typeof(VisualEffect));
+		bazaar._scrollFeedback.animation.AddClip(new AnimationClip { name = "scrollFeedback" }, "scrollFeedback");
 		BazaarCeremony ceremony = bazaar._bazaarCerimonyController;
 		ceremony.gameObject.AddComponent<Animation>();
 		ceremony.gameObject.AddComponent<BoxCollider>();

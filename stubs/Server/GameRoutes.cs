@@ -73,13 +73,19 @@ namespace StubServer
 		static readonly Random Draw = new Random();
 
 		/// <summary>The prize of the day after the last claimed (the Daily table's 28 days, round after round) as a loot
-		/// bag: a resource in a bag, or a chest's lottery: one of the resources its Bazaar entry holds, drawn.</summary>
+		/// bag: a resource in a bag, or a chest's lottery (ChestDraw).</summary>
 		static JObject DailyPrize(Player p)
 		{
 			JToken prize = S.Table["Daily"]["Prizes"]["Day" + ((int)p.Data["lastDailyRewardDay"] % 28 + 1)];
 			string kind = (string)prize["prizeType2"];
 			if ((string)prize["prizeType1"] != "Chest")
 				return new JObject { { "type", 1 }, { "item", kind }, { "desc", new JObject { { "value", prize["amount"] } } } };
+			return ChestDraw(kind);
+		}
+
+		/// <summary>A chest's lottery: one of the resources its Bazaar entry holds, drawn.</summary>
+		static JObject ChestDraw(string kind)
+		{
 			JProperty[] contents = ((JObject)S.Table["Bazaar"][kind]).Properties().Where(x => x.Name == "gold" || x.Name == "silver" || x.Name == "stone").ToArray();
 			JProperty drawn = contents[Draw.Next(contents.Length)];
 			return new JObject { { "type", 4 }, { "item", char.ToUpperInvariant(drawn.Name[0]) + drawn.Name.Substring(1) }, { "desc", new JObject { { "value", drawn.Value } } } };
@@ -803,10 +809,12 @@ namespace StubServer
 				string type = (string)r.Body["chestType"];
 				JToken chest = p.Server["chests"].FirstOrDefault(c => (string)c["_id"] == (string)r.Body["chestId"]);
 				if (chest == null) throw new ApiError(602);
+				// A lottery chest: a vault's gift chest, of whatever level, draws as the Treasure (the tables give a vault
+				// level no contents of its own).
 				if (type == "Treasure" || type == "GuildVaultGiftChest")
 				{
 					chest.Remove();
-					return new JObject { { "loot", GiveLoot(p, S.Settings["loot"]) } };
+					return new JObject { { "loot", GiveLoot(p, ChestDraw("Treasure")) } };
 				}
 				JObject answer = new JObject();
 				if (type == "ScrollChest" || type == "BigScrollChest")

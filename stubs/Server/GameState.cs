@@ -113,7 +113,11 @@ namespace StubServer
 			p.Data["groupCoords"] = new JArray((float)p.Data["x"], (float)p.Data["y"]);
 			p.Login["castleCoords"] = new JArray(p.Data["x"], p.Data["y"]);
 			foreach (JObject hero in p.Data["completeCharInfos"])
+			{
 				hero["_id"] = NewId();
+				foreach (JToken item in hero["charInfo"]["inventory"])
+					if (item.Type == JTokenType.Object) item["_id"] = NewId();
+			}
 			JArray team = new JArray();
 			JArray heroes = (JArray)p.Data["completeCharInfos"];
 			for (int i = 0; i < heroes.Count && i < 3; i++)
