@@ -130,6 +130,17 @@ namespace StubServer
 			return loot.DeepClone();
 		}
 
+		/// <summary>A quest's descriptor: what every quest has ("questDescriptor": terrain, loot, time), then the quest's own
+		/// entry: its mode, stage and the enemies of that mode.</summary>
+		static JObject Descriptor(JToken quest)
+		{
+			JObject descriptor = (JObject)S.Settings["questDescriptor"].DeepClone();
+			foreach (JProperty field in S.Settings["quests"][(int)quest["kind"]].Children<JProperty>().Where(f => f.Name != "dx" && f.Name != "dy"))
+				descriptor[field.Name] = field.Value.DeepClone();
+			descriptor["_id"] = quest["_id"];
+			return descriptor;
+		}
+
 		/// <summary>Puts a new item of the data/server.json template into a hero's first free backpack slot (5..12).</summary>
 		static JObject GiveItem(Player p, JObject hero, string slot)
 		{
@@ -939,13 +950,7 @@ namespace StubServer
 				Player p = Me(r);
 				JToken quest = Quests(p).FirstOrDefault(q => (string)q["_id"] == r["id"]);
 				if (quest == null) throw new ApiError(676);
-				// What every quest has ("questDescriptor": terrain, loot, time), then the quest's own entry: its mode,
-				// stage and the enemies of that mode.
-				JObject descriptor = (JObject)S.Settings["questDescriptor"].DeepClone();
-				foreach (JProperty field in S.Settings["quests"][(int)quest["kind"]].Children<JProperty>().Where(f => f.Name != "dx" && f.Name != "dy"))
-					descriptor[field.Name] = field.Value.DeepClone();
-				descriptor["_id"] = quest["_id"];
-				return descriptor;
+				return Descriptor(quest);
 			});
 			on("POST /quests/finish", r =>
 			{
@@ -959,6 +964,9 @@ namespace StubServer
 					S.Pay(p, "silver", -(int)r.Body["silverCollected"]);
 					S.Pay(p, "stone", -(int)r.Body["stoneCollected"]);
 					S.Pay(p, "gold", -(int)r.Body["goldCollected"]);
+					// The treasure the won quest's result screen draws (ResultScreen: its descriptor's loot, when there is one).
+					JToken loot = Descriptor(quest)["loot"];
+					if (loot.Type == JTokenType.Object) GiveLoot(p, loot);
 					Progress(p, (string)quest["mode"], 1, (int)S.Settings["questDescriptor"]["level"]);
 				}
 				award["collectedResources"] = new JObject { { "silver", r.Body["silverCollected"] }, { "stone", r.Body["stoneCollected"] } };
