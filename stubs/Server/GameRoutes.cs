@@ -557,7 +557,14 @@ namespace StubServer
 			});
 			on("POST /players/gotoposition", r => { Me(r).Data["groupCoords"] = new JArray(r.Body["x"], r.Body["y"]); return Ok(); });
 			on("GET /players/token/{token}/gotomycastle", r => { Player p = Me(r); p.Data["groupCoords"] = new JArray((float)p.Data["x"], (float)p.Data["y"]); return Ok(); });
-			on("POST /terrains/fastTravel", r => { Me(r).Data["groupCoords"] = new JArray(r.Body["x"], r.Body["y"]); return Ok(); });
+			on("POST /terrains/fastTravel", r =>
+			{
+				Player p = Me(r);
+				// The table's price of the player's level, in the currency the travel UI asks (WorldMapTravelUI: silver).
+				S.Pay(p, "silver", (int)S.Table["FastTravel"]["PricePerLevel"][(int)Level(p)["level"] - 1]);
+				p.Data["groupCoords"] = new JArray(r.Body["x"], r.Body["y"]);
+				return Ok();
+			});
 			on("GET /players/token/{token}/terrainOccupation/x/{x}/y/{y}/radius/{radius}", r =>
 			{
 				Player me = Me(r);
