@@ -28,7 +28,10 @@ public class BattleRequestTests
 		QuestEndRequest end = new QuestEndRequest(start.descriptor._id, true, TeamLife(0.5f), "", 0f, 40, 0, 30, null);
 		Assert.True(Harness.Run(end));
 		Assert.Equal(new[] { silver + 40, stone + 30 }, new[] { CacheTeamInfo.GetBankBalance(Currency.Silver), CacheTeamInfo.GetBankBalance(Currency.Stone) });
-		Assert.Equal(silver + 40, (int)Harness.Me.Data["bankBalances"]["silver"]);
+		// The won quest's treasure, as the result screen's card board gives it, is the server's too.
+		start.descriptor.loot.UpdateCaches();
+		Assert.Equal(silver + 40 + (int)start.descriptor.loot.Value, CacheTeamInfo.GetBankBalance(Currency.Silver));
+		Assert.Equal(CacheTeamInfo.GetBankBalance(Currency.Silver), (int)Harness.Me.Data["bankBalances"]["silver"]);
 		CharType first = CentralCache.info.currentTeam[0];
 		Assert.Equal(0.5f, CacheTeamInfo.GetCharInfo(first).lifeRatio);
 		Assert.Equal(end.xpAward.awardForChar[0].final.xp, CacheTeamInfo.GetCharInfo(first).xpRatio);

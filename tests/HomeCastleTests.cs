@@ -120,4 +120,16 @@ public class HomeCastleTests
 		Assert.Equal(silver - 100, CacheTeamInfo.GetBankBalance(Currency.Silver));
 		Assert.Equal(silver - 100, (int)Harness.Me.Data["bankBalances"]["silver"]);
 	}
+
+	[Fact]
+	public void TheShopsEventPetIsBoughtAtItsTablePrice()
+	{
+		const string shop = "petshopPopup(Clone)/";
+		string output = StartTests.Start("--skip-tutorial --frames 1500", "wait HomeCastle\nframes 300\npress staterChestOfferPopupPrefab(Clone)/_closeButton\nframes 60\n"
+			+ "touch 100 300 29\nframes 60\ntouch HomeCastle(Clone)/Petshop/Button\nwait " + shop + "contentList/scrollList/petShopContent(Clone)/_buyButton\n"
+			+ "press " + shop + "contentList/scrollList/petShopContent(Clone)/_buyButton\nwait " + shop + "teamDisplay/_xButton\nscreen\nserver bankBalances\n");
+		Assert.Contains(shop + "contentList/scrollList/petShopContent(Clone)/classTitle: text \"Barbarian Hound\"", output);
+		Assert.Contains("GoldHUD/amountLabel: text \"50\"", output);
+		Assert.Contains("\"gold\":50}", output);
+	}
 }

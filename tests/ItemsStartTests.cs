@@ -1,5 +1,7 @@
 // The warehouse and the bazaar as a player reaches them from the start (see StartTests): the team walks to
 // the building (a finger held on the right edge) and taps it.
+using System;
+using System.IO;
 using System.Linq;
 using Xunit;
 
@@ -32,5 +34,23 @@ public class ItemsStartTests
 		Assert.Contains("Request UseLotteryRequest completed successfully.", output);
 		Assert.Contains("GoldHUD/amountLabel: text \"90\"", output);
 		Assert.Matches("(Silver|Stone)HUD/amountLabel: text \"2100\"", output);
+	}
+
+	[Fact]
+	public void AScrollUsedInTheBazaarPlaysItsFeedbackOnItsRow()
+	{
+		// The game data with a scroll in the new player's bazaar.
+		string data = Path.Combine(Path.GetTempPath(), "game-data-scroll-" + Guid.NewGuid().ToString("N"));
+		Directory.CreateDirectory(data);
+		try
+		{
+			foreach (string file in Directory.GetFiles(BattleRig.DataDir)) File.Copy(file, Path.Combine(data, Path.GetFileName(file)));
+			string player = Path.Combine(data, "player.json");
+			File.WriteAllText(player, File.ReadAllText(player).Replace("\"activeScrolls\": [],", "\"activeScrolls\": [{ \"name\": \"scrollHeroHp\", \"type\": \"Inferior\", \"count\": 1, \"start\": \"\", \"expiration\": \"\" }],"));
+			const string row = "bazaarPopup(Clone)/_contentList/scrollList/bazaarContent(Clone)[4]/";
+			string output = StartTests.Start("--skip-tutorial --frames 2000 --data " + data, Walk(6, "Bazaar") + "press " + row + "_useButton\nwait " + row + "scrollFeedback(Clone)\nserver activeScrolls\n");
+			Assert.Contains("server activeScrolls: [{\"name\":\"scrollHeroHp\",\"type\":\"Inferior\",\"count\":0,", output);
+		}
+		finally { Directory.Delete(data, true); }
 	}
 }

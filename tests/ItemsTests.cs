@@ -46,6 +46,19 @@ public class ItemsTests
 	}
 
 	[Fact]
+	public void TheWornStarterWeaponIsSoldForItsValueOnBothSides()
+	{
+		Item weapon = CacheTeamInfo.GetCharInfo(CharType.Melee).GetItem(0);
+		int silver = CacheTeamInfo.GetBankBalance(Currency.Silver);
+
+		CacheTeamInfo.SellItem(CharType.Melee, new[] { weapon });
+		Assert.True(Harness.Until(RequestQueue.Instance.IsEmpty));
+		Assert.False(CentralCache.IsDesynchronized());
+		Assert.Equal(silver + weapon.cost, CacheTeamInfo.GetBankBalance(Currency.Silver));
+		Assert.Equal(silver + weapon.cost, (int)Harness.Me.Data["bankBalances"]["silver"]);
+	}
+
+	[Fact]
 	public void ASetsBonusCountsOnceTwoOfItsPartsAreWorn()
 	{
 		System.Func<float> critical = () =>
