@@ -73,13 +73,19 @@ namespace StubServer
 		static readonly Random Draw = new Random();
 
 		/// <summary>The prize of the day after the last claimed (the Daily table's 28 days, round after round) as a loot
-		/// bag: a resource in a bag, or a chest's lottery: one of the resources its Bazaar entry holds, drawn.</summary>
+		/// bag: a resource in a bag, or a chest's lottery (ChestDraw).</summary>
 		static JObject DailyPrize(Player p)
 		{
 			JToken prize = S.Table["Daily"]["Prizes"]["Day" + ((int)p.Data["lastDailyRewardDay"] % 28 + 1)];
 			string kind = (string)prize["prizeType2"];
 			if ((string)prize["prizeType1"] != "Chest")
 				return new JObject { { "type", 1 }, { "item", kind }, { "desc", new JObject { { "value", prize["amount"] } } } };
+			return ChestDraw(kind);
+		}
+
+		/// <summary>A chest's lottery: one of the resources its Bazaar entry holds, drawn.</summary>
+		static JObject ChestDraw(string kind)
+		{
 			JProperty[] contents = ((JObject)S.Table["Bazaar"][kind]).Properties().Where(x => x.Name == "gold" || x.Name == "silver" || x.Name == "stone").ToArray();
 			JProperty drawn = contents[Draw.Next(contents.Length)];
 			return new JObject { { "type", 4 }, { "item", char.ToUpperInvariant(drawn.Name[0]) + drawn.Name.Substring(1) }, { "desc", new JObject { { "value", drawn.Value } } } };
@@ -122,6 +128,17 @@ namespace StubServer
 			if (item == "Gold" || item == "Silver" || item == "Stone")
 				S.Pay(p, item, -(int)(float)loot["desc"]["value"]);
 			return loot.DeepClone();
+		}
+
+		/// <summary>A quest's descriptor: what every quest has ("questDescriptor": terrain, loot, time), then the quest's own
+		/// entry: its mode, stage and the enemies of that mode.</summary>
+		static JObject Descriptor(JToken quest)
+		{
+			JObject descriptor = (JObject)S.Settings["questDescriptor"].DeepClone();
+			foreach (JProperty field in S.Settings["quests"][(int)quest["kind"]].Children<JProperty>().Where(f => f.Name != "dx" && f.Name != "dy"))
+				descriptor[field.Name] = field.Value.DeepClone();
+			descriptor["_id"] = quest["_id"];
+			return descriptor;
 		}
 
 		/// <summary>Puts a new item of the data/server.json template into a hero's first free backpack slot (5..12).</summary>
@@ -540,7 +557,14 @@ namespace StubServer
 			});
 			on("POST /players/gotoposition", r => { Me(r).Data["groupCoords"] = new JArray(r.Body["x"], r.Body["y"]); return Ok(); });
 			on("GET /players/token/{token}/gotomycastle", r => { Player p = Me(r); p.Data["groupCoords"] = new JArray((float)p.Data["x"], (float)p.Data["y"]); return Ok(); });
-			on("POST /terrains/fastTravel", r => { Me(r).Data["groupCoords"] = new JArray(r.Body["x"], r.Body["y"]); return Ok(); });
+			on("POST /terrains/fastTravel", r =>
+			{
+				Player p = Me(r);
+				// The table's price of the player's level, in the currency the travel UI asks (WorldMapTravelUI: silver).
+				S.Pay(p, "silver", (int)S.Table["FastTravel"]["PricePerLevel"][(int)Level(p)["level"] - 1]);
+				p.Data["groupCoords"] = new JArray(r.Body["x"], r.Body["y"]);
+				return Ok();
+			});
 			on("GET /players/token/{token}/terrainOccupation/x/{x}/y/{y}/radius/{radius}", r =>
 			{
 				Player me = Me(r);
@@ -803,10 +827,12 @@ namespace StubServer
 				string type = (string)r.Body["chestType"];
 				JToken chest = p.Server["chests"].FirstOrDefault(c => (string)c["_id"] == (string)r.Body["chestId"]);
 				if (chest == null) throw new ApiError(602);
+				// A lottery chest: a vault's gift chest, of whatever level, draws as the Treasure (the tables give a vault
+				// level no contents of its own).
 				if (type == "Treasure" || type == "GuildVaultGiftChest")
 				{
 					chest.Remove();
-					return new JObject { { "loot", GiveLoot(p, S.Settings["loot"]) } };
+					return new JObject { { "loot", GiveLoot(p, ChestDraw("Treasure")) } };
 				}
 				JObject answer = new JObject();
 				if (type == "ScrollChest" || type == "BigScrollChest")
@@ -931,13 +957,7 @@ namespace StubServer
 				Player p = Me(r);
 				JToken quest = Quests(p).FirstOrDefault(q => (string)q["_id"] == r["id"]);
 				if (quest == null) throw new ApiError(676);
-				// What every quest has ("questDescriptor": terrain, loot, time), then the quest's own entry: its mode,
-				// stage and the enemies of that mode.
-				JObject descriptor = (JObject)S.Settings["questDescriptor"].DeepClone();
-				foreach (JProperty field in S.Settings["quests"][(int)quest["kind"]].Children<JProperty>().Where(f => f.Name != "dx" && f.Name != "dy"))
-					descriptor[field.Name] = field.Value.DeepClone();
-				descriptor["_id"] = quest["_id"];
-				return descriptor;
+				return Descriptor(quest);
 			});
 			on("POST /quests/finish", r =>
 			{
@@ -951,6 +971,9 @@ namespace StubServer
 					S.Pay(p, "silver", -(int)r.Body["silverCollected"]);
 					S.Pay(p, "stone", -(int)r.Body["stoneCollected"]);
 					S.Pay(p, "gold", -(int)r.Body["goldCollected"]);
+					// The treasure the won quest's result screen draws (ResultScreen: its descriptor's loot, when there is one).
+					JToken loot = Descriptor(quest)["loot"];
+					if (loot.Type == JTokenType.Object) GiveLoot(p, loot);
 					Progress(p, (string)quest["mode"], 1, (int)S.Settings["questDescriptor"]["level"]);
 				}
 				award["collectedResources"] = new JObject { { "silver", r.Body["silverCollected"] }, { "stone", r.Body["stoneCollected"] } };
