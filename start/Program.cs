@@ -2,7 +2,8 @@
 // each state GameManager enters; reads the player's input as lines from the console:
 //   press <path>   type <path> <text> (appends)   clear <path> [<text>] (empties the field first, as the keyboard's
 //   delete would)   alert <button>   screen   frames <n>   wait <State>   wait <path> (until it shows)
-//   pause   resume   (the device suspends and resumes the app)   scene <name> (a development scene, added)
+//   wait <path> "<text>" (until the label there reads the text)   pause   resume   (the device suspends and
+//   resumes the app)   scene <name> (a development scene, added)
 //   gui <label> (a button or toggle of the immediate-mode GUI)   guitype <n> <text> (its n-th text field, from 0)
 //   server <key>   (the server stand-in's record of the player under that key, e.g. bankBalances)
 //   touch <x> <y> [frames]   drag <x> <y> <x2> <y2> [frames]   (screen pixels from the bottom left; the next line
@@ -50,7 +51,7 @@ public static class Program
 		{
 			string line;
 			// Piped input is taken in order, each line when the ones before it are done; typed input as it comes.
-			if (_waitFor != null && GameHost.Find(_waitFor) != null) _waitFor = null;
+			if (_waitFor != null && Shows(_waitFor, _waitText)) _waitFor = null;
 			if (hold == 0 && wait == null && _waitFor == null && (Console.IsInputRedirected ? lines.TryTake(out line, lines.IsCompleted ? 0 : -1) : lines.TryTake(out line)))
 			{
 				Execute(host, line.Trim(), ref hold, ref wait);
@@ -71,7 +72,17 @@ public static class Program
 		return until == null || reached ? 0 : 1;
 	}
 
-	private static string _waitFor;
+	private static string _waitFor, _waitText;
+
+	/// <summary>Whether the object at the path shows (text: and its label reads the text; the path may go on
+	/// through fields, as Screen names the parts).</summary>
+	private static bool Shows(string path, string text)
+	{
+		if (text == null) return GameHost.Find(path) != null;
+		object label = GameHost.Resolve(path);
+		if (label is GameObject) label = ((GameObject)label).GetComponent<SpriteText>();
+		return label is SpriteText && ((SpriteText)label).Text == text;
+	}
 
 	private static void Execute(GameHost host, string line, ref int hold, ref GameManager.State? wait)
 	{
@@ -115,9 +126,16 @@ public static class Program
 			case "wait":
 				GameManager.State state;
 				if (Enum.TryParse(words[1], out state)) wait = state;
-				else _waitFor = line.Substring(5).Trim();
+				else
+				{
+					// "wait <path> "<text>"": until the label there reads the text.
+					string what = line.Substring(5).Trim();
+					int quote = what.EndsWith("\"") ? what.IndexOf(" \"") : -1;
+					_waitFor = quote < 0 ? what : what.Substring(0, quote);
+					_waitText = quote < 0 ? null : what.Substring(quote + 2, what.Length - quote - 3);
+				}
 				break;
-			default: Console.WriteLine("commands: press <path> | type <path> <text> | clear <path> [<text>] | alert <button> | screen | server <key> | pause | resume | scene <name> | gui <label> | guitype <n> <text> | frames <n> | wait <State> | wait <path> | touch <x> <y> [frames] | drag <x> <y> <x2> <y2> [frames] | touch <path> [frames] | drag <path> to <path> [frames]"); break;
+			default: Console.WriteLine("commands: press <path> | type <path> <text> | clear <path> [<text>] | alert <button> | screen | server <key> | pause | resume | scene <name> | gui <label> | guitype <n> <text> | frames <n> | wait <State> | wait <path> [\"<text>\"] | touch <x> <y> [frames] | drag <x> <y> <x2> <y2> [frames] | touch <path> [frames] | drag <path> to <path> [frames]"); break;
 			}
 		}
 		catch (Exception e)

@@ -115,21 +115,6 @@ public static class Harness
 			throw new InvalidOperationException("login failed: " + CentralCache.GetDesyncError() + "\n" + string.Join("\n", Exceptions));
 	}
 
-	/// <summary>A script as its scene or prefab holds it: what prefab sets is set before it wakes.</summary>
-	public static T Authored<T>(Action<T> prefab) where T : MonoBehaviour
-	{
-		T script = null;
-		Engine.Author(() =>
-		{
-			GameObject go = new GameObject(typeof(T).Name);
-			go.SetActive(false);
-			script = go.AddComponent<T>();
-			prefab(script);
-			go.SetActive(true);
-		});
-		return script;
-	}
-
 	/// <summary>The server's record of the logged-in player.</summary>
 	public static Player Me { get { return Server.State.ById(PlayerId.CoreUserId); } }
 }

@@ -50,7 +50,7 @@ public class LoginTests
 	}
 
 	[Fact]
-	public void AnUndefinedTutorialVersionIsAssignedInTurnAndRegisteredWithItsNextStep()
+	public void AnUndefinedTutorialVersionIsAskedOfTheServerKeptOnTheDeviceAndPlayedFromItsNextStep()
 	{
 		string anonLogin = Engine.TextAssets["anonLogin"];
 		JObject undefined = JObject.Parse(anonLogin);
@@ -58,17 +58,13 @@ public class LoginTests
 		Engine.TextAssets["anonLogin"] = undefined.ToString();
 		try
 		{
-			// Two new players in a row get both versions; version A's next step is the truce, B's its castle.
-			TutorialVersion[] versions = new TutorialVersion[2];
-			for (int i = 0; i < 2; i++)
-			{
-				Harness.Reset();
-				ValteRixPlayerPrefs.Wipe();
-				Harness.Login();
-				versions[i] = CacheTutorial.GetTutorialVersion();
-				Assert.Equal(versions[i] == TutorialVersion.tutorialA ? MainTutorialType.PeaceTreaty : MainTutorialType.Battle, CacheTutorial.GetMainTutorialStateEnum());
-			}
-			Assert.Equal(new[] { TutorialVersion.tutorialA, TutorialVersion.tutorialB }, versions.OrderBy(v => v).ToArray());
+			// The server's answer is the version; version A's next step is the truce, B's its castle.
+			ValteRixPlayerPrefs.Wipe();
+			Harness.Login();
+			TutorialVersion version = CacheTutorial.GetTutorialVersion();
+			Assert.Contains(version, new[] { TutorialVersion.tutorialA, TutorialVersion.tutorialB });
+			Assert.Equal(version, ABTestTutorial.GetLocallySavedTutorialVersion());
+			Assert.Equal(version == TutorialVersion.tutorialA ? MainTutorialType.PeaceTreaty : MainTutorialType.Battle, CacheTutorial.GetMainTutorialStateEnum());
 		}
 		finally
 		{

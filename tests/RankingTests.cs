@@ -1,58 +1,31 @@
-using System;
-using System.Collections.Generic;
+// The ranking popup as a player opens it from the world map's button (see StartTests).
 using System.Linq;
-using StubServer;
-using UnityEngine;
+using System.Text.RegularExpressions;
 using Xunit;
 
 public class RankingTests
 {
-	public RankingTests() { Harness.Reset(); Harness.Login(); }
-
-	private static string Rows(UIScrollList list)
+	/// <summary>The ranking's rows on a screen: position, name, honor.</summary>
+	private static string[] Rows(string screen)
 	{
-		return string.Join(", ", Enumerable.Range(0, list.Count).Select(i => list.GetItem(i).gameObject.GetComponent<RankingCell>())
-			.Select(c => c._positionLabel.Text + " " + c._nameLabel.Text + " " + c._honorLabel.Text + (c._highlight.active ? " *" : "")));
+		return Regex.Matches(screen, "_positionLabel: text \"(\\d+)\"\\s+\\S+_nameLabel: text \"([^\"]*)\"\\s+\\S+_honorLabel: text \"(\\d+)\"")
+			.Cast<Match>().Select(m => m.Groups[1] + " " + m.Groups[2] + " " + m.Groups[3]).ToArray();
 	}
 
 	[Fact]
 	public void RankingPopupListsThePlayersWithThePlayersOwnRankTheGuildsAndTheHallOfFame()
 	{
-		RankingCell cell = Harness.Authored<RankingCell>(c =>
-		{
-			c.gameObject.AddComponent<UIListItem>();
-			c._highlight = new GameObject("highlight");
-			c._highlight.transform.parent = c.transform;
-			foreach (string label in new[] { "_positionLabel", "_nameLabel", "_honorLabel" })
-			{
-				SpriteText text = new GameObject(label).AddComponent<SpriteText>();
-				text.transform.parent = c.transform;
-				typeof(RankingCell).GetField(label).SetValue(c, text);
-			}
-		});
-		Harness.Authored<MapPrefabBank>(b => b.rankingCell = cell);
-		SeasonWinnerContent card = Harness.Authored<SeasonWinnerContent>(c => c._guildCrestIcon = new GameObject("crest").AddComponent<MeshRenderer>().gameObject.AddComponent<GuildCrest>());
-		card.gameObject.AddComponent<UIListItem>();
-		RankingPopup popup = Harness.Authored<RankingPopup>(p => { });
-		popup._hallOfFameTab._scrollList._itemPrefab = card.gameObject;
-
-		popup.Init();
-		Assert.True(Harness.Until(() => popup._scrollList.Count >= 4));
-		// Other tests' players are ranked too: the data's players are in the server's order, the player at the server's rank.
-		List<Player> order = Harness.Server.State.Players.OrderByDescending(p => (int)p.Data["honor"]).ToList();
-		string[] rows = Rows(popup._scrollList).Split(new[] { ", " }, StringSplitOptions.None);
-		foreach (Player p in order.Where(p => new[] { "Founder", "Rowena", "Osric" }.Contains((string)p.Login["username"])).Concat(new[] { Harness.Me }))
-			Assert.Contains((order.IndexOf(p) + 1) + " " + p.Login["username"] + " " + p.Data["honor"] + (p == Harness.Me ? " *" : ""), rows);
-		Assert.Single(rows, r => r.EndsWith("*"));
-
-		popup._guildsTabButton.SimulatePress();
-		Assert.True(Harness.Until(() => popup._scrollList.Count > 0 && popup._scrollList.GetItem(0).gameObject.GetComponent<RankingCell>()._nameLabel.Text == "Founders"));
-		Assert.StartsWith("1 Founders 100", Rows(popup._scrollList));
-
-		popup._hallOfFameTabButton.SimulatePress();
-		Assert.True(Harness.Until(() => popup._hallOfFameTab._scrollList.Count == 1));
-		SeasonWinnerContent winner = popup._hallOfFameTab._scrollList.GetItem(0).gameObject.GetComponent<SeasonWinnerContent>();
-		Assert.Equal("Founders 0  Founder ", winner._guildNameLabel.Text + winner._seasonLabel.Text + winner._leaderLabel.Text);
-		Assert.Empty(Harness.Exceptions);
+		// The data's players, then the new one highlighted (the first screen waits for it), the data's guild, its hall of fame card.
+		const string popup = "rankingPopup(Clone)/", cell = popup + "_scrollList/rankingCell(Clone)";
+		string output = StartTests.Start("--skip-tutorial --frames 1000", "wait HomeCastle\nframes 150\npress staterChestOfferPopupPrefab(Clone)/_closeButton\nframes 60\n"
+			+ "touch 100 300 60\nwait WorldMap\npress worldMapHUD/_rankingButton\nwait " + cell + "[3]/_highlight\nscreen\n"
+			+ "press " + popup + "_guildsTabButton\nwait " + cell + "/_nameLabel \"Founders\"\nscreen\n"
+			+ "press " + popup + "_hallOfFameTabButton\nwait " + popup + "_hallOfFameTab/_scrollList/seasonWinnerContent(Clone)\nscreen\n");
+		string[] screens = output.Split(new[] { "> screen" }, System.StringSplitOptions.None);
+		Assert.True(screens.Length == 4, output);
+		Assert.Equal(new[] { "1 Founder 100", "2 Rowena 40", "3 Osric 10" }, Rows(screens[1]).Take(3));
+		Assert.Matches("^4 .* 0$", Rows(screens[1]).Last());
+		Assert.Equal(new[] { "1 Founders 100" }, Rows(screens[2]));
+		Assert.Matches("_leaderLabel: text \" Founder \"[\\s\\S]*_guildNameLabel: text \"Founders\"", screens[3]);
 	}
 }
