@@ -9,11 +9,11 @@ public class DeviceTests
 	[Fact]
 	public void FiveRewardedVideosFromTheShopEarnTheTablesGoldToCollect()
 	{
-		string watch = "press videoAdsPopup(Clone)/_watchVideoButton\nframes 10\n";
-		string output = StartTests.Start("--skip-tutorial --frames 2000", Home + "press homeCastleHUD(Clone)/GoldHUD/moreButton\nframes 100\n"
-			+ "press goldSellerPopup(Clone)/contentList/scrollList/goldSellerContent(Clone)[0]/_specialOffersButtons\nframes 60\n"
-			+ watch + watch + watch + watch + watch + "frames 180\nscreen\npress videoAdsPopup(Clone)/_collectButton\nframes 60\nscreen\n");
-		Assert.Matches("_rewardLabel: text \"1\"[\\s\\S]*VideoAdsCollectPrizeRequest completed[\\s\\S]*GoldHUD/amountLabel: text \"101\"", output);
+		const string offers = "goldSellerPopup(Clone)/contentList/scrollList/goldSellerContent(Clone)[0]/_specialOffersButtons", reward = "wait videoAdsPopup(Clone)/_rewardLabel ";
+		string output = StartTests.Start("--skip-tutorial --frames 1000", Home + "press homeCastleHUD(Clone)/GoldHUD/moreButton\nwait " + offers + "\npress " + offers + "\n"
+			+ reward + "\"0\"\n" + string.Concat(System.Linq.Enumerable.Repeat("press videoAdsPopup(Clone)/_watchVideoButton\nframes 10\n", 5)) + reward + "\"1\"\nscreen\n"
+			+ "press videoAdsPopup(Clone)/_collectButton\nwait homeCastleHUD(Clone)/GoldHUD/amountLabel \"101\"\nscreen\n");
+		Assert.Matches("> screen\\s[\\s\\S]*_rewardLabel: text \"1\"[\\s\\S]*VideoAdsCollectPrizeRequest completed[\\s\\S]*GoldHUD/amountLabel: text \"101\"", output);
 	}
 
 	[Fact]
@@ -28,7 +28,8 @@ public class DeviceTests
 	[Fact]
 	public void TheServerTesterReachesTheServerFromItsDevelopmentScene()
 	{
-		string output = StartTests.Start("--skip-tutorial --frames 1200", Home + "scene ServerTester\nframes 3\ngui */200\nframes 30\ngui */500\nframes 30\n");
+		// The tool draws its buttons again once an answer came, so the second click waits for the first answer.
+		string output = StartTests.Start("--skip-tutorial --frames 1000", Home + "scene ServerTester\nframes 3\ngui */200\nframes 1\ngui */500\n");
 		Assert.Matches("result OK[\\s\\S]*error InternalServerError", output);
 	}
 }

@@ -8,29 +8,31 @@ public class ItemsStartTests
 	private static string Walk(int steps, string building)
 	{
 		return "wait HomeCastle\nframes 300\npress staterChestOfferPopupPrefab(Clone)/_closeButton\nframes 100\n"
-			+ string.Concat(Enumerable.Repeat("touch 900 300 3\nframes 60\n", steps)) + "touch HomeCastle(Clone)/" + building + "/Button\nframes 400\n";
+			+ string.Concat(Enumerable.Repeat("touch 900 300 3\nframes 60\n", steps)) + "touch HomeCastle(Clone)/" + building + "/Button\n";
 	}
 
 	[Fact]
 	public void TheWarehouseEquipsADraggedItem()
 	{
+		// The warehouse is built at once for gold; once its popup has closed, the built warehouse opens.
 		const string inventory = "warehousePopup(Clone)/warehouseContent(Clone)/Inventory/inventory(Clone)/";
-		string output = StartTests.Start("--skip-tutorial --frames 2000", Walk(5, "Warehouse").Replace("touch HomeCastle(Clone)/Warehouse",
-			"press HomeCastle(Clone)/Warehouse/UpgradeInterface/buildBuildingButton(Clone)/uiButton\nframes 200\n"
-			+ "press upgradeBuildingPopupPrefab(Clone)/hurryUpgradeButton/_button\nframes 300\ntouch HomeCastle(Clone)/Warehouse")
-			+ "drag " + inventory + "backpackSlot1/ItemIcon/ItemIconDragButton to " + inventory + "inventorySlot0/ItemIcon/ItemIconDragButton\nframes 100\nscreen\n");
+		string output = StartTests.Start("--skip-tutorial --frames 1700", Walk(5, "Warehouse").Replace("touch HomeCastle(Clone)/Warehouse",
+			"press HomeCastle(Clone)/Warehouse/UpgradeInterface/buildBuildingButton(Clone)/uiButton\nwait upgradeBuildingPopupPrefab(Clone)/hurryUpgradeButton/_button\n"
+			+ "press upgradeBuildingPopupPrefab(Clone)/hurryUpgradeButton/_button\nwait HomeCastle(Clone)/Warehouse/UpgradeInterface/upgradeBuildingButton(Clone)/levelLabel \"LEVEL 1\"\n"
+			+ "frames 60\ntouch HomeCastle(Clone)/Warehouse") + "wait " + inventory + "backpackSlot1/ItemIcon/ItemIconDragButton\n"
+			+ "drag " + inventory + "backpackSlot1/ItemIcon/ItemIconDragButton to " + inventory + "inventorySlot0/ItemIcon/ItemIconDragButton\n"
+			+ "wait " + inventory + "_armorStat/statValue \"7\"\nscreen\n");
+		Assert.Matches("> screen\\s[\\s\\S]*_armorStat/statValue: text \"7\"", output);
 		Assert.Contains("Request UpdateInventoryRequest completed successfully.", output);
-		Assert.Contains(inventory + "_armorStat/statValue: text \"7\"", output);
 	}
 
 	[Fact]
 	public void TheBazaarsTreasureDrawsItsLootOnTheCardBoard()
 	{
-		string output = StartTests.Start("--skip-tutorial --frames 2200", Walk(6, "Bazaar")
-			+ "press bazaarPopup(Clone)/_contentList/scrollList/bazaarContent(Clone)/_buyButton\nframes 400\n"
-			+ "press cardBoard(Clone)/_cardsAnchor/card(Clone)\nframes 300\nscreen\n");
+		const string buy = "bazaarPopup(Clone)/_contentList/scrollList/bazaarContent(Clone)/_buyButton";
+		string output = StartTests.Start("--skip-tutorial --frames 1800", Walk(6, "Bazaar") + "wait " + buy + "\npress " + buy + "\n"
+			+ "wait cardBoard(Clone)/_cardsAnchor/card(Clone)\npress cardBoard(Clone)/_cardsAnchor/card(Clone)\nframes 120\nscreen\n");
 		Assert.Contains("Request UseLotteryRequest completed successfully.", output);
-		Assert.Contains("GoldHUD/amountLabel: text \"90\"", output);
-		Assert.Matches("(Silver|Stone)HUD/amountLabel: text \"2100\"", output);
+		Assert.Matches("> screen\\s[\\s\\S]*GoldHUD/amountLabel: text \"90\"[\\s\\S]*(Silver|Stone)HUD/amountLabel: text \"2100\"", output);
 	}
 }

@@ -55,10 +55,11 @@ public class PvpTests
 	{
 		// The map suggests the castles to attack; the player invades one, retreats once the battle runs, and the
 		// raid's end is reported.
-		string output = StartTests.Start("--skip-tutorial --frames 3000", "wait HomeCastle\nframes 150\npress staterChestOfferPopupPrefab(Clone)/_closeButton\n"
-			+ "frames 60\ntouch 100 300 60\nwait WorldMap\nframes 300\nscreen\ntouch MapController/Quadrant 7,6/Castle Osric Lv1 @ (105, 98)\nframes 80\n"
-			+ "press castleMapPopup(Clone)/_invadeButton\nwait Battle\nframes 200\ntouch 100 300 400\nwait resultScreen(Clone)/_castleButton\nscreen\n");
-		Assert.Contains("SuggestionAnchor1/questButton(Clone)/_titleLabel: text \"PVPCastle\"", output);
+		string output = StartTests.Start("--skip-tutorial --frames 1800", "wait HomeCastle\nframes 150\npress staterChestOfferPopupPrefab(Clone)/_closeButton\n"
+			+ "frames 60\ntouch 100 300 60\nwait PlayerGroupHolder\nwait worldMapHUD/SuggestionAnchor1/questButton(Clone)/_titleLabel \"PVPCastle\"\nscreen\n"
+			+ "touch MapController/Quadrant 7,6/Castle Osric Lv1 @ (105, 98)\nwait castleMapPopup(Clone)/_invadeButton\npress castleMapPopup(Clone)/_invadeButton\n"
+			+ "wait Battle\nframes 200\ntouch 100 300 400\nwait resultScreen(Clone)/_castleButton\nscreen\n");
+		Assert.Matches("> screen\\s[\\s\\S]*SuggestionAnchor1/questButton\\(Clone\\)/_titleLabel: text \"PVPCastle\"", output);
 		Assert.Matches(@"PVPCastleStartRequest completed[\s\S]*state Battle[\s\S]*PVPCastleEndRequest completed[\s\S]*resultScreen\(Clone\)/_castleButton", output);
 		Assert.DoesNotContain("NullReferenceException", output);
 	}

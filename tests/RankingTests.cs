@@ -17,7 +17,7 @@ public class RankingTests
 	{
 		// The data's players, then the new one highlighted (the first screen waits for it), the data's guild, its hall of fame card.
 		const string popup = "rankingPopup(Clone)/", cell = popup + "_scrollList/rankingCell(Clone)";
-		string output = StartTests.Start("--skip-tutorial --frames 1000", "wait HomeCastle\nframes 150\npress staterChestOfferPopupPrefab(Clone)/_closeButton\nframes 60\n"
+		string output = StartTests.Start("--skip-tutorial --frames 900", "wait HomeCastle\nframes 150\npress staterChestOfferPopupPrefab(Clone)/_closeButton\nframes 60\n"
 			+ "touch 100 300 60\nwait WorldMap\npress worldMapHUD/_rankingButton\nwait " + cell + "[3]/_highlight\nscreen\n"
 			+ "press " + popup + "_guildsTabButton\nwait " + cell + "/_nameLabel \"Founders\"\nscreen\n"
 			+ "press " + popup + "_hallOfFameTabButton\nwait " + popup + "_hallOfFameTab/_scrollList/seasonWinnerContent(Clone)\nscreen\n");

@@ -40,7 +40,7 @@ public class StartTests
 	private const string Rename = "wait HomeCastle\nframes 300\npress staterChestOfferPopupPrefab(Clone)/_closeButton\nframes 100\n"
 		+ "press homeCastleHUD(Clone)/playerInfoHUD/_playerProfileButton\nwait playerAccountPopup(Clone)/_renameButton\nframes 60\n"
 		+ "press playerAccountPopup(Clone)/_renameButton\nframes 30\nclear playerAccountPopup(Clone)/_usernameField {0}\n"
-		+ "press playerAccountPopup(Clone)/_confirmButton\nframes 300\nscreen\n";
+		+ "press playerAccountPopup(Clone)/_confirmButton\n";
 
 	[Fact]
 	public void NewUserGoesFromTheLoginScreenThroughTheTutorialBattleToTheHomeCastle()
@@ -58,11 +58,13 @@ public class StartTests
 		{
 			// A registered player whose battle tutorial the server has recorded done; the second start plays the rest.
 			Start("--skip-tutorial --until HomeCastle --frames 1200 --save " + save, "");
-			string heal = "barracksPopup(Clone)/contentList/scrollList/armoryContent(Clone)[{0}]/_lifeBar/_healButton", healed = "\nframes 60\npress ";
-			string output = Start("--frames 1200 --save " + save, "wait tutorialDialogRight(Clone)/_advanceButton\nscreen\npress tutorialDialogRight(Clone)/_advanceButton\n"
+			string heal = "barracksPopup(Clone)/contentList/scrollList/armoryContent(Clone)[{0}]/_lifeBar/_healButton";
+			Func<int, string> healed = i => "\nwait " + string.Format(heal, i).Replace("_healButton", "_timeLabel \"FULL\"") + "\npress ";
+			string output = Start("--frames 1000 --save " + save, "wait tutorialDialogRight(Clone)/_advanceButton\nscreen\npress tutorialDialogRight(Clone)/_advanceButton\n"
 				+ "wait tutorialDialogLeft(Clone)/_action\nframes 100\nscreen\ntouch 100 300 8\nframes 200\ntouch HomeCastle(Clone)/Armory/Button\nwait " + string.Format(heal, 1)
-				+ "\npress " + string.Format(heal, 1) + healed + string.Format(heal, 2) + healed + string.Format(heal, 6) + healed + "barracksPopup(Clone)/topBar/button\nframes 100\nscreen\n");
-			Assert.Matches(@"You earned a 72h Truce[\s\S]*Tap to enter the Barracks[\s\S]*inventory/armory[\s\S]*(chars/restoration[\s\S]*){3}TAP the balloon", output);
+				+ "\npress " + string.Format(heal, 1) + healed(1) + string.Format(heal, 2) + healed(2) + string.Format(heal, 6) + healed(6) + "barracksPopup(Clone)/topBar/button\n"
+				+ "wait tutorialDialogLeft(Clone)/_action \"Leave the city: TAP the balloon\"\nscreen\n");
+			Assert.Matches(@"You earned a 72h Truce[\s\S]*Tap to enter the Barracks[\s\S]*inventory/armory[\s\S]*(chars/restoration[\s\S]*){3}_action: text ""Leave the city: TAP the balloon", output);
 		}
 		finally { Directory.Delete(save, true); }
 	}
@@ -73,10 +75,11 @@ public class StartTests
 		string save = Path.Combine(Path.GetTempPath(), "game-relogin-" + Guid.NewGuid().ToString("N"));
 		try
 		{
-			Assert.Contains("nameLabel: text \"Galahad\"", Start("--skip-tutorial --frames 1500 --save " + save, string.Format(Rename, "Galahad")));
-			string second = Start("--skip-tutorial --frames 500 --save " + save, "wait HomeCastle\nframes 200\nscreen\n");
+			Assert.Contains("nameLabel: text \"Galahad\"", Start("--skip-tutorial --frames 1200 --save " + save, string.Format(Rename, "Galahad")
+				+ "wait homeCastleHUD(Clone)/playerInfoHUD/nameLabel \"Galahad\"\nscreen\n"));
+			string second = Start("--skip-tutorial --frames 700 --save " + save, "wait homeCastleHUD(Clone)/playerInfoHUD/nameLabel \"Galahad\"\nscreen\n");
 			Assert.DoesNotContain("/players/register", second);
-			Assert.Contains("nameLabel: text \"Galahad\"", second);
+			Assert.Matches("> screen\\s[\\s\\S]*nameLabel: text \"Galahad\"", second);
 		}
 		finally { Directory.Delete(save, true); }
 	}
@@ -121,7 +124,7 @@ public class StartTests
 			Start("--skip-tutorial --until HomeCastle --frames 1200 --save " + save, "");
 			// A server that no longer knows the saved player.
 			File.Delete(Path.Combine(save, "server-state.json"));
-			string output = Start("--skip-tutorial --frames 800 --save " + save, "wait LoginScreen\nframes 600\nalert Support\nframes 10\nscreen\n");
+			string output = Start("--skip-tutorial --frames 600 --save " + save, "wait LoginScreen._loadingBar.statusLabel \"LOST CONNECTION\"\nalert Support\nframes 10\nscreen\n");
 			Assert.Matches(@"alert: Invalid player[\s\S]*browser: http://127\.0\.0\.1:\d+/support", output);
 		}
 		finally { Directory.Delete(save, true); }
@@ -130,8 +133,8 @@ public class StartTests
 	[Fact]
 	public void QuestTappedOnTheWorldMapIsFoughtAndWonAndItsSilverReachesTheCastleBank()
 	{
-		string output = Start("--skip-tutorial --frames 4000", "wait HomeCastle\nframes 150\npress staterChestOfferPopupPrefab(Clone)/_closeButton\nframes 60\nscreen\n"
-			+ "touch 100 300 60\nwait WorldMap\nframes 250\ntouch MapController/Quadrant 6,6/Quest @ (103, 100)\nframes 60\npress questMapPopup(Clone)/_enterQuestButton\n"
+		string output = Start("--skip-tutorial --frames 3200", "wait HomeCastle\nframes 150\npress staterChestOfferPopupPrefab(Clone)/_closeButton\nframes 60\nscreen\n"
+			+ "touch 100 300 60\nwait PlayerGroupHolder\ntouch MapController/Quadrant 6,6/Quest @ (103, 100)\nwait questMapPopup(Clone)/_enterQuestButton\npress questMapPopup(Clone)/_enterQuestButton\n"
 			+ "wait Battle\nframes 300\ntouch 850 300 400\nwait resultScreen(Clone)/_scrollList/awardContent(Clone)/itemButton\nframes 100\n"
 			+ "press resultScreen(Clone)/_scrollList/awardContent(Clone)/itemButton\nframes 100\npress resultScreen(Clone)/_cardBoardAnchor/cardBoard(Clone)/_cardsAnchor/card(Clone)\n"
 			+ "frames 300\ntouch 480 320\nframes 400\npress resultScreen(Clone)/_castleButton\nwait HomeCastle\nframes 100\nscreen\n");
@@ -143,7 +146,7 @@ public class StartTests
 	[Fact]
 	public void RenameRefusesAnEmptyName()
 	{
-		string output = Start("--skip-tutorial --frames 1500", string.Format(Rename, ""));
+		string output = Start("--skip-tutorial --frames 1100", string.Format(Rename, "") + "frames 10\nscreen\n");
 		Assert.Contains("_invalidUsernameLabel: text \"The name is too short.", output);
 		Assert.DoesNotContain("RenameUserRequest", output);
 	}

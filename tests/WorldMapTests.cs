@@ -38,9 +38,9 @@ public class WorldMapTests
 	[Fact]
 	public void TheMapFromTheCastleGateDrawsCastlesAndQuestsOpensATappedQuestAndTheOwnCastleLeadsHome()
 	{
-		string output = StartTests.Start("--skip-tutorial --frames 1500", "wait HomeCastle\nframes 300\npress staterChestOfferPopupPrefab(Clone)/_closeButton\nframes 60\n"
-			+ "touch 100 300 60\nwait WorldMap\nframes 250\ntouch MapController/Quadrant 6,6/Quest @ (103, 100)\nframes 60\nscreen\n"
-			+ "press questMapPopup(Clone)/_closePopupButton\npress worldMapHUD/_focusCastleButton\nframes 60\ntouch 480 320\nframes 200\n");
+		string output = StartTests.Start("--skip-tutorial --frames 1400", "wait HomeCastle\nframes 300\npress staterChestOfferPopupPrefab(Clone)/_closeButton\nframes 60\n"
+			+ "touch 100 300 60\nwait PlayerGroupHolder\ntouch MapController/Quadrant 6,6/Quest @ (103, 100)\nwait questMapPopup(Clone)/_closePopupButton\nscreen\n"
+			+ "press questMapPopup(Clone)/_closePopupButton\npress worldMapHUD/_focusCastleButton\nframes 60\ntouch 480 320\nwait HomeCastle\n");
 		Assert.Contains("Castle Founder Lv1 @ (103, 103): map Castle", output);
 		Assert.Contains("Quest @ (103, 100): map Quest, enemies: 1", output);
 		Assert.Contains("questMapPopup(Clone)/_questTitleLabel: text \"HackAndSlash\"", output);
