@@ -53,7 +53,7 @@ public class WorldMapTests
 	{
 		// The far quest is 12 tiles out, a trip over the table's 5 s; its price is the table's for level 1 (5 silver).
 		string output = StartTests.Start("--skip-tutorial --frames 1600", "wait HomeCastle\nframes 300\npress staterChestOfferPopupPrefab(Clone)/_closeButton\nframes 60\n"
-			+ "touch 100 300 60\nwait WorldMap\nframes 250\ntouch MapController/Quadrant 7,6/Quest @ (112, 98)\nframes 60\npress questMapPopup(Clone)/_enterQuestButton\n"
+			+ "touch 100 300 60\nwait PlayerGroupHolder\nwait MapController/Quadrant 7,6/Quest @ (112, 98)\ntouch MapController/Quadrant 7,6/Quest @ (112, 98)\nwait questMapPopup(Clone)/_enterQuestButton\npress questMapPopup(Clone)/_enterQuestButton\n"
 			+ "wait worldMapHUD/_travelUI/_fastTravelCurrencyField\nscreen\npress worldMapHUD/_travelUI/_fastTravelButton\nwait Battle\nserver bankBalances\n");
 		Assert.Contains("_travelUI/_fastTravelCurrencyField/label: text \"[#FFFFFF]}[#BEBEBE]5\"", output);
 		Assert.Matches(@"FastTravelRequest completed successfully[\s\S]*state Battle", output);
