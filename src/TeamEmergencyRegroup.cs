@@ -238,6 +238,7 @@ public class TeamEmergencyRegroup : TeamActionStep{
     /// </summary>
     private bool RunToFormation(){
         _teamController.Walk(-_teamController.EnemyDirection);
+        if(_teamController.GetEnemyTeam() == null) return true;
         if(_teamController.EnemyDirection > 0){
             if(Distance.FatX(_teamController.GetRightmostXChar(), _teamController.GetEnemyTeam().GetLeftmostXChar()) > 0.4f){
                 return true;

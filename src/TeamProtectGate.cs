@@ -29,6 +29,7 @@ public class TeamProtectGate : TeamActionStep
 
     private bool GateOk(AITeamController team)
     {
+        if (_teamController.GetEnemyTeam() == null) return true;
         foreach (var hero in _teamController.GetEnemyTeam().GetAllDPS())
         {
             if (hero.mind.target == (LevelManager.GetInstance().modeController as IngameModePVPCastle).Gate)

@@ -53,11 +53,11 @@ public class PvpTests
 	[Fact]
 	public void ARaidFromTheMapRunsAgainstTheCastleAndEndsInTheResult()
 	{
-		// The map suggests the castles to attack; the player invades one, retreats once the battle runs, and the
-		// raid's end is reported.
+		// The map suggests the castles to attack; the player invades one, walks the team on at the gate until it is
+		// lost, and the raid's end is reported (the defenders' AI then has no enemy team left).
 		string output = StartTests.Start("--skip-tutorial --frames 3000", "wait HomeCastle\nframes 150\npress staterChestOfferPopupPrefab(Clone)/_closeButton\n"
 			+ "frames 60\ntouch 100 300 60\nwait WorldMap\nframes 300\nscreen\ntouch MapController/Quadrant 7,6/Castle Osric Lv1 @ (105, 98)\nframes 80\n"
-			+ "press castleMapPopup(Clone)/_invadeButton\nwait Battle\nframes 200\ntouch 100 300 400\nwait resultScreen(Clone)/_castleButton\nscreen\n");
+			+ "press castleMapPopup(Clone)/_invadeButton\nwait Battle\nframes 100\ntouch 850 300 600\nframes 10\ntouch 850 300 600\nwait resultScreen(Clone)/_castleButton\nscreen\n");
 		Assert.Contains("SuggestionAnchor1/questButton(Clone)/_titleLabel: text \"PVPCastle\"", output);
 		Assert.Matches(@"PVPCastleStartRequest completed[\s\S]*state Battle[\s\S]*PVPCastleEndRequest completed[\s\S]*resultScreen\(Clone\)/_castleButton", output);
 		Assert.DoesNotContain("NullReferenceException", output);

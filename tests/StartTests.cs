@@ -9,7 +9,7 @@ using Xunit;
 public class StartTests
 {
 	/// <summary>Runs the start with the arguments and the typed input (signIn: the Play Services player signed in on the
-	/// device); its output, after it ended with code 0.</summary>
+	/// device); its output, then what it logged as errors, after it ended with code 0.</summary>
 	internal static string Start(string args, string input, string signIn = null)
 	{
 		string exe = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Start.exe");
@@ -18,6 +18,7 @@ public class StartTests
 			WorkingDirectory = Path.GetDirectoryName(BattleRig.DataDir),
 			RedirectStandardOutput = true,
 			RedirectStandardInput = true,
+			RedirectStandardError = true,
 			UseShellExecute = false
 		};
 		if (signIn != null)
@@ -27,9 +28,10 @@ public class StartTests
 		}
 		using (Process run = Process.Start(start))
 		{
+			System.Threading.Tasks.Task<string> errors = run.StandardError.ReadToEndAsync();
 			run.StandardInput.Write(input);
 			run.StandardInput.Close();
-			string output = run.StandardOutput.ReadToEnd();
+			string output = run.StandardOutput.ReadToEnd() + errors.Result;
 			run.WaitForExit();
 			Assert.True(run.ExitCode == 0, output);
 			return output;
