@@ -35,7 +35,8 @@ public class UIPoolScrollList : UIScrollList
 	}
 
 	/// <summary>
-	/// Takes every item out of the list into the pool, hidden.
+	/// Takes every item out of the list into the pool, hidden and out of the list's hierarchy, so that
+	/// showing the list's parents again does not show them.
 	/// </summary>
 	public void ClearList()
 	{
@@ -43,8 +44,17 @@ public class UIPoolScrollList : UIScrollList
 		{
 			GameObject item = GetItem(i).gameObject;
 			RemoveItem(i, false);
+			item.transform.parent = null;
 			item.SetActiveRecursively(false);
 			_pool.Add(item);
+		}
+	}
+
+	void OnDestroy()
+	{
+		foreach (GameObject item in _pool)
+		{
+			Destroy(item);
 		}
 	}
 
