@@ -118,6 +118,7 @@ public partial class GameHost
 		KeepHurryButton(menus.keepPopup.keepContent.GetComponent<KeepContent>());
 		AccountStats(menus.playerAccountPopup);
 		AccountFacebook(menus.playerAccountPopup);
+		menus.accountConflictPopup._warningPopup._popupDescription = ConflictWarning;
 		MenuContents(menus);
 		ItemMenus(menus);
 		BazaarParts(menus.bazaarPopup);

@@ -93,6 +93,7 @@ public partial class GameHost
 		rp._friendsTab._friendsContentLoggedOnPrefab = on.gameObject;
 		FriendsContentLoggedOff off = Assembled<FriendsContentLoggedOff>("friendsLoggedOff");
 		off._accountConflictPopupPrefab = Assembled<AccountConflictPopup>("accountConflictPopup");
+		off._accountConflictPopupPrefab._warningPopup._popupDescription = ConflictWarning;
 		rp._friendsTab._friendsContentLoggedOffPrefab = off.gameObject;
 		Part<FriendsCounterNotification>(rp._friendsTabButton, "friendsCounter", typeof(MeshRenderer));
 		foreach (Component popup in new Component[] { ng, gp, rp, on, invite, off, off._accountConflictPopupPrefab })
