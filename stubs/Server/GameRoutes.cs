@@ -1101,7 +1101,7 @@ namespace StubServer
 				Me(r);
 				Player p = S.Players.Find(x => (string)x.Login["facebookId"] == r["id"]);
 				if (p == null) throw new ApiError(602);
-				return new JObject { { "_id", p.Id }, { "username", p.Login["username"] }, { "honor", p.Data["honor"] }, { "playerLevel", Level(p) }, { "bankBalances", p.Data["bankBalances"] } };
+				return new JObject { { "_id", p.Id }, { "username", p.Login["username"] }, { "playServicesUsername", p.Login["playServicesUsername"] }, { "honor", p.Data["honor"] }, { "playerLevel", Level(p) }, { "bankBalances", p.Data["bankBalances"] } };
 			});
 			// The friends who play: players linked to the Facebook ids the player saved last.
 			Func<Req, JArray> friends = r =>
