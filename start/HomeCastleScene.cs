@@ -16,7 +16,8 @@ public partial class GameHost
 		PrefabBankModeHomeCastle bank = root.AddComponent<PrefabBankModeHomeCastle>();
 		HomeCastleRoot castle = Stage<HomeCastleRoot>("HomeCastle");
 		castle._balloon = Part<WorldMapBoard>(castle, "Balloon", typeof(BoxCollider));
-		castle._balloon.transform.localPosition = new Vector3(-15f, 0f, 0f);
+		// At the castle's right end, where a walk to the right stops and the camera with it, inside the band a tap counts in.
+		castle._balloon.transform.localPosition = new Vector3(16.25f, 0f, 0f);
 		GuildWarWinnersButton winners = Part<GuildWarWinnersButton>(castle, "GuildWarWinners");
 		winners.transform.localPosition = new Vector3(-13f, 0f, 0f);
 		ConstructionEffectAnimationController effect = Assembled<ConstructionEffectAnimationController>("constructionEffect");
