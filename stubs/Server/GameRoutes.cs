@@ -1050,7 +1050,14 @@ namespace StubServer
 			on("GET /rankings/global/getTopRanks/player/token/{token}", ranks);
 			on("GET /rankings/local/getTopRanks/player/token/{token}/x/{x}/y/{y}", ranks);
 			on("GET /rankings/local/getFirstRanks/player/token/{token}/x/{x}/y/{y}", r => { Me(r); Player first = S.Players.Where(region(r)).OrderByDescending(x => (int)x.Data["honor"]).FirstOrDefault(); return new JObject { { "localFirst", first == null ? null : Ranking(first) } }; });
-			on("POST /rankings/gameCenterFriends", r => new JObject { { "players", new JArray() } });
+			// The players signed in to the game service under the ids sent ("id, id"), as the friends ranking reads them: level before honor.
+			on("POST /rankings/gameCenterFriends", r =>
+			{
+				Me(r);
+				HashSet<string> ids = new HashSet<string>(((string)r.Body["playersIds"] ?? "").Split(new[] { ", " }, StringSplitOptions.RemoveEmptyEntries));
+				return new JObject { { "players", new JArray(S.Players.Where(x => ids.Contains((string)x.Login["playServicesId"])).Select(x => Ranking(x).Split(':'))
+					.Select(f => string.Join(":", f[0], f[1], f[3], f[2], f[4], f[5]))) } };
+			});
 			on("GET /rankings/guild/season/token/{token}", r =>
 			{
 				Player p = Me(r);
