@@ -1,7 +1,5 @@
 // The warehouse and the bazaar as a player reaches them from the start (see StartTests): the team walks to
 // the building (a finger held on the right edge) and taps it.
-using System;
-using System.IO;
 using System.Linq;
 using Xunit;
 
@@ -42,17 +40,9 @@ public class ItemsStartTests
 	public void AScrollUsedInTheBazaarPlaysItsFeedbackOnItsRow()
 	{
 		// The game data with a scroll in the new player's bazaar.
-		string data = Path.Combine(Path.GetTempPath(), "game-data-scroll-" + Guid.NewGuid().ToString("N"));
-		Directory.CreateDirectory(data);
-		try
-		{
-			foreach (string file in Directory.GetFiles(BattleRig.DataDir)) File.Copy(file, Path.Combine(data, Path.GetFileName(file)));
-			string player = Path.Combine(data, "player.json");
-			File.WriteAllText(player, File.ReadAllText(player).Replace("\"activeScrolls\": [],", "\"activeScrolls\": [{ \"name\": \"scrollHeroHp\", \"type\": \"Inferior\", \"count\": 1, \"start\": \"\", \"expiration\": \"\" }],"));
-			const string row = "bazaarPopup(Clone)/_contentList/scrollList/bazaarContent(Clone)[4]/";
-			string output = StartTests.Start("--skip-tutorial --frames 2000 --data " + data, Walk(6, "Bazaar") + "press " + row + "_useButton\nwait " + row + "scrollFeedback(Clone)\nserver activeScrolls\n");
-			Assert.Contains("server activeScrolls: [{\"name\":\"scrollHeroHp\",\"type\":\"Inferior\",\"count\":0,", output);
-		}
-		finally { Directory.Delete(data, true); }
+		const string row = "bazaarPopup(Clone)/_contentList/scrollList/bazaarContent(Clone)[4]/";
+		string output = StartTests.StartWithPlayer("\"activeScrolls\": [],", "\"activeScrolls\": [{ \"name\": \"scrollHeroHp\", \"type\": \"Inferior\", \"count\": 1, \"start\": \"\", \"expiration\": \"\" }],",
+			"--skip-tutorial --frames 2000", Walk(6, "Bazaar") + "wait " + row + "_useButton\npress " + row + "_useButton\nwait " + row + "scrollFeedback(Clone)\nserver activeScrolls\n");
+		Assert.Contains("server activeScrolls: [{\"name\":\"scrollHeroHp\",\"type\":\"Inferior\",\"count\":0,", output);
 	}
 }

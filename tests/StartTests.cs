@@ -10,6 +10,21 @@ public class StartTests
 {
 	/// <summary>Runs the start with the arguments and the typed input (signIn: the Play Services player signed in on the
 	/// device); its output, then what it logged as errors, after it ended with code 0.</summary>
+	/// <summary>Start on a copy of the game data whose new player (player.json) has one text replaced.</summary>
+	internal static string StartWithPlayer(string from, string to, string args, string input)
+	{
+		string data = Path.Combine(Path.GetTempPath(), "game-data-" + Guid.NewGuid().ToString("N"));
+		Directory.CreateDirectory(data);
+		try
+		{
+			foreach (string file in Directory.GetFiles(BattleRig.DataDir)) File.Copy(file, Path.Combine(data, Path.GetFileName(file)));
+			string player = Path.Combine(data, "player.json");
+			File.WriteAllText(player, File.ReadAllText(player).Replace(from, to));
+			return Start(args + " --data " + data, input);
+		}
+		finally { Directory.Delete(data, true); }
+	}
+
 	internal static string Start(string args, string input, string signIn = null)
 	{
 		string exe = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Start.exe");
@@ -104,17 +119,8 @@ public class StartTests
 	public void TutorialBIsPlayedFromCollectingTheSilverOn()
 	{
 		// The game data with the new player on tutorial version B.
-		string data = Path.Combine(Path.GetTempPath(), "game-data-b-" + Guid.NewGuid().ToString("N"));
-		Directory.CreateDirectory(data);
-		try
-		{
-			foreach (string file in Directory.GetFiles(BattleRig.DataDir)) File.Copy(file, Path.Combine(data, Path.GetFileName(file)));
-			string player = Path.Combine(data, "player.json");
-			File.WriteAllText(player, File.ReadAllText(player).Replace("\"tutorialVersion\": 0,", "\"tutorialVersion\": 1,"));
-			string output = Start("--frames 700 --data " + data, "wait TutorialBattle\nframes 100\nscreen\ntouch 100 300 80\nframes 30\nscreen\n");
-			Assert.Matches(@"COLLECT silver[\s\S]*GET CLOSE to the enemy", output);
-		}
-		finally { Directory.Delete(data, true); }
+		string output = StartWithPlayer("\"tutorialVersion\": 0,", "\"tutorialVersion\": 1,", "--frames 700", "wait TutorialBattle\nframes 100\nscreen\ntouch 100 300 80\nframes 30\nscreen\n");
+		Assert.Matches(@"COLLECT silver[\s\S]*GET CLOSE to the enemy", output);
 	}
 
 	[Fact]
