@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using static SchemaTBTable;
 
 // Methods to access and manipulate item sets.
 // There can be item sets from our regular items (e.g. gold dragon of set HighElf) and sets

@@ -1,5 +1,6 @@
 using UnityEngine;
 using System;
+using static TBTable;
 
 /// <summary>
 /// One row in the pet shop list. Shows the pet model, price, level, bonus and the buy or equip

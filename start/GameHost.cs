@@ -185,12 +185,15 @@ public partial class GameHost
 	}
 
 	/// <summary>The screen point (pixels from the bottom left) of the object at a path: a part of the interface (a
-	/// control, sprite or text) through the interface's camera, anything else through the world's.</summary>
+	/// control, sprite, text or popup, or an object anywhere below one, as a popup's empty slot) through the
+	/// interface's camera, anything else through the world's.</summary>
 	public static Vector2 ScreenPoint(string path)
 	{
 		GameObject go = Find(path);
 		if (go == null) throw new ArgumentException("nothing at " + path);
-		bool gui = go.GetComponent<SpriteRoot>() != null || go.GetComponent<SpriteText>() != null || go.GetComponents<Component>().OfType<IUIObject>().Any();
+		bool gui = false;
+		for (Transform t = go.transform; t != null && !gui; t = t.parent)
+			gui = t.GetComponent<SpriteRoot>() != null || t.GetComponent<SpriteText>() != null || t.GetComponent<PopupInfo>() != null || t.GetComponents<Component>().OfType<IUIObject>().Any();
 		return (gui ? GUICamera.Instance.camera : UnityEngine.Camera.main).WorldToScreenPoint(go.transform.position);
 	}
 

@@ -19,7 +19,7 @@ public partial class GameHost
 		QuestData quests = Quests();
 		MapController controller = new GameObject("MapController").AddComponent<MapController>();
 		WorldMapHUD hud = MapPart<WorldMapHUD>("worldMapHUD", quests);
-		hud._suggestionAnchors = Enumerable.Range(0, 3).Select(i => Part<Transform>(hud, "SuggestionAnchor" + i)).ToArray();
+		hud._suggestionAnchors = Enumerable.Range(0, 4).Select(i => Part<Transform>(hud, "SuggestionAnchor" + i)).ToArray();
 		hud._questButtonPrefab = MapPart<WorldMapQuestButton>("questButton", quests);
 		hud._travelUI._fastTravelButton.scriptWithMethodToInvoke = hud._travelUI;
 		hud._travelUI._fastTravelButton.methodToInvoke = "OnFastTravelPressed";

@@ -477,7 +477,17 @@ namespace StubServer
 				return new JObject { { "_id", p.Id }, { "username", p.Login["username"] }, { "playServicesUsername", p.Login["playServicesUsername"] }, { "honor", p.Data["honor"] }, { "playerLevel", Level(p) }, { "bankBalances", p.Data["bankBalances"] } };
 			});
 			on("POST /players/connectPlayServices", r => { Player p = Me(r); p.Login["playServicesId"] = r.Body["playServicesId"]; p.Login["playServicesUsername"] = r.Body["playServicesUsername"]; return Ok(); });
-			on("POST /players/playservices/migrate", r => { Me(r); Target((string)r.Body["targetId"]); return Ok(); });
+			// The caller's game-service link moves to the target account.
+			on("POST /players/playservices/migrate", r =>
+			{
+				Player p = Me(r), target = Target((string)r.Body["targetId"]);
+				foreach (string key in new[] { "playServicesId", "playServicesUsername" })
+				{
+					target.Login[key] = p.Login[key];
+					p.Login[key] = null;
+				}
+				return Ok();
+			});
 			Func<string, string, object> login = (id, signature) =>
 			{
 				Player p = S.ById(id);
@@ -870,7 +880,6 @@ namespace StubServer
 				scroll["expiration"] = GameState.Now(3600);
 				return Ok();
 			});
-			on("POST XXX", r => new JObject { { "rewards", new JArray() }, { "charType", 0 }, { "inventoryFull", false } });
 			on("GET /inapps/token/{token}", r => { Me(r); return S.Settings["inapps"]; });
 			Func<Req, bool, object> buy = (r, receipted) =>
 			{
