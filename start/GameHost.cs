@@ -220,8 +220,8 @@ public partial class GameHost
 	public void Alert(string label) { EtceteraAndroid.PressAlertButton(label); }
 
 	/// <summary>The plain stand-in for the renderer: the texts and controls on screen, each with its path, the open
-	/// native alert, the pages opened in the browser and the local notifications the device holds. Parts of an object
-	/// that the engine stand-in gave as blank placeholders (not in the scene) are
+	/// native alert, the pages opened in the browser, the analytics events sent and the local notifications the device
+	/// holds. Parts of an object that the engine stand-in gave as blank placeholders (not in the scene) are
 	/// shown through the field that holds them: "Object/Child.field.field" (not the prefabs that banks and fields
 	/// named ...Prefab hold).</summary>
 	public string Screen()
@@ -235,6 +235,7 @@ public partial class GameHost
 		// The pages the device's browser was sent to.
 		if (WebBrowser.LastUrl != null) sb.AppendLine("  browser: " + WebBrowser.LastUrl);
 		foreach (string url in Engine.OpenedUrls) sb.AppendLine("  opened: " + url);
+		foreach (string logged in FlurryAndroid.Logged) sb.AppendLine("  analytics: " + logged);
 		foreach (string drawn in GUI.Drawn) sb.AppendLine("  gui: " + drawn);
 		foreach (Notifications.LocalNotification n in Notifications.Scheduled)
 			sb.AppendLine("  notification in " + n.secondsFromNow + " s: \"" + n.message + "\"");
@@ -290,41 +291,48 @@ public partial class GameHost
 
 	// ---- scenes, as Unity would load them from the build ----
 
+	/// <summary>The first scene: the game's root object carrying GameManager with the prefabs of the managers it
+	/// instantiates when it wakes, and the banks of characters and level progressions.</summary>
+	public static void Bootstrap()
+	{
+		GameObject gm = new GameObject("GameManager");
+		GameManager manager = gm.AddComponent<GameManager>();
+		manager._sceneManagerPrefab = Prefab("SceneManager", typeof(SceneManager));
+		GameObject fade = Prefab("HudFade", typeof(FadeOutController));
+		fade.transform.parent = manager._sceneManagerPrefab.transform;
+		manager._sceneManagerPrefab.GetComponent<SceneManager>()._hudFade = fade.GetComponent<FadeOutController>();
+		manager._soundManagerPrefab = Prefab("SoundManager", typeof(SoundManager));
+		manager._alertDialogManagerPrefab = Prefab("AlertDialogManager", typeof(AlertDialogManager));
+		manager._inAppManagerPrefab = Prefab("InAppManager", typeof(InAppManager));
+		manager._notificationManagerPrefab = Prefab("NotificationManager", typeof(NotificationManager));
+		manager._gcManagerPrefab = Prefab("GCManager", typeof(GCManager));
+		manager._activityManagerPrefab = Prefab("ActivityManager", typeof(ActivityManager));
+		manager._analyticsManagerPrefab = Prefab("AnalyticsManager", typeof(AnalyticsManager), typeof(FlurryAdsManager));
+		manager._tapjoyManagerPrefab = Prefab("TapjoyManager", typeof(TapjoyManager));
+		manager._apsalarManagerPrefab = Prefab("ApsalarManager");
+		manager._cacheManagerPrefab = Prefab("CacheManager", typeof(GuildManager));
+		manager._chartboostManagerPrefab = Prefab("ChartboostManager", typeof(CBManager));
+		manager._facebookManagerPrefab = Prefab("FacebookManager", typeof(FBManager));
+		manager._growMobileManagerPrefab = Prefab("GrowMobileManager", typeof(GrowMobileManager));
+		manager._adColonyManagerPrefab = Prefab("AdColonyManager");
+		manager._appLovinManagerPrefab = Prefab("AppLovinManager", typeof(AppLovinManager));
+		manager._chatPrefab = ChatPrefab();
+		manager._iconBankManagerPrefab = Prefab("IconBankManager", typeof(IconBankManager));
+		BuildingIcons(manager._iconBankManagerPrefab.GetComponent<IconBankManager>());
+		RewardIcons(manager._iconBankManagerPrefab.GetComponent<IconBankManager>());
+		ScrollIcons(manager._iconBankManagerPrefab.GetComponent<IconBankManager>());
+		new GameObject("PrefabBankChar").AddComponent<PrefabBankChar>()._builderData = Builders();
+		PrefabBankLevelProgression progression = new GameObject("PrefabBankLevelProgression").AddComponent<PrefabBankLevelProgression>();
+		progression.levelProgressionPlayer = Progression(typeof(CharType));
+		progression.levelProgressionEnemy = Progression(typeof(EnemyCharType));
+	}
+
 	private void BuildScene(string scene)
 	{
 		switch (scene)
 		{
 		case "Bootstrap":
-			GameObject gm = new GameObject("GameManager");
-			GameManager manager = gm.AddComponent<GameManager>();
-			manager._sceneManagerPrefab = Prefab("SceneManager", typeof(SceneManager));
-			GameObject fade = Prefab("HudFade", typeof(FadeOutController));
-			fade.transform.parent = manager._sceneManagerPrefab.transform;
-			manager._sceneManagerPrefab.GetComponent<SceneManager>()._hudFade = fade.GetComponent<FadeOutController>();
-			manager._soundManagerPrefab = Prefab("SoundManager", typeof(SoundManager));
-			manager._alertDialogManagerPrefab = Prefab("AlertDialogManager", typeof(AlertDialogManager));
-			manager._inAppManagerPrefab = Prefab("InAppManager", typeof(InAppManager));
-			manager._notificationManagerPrefab = Prefab("NotificationManager", typeof(NotificationManager));
-			manager._gcManagerPrefab = Prefab("GCManager", typeof(GCManager));
-			manager._activityManagerPrefab = Prefab("ActivityManager", typeof(ActivityManager));
-			manager._analyticsManagerPrefab = Prefab("AnalyticsManager", typeof(AnalyticsManager), typeof(FlurryAdsManager));
-			manager._tapjoyManagerPrefab = Prefab("TapjoyManager", typeof(TapjoyManager));
-			manager._apsalarManagerPrefab = Prefab("ApsalarManager");
-			manager._cacheManagerPrefab = Prefab("CacheManager", typeof(GuildManager));
-			manager._chartboostManagerPrefab = Prefab("ChartboostManager", typeof(CBManager));
-			manager._facebookManagerPrefab = Prefab("FacebookManager", typeof(FBManager));
-			manager._growMobileManagerPrefab = Prefab("GrowMobileManager", typeof(GrowMobileManager));
-			manager._adColonyManagerPrefab = Prefab("AdColonyManager");
-			manager._appLovinManagerPrefab = Prefab("AppLovinManager", typeof(AppLovinManager));
-			manager._chatPrefab = ChatPrefab();
-			manager._iconBankManagerPrefab = Prefab("IconBankManager", typeof(IconBankManager));
-			BuildingIcons(manager._iconBankManagerPrefab.GetComponent<IconBankManager>());
-			RewardIcons(manager._iconBankManagerPrefab.GetComponent<IconBankManager>());
-			ScrollIcons(manager._iconBankManagerPrefab.GetComponent<IconBankManager>());
-			new GameObject("PrefabBankChar").AddComponent<PrefabBankChar>()._builderData = Builders();
-			PrefabBankLevelProgression progression = new GameObject("PrefabBankLevelProgression").AddComponent<PrefabBankLevelProgression>();
-			progression.levelProgressionPlayer = Progression(typeof(CharType));
-			progression.levelProgressionEnemy = Progression(typeof(EnemyCharType));
+			Bootstrap();
 			break;
 		case "LoginScreen":
 			Camera();

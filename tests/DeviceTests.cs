@@ -1,10 +1,26 @@
-// What the device and the developer do around the game, through the start (see StartTests): rewarded videos from the
-// shop, local notifications while the app is away, and a developer tool in its development scene.
+// What the device and the developer do around the game, through the start (see StartTests): the graphics quality the
+// device's memory allows, the analytics plug-in's events, rewarded videos from the shop, local notifications while the
+// app is away, and a developer tool in its development scene.
+using System.Text.RegularExpressions;
 using Xunit;
 
 public class DeviceTests
 {
 	private const string Home = "wait HomeCastle\nframes 150\npress staterChestOfferPopupPrefab(Clone)/_closeButton\nframes 30\n";
+
+	[Fact]
+	public void TheGraphicsQualityIsChosenFromTheDevicesMemory()
+	{
+		Match chosen = Regex.Match(StartTests.Start("--frames 2", ""), @"System Memory Size:(\d+)\s+\[GAME_MANAGER\] GFXQuality: (\w+)");
+		Assert.Equal(int.Parse(chosen.Groups[1].Value) >= 700 ? "Extreme" : "Low", chosen.Groups[2].Value);
+	}
+
+	[Fact]
+	public void ANewUsersFirstPlayAndRegistrationReachTheAnalytics()
+	{
+		string output = StartTests.Start("--skip-tutorial --frames 400", "wait HomeCastle\nscreen\n");
+		Assert.Matches(@"/players/(\w+)/login/[\s\S]*> screen\s[\s\S]*analytics: MJ_First_Play \{OS=[\s\S]*analytics: MJ_Register \{UserID=\1", output);
+	}
 
 	[Fact]
 	public void FiveRewardedVideosFromTheShopEarnTheTablesGoldToCollect()

@@ -38,30 +38,14 @@ public static class Harness
 		CentralCache.SetDirty();
 		PlayerId.CoreUserId = string.Empty;
 		PlayerId.Token = string.Empty;
-		// The game's root object, as its first scene holds it, with the manager prefabs it instantiates in Awake;
-		// it stays disabled so that its own start (the login screen flow) leaves the jobs to the tests.
-		Engine.Author(() =>
-		{
-			GameObject root = new GameObject("GameManager");
-			root.SetActive(false);
-			GameManager game = root.AddComponent<GameManager>();
-			game._sceneManagerPrefab = Prefab(typeof(SceneManager));
-			game._alertDialogManagerPrefab = Prefab(typeof(AlertDialogManager));
-			game._inAppManagerPrefab = Prefab(typeof(InAppManager));
-			game._gcManagerPrefab = Prefab(typeof(GCManager));
-			game._analyticsManagerPrefab = Prefab(typeof(AnalyticsManager));
-			game._cacheManagerPrefab = Prefab(typeof(GuildManager));
-			game._chatPrefab = GameHost.ChatPrefab();
-			root.SetActive(true);
-			game.enabled = false;
-		});
+		// The game's first scene as the start builds it, loaded as the engine loads a scene: its root object wakes and
+		// instantiates its managers; it is disabled before it starts, so that its own start (the login screen flow)
+		// leaves the jobs to the tests.
+		Engine.SceneLoader = scene => GameHost.Bootstrap();
+		Application.LoadLevel("Bootstrap");
+		Engine.Step();
+		GameManager.Instance.enabled = false;
 		Application.RegisterLogCallback((text, stack, type) => { if (type == LogType.Exception) lock (Exceptions) Exceptions.Add(text + "\n" + stack); });
-	}
-
-	/// <summary>A prefab (an object outside the scene) carrying the scripts.</summary>
-	private static GameObject Prefab(params Type[] scripts)
-	{
-		return BattleRig.Prefab(scripts[scripts.Length - 1].Name, scripts);
 	}
 
 	/// <summary>Steps the engine, each frame as long as it really took, until done() holds; false after the given number of frames.</summary>

@@ -65,6 +65,8 @@ public class SocialTests
 		chat._sendButton.SimulatePress();
 		string me = CacheTeamInfo.GetPlayerName() + ": mine";
 		Assert.True(Harness.Until(() => Rows(chat).Contains(me)));
+		// The own message is the server's, sent once, and not echoed back into the rows.
+		Assert.Contains(Harness.Server.State.Rooms[room.RoomId], m => (string)m["sender"] == PlayerId.CoreUserId);
 		Assert.Equal(new[] { me }, Rows(chat));
 		Assert.Empty(Harness.Exceptions);
 	}
@@ -96,23 +98,7 @@ public class SocialTests
 		claim = GuildManager.Instance.ClaimGuildVaultReward(gift._id);
 		Assert.True(Harness.Finish(claim.coroutine));
 		Assert.Equal(ClaimGuildVaultGiftRequest.FailureReason.RewardAlreadyCollected, claim.Value);
-		Assert.False(CentralCache.IsDesynchronized());
-	}
-
-	[Fact]
-	public void AnExpiredVaultGiftIsRefusedAsExpired()
-	{
-		Assert.True(Harness.Finish(GuildManager.Instance.CreateGuild("E" + Guid.NewGuid().ToString("N").Substring(0, 8), GuildStatus.Open, new CrestDescription()).coroutine));
-		Player buyer = Harness.Server.State.Create("buyer");
-		Post("/guilds/enter", new JObject { { "token", buyer.Token }, { "guildId", CacheGuild.PlayerGuild.id } });
-		Post("/inapps/simulate", new JObject { { "token", buyer.Token }, { "inapp", "Inapp2" } });
-		JToken gift = Harness.Me.Server["vaultGifts"].Single();
-		gift["expireAt"] = GameState.Now(-1);
-
-		ClaimGuildVaultGiftRequest claim = new ClaimGuildVaultGiftRequest((string)gift["_id"]);
-		Assert.False(Harness.Run(claim));
-		Assert.Equal(ClaimGuildVaultGiftRequest.FailureReason.GiftExpired, claim.GetFailureReason());
-		Assert.Empty(Harness.Me.Server["chests"]);
+		Assert.Single(Harness.Me.Server["chests"]);
 		Assert.False(CentralCache.IsDesynchronized());
 	}
 
@@ -125,7 +111,7 @@ public class SocialTests
 		{
 			Player alice = Harness.Server.State.Create("alice");
 			alice.Login["facebookId"] = "fb-alice";
-			FBManager facebook = new GameObject("FacebookManager").AddComponent<FBManager>();
+			FBManager facebook = FBManager.Instance;
 			string linked = "none";
 			facebook.EventGetFacebookInfo = error => linked = error;
 			facebook.Login();

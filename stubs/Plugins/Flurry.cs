@@ -1,9 +1,10 @@
 // Stand-in for the Flurry analytics and ads plug-in (FlurryAndroid, FlurryAndroidManager, FlurryAdPlacement).
-// Analytics calls are accepted and dropped; an ad space always has an ad, which shows nothing and reports
+// The analytics events are kept as Flurry's server would receive them; an ad space always has an ad, which shows nothing and reports
 // the view as finished, so the game's own reward code runs; Flurry's server reports the rewarded view of the user
 // its "user_info" cookie names.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 
 public enum FlurryAdPlacement
 {
@@ -37,9 +38,15 @@ public static class FlurryAndroid
 
 	public static void setUserID(string userId) { }
 
-	public static void logEvent(string eventName, bool isTimed) { }
+	/// <summary>The events logged, in order: "name {key=value, ...}".</summary>
+	public static readonly List<string> Logged = new List<string>();
 
-	public static void logEvent(string eventName, Dictionary<string, string> parameters, bool isTimed) { }
+	public static void logEvent(string eventName, bool isTimed) { Logged.Add(eventName); }
+
+	public static void logEvent(string eventName, Dictionary<string, string> parameters, bool isTimed)
+	{
+		Logged.Add(eventName + " {" + string.Join(", ", parameters.Select(p => p.Key + "=" + p.Value)) + "}");
+	}
 
 	private static readonly Dictionary<string, string> _cookies = new Dictionary<string, string>();
 
