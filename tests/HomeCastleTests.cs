@@ -108,28 +108,16 @@ public class HomeCastleTests
 	}
 
 	[Fact]
-	public void ABoughtPetIsTheShopsListedPetNowOwned()
-	{
-		int silver = CacheTeamInfo.GetBankBalance(Currency.Silver);
-
-		Assert.True(Harness.Run(new BuyPetRequest(PetType.Food, 1, new Price(Currency.Silver, 100))));
-		JToken pet = Harness.Me.Data["playerPets"].Single(p => (string)p["petType"] == "Food");
-		Assert.True((bool)pet["owned"]);
-		Assert.Equal((string)pet["_id"], CacheTeamInfo.GetPet(PetType.Food)._id);
-		Assert.Equal(2, ((JArray)Harness.Me.Data["playerPets"]).Count);
-		Assert.Equal(silver - 100, CacheTeamInfo.GetBankBalance(Currency.Silver));
-		Assert.Equal(silver - 100, (int)Harness.Me.Data["bankBalances"]["silver"]);
-	}
-
-	[Fact]
 	public void TheShopsEventPetIsBoughtAtItsTablePrice()
 	{
 		const string shop = "petshopPopup(Clone)/";
-		string output = StartTests.Start("--skip-tutorial --frames 1500", "wait HomeCastle\nframes 300\npress staterChestOfferPopupPrefab(Clone)/_closeButton\nframes 60\n"
+		string output = StartTests.Start("--skip-tutorial --frames 1200", "wait HomeCastle\nframes 300\npress staterChestOfferPopupPrefab(Clone)/_closeButton\nframes 60\n"
 			+ "touch 100 300 29\nframes 60\ntouch HomeCastle(Clone)/Petshop/Button\nwait " + shop + "contentList/scrollList/petShopContent(Clone)/_buyButton\n"
-			+ "press " + shop + "contentList/scrollList/petShopContent(Clone)/_buyButton\nwait " + shop + "teamDisplay/_xButton\nscreen\nserver bankBalances\n");
+			+ "press " + shop + "contentList/scrollList/petShopContent(Clone)/_buyButton\nwait " + shop + "teamDisplay/_xButton\n"
+			+ "wait homeCastleHUD(Clone)/GoldHUD/amountLabel \"50\"\nscreen\nserver bankBalances\nserver playerPets\n");
 		Assert.Contains(shop + "contentList/scrollList/petShopContent(Clone)/classTitle: text \"Barbarian Hound\"", output);
 		Assert.Contains("GoldHUD/amountLabel: text \"50\"", output);
 		Assert.Contains("\"gold\":50}", output);
+		Assert.Matches("server playerPets: \\[.*\\{\"petType\":\"Barbarian\",[^}]*\"owned\":true\\}", output);
 	}
 }

@@ -16,14 +16,21 @@ public class ItemsStartTests
 	{
 		// The warehouse is built at once for gold; once its popup has closed, the built warehouse opens.
 		const string inventory = "warehousePopup(Clone)/warehouseContent(Clone)/Inventory/inventory(Clone)/";
-		string output = StartTests.Start("--skip-tutorial --frames 1700", Walk(5, "Warehouse").Replace("touch HomeCastle(Clone)/Warehouse",
+		string output = StartTests.Start("--skip-tutorial --frames 1600", Walk(5, "Warehouse").Replace("touch HomeCastle(Clone)/Warehouse",
 			"press HomeCastle(Clone)/Warehouse/UpgradeInterface/buildBuildingButton(Clone)/uiButton\nwait upgradeBuildingPopupPrefab(Clone)/hurryUpgradeButton/_button\n"
 			+ "press upgradeBuildingPopupPrefab(Clone)/hurryUpgradeButton/_button\nwait HomeCastle(Clone)/Warehouse/UpgradeInterface/upgradeBuildingButton(Clone)/levelLabel \"LEVEL 1\"\n"
 			+ "frames 60\ntouch HomeCastle(Clone)/Warehouse") + "wait " + inventory + "backpackSlot1/ItemIcon/ItemIconDragButton\n"
 			+ "drag " + inventory + "backpackSlot1/ItemIcon/ItemIconDragButton to " + inventory + "inventorySlot0/ItemIcon/ItemIconDragButton\n"
-			+ "wait " + inventory + "_armorStat/statValue \"7\"\nscreen\n");
+			+ "wait " + inventory + "_armorStat/statValue \"7\"\nscreen\n"
+			// The worn weapon is dragged onto an empty backpack slot; its request is answered a few frames after the drop.
+			+ "drag " + inventory + "inventorySlot0/ItemIcon/ItemIconDragButton to " + inventory + "backpackSlot6\nwait " + inventory + "backpackSlot6/ItemIcon/ItemIconDragButton\n"
+			+ "frames 30\nserver completeCharInfos\n");
 		Assert.Matches("> screen\\s[\\s\\S]*_armorStat/statValue: text \"7\"", output);
 		Assert.Contains("Request UpdateInventoryRequest completed successfully.", output);
+		// The first hero (Melee): the weapon (1) left the weapon slot for backpack slot 6 (the server's 6 + 5), the helm (3) is worn.
+		Assert.Matches("server completeCharInfos: \\[\\{\"_id\":\"\\w+\",\"charInfo\":\\{\"charType\":\"Melee\",[^}]*\"inventoryOrder\":\\[-1,-1,3,-1,-1,2,-1,-1,-1,-1,-1,1,", output);
+		Assert.DoesNotContain(inventory + "inventorySlot0/ItemIcon", output.Substring(output.LastIndexOf("> server completeCharInfos")));
+		Assert.DoesNotContain("Desync detected", output);
 	}
 
 	[Fact]

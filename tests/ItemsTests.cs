@@ -32,20 +32,6 @@ public class ItemsTests
 	}
 
 	[Fact]
-	public void UnequippingSwapsTheSlotsOnBothSides()
-	{
-		int[] order = CacheTeamInfo.GetCharInfo(CharType.Archer).inventoryOrder;
-		int weapon = order[0];
-
-		CacheTeamInfo.SwapItems(CharType.Archer, 0, 5);
-		Assert.True(Harness.Until(RequestQueue.Instance.IsEmpty));
-		Assert.Equal(new[] { -1, weapon }, new[] { order[0], order[5] });
-		JArray serverOrder = (JArray)ServerHero(CharType.Archer)["inventoryOrder"];
-		Assert.Equal(new[] { -1, weapon }, new[] { (int)serverOrder[0], (int)serverOrder[5] });
-		Assert.False(CentralCache.IsDesynchronized());
-	}
-
-	[Fact]
 	public void TheWornStarterWeaponIsSoldForItsValueOnBothSides()
 	{
 		Item weapon = CacheTeamInfo.GetCharInfo(CharType.Melee).GetItem(0);

@@ -1,41 +1,31 @@
+// The herald's mission as a player plays it from the start (see StartTests): accepted, done in the castle, completed.
 using System.Linq;
-using UnityEngine;
 using Xunit;
 
 public class MissionTests
 {
-	public MissionTests() { Harness.Reset(); Harness.Login(); }
+	private const string Herald = "Herald(Clone)._missionPopup.", Keep = "keepPopup(Clone)/contentList/scrollList/keepContent(Clone)/";
 
-	/// <summary>The herald's popup as its prefab holds it, opened on the player's missions; its button pressed.</summary>
-	private static MissionPopup PressHeraldPopup()
+	/// <summary>The team walks four steps (a finger held on the edge: right 900, left 60).</summary>
+	private static string Walk(int x)
 	{
-		MissionPopup popup = null;
-		Engine.Author(() => popup = new GameObject("missionPopup").AddComponent<MissionPopup>());
-		popup.Init();
-		popup._advanceButton.SimulatePress();
-		Assert.True(Harness.Until(() => popup == null));
-		return popup;
+		return string.Concat(Enumerable.Repeat("touch " + x + " 300 3\nframes 60\n", 4));
 	}
 
 	[Fact]
 	public void HeraldsMissionAcceptedDoneInTheCastleAndCompletedPaysItsRewardAndHandsOnTheNext()
 	{
-		Mission mission = CacheMission.GetMissions().Single();
-		int stone = CacheTeamInfo.GetBankBalance(Currency.Stone);
-
-		PressHeraldPopup();
-		Assert.Equal(CacheMission.MissionState.MissionRunning, mission.State);
-		Assert.NotNull((string)Harness.Me.Data["missions"][0]["startedTime"]);
-
-		Assert.True(Harness.Run(new BuyArchersKeepRequest(1)));
-		Assert.Equal(CacheMission.MissionState.Completed, mission.State);
-
-		PressHeraldPopup();
-		Assert.Equal(stone + mission.Reward.amount, CacheTeamInfo.GetBankBalance(Currency.Stone));
-		Assert.Equal(stone + mission.Reward.amount, (int)Harness.Me.Data["bankBalances"]["stone"]);
-		Mission next = CacheMission.GetMissions().Single();
-		Assert.Equal("Win a quest", next.Description);
-		Assert.Equal(CacheMission.MissionState.MissionReadyToAccept, next.State);
-		Assert.Empty(Harness.Exceptions);
+		// The accepted popup closes showing nothing new, so the walk back waits a little first.
+		string output = StartTests.Start("--skip-tutorial --frames 1900", "wait HomeCastle\nframes 300\npress staterChestOfferPopupPrefab(Clone)/_closeButton\nframes 100\n"
+			+ Walk(900) + "touch Herald(Clone)\nwait " + Herald + "_action \"Accept\"\npress " + Herald + "_advanceButton\nframes 100\n"
+			+ Walk(60) + "touch HomeCastle(Clone)/Keep/Button\nwait " + Keep + "_buyButton\npress " + Keep + "_buyButton\n"
+			+ "wait " + Keep + "ongoingNode/_progressBar/statusLabel\npress keepPopup(Clone)/topBar/button\n"
+			+ Walk(900) + "touch Herald(Clone)\nwait " + Herald + "_action \"Complete\"\npress " + Herald + "_advanceButton\n"
+			+ "wait homeCastleHUD(Clone)/StoneHUD/amountLabel \"2050\"\nserver missions\nserver bankBalances\ntouch Herald(Clone)\nwait " + Herald + "_action \"Accept\"\nscreen\n");
+		Assert.Matches(@"AcceptNewMissionRequest completed successfully[\s\S]*BuyArchersKeepRequest completed successfully[\s\S]*CompleteMissionRequest completed successfully", output);
+		Assert.Contains("StoneHUD/amountLabel: text \"2050\"", output);
+		Assert.Contains("server bankBalances: {\"stone\":2050,", output);
+		Assert.Matches(@"server missions: \[\{[^\]]*""text"":""Win a quest""[\s\S]*> screen\s[\s\S]*_missionPopup._text: text ""Win a quest""[\s\S]*_missionPopup._action: text ""Accept""", output);
+		Assert.DoesNotContain("Exception", output);
 	}
 }

@@ -3,6 +3,7 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Text.RegularExpressions;
 using Xunit;
 
@@ -141,14 +142,24 @@ public class StartTests
 	[Fact]
 	public void QuestTappedOnTheWorldMapIsFoughtAndWonAndItsSilverReachesTheCastleBank()
 	{
-		string output = Start("--skip-tutorial --frames 3200", "wait HomeCastle\nframes 150\npress staterChestOfferPopupPrefab(Clone)/_closeButton\nframes 60\nscreen\n"
+		// The starter chest's offer shows on some logins only (at random): fixed frames for it, not a path.
+		string output = Start("--skip-tutorial --frames 2600", "wait HomeCastle\nframes 150\npress staterChestOfferPopupPrefab(Clone)/_closeButton\nframes 60\nscreen\n"
 			+ "touch 100 300 60\nwait PlayerGroupHolder\ntouch MapController/Quadrant 6,6/Quest @ (103, 100)\nwait questMapPopup(Clone)/_enterQuestButton\npress questMapPopup(Clone)/_enterQuestButton\n"
-			+ "wait Battle\nframes 300\ntouch 850 300 400\nwait resultScreen(Clone)/_scrollList/awardContent(Clone)/itemButton\nframes 100\n"
-			+ "press resultScreen(Clone)/_scrollList/awardContent(Clone)/itemButton\nframes 100\npress resultScreen(Clone)/_cardBoardAnchor/cardBoard(Clone)/_cardsAnchor/card(Clone)\n"
-			+ "frames 300\ntouch 480 320\nframes 400\npress resultScreen(Clone)/_castleButton\nwait HomeCastle\nframes 100\nscreen\n");
-		Assert.Matches(@"state WorldMap[\s\S]*quests/start[\s\S]*state Battle[\s\S]*quests/finish[\s\S]*state HomeCastle", output);
-		MatchCollection silver = Regex.Matches(output, "SilverHUD/amountLabel: text \"(\\d+)\"");
-		Assert.True(int.Parse(silver[silver.Count - 1].Groups[1].Value) > int.Parse(silver[0].Groups[1].Value), output);
+			+ "wait Battle\nframes 300\ntouch 850 300 150\nwait xpBar(Clone)\nscreen\nwait resultScreen(Clone)/_scrollList/awardContent(Clone)[2]\n"
+			+ "press resultScreen(Clone)/_scrollList/awardContent(Clone)/itemButton\nwait resultScreen(Clone)/_cardBoardAnchor/cardBoard(Clone)/_cardsAnchor/card(Clone)\n"
+			+ "press resultScreen(Clone)/_cardBoardAnchor/cardBoard(Clone)/_cardsAnchor/card(Clone)\nframes 100\ntouch 480 320\nwait resultScreen(Clone)/_scrollList/awardContent(Clone)/silverContainer/Value\nscreen\n"
+			+ "press resultScreen(Clone)/_castleButton\nwait HomeCastle\nwait HomeCastle(Clone)/Armory/Button\ntouch HomeCastle(Clone)/Armory/Button\n"
+			+ "wait barracksPopup(Clone)/contentList/scrollList/armoryContent(Clone)[7]/_lifeBar/_timeLabel \"FULL\"\nscreen\nserver bankBalances\n");
+		// The won quest's xp over the heroes, then its treasure drawn on the result screen.
+		Assert.Matches(@"state WorldMap[\s\S]*quests/start[\s\S]*state Battle[\s\S]*quests/finish[\s\S]*xpAwardedLabel: text ""[1-9]\d* XP""[\s\S]*_scrollList/awardContent\(Clone\)/silverContainer/Value: text ""\+[1-9][\s\S]*state HomeCastle", output);
+		Func<string, int[]> all = pattern => Regex.Matches(output, pattern).Cast<Match>().Select(m => int.Parse(m.Groups[1].Value)).ToArray();
+		int[] silver = all("SilverHUD/amountLabel: text \"(\\d+)\""), stone = all("StoneHUD/amountLabel: text \"(\\d+)\"");
+		// The castle's bank gains what the result screen listed (the treasure, what the battle collected), as the server holds it.
+		Assert.Equal(silver[0] + all("silverContainer/Value: text \"\\+(\\d+)\"").Sum(), silver.Last());
+		Assert.Equal(stone[0] + all("stoneContainer/Value: text \"\\+(\\d+)\"").Sum(), stone.Last());
+		Assert.Equal(silver.Last(), all("server bankBalances: .*\"silver\":(\\d+)")[0]);
+		// The life the battle left a hero is kept: the barracks counts down his time to heal.
+		Assert.Matches("_lifeBar/_timeLabel: text \"\\d", output);
 	}
 
 	[Fact]
