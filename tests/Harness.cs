@@ -40,10 +40,11 @@ public static class Harness
 		PlayerId.Token = string.Empty;
 		// The game's first scene as the start builds it, loaded as the engine loads a scene: its root object wakes and
 		// instantiates its managers; it is disabled before it starts, so that its own start (the login screen flow)
-		// leaves the jobs to the tests.
+		// leaves the jobs to the tests. Scenes the game loads later stay empty, as before.
 		Engine.SceneLoader = scene => GameHost.Bootstrap();
 		Application.LoadLevel("Bootstrap");
 		Engine.Step();
+		Engine.SceneLoader = null;
 		GameManager.Instance.enabled = false;
 		Application.RegisterLogCallback((text, stack, type) => { if (type == LogType.Exception) lock (Exceptions) Exceptions.Add(text + "\n" + stack); });
 	}

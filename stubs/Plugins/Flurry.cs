@@ -1,7 +1,7 @@
 // Stand-in for the Flurry analytics and ads plug-in (FlurryAndroid, FlurryAndroidManager, FlurryAdPlacement).
-// The analytics events are kept as Flurry's server would receive them; an ad space always has an ad, which shows nothing and reports
-// the view as finished, so the game's own reward code runs; Flurry's server reports the rewarded view of the user
-// its "user_info" cookie names.
+// The analytics events are kept as Flurry's server would receive them; an ad space always has an ad, which shows
+// nothing and reports the view as finished, so the game's own reward code runs; Flurry's server reports the rewarded
+// view of the user its "user_info" cookie names.
 using System;
 using System.Collections.Generic;
 using System.Linq;
