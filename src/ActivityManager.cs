@@ -36,6 +36,9 @@ public class ActivityManager : MonoBehaviour
 		// The explicit Unity null check also catches an instance that has already been destroyed.
 		if(_instance == null || !_instance) {
 			_instance = this;
+		} else if(_instance != this) {
+			Destroy(this.gameObject);
+			return;
 		}
 		
 		DontDestroyOnLoad(this.gameObject);
@@ -50,7 +53,8 @@ public class ActivityManager : MonoBehaviour
 	}
 	
 	private void OnDestroy() {
-		_instance = null;
+		if(_instance == this)
+			_instance = null;
 	}
 	
 	private void Update()
