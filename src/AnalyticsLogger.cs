@@ -1007,11 +1007,11 @@ public class AnalyticsLogger
 
     /// <summary>
     /// Returns the index of the first limit the total has not yet reached. Once the total reaches
-    /// or passes the last limit, no entry matches and the index stays 0.
+    /// or passes the last limit, no entry matches and the index is the number of limits.
     /// </summary>
     private int GetTotalGoldSpentLimitIndex()
     {
-        int index = 0;
+        int index = _goldspentLimits.Length;
         int totalGoldSpent = GetTotalGoldSpent();
         for (int i = 0; i < _goldspentLimits.Length; ++i)
         {
@@ -1045,12 +1045,15 @@ public class AnalyticsLogger
     }
 
     /// <summary>
-    /// Sums every category in the table. It expects the table to exist, which a prior
-    /// InitGoldSpentData or UpdateGoldSpent ensures.
+    /// Sums every category in the table. Before the table exists the total is 0.
     /// </summary>
     private int GetTotalGoldSpent()
     {
         int totalGoldSpent = 0;
+        if (_goldSpent == null)
+        {
+            return totalGoldSpent;
+        }
         foreach (KeyValuePair<GoldSpentEvents, int> pair in _goldSpent)
         {
             totalGoldSpent += pair.Value;
@@ -1315,7 +1318,7 @@ public class AnalyticsLogger
 
     public void LogTrainHeroHurry(CharType type, int level, Price price)
     {
-        LogGoldSpent(GoldSpentEvents.TrainHero, price.amount);
+        LogGoldSpent(GoldSpentEvents.TrainHeroHurry, price.amount);
         Dictionary<string, string> eventDictionary = _owner.CreateEventDictionary();
         eventDictionary.Add("Player_Lvl", GetValueRange(CacheTeamInfo.GetPlayerLevel(), _levelRange));
         eventDictionary.Add("Hero", type.ToString());
