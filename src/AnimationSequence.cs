@@ -133,6 +133,7 @@ public class AnimationSequence : MonoBehaviour
 					{
 						_sequenceFinished = true;
 						_currentAnimIndex = 0;
+						return;
 					}
 					else 
 					{
@@ -152,6 +153,8 @@ public class AnimationSequence : MonoBehaviour
 	
 	private void PlayCurrentClip()
 	{
+		if(gameObject.animation[_animations[_currentAnimIndex].AnimName] == null)
+			gameObject.animation.AddClip(_animations[_currentAnimIndex].AnimClip, _animations[_currentAnimIndex].AnimName);
 		gameObject.animation[_animations[_currentAnimIndex].AnimName].speed = 1.0f;
 		// ClampForever keeps the state alive after the end so Update can read its normalizedTime.
 		gameObject.animation[_animations[_currentAnimIndex].AnimName].wrapMode =  WrapMode.ClampForever;
