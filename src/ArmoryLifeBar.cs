@@ -104,8 +104,12 @@ public class ArmoryLifeBar : MonoBehaviour
 				_content.Refresh();
 			}
 			else {
-				if (!_isHealing) OnEnable();
-				_isHealing = true;
+				// On the switch from full, the card lays its buttons out again, so the heal button shows.
+				if (!_isHealing) {
+					_isHealing = true;
+					OnEnable();
+					_content.Refresh();
+				}
 				_lifeBar.SetPercentage(lifeInfo.percentage);
 				_timeLabel.Text = TimeUtil.SecondsToString(lifeInfo.timeToRestoreInSeconds);
                 _costField.SetupForCurrency(Currency.Gold, CacheLife.GetRestorePrice(_content.Type).amount.ToString(), false);
