@@ -153,7 +153,7 @@ public class Background : MonoBehaviour
 		MeshRenderer newRend = layer.AddComponent<MeshRenderer>();
 
 		// Material
-		newRend.materials[0] = new Material(bgShader);
+		newRend.material = new Material(bgShader);
 		newRend.materials[0].shader = bgShader;
 
 		// Set background texture
