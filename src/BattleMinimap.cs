@@ -561,6 +561,7 @@ public class BattleMinimap : MonoBehaviour
 				{
 					SetIconPosition(icon, position);
 					icon.animation.Play();
+					break;
 				}
 			}
 		}
