@@ -81,7 +81,7 @@ public class BattleSimulator : MonoBehaviour {
 		}
 		else
 		{
-			p1.playerPos += Mathf.Sign(dist)*seconds*p1.Player.walkSpeed;	
+			p1.playerPos -= Mathf.Sign(dist)*seconds*p1.Player.walkSpeed;	
 		}
 		
 		if(p2.Player.attackDistance >= Mathf.Abs(dist))
@@ -93,7 +93,7 @@ public class BattleSimulator : MonoBehaviour {
 		}
 		else
 		{
-			p2.playerPos -= Mathf.Sign(dist)*seconds*p2.Player.walkSpeed;	
+			p2.playerPos += Mathf.Sign(dist)*seconds*p2.Player.walkSpeed;	
 		}
 	}
 	
