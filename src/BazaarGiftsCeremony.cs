@@ -51,8 +51,8 @@ public class BazaarGiftsCeremony : BazaarCeremonyWrapper
 
 	protected override void CreateContent(BazaarAsset chestType)
 	{
-		// A reason of 0 gives index -1 and throws; unlike the icon bank there is no clamp.
-		int num = (int)(_inAppType - 1);
+		// A reason of 0 is clamped to the first container, as the icon bank does.
+		int num = Mathf.Max(0, (int)(_inAppType - 1));
 		_modelContainerInstance = _bazaarCeremony._giftCerimonyContainers[num].CreateContent(_bazaarCeremony._containerModelAnchor, _bazaarCeremony._containerBackgroundAnchor);
 	}
 
