@@ -124,6 +124,10 @@ public class BazaarUseStrategy : BazaarAcquisitionStrategy
             _controller.FillBazaarContentList();
             _controller.MenuRefresh();
         }
+        else
+        {
+            _contentSelected.UseButton.controlIsEnabled = true;
+        }
     }
 
 	private IEnumerator ExecuteUseScrollRequest(UseScrollRequest request) {
@@ -132,6 +136,8 @@ public class BazaarUseStrategy : BazaarAcquisitionStrategy
         if (request.WasSuccessful()) {            
 			_controller.StartCoroutine(_controller.ShowFeedback());
 	        _controller.MenuRefresh();
+        } else {
+            _contentSelected.UseButton.controlIsEnabled = true;
         }
 
         // Scroll rows are refreshed even when the request failed, so counts match the cache.
