@@ -16,6 +16,7 @@ public class Buff
     bool isRemovable;
     float timer;
     float tickCounter;
+    int appliedTicks;
 
     private VisualEffect visualEffect;
 
@@ -88,7 +89,7 @@ public class Buff
 
     /// <summary>
     /// For Burning and Poison, a positive value means damage. For other types a negative value is a
-    /// debuff, and MindControl and Silence always count as debuffs.
+    /// debuff, and MindControl, Silence and Stun always count as debuffs.
     /// </summary>
     public static bool IsDebuffFromTypeAndEffect(EffectType effectType, float effect)
     {
@@ -101,7 +102,8 @@ public class Buff
         return effect < 0 ||
                /*debuffs*/
                effectType == EffectType.MindControl ||
-               effectType == EffectType.Silence;
+               effectType == EffectType.Silence ||
+               effectType == EffectType.Stun;
     }
 
     public bool IsPermanent
@@ -256,9 +258,10 @@ public class Buff
             if (Time.time > tickCounter)
             {
                 tickCounter = Time.time + tick;
-                // Stacks the effect again each tick. For stat types these stacked gains are not
-                // undone by DestroyBuff, which subtracts the value only once.
+                // Stacks the effect again each tick. DestroyBuff undoes these stacked gains
+                // together with the first application.
                 ApplyTick(target);
+                appliedTicks++;
             }
         }
     }
@@ -351,6 +354,9 @@ public class Buff
     {
         isRemovable = true;
 
+        float baseEffect = effect;
+        effect *= 1 + appliedTicks;
+
         if(visualEffect != null)
         {
             visualEffect.TriggerSlowDestruction(0f);
@@ -437,6 +443,7 @@ public class Buff
                 break;
         }
 
+        effect = baseEffect;
     }
 
     /// <summary>
