@@ -326,9 +326,16 @@ public class BuildingBaseFloorController : MonoBehaviour
 		}
 		if (_currentState == Building.VisualState.State.Constructing && (bool)_nextLevelProgressSampleable)
 		{
-			// The visual state is indexed by level here, so it needs a floor at index
-			// _currentLevel.
-			_nextLevelProgressSampleable.SampleAtProgress(_building.VisualStates[_currentLevel].Progress);
+			// Progress is read from the floor that is constructing at the shown level.
+			for (int i = 0; i < _building.VisualStates.Length; i++)
+			{
+				Building.VisualState visualState = _building.VisualStates[i];
+				if (visualState.Level == _currentLevel && visualState.CurrentState == Building.VisualState.State.Constructing)
+				{
+					_nextLevelProgressSampleable.SampleAtProgress(visualState.Progress);
+					break;
+				}
+			}
 		}
 	}
 
