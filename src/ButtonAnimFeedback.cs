@@ -38,7 +38,7 @@ public class ButtonAnimFeedback : MonoBehaviour
 	
 	public void OnEnable()
 	{
-		if (this.gameObject.animation != null)
+		if (this.gameObject.animation != null && _uiButton != null)
 		{
 			this.gameObject.animation.Stop();
 			this.gameObject.transform.localScale = _localScale;
