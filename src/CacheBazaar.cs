@@ -283,7 +283,7 @@ public static class CacheBazaar
 	}
 
 	/// <summary>
-	/// Returns true only when more than one chest of the type is owned; a single chest gives false.
+	/// Returns true when at least one chest of the type is owned.
 	/// </summary>
 	public static bool IsChestOwned(BazaarAsset chestType)
 	{
@@ -293,7 +293,7 @@ public static class CacheBazaar
 		if (Info != null)
 		{
 			chests = Info.GetChestsFromType(chestType);
-			ownd = (chests != null && chests.Count > 1);
+			ownd = (chests != null && chests.Count > 0);
 		}
 
 		return ownd;
