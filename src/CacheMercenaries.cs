@@ -72,7 +72,7 @@ public class CacheMercenaries : MonoBehaviour
 
 	public static void SetMercenaryHired(SchemaMercenary mercInfo)
 	{
-		if (Info != null)
+		if (Info != null && mercInfo != null)
 		{
 			// Hiring the one already hired returns early, so mercenaryInformation is left
 			// untouched.
@@ -83,9 +83,9 @@ public class CacheMercenaries : MonoBehaviour
 			Info.mercenaryId = mercInfo._id;
 			Info.mercenaryInformation = mercInfo.charInfo;
 		} 
-		else 
+		else if (Info != null)
 		{
-			// This branch runs only when Info is null, so these assignments dereference null.
+			// This branch runs when no mercenary is given, so the hire is cleared.
 			Info.mercenaryId = string.Empty;
 			Info.mercenaryInformation = null;
 		}
@@ -93,7 +93,7 @@ public class CacheMercenaries : MonoBehaviour
 
 	public static void SetDefenseMercenaryHired(SchemaMercenary mercInfo)
 	{
-		if (Info != null)
+		if (Info != null && mercInfo != null)
 		{
 			if (mercInfo._id.Equals(Info.defenseMercenaryId))
 			{
@@ -101,7 +101,7 @@ public class CacheMercenaries : MonoBehaviour
 			}
 			Info.defenseMercenaryId = mercInfo._id;
 		} 
-		else 
+		else if (Info != null)
 		{
 			Info.defenseMercenaryId = string.Empty;
 		}
