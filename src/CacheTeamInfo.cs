@@ -743,7 +743,7 @@ public static class CacheTeamInfo
 	private static Dictionary<Currency, DateTime> fullCollectorTime = new Dictionary<Currency, DateTime>();
 	/// <summary>
 	/// For each floor, time to fill = storage * 3600 / rate per hour; e.g. 500 storage at 250 per
-	/// hour gives 7200 s. All floors measure from floor 0's collect time, and the latest full time
+	/// hour gives 7200 s. Each floor measures from its own collect time, and the latest full time
 	/// per currency is kept.
 	/// </summary>
 	public static void RecalculateFullCollectorTime()
@@ -757,7 +757,7 @@ public static class CacheTeamInfo
 			SchemaTBTableBuilding.SchemaSilvermint silverMint = TBTable.Info.Building.GetBuilding(ups) as SchemaTBTableBuilding.SchemaSilvermint;
 			
 			int secsToFull = Mathf.RoundToInt( silverMint.storageLimitSilver * (3600f / silverMint.productionSilverPerHour) );
-			DateTime fullTime = CacheTeamInfo.GetCollectTime(Currency.Silver, 0).AddSeconds(secsToFull);
+			DateTime fullTime = CacheTeamInfo.GetCollectTime(Currency.Silver, i).AddSeconds(secsToFull);
 			
 			if( fullTime > maxSilverTime )
 				maxSilverTime = fullTime;
@@ -774,7 +774,7 @@ public static class CacheTeamInfo
 			SchemaTBTableBuilding.SchemaStonecutter stonecutter = TBTable.Info.Building.GetBuilding(ups) as SchemaTBTableBuilding.SchemaStonecutter;
 			
 			int secsToFull = Mathf.RoundToInt( stonecutter.storageLimitStone * (3600f / stonecutter.productionStonePerHour) );
-			DateTime fullTime = CacheTeamInfo.GetCollectTime(Currency.Stone, 0).AddSeconds(secsToFull);
+			DateTime fullTime = CacheTeamInfo.GetCollectTime(Currency.Stone, i).AddSeconds(secsToFull);
 			
 			if( fullTime > maxStoneTime )
 				maxStoneTime = fullTime;
