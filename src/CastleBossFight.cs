@@ -117,7 +117,7 @@ public class CastleBossFight : StrategyStep
 	void CreateJumpAttackBehaviour(int prior)
 	{
 		_jumpParams = new JumpAttackParams();
-		// Think records the target and its position here, while Act passes fixed arguments to the
+		// Think records the target and its position here, and Act passes them on to the
 		// skill.
 		_jumpParams.time = 3f;
 
@@ -130,8 +130,8 @@ public class CastleBossFight : StrategyStep
 
 	void JumpAttackAct()
 	{
-		// The skill gets a zero position, a null target and 2.
-		controller.GetComponent<CastleBossJumpAttackSkill>().SetInfo(Vector3.zero, null, 2f);
+		// The skill gets the recorded position, the recorded target and 2.
+		controller.GetComponent<CastleBossJumpAttackSkill>().SetInfo(_jumpParams.pos, _jumpParams.target, 2f);
 		controller.GetComponent<CastleBossJumpAttackSkill>().Use();
 	}
 
