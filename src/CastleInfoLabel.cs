@@ -95,7 +95,7 @@ public class CastleInfoLabel : MapInfoLabel
 
         // Out of range, the label starts scaled to zero rather than playing an out animation from
         // full size.
-        _enabledOrEnabling = IsInsideShowLabelRange();
+        _enabledOrEnabling = IsLocalPlayer() || IsInsideShowLabelRange();
         if (!_enabledOrEnabling)
             _inOutAnimation.transform.localScale = Vector3.zero;
         else
