@@ -698,17 +698,17 @@ public class CharController : Targetable, MovementControllerListener
 			{
 				y = 0f;
 			}
-			// x and y are overwritten by their per-frame step each frame, so the step shrinks by
-			// deltaTime every frame and not only on the first.
-			x *= Time.deltaTime;
-			y *= Time.deltaTime;
-			if (y < 0f)
+			// The per-frame step is kept apart from x and y, so the same rate applies every
+			// frame.
+			float stepX = x * Time.deltaTime;
+			float stepY = y * Time.deltaTime;
+			if (stepY < 0f)
 			{
-				y = 0f;
+				stepY = 0f;
 			}
-			float xx = base.gameObject.transform.position.x + x;
+			float xx = base.gameObject.transform.position.x + stepX;
 			xx = Mathf.Clamp(xx, LevelManager.GetInstance().modeController.MinCharacterX, LevelManager.GetInstance().modeController.MaxCharacterX);
-			base.gameObject.transform.position = new Vector3(xx, LevelManager.GetInstance().terrain.GetYAtX(xx) + y + FloorOffset, base.gameObject.transform.position.z);
+			base.gameObject.transform.position = new Vector3(xx, LevelManager.GetInstance().terrain.GetYAtX(xx) + stepY + FloorOffset, base.gameObject.transform.position.z);
 			yield return null;
 		}
 	}
