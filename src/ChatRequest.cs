@@ -27,9 +27,11 @@ public class ChatRequest : SingleServerRequest {
   /// details contain several codes.
   /// </summary>
   protected override void ReactOnFailure(string details) {
+    _failureReason = ChatRequestFailureReason.Unknown;
     if (!string.IsNullOrEmpty(details)) {
       if (details.Contains("503")) {
         FileLogger.Write("Chat 503 (Maintenance)");
+        _failureReason = ChatRequestFailureReason.Maintenance;
 
         // ChatTab.Invalid means the request is not tied to a room, so no room cache is touched.
         if (_chatTab != ChatTab.Invalid) {
@@ -47,6 +49,7 @@ public class ChatRequest : SingleServerRequest {
       }
       else if (details.Contains("642")) {
         FileLogger.Write("Chat 642 (Session Expired)");
+        _failureReason = ChatRequestFailureReason.SessionExpired;
 
         // An expired session only resets the room and leaves it available, unlike 503 and 643.
         if (_chatTab != ChatTab.Invalid) {
