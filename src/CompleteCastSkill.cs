@@ -30,6 +30,9 @@ public class CompleteCastSkill : Skill {
 	public CicleState _currentState = CicleState.Ready;
 	private CicleState _lastState;
 
+	private Coroutine _cicleCoroutine;
+	private Coroutine _phaseCoroutine;
+
 	// Gets the cast time
 	public float CastTime { get { return(_castTime); } }
 	
@@ -92,21 +95,21 @@ public class CompleteCastSkill : Skill {
 	
 	private void InterruptCast() {
 		ChangeState(CicleState.Ready);
-		StopCoroutine("CastTimeCoroutine");
-		StopCoroutine("CompleteSkillCicleCoroutine");
+		StopCoroutineIfRunning(_phaseCoroutine);
+		StopCoroutineIfRunning(_cicleCoroutine);
 	}
 	
 	private void InterruptUse() {
 		// An interrupted use still moves on to Refreshing rather than back to Ready.
 		ChangeState(CicleState.Refreshing);
-		StopCoroutine("UseTimeCoroutine");
+		StopCoroutineIfRunning(_phaseCoroutine);
 	}
 	
 	public override bool Use() {
 		if(!onCooldown && !owner.IsDead()) {
 			// Stun duration for skills with cast time should be calculated based on skill cast time + use time + refresh time
 			owner.Stun(_castTime + _useTime + _refreshTime);
-			StartCoroutine(CompleteSkillCicleCoroutine());
+			_cicleCoroutine = StartCoroutine(CompleteSkillCicleCoroutine());
 			
 			return(true);
 		}
@@ -117,14 +120,14 @@ public class CompleteCastSkill : Skill {
 	private IEnumerator CompleteSkillCicleCoroutine() {
 		ChangeState(CicleState.Casting);
 		
-		yield return StartCoroutine(CastTimeCoroutine(_castTime));
+		yield return _phaseCoroutine = StartCoroutine(CastTimeCoroutine(_castTime));
 		// This is where the skill actually fires
 		ChangeState(CicleState.Using);
 		
-		yield return StartCoroutine(UseTimeCoroutine(_useTime));
+		yield return _phaseCoroutine = StartCoroutine(UseTimeCoroutine(_useTime));
 		ChangeState(CicleState.Refreshing);
 		
-		yield return StartCoroutine(RefreshTimeCoroutine(_refreshTime));
+		yield return _phaseCoroutine = StartCoroutine(RefreshTimeCoroutine(_refreshTime));
 		ChangeState(CicleState.Cooldown);
 
 	}
@@ -173,6 +176,8 @@ public class CompleteCastSkill : Skill {
     {
 		base.Update();
 		
+		_currentStateCounter += Time.deltaTime;
+		
 		// Controls the timeout
 		switch (_currentState) {
 		case CicleState.Casting:
@@ -209,9 +214,9 @@ public class CompleteCastSkill : Skill {
     }
 	
 	private void ChangeState(CicleState state) {
-		// The switch is skipped when the last state equals the current one, so a repeated request
+		// The switch is skipped when the requested state equals the current one, so a repeated request
 		// can be ignored.
-		if (_lastState != _currentState) {
+		if (state != _currentState) {
 			_lastState = _currentState;
 			_currentState = state;
 			_currentStateCounter = 0;
@@ -225,13 +230,17 @@ public class CompleteCastSkill : Skill {
 		ChangeState(CicleState.Cooldown);
 		Interrupt();
 			
-		StopCoroutine("CastTimeCoroutine");
-		StopCoroutine("UseTimeCoroutine");
-		StopCoroutine("RefreshTimeCoroutine");
-		StopCoroutine("CompleteSkillCicleCoroutine");
+		StopCoroutineIfRunning(_phaseCoroutine);
+		StopCoroutineIfRunning(_cicleCoroutine);
 
 		// Lifts the stun set in Use, since the aborted cycle will not run to its end.
 		owner.RemoveStun();
+	}
+
+	private void StopCoroutineIfRunning(Coroutine routine) {
+		if (routine != null) {
+			StopCoroutine(routine);
+		}
 	}
 
 	public enum CicleState {

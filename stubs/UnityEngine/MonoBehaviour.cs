@@ -17,6 +17,7 @@ namespace UnityEngine
             return Engine.StartCoroutine(this, Engine.Call(this, methodName, null, true) as IEnumerator, methodName);
         }
         public void StopCoroutine(string methodName) { Engine.StopCoroutines(this, methodName); }
+        public void StopCoroutine(Coroutine routine) { routine._done = true; }
         public void StopAllCoroutines() { Engine.StopCoroutines(this, null); }
 
         public void Invoke(string methodName, float time) { Engine.Schedule(this, methodName, time, 0f); }
