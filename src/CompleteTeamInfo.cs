@@ -363,7 +363,7 @@ public class CompleteTeamInfo
 				var currentEntry = completeCharInfos[liteChar.charInfo.charType];
 				if (currentEntry._id == liteChar._id)
 				{
-					if (liteChar.charInfo.inventory.Count(arg => arg != null) > currentEntry.charInfo.inventory.Count(arg => arg != null))
+					if (currentEntry.charInfo.inventory == null || liteChar.charInfo.inventory.Count(arg => arg != null) > currentEntry.charInfo.inventory.Count(arg => arg != null))
 					{
 						currentEntry.charInfo.inventory = liteChar.charInfo.inventory;
 						currentEntry.charInfo.inventoryOrder = liteChar.charInfo.inventoryOrder;
