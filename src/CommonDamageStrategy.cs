@@ -77,7 +77,6 @@ public class CommonDamageStrategy : DamageStrategy
 			VisualEffectsDamageUtil.ShowMissFeedback(victim);
 			return 0f;
 		}
-		// Read once: each read of a critical hit raises its multiplier again.
 		float damage = damageInfos.CalculateFinalDamage();
 		victim.status.currentLife = Mathf.Max(0f, victim.status.currentLife - damage);
 		victim.status.NotifyDamage(damage);

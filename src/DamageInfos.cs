@@ -74,11 +74,13 @@ public class DamageInfos
             if (evasion == true)
                 return 0;
 
+            float appliedFinalMultiplier = finalDamageMultiplier;
+
             if (critical == true)
             {
-                // Adds to the stored multiplier, so each call on a critical hit raises it again.
+                // Adds to a local copy of the stored multiplier, so repeated calls give the same result.
                 // With defaults, 1 + 1 = 2 doubles the damage.
-                finalDamageMultiplier += criticalMultiplier;
+                appliedFinalMultiplier += criticalMultiplier;
             }
 
             float baseDamage = 0;
@@ -93,7 +95,7 @@ public class DamageInfos
 
             // Example: parts summing to 10, base multiplier 1, bonus 0, final multiplier 2 and
             // final bonus 0 give 20. With no parts, the same values give 1.
-            return UnityEngine.Mathf.Max((baseDamage * baseDamageMultipliers + baseDamageBonus) * finalDamageMultiplier + finalDamageBonus, minimumDamage);
+            return UnityEngine.Mathf.Max((baseDamage * baseDamageMultipliers + baseDamageBonus) * appliedFinalMultiplier + finalDamageBonus, minimumDamage);
         }
 
         public DamageElement GetRandomElementFromDamage()
