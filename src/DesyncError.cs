@@ -22,10 +22,10 @@ public class DesyncError
 		if (errorCode == 0 && !string.IsNullOrEmpty(details))
 		{
 			// Takes the first run of digits anywhere in details: "error 404 at 12" gives 404. A
-			// run beyond int range makes int.Parse throw.
+			// run beyond int range leaves the error code at 0.
 			string errorCodeStr = Regex.Match(details, @"\d+").Value;
 			if (!string.IsNullOrEmpty(errorCodeStr))
-				errorCode = int.Parse(errorCodeStr);
+				int.TryParse(errorCodeStr, out errorCode);
 		}
 
 		_code = GenerateErrorCode(gameRequest, errorCode);
