@@ -46,7 +46,7 @@ public class EnterGuildRequest : SingleServerRequest
 		}
 		else if (details.Contains ("669"))
 		{
-			_failureReason = FailureReason.GuildIsNotOpen;
+			_failureReason = FailureReason.GuildIsAlreadyComplete;
 		}
 		else if (details.Contains ("670"))
 		{
