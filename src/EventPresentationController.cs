@@ -63,6 +63,13 @@ public class EventPresentationController : MonoBehaviour
 		if(EventInitFinished != null)
 			EventInitFinished();
 		
+		if(System.Array.IndexOf(_eventImages, null) >= 0)
+		{
+			if(EventLoginFlow != null)
+				EventLoginFlow();
+			yield break;
+		}
+		
 		StartCoroutine(EventPresentationOrder());
 	}
 	
