@@ -49,7 +49,8 @@ public class ExplodeOnKillSkill : PassiveSkill {
             {                
                 var damage = new DamageInfos();
                 damage.Setup(0f, false, false);
-                DamageManager.Instance.CalculateMyDamage(owner, targetable, 2, DamageType.Spell, ref damage);
+                // The table sets the multiplier; an item's explosion has none and deals double damage.
+                DamageManager.Instance.CalculateMyDamage(owner, targetable, DamageMultiplier > 0f ? DamageMultiplier : 2f, DamageType.Spell, ref damage);
                 targetable.TakeDamageOnArmor(damage, DamageType.Spell, owner);
             }
         }
