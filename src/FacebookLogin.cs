@@ -87,6 +87,10 @@ public class FacebookLogin {
 		
 		//2)Retrieve response
 		_fbDetailsResponse = facebookDetailsRequest.Response;
+		if (_fbDetailsResponse == null) {
+			DebugLogger.Log("[ACCOUNT_FACEBOOK] Facebook details request returned no response.");
+			yield break;
+		}
 
 		// The popup takes Game Center details, so the Facebook response is copied field by field
 		// into that shape.
@@ -119,7 +123,7 @@ public class FacebookLogin {
 	private void ConflictSolved(){
 		DebugLogger.Log("[ACCOUNT_FACEBOOK] Local account selected. Nothing to do.");
 		//Local account was selected and nothing needs to be done. Just destroy popup.
-		GameObject.Destroy(_accountConflictPopup);
+		GameObject.Destroy(_accountConflictPopup.gameObject);
 	}
 	
 	private void OnChangeAcc(string newId){
