@@ -45,6 +45,7 @@ public class GenericBar : MonoBehaviour
 	{
 		this.barWidth = barWidth;
 		this.barHeight = barHeight;
+		currentPercentageSet = -1;
 		SetPercentage (1);
 	}
 	
