@@ -1,3 +1,4 @@
+using System.Globalization;
 using UnityEngine;
 
 /// <summary>
@@ -12,9 +13,9 @@ public class GrowMobileManager : MonoBehaviour
     {
     	get
         {
-			// The lookup only runs when _instance is already set, so a null instance stays null
-			// here until Awake assigns it.
-			if (_instance)
+			// The lookup only runs when _instance is not yet set, so a missing instance is found
+			// in the scene before Awake assigns it.
+			if (!_instance)
             {
 				_instance = FindObjectOfType(typeof(GrowMobileManager)) as GrowMobileManager;
 			}
@@ -48,7 +49,7 @@ public class GrowMobileManager : MonoBehaviour
             float valueFloat = 0;
             // A value that fails to parse, or parses to zero or less, is not reported; "4.99"
             // reports 4.99f, "abc" reports nothing.
-            if (float.TryParse(value, out valueFloat))
+            if (float.TryParse(value, NumberStyles.Float, CultureInfo.InvariantCulture, out valueFloat))
             {
                 if(!string.IsNullOrEmpty(currency) && valueFloat > 0)
                     GrowMobileSDK.reportInAppPurchase(currency, valueFloat);
