@@ -199,6 +199,7 @@ public class GuildManager : MonoBehaviour
     private void Clear()
     {
         _lastValidScheduledRequest = null;
+        _lastValidScheduledInvitesRequest = null;
         _playerGuildDetailLastUpdated = float.MinValue;
     }
 
@@ -612,8 +613,9 @@ public class GuildManager : MonoBehaviour
         yield return StartCoroutine(request.WaitForCompletion());
 
         // Cleared only if nothing replaced it meanwhile, such as InvalidateGetDetailsRequest or a
-        // forced call.
-        if (_lastValidScheduledRequest == request)
+        // forced call. A replaced request does not apply its result.
+        bool isStillValid = _lastValidScheduledRequest == request;
+        if (isStillValid)
         {
             _lastValidScheduledRequest = null;
         }
@@ -622,9 +624,12 @@ public class GuildManager : MonoBehaviour
         {
             // Freshness is stamped only on success, so a failure leaves the data stale and it is
             // polled again.
-            _playerGuildDetailLastUpdated = Time.realtimeSinceStartup;
+            if (isStillValid)
+            {
+                _playerGuildDetailLastUpdated = Time.realtimeSinceStartup;
+            }
             // An unchanged server version leaves the cache and events alone.
-            if (request.HasChanges)
+            if (isStillValid && request.HasChanges)
             {
                 SetPlayerGuild(request.GuildInfo, request.VaultGifts, request.SeasonReport);
             }
