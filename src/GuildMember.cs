@@ -264,7 +264,7 @@ public class PlayerGuildDetailedInfo : GuildDetailedInfo
     {
         // RemovePlayer returns true on error, so a failed kick bumps versionControl to force a
         // refresh.
-        bool success = RemovePlayer(playerId, false);
+        bool success = !RemovePlayer(playerId, false);
         if (!success)
         {
             versionControl++;
