@@ -782,14 +782,10 @@ public class GuildPopupController : MonoBehaviour
 
         var failure = GuildManager.Instance.WaiverGuild();
         yield return failure.coroutine;
-        // On failure the flag and the indicator stay set, which keeps every guard here blocking.
+        // The flag and the indicator are cleared on both outcomes, so the popup stays usable.
         // On success, PlayerGuildChanged may close the popup once membership ends.
-        if (failure.Value)
-        {
-            _activityIndicator.SetActiveRecursively(false);
-            _isProcessingRequest = false;
-
-        }
+        _activityIndicator.SetActiveRecursively(false);
+        _isProcessingRequest = false;
     }
 
     private bool ChangedDescription()
