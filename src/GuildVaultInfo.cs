@@ -45,6 +45,17 @@ public class GuildVaultInfo : MonoBehaviour
         _scrollList.EventFillData = OnFillContent;
     }
 
+    void OnDisable()
+    {
+        // Deactivation stops a running claim or reload; clear the busy state and rebuild on next Show.
+        if (IsProcessingRequest)
+        {
+            IsProcessingRequest = false;
+            _scrollList.controlIsEnabled = true;
+            refreshed = false;
+        }
+    }
+
     public void Init(PlayerGuildDetailedInfo info)
     {
         var vaultCredits = info.vaultCredits;

@@ -233,6 +233,17 @@ public class SearchList : MonoBehaviour
 		gameObject.SetActiveRecursively(false);
 	}
 
+	void OnDisable()
+	{
+		// Deactivation stops a running search; clear the busy state so a search can run again.
+		if(IsProcessingRequest)
+		{
+			IsProcessingRequest = false;
+			_searchButton.controlIsEnabled = true;
+			_lastText = string.Empty;
+		}
+	}
+
 	void OnEnable()
 	{
 		if(_suggestionLabel != null)
