@@ -66,8 +66,8 @@ public class HideUsingFriend : BaseHideUsingFriends
     /// </summary>
     bool IsFlatFooted(CharController c, float flatFootDist)
     {
-        float left = c.X + 10;
-        float right = c.X - 10;
+        float left = 10;
+        float right = -10;
         foreach (CharController enemy in c.radar.EnemiesMemory)
         {
             float side = enemy.X - c.X;
