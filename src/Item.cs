@@ -91,6 +91,7 @@ public class Item
         newItem.charType = charType;
         newItem.statSet = statSet.Copy();
         newItem.cost = cost;
+        newItem.setName = setName;
         newItem.rarity = rarity;
         if (passiveSkillDescriptors != null)
         {
