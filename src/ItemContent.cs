@@ -75,7 +75,9 @@ public class ItemContent : MonoBehaviour {
 			PassiveSkillDescriptor armorSkill = item.GetPassiveSkill(SkillType.Armor);
 			// Other slots carry two values, HP then armor, taken from the first parameter of each
 			// skill.
-			itemParser.values = new int[] {(int) hpSkill.parametersValues[0], (int) armorSkill.parametersValues[0]};
+			itemParser.values = new int[] {
+				hpSkill != null ? (int) hpSkill.parametersValues[0] : 0,
+				armorSkill != null ? (int) armorSkill.parametersValues[0] : 0};
 		}
 
 		List<string> passiveSkillsDescriptions = new List<string>();
