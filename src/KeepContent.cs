@@ -192,14 +192,21 @@ public class KeepContent : BaseContent {
 		Hierarchy.EnsureGameObjectActivity(availableNode, ongoingNodeEnabled);
 		Hierarchy.EnsureGameObjectActivity(ongoingNode, availableNodeEnabled);
 		
+		bool wasBuyEnabled = _buyIsEnabled;
 		_buyIsEnabled = buyIsEnabled;
-		// The button is only ever disabled here, never re-enabled, so it stays disabled after
-		// conditions clear.
+		// The button is disabled while buying is blocked and set back to normal once it is allowed again.
 		if (!buyIsEnabled) {
 			_buyButton.SetState((int)UIButton.CONTROL_STATE.DISABLED);
 			
 			foreach (SpriteRoot item in _buyButton.layers) {
 				item.SetState((int)UIButton.CONTROL_STATE.DISABLED);
+			}
+		}
+		else if (!wasBuyEnabled) {
+			_buyButton.SetState((int)UIButton.CONTROL_STATE.NORMAL);
+			
+			foreach (SpriteRoot item in _buyButton.layers) {
+				item.SetState((int)UIButton.CONTROL_STATE.NORMAL);
 			}
 		}
         	
