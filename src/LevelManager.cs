@@ -429,6 +429,10 @@ public class LevelManager : MonoBehaviour
 		MissionStatusUpdate(true);
 		// The server award must arrive before the XP ceremony, which reads `xpAwardForTeam`.
 		yield return StartCoroutine(SendQuestEndRequest(true));
+		if (!this._endRequestSent)
+		{
+			yield break;
+		}
 
 		//XP animation
 		yield return StartCoroutine(XPCeremony());
@@ -472,6 +476,10 @@ public class LevelManager : MonoBehaviour
 
 		MissionStatusUpdate(false);
 		yield return StartCoroutine(SendQuestEndRequest(false));
+		if (!this._endRequestSent)
+		{
+			yield break;
+		}
 
 		if (!team.IsDead)
 		{
