@@ -128,7 +128,7 @@ public class LightQuadrant
 		
 		foreach (var q in newQuests)
 		{
-			if (!quests.ContainsKey(q._id))
+			if (!quests.ContainsKey(q._id) && nonExpiratedNewQuestIds.Contains(q._id))
 			{
 				AddQuest(q);
 			}
