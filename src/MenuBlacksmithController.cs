@@ -238,7 +238,10 @@ public class MenuBlacksmithController : MenuBaseController, BlacksmithContentLis
     {
         // Reapplies the stored index of the newly shown team, so both panel and button match that
         // team's last choice.
-        SetBSContent(teamDisplay.CurrentTeam[SelectedIndex]);
+        if(SelectedIndex >= 0)
+        {
+            SetBSContent(teamDisplay.CurrentTeam[SelectedIndex]);
+        }
         teamDisplay.SetButtonSelection(SelectedIndex);
     }
 
