@@ -373,9 +373,10 @@ public class MenuGoldSellerController : MenuBaseController, InAppListener {
 		
 		if(request.WasSuccessful()) {
 			AnalyticsManager.Instance.Logger.LogIAPConversion(currency, gold);
-			// Only success is reported. On failure the processing popup stays open and further
-			// commands remain blocked by CanIssueCommand.
+			// Only success is logged. On failure the processing popup closes without feedback.
 			TransactionFinished(true);
+		} else {
+			TransactionFinished(false);
 		}
 	}
 	
