@@ -190,6 +190,7 @@ public class MenuKeepController : MenuBaseController, ContentListListener, Descr
 					// the check above.
 					_buying = true;
 					_contentSelected._buyButton.controlIsEnabled = false;
+					KeepContent boughtContent = _contentSelected;
 
 					ServerRequest request = null;
 					if(_contentSelected.Type == KeepAsset.Archer)
@@ -205,13 +206,13 @@ public class MenuKeepController : MenuBaseController, ContentListListener, Descr
 
 					// The button and flag are restored whether the request succeeded or not, so a
 					// failed buy can be tried again.
-					_contentSelected._buyButton.controlIsEnabled = true;
+					boughtContent._buyButton.controlIsEnabled = true;
 					_buying = false;
 					this.RefreshHomeCastle = true;
 
 					// Removes the guide hand only when the bought item is the one the mission asks
 					// for.
-					if(_focusHand != null && _reloadMission.Objective.Contains(_contentSelected.Type.ToString()))
+					if(_focusHand != null && _reloadMission.Objective.Contains(boughtContent.Type.ToString()))
 					{
 						Destroy(_focusHand.gameObject);
 					}
@@ -223,13 +224,14 @@ public class MenuKeepController : MenuBaseController, ContentListListener, Descr
 	private System.Collections.IEnumerator BuyAnything(ServerRequest request)
 	{
 		RequestQueue.Instance.Add(request);
+		KeepContent boughtContent = _contentSelected;
 
 		yield return StartCoroutine(request.WaitForCompletion());
 
 		if(request.WasSuccessful())		
 		{
 			// Only a successful request updates the item and refreshes the menu.
-			_contentSelected.OnBuy();
+			boughtContent.OnBuy();
 			MenuRefresh();
 		}
 	}
