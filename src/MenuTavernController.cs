@@ -187,9 +187,13 @@ public class MenuTavernController : MenuBaseController, ContentListListener, Des
 
 	private void CreateMercenariesToHireInterface()
 	{
-		// A rebuild resets the saved ids, so team changes made before it count as already sent.
-		_mainMercenarySaved = CacheMercenaries.GetHiredMercenaryId;
-        _defenseMercenarySaved = CacheMercenaries.GetDefenseMercenaryId;
+		// The saved ids are taken only on the first build, so team changes made before a rebuild
+		// are still sent.
+		if (_firstTime)
+		{
+			_mainMercenarySaved = CacheMercenaries.GetHiredMercenaryId;
+			_defenseMercenarySaved = CacheMercenaries.GetDefenseMercenaryId;
+		}
 		contentList.Clear();
 		infos = CacheMercenaries.MercenaryList;
 		
