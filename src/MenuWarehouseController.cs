@@ -189,7 +189,10 @@ public class MenuWarehouseController : MenuBaseController, BaseInterfaceListener
 
 	public void ChangeTeam()
 	{
-		this.SetBSContent(this.teamDisplay.CurrentTeam[this.SelectedIndex]);
+		if (this.SelectedIndex >= 0)
+		{
+			this.SetBSContent(this.teamDisplay.CurrentTeam[this.SelectedIndex]);
+		}
 		this.teamDisplay.SetButtonSelection(this.SelectedIndex);
 	}
 
