@@ -28,6 +28,11 @@ public class MiniTutorialBuilding : MiniTutorial
 	/// </summary>
 	public override void Update()
 	{
+		if (_arrow == null)
+		{
+			base.Update();
+			return;
+		}
 		_timeToDie -= UnityEngine.Time.deltaTime;
 		if (_arrowPosition == null)
 		{
@@ -58,6 +63,11 @@ public class MiniTutorialBuilding : MiniTutorial
 	
 	public override void Finish()
 	{
+		if (_arrow == null)
+		{
+			base.Finish();
+			return;
+		}
 		if(!_finished)
 		{
 			_dialog.Hide();
