@@ -15,6 +15,7 @@ public class MissionContent : MonoBehaviour
     private int _currentAmount;
     private int _totalAmount;
     private string _description;
+    private GameObject _icon;
 
     /// <summary>
     /// total must not be zero while current differs from it, or the percentage is infinite.
@@ -25,8 +26,8 @@ public class MissionContent : MonoBehaviour
         _totalAmount = total;
         _description = description;
 
-        Setup();
         DisableProceduralComponents();
+        Setup();
     }
 
     void DisableProceduralComponents()
@@ -77,6 +78,11 @@ public class MissionContent : MonoBehaviour
         Mission mission = CacheMission.GetMission(LevelManager.GetInstance().modeDescriptor._missionId);
 
         GameObject icon = mission.GetIcon(_missionIconBank);
+        if (_icon != null && _icon != icon)
+        {
+            Destroy(_icon);
+        }
+        _icon = icon;
         if (icon != null)
         {
             Hierarchy.ParentToAndResetLocals(icon.transform, _mobAnchor);
