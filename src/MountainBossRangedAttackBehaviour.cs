@@ -24,7 +24,7 @@ public class MountainBossRangedAttackBehaviour : ActionStep
 	public override bool Think()
 	{
 		Radar enemies = controller.radar;
-		if (!controller.bossController.IsActing  && gameObject.GetComponent<MountainBossSpikeSkill>().IsReady && enemies.HasEnemies)
+		if (!controller.bossController.IsActing  && gameObject.GetComponent<MountainBossFlyingCarSkill>().IsReady && enemies.HasEnemies)
 		{
 
 			foreach (CharController enemy in enemies.EnemiesMemory)
