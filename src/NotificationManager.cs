@@ -270,9 +270,9 @@ public class NotificationManager : MonoBehaviour
             SchemaTBTableBuilding.SchemaSilvermint currentStats = TBTable.Info.Building.GetBuilding(currentId) as SchemaTBTableBuilding.SchemaSilvermint;
             float hourlyRate = currentStats.productionSilverPerHour / 3600f;
             int maxCap = currentStats.storageLimitSilver;
-            // Every building uses the collect time at index 0, so all mints give the same elapsed
-            // time and the loop picks the one with the largest gap to fill.
-            int elapsedTimeSinceLastSilverCollect = (int)(DateTime.UtcNow - CacheTeamInfo.GetCollectTime(Currency.Silver, 0)).TotalSeconds;//Offline Local time
+            // Every building uses its own collect time, and the loop picks the one with the
+            // largest gap to fill.
+            int elapsedTimeSinceLastSilverCollect = (int)(DateTime.UtcNow - CacheTeamInfo.GetCollectTime(Currency.Silver, i)).TotalSeconds;//Offline Local time
             float collectedSilver = hourlyRate * elapsedTimeSinceLastSilverCollect;
             // Example: 3600 per hour is 1 per second, cap 1000, 400 gathered so far, so the mint
             // fills in 600 seconds. Already full gives zero or less, so no reminder.
@@ -291,7 +291,7 @@ public class NotificationManager : MonoBehaviour
             
             float hourlyRate = currentStats.productionStonePerHour / 3600f;
             int maxCap = currentStats.storageLimitStone;
-            int elapsedTimeSinceLastStoneCollect = (int)(DateTime.UtcNow - CacheTeamInfo.GetCollectTime(Currency.Stone, 0)).TotalSeconds;//Offline Local time
+            int elapsedTimeSinceLastStoneCollect = (int)(DateTime.UtcNow - CacheTeamInfo.GetCollectTime(Currency.Stone, i)).TotalSeconds;//Offline Local time
             float collectedStone = hourlyRate * elapsedTimeSinceLastStoneCollect;
             int timeForFullStone = Mathf.RoundToInt( (maxCap - collectedStone) / hourlyRate);
             if (timeForFullStone > longestStoneTimer)
