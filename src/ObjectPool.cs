@@ -50,7 +50,7 @@ public class PoolDescription
 			newPoolSize = maxGrowSize;
 		}
 
-		if(newPoolSize < maxGrowSize)
+		if(newPoolSize > poolSize)
 		{
 			GameObject[] newPool = new GameObject[newPoolSize];
 			for (int i = 0; i < poolSize; ++i)
