@@ -51,15 +51,17 @@ public class PassiveSkillDescriptor {
 	}
 	/// <summary>
 	/// The key and value arrays are cloned so that CombineWith on the copy never changes the
-	/// source. The nested passiveSkillDescriptors and the cached dictionary are not carried over,
-	/// so the copy rebuilds its dictionary from the cloned arrays.
+	/// source. The nested passiveSkillDescriptors array is cloned and keeps the same nested
+	/// descriptors. The cached dictionary is not carried over, so the copy rebuilds its dictionary
+	/// from the cloned arrays.
 	/// </summary>
 	public PassiveSkillDescriptor Copy() {
 		var result = new PassiveSkillDescriptor() {
 			skillType = skillType,
 			_id = _id,
 			parametersKeys = parametersKeys.Clone() as string[],
-			parametersValues = parametersValues.Clone() as float[]
+			parametersValues = parametersValues.Clone() as float[],
+			passiveSkillDescriptors = passiveSkillDescriptors == null ? null : passiveSkillDescriptors.Clone() as PassiveSkillDescriptor[]
 		};
 		return result;
 	}
