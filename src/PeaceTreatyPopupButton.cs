@@ -42,7 +42,7 @@ public class PeaceTreatyPopupButton : MonoBehaviour
 	
 	void Start()
 	{
-		_status = Status.Retrieving;
+		if (_peaceTreatyType == null) _status = Status.Retrieving;
 	}
 	
 	/// <summary>
@@ -183,7 +183,7 @@ public class PeaceTreatyPopupButton : MonoBehaviour
 		// so the countdown stops there.
 		if((_currentCooldown < 0)&&(_status != Status.Get))
 		{
-			ForceChangeStatus(Status.Get);
+			ChangeStatus(Status.Get);
 		}
 		
 		_cooldownBar.SetPercentage(_currentCooldown/_maxCooldown);
