@@ -98,7 +98,7 @@ using UnityEngine;
                 }
             }
 
-            if (!canMove || !CanMoveTowards(direction) || Distance.X(closestEnemyToRun, controller) >= avoidDistance)
+            if (!canMove || !CanMoveTowards(direction) || (closestEnemyToRun != null && Distance.X(closestEnemyToRun, controller) >= avoidDistance))
             {
                 direction = 0;
             }
