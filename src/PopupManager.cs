@@ -194,6 +194,7 @@ public class PopupManager : MonoBehaviour
             popupsOpen.RemoveAt( count );
         }
         RepositionInputBlocker();
+        CheckHasFullScreenPopupChanged();
     }
 
 
@@ -207,12 +208,14 @@ public class PopupManager : MonoBehaviour
     {
         // Find returns the oldest match and FindLast the newest. A popup matches if it is exactly
         // T or carries a T component.
-        return Instance.popupsOpen.Find( x => x.GetType() == typeof( T ) || x.GetComponent<T>() != null ) as T;
+        MonoBehaviour popup = Instance.popupsOpen.Find( x => x.GetType() == typeof( T ) || x.GetComponent<T>() != null );
+        return popup == null ? null : ( popup as T ?? popup.GetComponent<T>() );
     }
     
     public T GetLastPopupOfType<T>() where T : MonoBehaviour
     {
-        return Instance.popupsOpen.FindLast( x => x.GetType() == typeof( T ) || x.GetComponent<T>() != null ) as T;
+        MonoBehaviour popup = Instance.popupsOpen.FindLast( x => x.GetType() == typeof( T ) || x.GetComponent<T>() != null );
+        return popup == null ? null : ( popup as T ?? popup.GetComponent<T>() );
     }
 
 
