@@ -63,6 +63,9 @@ public class PositionToViewport : MonoBehaviour {
 			}
 			lastCamPos = transform.position;
 		} else {
+			if (lastCamPos.magnitude == 0f) {
+				lastCamPos = transform.position;
+			}
 			transform.position = lastCamPos - offset;
 		}
 
