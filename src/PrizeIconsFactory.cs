@@ -43,6 +43,10 @@ public static class PrizeIconsFactory
             default:
                 break;
         }
+        if (prizeIcon == null)
+        {
+            return null;
+        }
         // Reparenting resets local position, rotation and scale, so the multiply below must come
         // after it, or the scale would be wiped.
         Hierarchy.ParentToAndResetLocals(prizeIcon.transform, parent);
