@@ -60,10 +60,14 @@ public class QuestPresetBuilderGroups : MonoBehaviour
 
     public void NotifyDestroyed(QuestPresetBuilderGroup groupBuilder)
     {
-        // Removes the group from both lists, but the remaining builders keep their old indices
-        // until RebuildGroups runs.
+        // Removes the group from both lists and renumbers the remaining builders.
         groups.descriptors.Remove(groupBuilder.enemyGroup);
         groupBuilders.Remove(groupBuilder);
+        for (int i = 0; i < groupBuilders.Count; i++)
+        {
+            groupBuilders[i].SetIndex(i);
+        }
+        counter = groupBuilders.Count;
     }
 
     public void Swap(int a, int b)
