@@ -142,7 +142,7 @@ public class RangedAttackSkill : BasicAttackSkill
 		Vector3 speed = FireRangedAttack(initialPos, targetPos, owner.status.currentStats.attackDistance, false);
 		// The damage multiplier drops for targets above the muzzle but never below 1; e.g. 2 with
 		// a 0.5 rise gives 2 - 0.55 = 1.45.
-		projectile.GetComponent<ParentReusableProjectile>().Fire(initialPos, speed, radiusExplosion, enemiesLimit, Mathf.Clamp(damageMultiplier, 1, damageMultiplier - (targetPos.y - initialPos.y) * factor), splashDamageMultiplier, canMiss, Zadjust, owner.modelContainer.VirtualZ, PlaySFXHit);
+		projectile.GetComponent<ParentReusableProjectile>().Fire(initialPos, speed, radiusExplosion, enemiesLimit, Mathf.Max(1, Mathf.Min(damageMultiplier, damageMultiplier - (targetPos.y - initialPos.y) * factor)), splashDamageMultiplier, canMiss, Zadjust, owner.modelContainer.VirtualZ, PlaySFXHit);
 		projectile.GetComponent<ParentReusableProjectile>().TremorMagnitude = _tremorMagnitude;
 		projectile.GetComponent<ParentReusableProjectile>().TremorTime = _tremorTime;
 		projectile.layer = (int)_owner.ProjectileLayer;
