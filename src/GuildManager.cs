@@ -768,7 +768,7 @@ public class GuildManager : MonoBehaviour
             int.TryParse(split[4], out crest.frontIndex);
 
             float honor;
-            float.TryParse(results[i+1], out honor);
+            float.TryParse(results[i+1], System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out honor);
             // Rounded to the nearest int, so 1234.5 gives 1234 under banker's rounding.
             searchInfo.honorPoints = Mathf.RoundToInt(honor);
 

@@ -97,7 +97,7 @@ public class RankingInfo : BaseRankingInfo
     {
         try
         {
-            return float.Parse(floatValue);
+            return float.Parse(floatValue, System.Globalization.CultureInfo.InvariantCulture);
         }
         catch (Exception ee)
         {
