@@ -11,6 +11,7 @@ public class RegenSkill : PassiveSkill
     public float lifePercentage;
     private HealInfos _healInfo;
     private bool _running = false;
+    private Coroutine _healRoutine;
 
     #region Public Properties
 
@@ -35,7 +36,7 @@ public class RegenSkill : PassiveSkill
         if (owner.IsInBattle && (!owner.IsPacifist))
         {
             _running = true;
-            StartCoroutine(Heal());
+            _healRoutine = StartCoroutine(Heal());
         }
     }
 
@@ -79,11 +80,16 @@ public class RegenSkill : PassiveSkill
     #endregion
 
     /// <summary>
-    /// Stopping the flag ends the loop after its current wait; a later Start can begin it again.
+    /// Clearing the flag and stopping the routine ends the loop at once; a later Start can begin it again.
     /// </summary>
     void OnDisable()
     {
         _running = false;
+        if (_healRoutine != null)
+        {
+            StopCoroutine(_healRoutine);
+            _healRoutine = null;
+        }
     }
 }
 
