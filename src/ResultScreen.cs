@@ -448,6 +448,8 @@ public class ResultScreen : MonoBehaviour
 	public void Refresh()
 	{
 		_cardBoard.OnDrawCompleted -= this.Refresh;
+		StopAllCoroutines();
+		_animationPlaying = false;
 
 		// Rebuilds the whole screen in reveal mode, so the drawn loot shows as a plain card and
 		// the buttons get wired.
