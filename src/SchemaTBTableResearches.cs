@@ -121,6 +121,7 @@ public class SchemaTBTableResearches
             case WarmasterResearch.SafeResources: return SafeResources;
             case WarmasterResearch.WorldMapSpeed: return WorldMapSpeed;
             case WarmasterResearch.Tower: return Tower;
+            case WarmasterResearch.FastTravel: return FastTravel;
             default: return null;
         }
     }
