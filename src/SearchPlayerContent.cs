@@ -38,6 +38,10 @@ public class SearchPlayerContent : MonoBehaviour
         {
             _checkButton.gameObject.SetActiveRecursively(false);
         }
+        else
+        {
+            _checkButton.gameObject.SetActiveRecursively(true);
+        }
         // Applied again on enable so that reactivation does not undo the status visuals.
         PlayerInvited(_status);
     }
