@@ -12,6 +12,7 @@ public class SetBonusItemPopup : MonoBehaviour
     private EquipSlotMask  _possessedParts;
     private bool           _hasPet;
     private int            _setAmount;
+    private bool           _initialized;
 
     [SerializeField]
     private SpriteText     _popupTitle;
@@ -44,12 +45,14 @@ public class SetBonusItemPopup : MonoBehaviour
         // Owned part count is the number of set bits; Weapon plus Armor gives 2, which lights only
         // the 2-piece bonus.
         _setAmount      = DiscreteMath.NumberOfSetBits((int)_possessedParts);
+        _initialized    = true;
     }
 
     private void Start()
     {
-        // Start overwrites any earlier Init call with these fixed values before the first Refresh.
-        Init(CharType.Archer, ItemSet.Roman, EquipSlotMask.Weapon | EquipSlotMask.Armor, false);
+        // Start uses these fixed values before the first Refresh only when no earlier Init call set them.
+        if(!_initialized)
+            Init(CharType.Archer, ItemSet.Roman, EquipSlotMask.Weapon | EquipSlotMask.Armor, false);
 
         Refresh();
     }
