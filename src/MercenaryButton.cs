@@ -83,6 +83,7 @@ public class MercenaryButton:MonoBehaviour
             var touch = InputInfo.Instance.TouchForId(_touchId);
             if (touch == null)
             {
+                _skillButtonFeedback.OnRelease();
                 _touchId = -1;
                 return; 
             }

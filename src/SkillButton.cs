@@ -154,6 +154,8 @@ public class SkillButton : MonoBehaviour
 			// The touch has ended without a release event, so tracking is dropped without casting.
 			if (touchInfo == null)
 			{
+				_skillButtonFeedback.OnRelease();
+				RestoreTint();
 				touchId = -1;
 				return;
 			}
