@@ -117,9 +117,12 @@ public class SkillController
 		{
 			// Passive skills whose life span has ended are dropped, and since they are still
 			// PassiveSkills they also skip the else branch and stay out of skills.
-			if(skill is PassiveSkill && !(skill as PassiveSkill).HasLifeSpanEnded)
+			if(skill is PassiveSkill)
 			{
-				passiveSkills.Add (skill as PassiveSkill);
+				if(!(skill as PassiveSkill).HasLifeSpanEnded)
+				{
+					passiveSkills.Add (skill as PassiveSkill);
+				}
 			}
 			else if(!(skill is BasicAttackSkill))
 			{
