@@ -59,7 +59,7 @@ public class SlowPowerSkill : Skill
                         d.cooldown = this.slowCooldownApply;
                         d.lifeSpan = this.DurationTotal;
                         d.attackSpeed = false;
-                        d.slowMovePercentage = 50f;
+                        d.slowMovePercentage = 0.5f;
                     }
                     else
                     {
