@@ -156,14 +156,14 @@ public class SoundManager : MonoBehaviour
 
 	public void SetGlobalPitch(float pitch)
 	{
-		if (_bgmSource != null&& _bgmSource.isPlaying == true)
+		if (_bgmSource != null)
 		{
 			_bgmSource.pitch = pitch;
 		}
 		
 		foreach(AudioSource source in _sfxChannel)
 		{
-			if (source != null && source.isPlaying == true)
+			if (source != null)
 			{
 				source.pitch = pitch;
 			}
@@ -299,9 +299,8 @@ public class SoundManager : MonoBehaviour
 	{
 		for (int i = 0; i < _sfxChannelsNumber; ++i)
 		{
-			// This also starts channels that were stopped but still hold a clip, not only paused
-			// ones.
-			_sfxChannel[i].Play();
+			// Only paused channels continue; stopped or finished ones stay silent.
+			_sfxChannel[i].UnPause();
 		}
 	}
 	

@@ -21,6 +21,7 @@ namespace UnityEngine
         public float minDistance = 1f;
         public float maxDistance = 500f;
         private bool _playing;
+        private bool _paused;
         private float _offset;
         private float _since;
 
@@ -46,6 +47,7 @@ namespace UnityEngine
             _offset = 0f;
             _since = Time.time;
             _playing = clip != null;
+            _paused = false;
         }
 
         public void Pause()
@@ -53,9 +55,19 @@ namespace UnityEngine
             if (!isPlaying) return;
             _offset = Elapsed;
             _playing = false;
+            _paused = true;
         }
 
-        public void Stop() { _playing = false; _offset = 0f; }
+        // Continues a paused source from where Pause left it; a stopped or finished one stays silent.
+        public void UnPause()
+        {
+            if (!_paused) return;
+            _paused = false;
+            _since = Time.time;
+            _playing = true;
+        }
+
+        public void Stop() { _playing = false; _paused = false; _offset = 0f; }
 
     }
 }
