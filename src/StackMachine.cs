@@ -90,6 +90,7 @@ public class StackMachine
         }
         // If no step accepts, the last chosen step acts again. On the first frame with no
         // accepting step this is null.
+        if (_lastStep == null) return;
         _lastStep.Act();
         if (_debug) Log.Log(_lastStep.Log());
     }
