@@ -98,7 +98,7 @@ public class StatEffectSkill : PassiveSkill
 
     /// <summary>
     /// Both schema shapes are tried; only the generic one sets effect and damage. selfuse from the
-    /// table is never copied into selfUse.
+    /// table is copied into selfUse.
     /// </summary>
     public override void CreateUsingSchema(object schema)
     {
@@ -115,6 +115,7 @@ public class StatEffectSkill : PassiveSkill
             Duration = genericStatEffectSchema.duration;
             DamageMultiplier = genericStatEffectSchema.damagepercentage;
             valuePercentage = genericStatEffectSchema.valuepercentage;
+            selfUse = genericStatEffectSchema.selfuse;
             // Enum.Parse throws when the table string is not an EffectType name.
             effect = (EffectType) Enum.Parse(typeof(EffectType), genericStatEffectSchema.effect);
         }
