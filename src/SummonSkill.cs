@@ -124,9 +124,8 @@ public class SummonSkill : PlayerSkill
     {
         // A summonLevel of 0 means the level follows the owner: level 10 with 0.5 gives level 5.
         int spawnLevel = summonLevel == 0 ? (int)(owner.status.level * percentLevelBasedOnSummoner) : summonLevel;
-        // Random picks use the range 0 to randomCountToSummon minus one, so that count must not
-        // exceed the Summons length.
-        int summonType = this.randomCountToSummon > 0 ? Random.Range(0, randomCountToSummon) : summonIndex;
+        // Random picks may use any prefab in Summons.
+        int summonType = this.randomCountToSummon > 0 ? Random.Range(0, Summons.Length) : summonIndex;
 
         GameObject skillSummon = Instantiate(this.Summons[summonType]) as GameObject;
         Vector3 position = Vector3.zero;
