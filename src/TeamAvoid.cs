@@ -1,3 +1,4 @@
+using System.Linq;
 using Midgard;
 using UnityEngine;
 
@@ -14,12 +15,12 @@ public class TeamAvoid : TeamActionStep
 
     public override bool Think()
     {
-        if (_teamController.EnemyDirection != 0)
+        if (_teamController.EnemyDirection != 0 && _teamController.teamList.Count() > 1)
         {
             var rangedHero = GetEnemyRanged();
             // Checks the first ranged enemy in radar memory, then the first melee one. Either
-            // range covering teamList[1] triggers the retreat, so teamList needs at least two
-            // entries.
+            // range covering teamList[1] triggers the retreat; skipped when teamList has fewer
+            // than two entries.
             if (rangedHero != null && Contain(rangedHero.team.CheckAttackRange(rangedHero.CharType), _teamController.teamList[1].X))
                 return true;
             var meleeHero = GetEnemyMelee();
