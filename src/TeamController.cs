@@ -330,6 +330,9 @@ public class TeamController : MonoBehaviour {
 
 		if(cam != null)
 			cam.SetFocus(CameraTarget);
+
+		if(pet != null)
+			pet.ModifyTeam(this);
 	}
 	
 	protected virtual BarbarianHero CreateBarbarianMember(BarbarianSpecification bs, int index) {
@@ -1728,15 +1731,19 @@ public class TeamController : MonoBehaviour {
 	}	
 
 	/// <summary>
-	/// Average level over all chars entries, living or dead.
+	/// Average level over all non-empty chars entries, living or dead.
 	/// </summary>
 	public float GetAverageLevel() {
 		int total = 0;
+		int filled = 0;
 		for(int i = 0; i < teamInfo.chars.Length; i++) {
+			if(teamInfo.chars[i] == null)
+				continue;
 			total += teamInfo.chars[i].level;
+			filled++;
 		}
 		
-		return (float)total/(teamInfo.chars.Length);
+		return (float)total/(filled);
 	}
 
 	public string GetMercenaryId() {
