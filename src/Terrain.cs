@@ -125,6 +125,8 @@ public class Terrain : MonoBehaviour
     public float GetSlopeAtXOptimized(float x)
     {
         float slope = 0;
+        if (slopes == null)
+            GenerateSlopes();
         if (slopes.TryGetValue((int)(x * 10), out slope))
         {
             return slope;
@@ -414,7 +416,7 @@ public class Terrain : MonoBehaviour
                 if (newi + meshVerticesLimit > vertices.Length)
                 {
                     verticesLimit = vertices.Length - newi + 2;
-                    if (newi + 2 >= vertices.Length) // If we are at the end of the Terrain Mesh Vertices, get out.
+                    if (newi >= vertices.Length) // If we are at the end of the Terrain Mesh Vertices, get out.
                         break;
                 }
 
@@ -509,7 +511,7 @@ public class Terrain : MonoBehaviour
                 if (newi + meshVerticesLimit > vertices.Length)
                 {
                     verticesLimit = vertices.Length - newi + 2;
-                    if (newi + 2 >= vertices.Length) // If we are at the end of the Terrain Mesh Vertices, get out.
+                    if (newi >= vertices.Length) // If we are at the end of the Terrain Mesh Vertices, get out.
                         break;
                 }
 
@@ -586,12 +588,14 @@ public class Terrain : MonoBehaviour
 	
 	public void SetBaseTexture(Texture tex)
 	{
-		transform.FindChild("BaseMesh").gameObject.renderer.material.mainTexture = tex;
+		foreach (Transform child in transform.FindChild("BaseMeshes"))
+			child.gameObject.renderer.material.mainTexture = tex;
 	}
     
     public void SetUpperTexture(Texture tex)
     {
-        transform.FindChild("UpperMesh").gameObject.renderer.material.mainTexture = tex;
+        foreach (Transform child in transform.FindChild("UpperMeshes"))
+            child.gameObject.renderer.material.mainTexture = tex;
     }
 
     public float GetYAtX(float x)
