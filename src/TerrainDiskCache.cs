@@ -17,7 +17,7 @@ public class TerrainDiskCache
 		foreach(IntVector2 coords in allCoords) {
 			// The source terrain repeats every 16 quadrants, so only 16 by 16 files are ever
 			// fetched or stored.
-			IntVector2 loopedCoods = new IntVector2(coords.x % 16, coords.y % 16);
+			IntVector2 loopedCoods = new IntVector2(((coords.x % 16) + 16) % 16, ((coords.y % 16) + 16) % 16);
 			S3Quadrant quadrant = GetS3Quadrant(loopedCoods);
 			// A read error is not handled here; an empty cached file counts as a miss and is
 			// downloaded again.
@@ -44,12 +44,12 @@ public class TerrainDiskCache
 
 	private static List<IntVector2> GetS3QuadrantCoords(int x, int y, int radius)
 	{
-		// Integer division truncates toward zero, so coordinates from -63 to 63 all map to
-		// quadrant 0.
-		int xMin = (x - radius) / 64;
-		int yMin = (y - radius) / 64;
-		int xMax = (x + radius) / 64;
-		int yMax = (y + radius) / 64;
+		// Division rounds down, so coordinates from 0 to 63 map to quadrant 0 and -64 to -1
+		// map to quadrant -1.
+		int xMin = Mathf.FloorToInt((x - radius) / 64f);
+		int yMin = Mathf.FloorToInt((y - radius) / 64f);
+		int xMax = Mathf.FloorToInt((x + radius) / 64f);
+		int yMax = Mathf.FloorToInt((y + radius) / 64f);
 
 		List<IntVector2> allCoods = new List<IntVector2>();
 		for(int iy = yMin; iy <= yMax; ++iy) {
