@@ -12,6 +12,8 @@ public class TrailRendererHelper
 	public float trailWidthInitial = 0.1f;
 	public float trailWidthEnd = 0.1f;
 	public float trailVanishTime = 0.01f;
+
+	private Coroutine vanishRoutine;
 	
 	public void CreateTrail(Transform root, MonoBehaviour m)
 	{
@@ -44,7 +46,11 @@ public class TrailRendererHelper
 		if(trail!=null)
 		{
 			// Halts a running vanish so it cannot shrink the trail just reactivated.
-			m.StopCoroutine("VanishTrail");
+			if (vanishRoutine != null)
+			{
+				m.StopCoroutine(vanishRoutine);
+				vanishRoutine = null;
+			}
 			trail.time = trailTime;
 		}
 	}
@@ -56,7 +62,7 @@ public class TrailRendererHelper
 	{
 		if (trail != null)
 		{
-			m.StartCoroutine(VanishTrail());
+			vanishRoutine = m.StartCoroutine(VanishTrail());
 		}
 	}
 	
