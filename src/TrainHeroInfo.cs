@@ -107,8 +107,8 @@ public class TrainHeroInfo
 
 	private float GetUpgradePercentage(int nextUpgradeTimeInSeconds)
 	{
-		// Elapsed over total, not clamped: it passes 1 after the time is up, and is negative if
+		// Elapsed over total, capped at 1 once the time is up; it is negative if
 		// the clock is earlier than startedAt.
-		return (float)( (TimeUtil.GetCorrectedUTCNow() - startedAt).TotalSeconds / nextUpgradeTimeInSeconds );
+		return Mathf.Min( 1f, (float)( (TimeUtil.GetCorrectedUTCNow() - startedAt).TotalSeconds / nextUpgradeTimeInSeconds ) );
 	}
 }
