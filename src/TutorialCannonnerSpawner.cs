@@ -13,8 +13,9 @@ public class TutorialCannonnerSpawner : MonoBehaviour
 	{
 		_cannonnerDamage = descriptor.cannonnerDamage;
 		
-		// Runs before Start has filled _charInformation, so the hero is initialised with whatever
-		// that field holds at this point.
+		// Runs before Start, so the character information is built here from the descriptor's damage
+		// before the hero is initialised.
+		_charInformation = GetCannonnerInformation();
 		_cannonner = CreateCannonnerAtPosition(transform.position);
     }
 	
