@@ -98,6 +98,12 @@ public class TutorialTavern : MonoBehaviour
         // Destroy takes effect at the end of the frame, so the cleanup below still runs.
         Object.Destroy(this.gameObject);
 		_isActive = false;
+		if ( _upgradingDisabled && _building != null )
+		{
+			_building.EnableForUpgrading();
+			_building.RefreshUpgradeButtonsState();
+			_upgradingDisabled = false;
+		}
 		if ( _goArrowController != null )
 		{
 			_goArrowController.Dispose();
@@ -175,6 +181,7 @@ public class TutorialTavern : MonoBehaviour
 	Currency _buildingCurrency;
 	
 	bool _continueSteps = true;
+	bool _upgradingDisabled = false;
 	
 	/// <summary>
 	/// This polls every frame until the tavern tutorial is over. It starts at most one instance at
@@ -337,6 +344,7 @@ public class TutorialTavern : MonoBehaviour
 			
 			// Upgrade buttons are turned off so that tapping the building enters the tavern rather
 			// than opening an upgrade. They are turned back on after the tap.
+			_upgradingDisabled = true;
 			_building.DisableForUpgrading();	
 			_building.RefreshUpgradeButtonsState();
 			_building.EventActivate += OnBuildingActivate;
@@ -351,6 +359,7 @@ public class TutorialTavern : MonoBehaviour
 			
 			_building.EnableForUpgrading();
 			_building.RefreshUpgradeButtonsState();
+			_upgradingDisabled = false;
 	
 
 			Destroy(_hand.gameObject);
