@@ -153,7 +153,7 @@ public class UpgradeBuildingInterface : MonoBehaviour
 	                && touch.evt == POINTER_INFO.INPUT_EVENT.PRESS
 	                && !touch.buttonActing)
 	            {
-	                if (button.uiButton.collider.bounds.IntersectRay(Camera.main.ScreenPointToRay(touch.touchPosition)))
+	                if (button.uiButton.collider.bounds.IntersectRay((GUICamera.Instance as Component).camera.ScreenPointToRay(touch.touchPosition)))
 	                {
 	                    touch.buttonActing = true;
 	                }
