@@ -16,6 +16,8 @@ public static class ValteRixPlayerPrefs
     static Dictionary<string, float> floats = null;
     static Dictionary<string, string> strings = null;
 
+    static bool storageUnavailableAtLoad = false;
+
     /// <summary>
     /// The three paths are built once and cached. The backup is the save path with "bak" appended
     /// and the temp file has "tmp" appended.
@@ -55,7 +57,8 @@ public static class ValteRixPlayerPrefs
 
     /// <summary>
     /// Loads from disk only while any dictionary is still null. After DeleteAll or a failed read
-    /// the dictionaries exist but are empty, so the file is not read again until restart.
+    /// the dictionaries exist but are empty, so the file is not read again until restart, except
+    /// that Save reads it once if storage was unavailable at load and is available now.
     /// </summary>
     static void PrepareDictionaries()
     {
@@ -226,6 +229,7 @@ public static class ValteRixPlayerPrefs
     public static void DeleteAll()
     {
         SetupEmptyDictionaries();
+        storageUnavailableAtLoad = false;
     }
 
     /// <summary>
@@ -339,7 +343,9 @@ public static class ValteRixPlayerPrefs
         }
         // When storage is unavailable, the game starts with empty data instead of touching the
         // file.
-        if(SDCardChecker.Check() == false || System.IO.File.Exists(saveFilePath) == false)
+        bool storageReady = SDCardChecker.Check();
+        storageUnavailableAtLoad = !storageReady;
+        if(storageReady == false || System.IO.File.Exists(saveFilePath) == false)
         {
             SetupEmptyDictionaries();
             return false;
@@ -418,6 +424,20 @@ public static class ValteRixPlayerPrefs
         if (!SDCardChecker.Check())
         {
             return;
+        }
+
+        if (storageUnavailableAtLoad)
+        {
+            var pendingIntegers = integers;
+            var pendingFloats = floats;
+            var pendingStrings = strings;
+            ReadFile();
+            foreach (var item in pendingIntegers)
+                integers[item.Key] = item.Value;
+            foreach (var item in pendingFloats)
+                floats[item.Key] = item.Value;
+            foreach (var item in pendingStrings)
+                strings[item.Key] = item.Value;
         }
 
         PrepareDictionaries();
