@@ -137,7 +137,7 @@ public class Projectile : MonoBehaviour
 		{
 			WeaponParticleEffectStyle sty = VisualEffectsDamageUtil.GetWeaponParticleStyle(parent);
 			VisualEffect impactEffect = PrefabBank.Instance.GetRangedImpactParticleEffectByStyle(sty);
-			VisualEffectsUtil.CreateVFXOnPosition(impactEffect, hitChar.GetModelCenter() + Vector3.back, 2f, 1); //instance Impact VFX Sprite on target	
+			VisualEffectsUtil.CreateVFXOnPosition(impactEffect, hitChar.GetModelCenter() + Vector3.back, 2f, 1f); //instance Impact VFX Sprite on target	
 		}
 		
 		

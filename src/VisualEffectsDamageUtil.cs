@@ -43,14 +43,14 @@ public static class VisualEffectsDamageUtil
 		VisualEffect prefab = PrefabBank.Instance.GetImpactParticleEffectByStyle(graphicEffect);
 		// Vector3.back moves the effect one unit toward the camera so it draws in front of the
 		// victim; virtual Z 2 and lifetime 1 are fixed for all impacts.
-		VisualEffectsUtil.CreateVFXOnPosition(prefab, victimPosition + Vector3.back, 2f, 1);
+		VisualEffectsUtil.CreateVFXOnPosition(prefab, victimPosition + Vector3.back, 2f, 1f);
 	}
 	
 	public static void PlayImpactEffect(Vector3 victimPosition, DamageElement element)
 	{
 		WeaponParticleEffectStyle style = DamageSet.MapElementToParticleStyle(element);
 		VisualEffect prefab = PrefabBank.Instance.GetImpactParticleEffectByStyle(style);
-		VisualEffectsUtil.CreateVFXOnPosition(prefab, victimPosition + Vector3.back, 2f, 1);
+		VisualEffectsUtil.CreateVFXOnPosition(prefab, victimPosition + Vector3.back, 2f, 1f);
 	}
 	
 	public static void HealingVisualEffect(CharController owner, float amountHealed, bool critical)
