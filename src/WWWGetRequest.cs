@@ -2,6 +2,7 @@ using UnityEngine;
 using System.IO;
 using System.Collections.Generic;
 using System.Net;
+using System;
 
 /// <summary>
 /// HTTP GET whose parameters are appended to the base URL as a query string.
@@ -35,7 +36,7 @@ public class WWWGetRequest : WWWRequest
     }
 
     /// <summary>
-    /// Keys and values are concatenated as given, without URL encoding, in dictionary enumeration
+    /// Keys and values are URL encoded and concatenated in dictionary enumeration
     /// order.
     /// </summary>
     private string GetCompleteHttpGetUrl()
@@ -47,7 +48,7 @@ public class WWWGetRequest : WWWRequest
         {
             // First pair gets '?', the rest '&': {a=1,b=2} gives base?a=1&b=2.
             char prefix = (first) ? '?' : '&';
-            url += string.Concat(prefix, pair.Key , '=', pair.Value);
+            url += string.Concat(prefix, Uri.EscapeDataString(pair.Key), '=', Uri.EscapeDataString(pair.Value ?? string.Empty));
             first = false;
         }
 
