@@ -3,6 +3,7 @@ using System.IO;
 using System.Collections.Generic;
 using System.Net;
 using System.Text;
+using System.Globalization;
 
 /// <summary>
 /// HTTP POST with a JSON body, either a ready string or built from a flat string dictionary.
@@ -66,8 +67,8 @@ public class WWWPostRequest : WWWRequest
     }
 
     /// <summary>
-    /// Builds a flat JSON object: values parsing as int, float or bool are written bare, anything
-    /// else is quoted without escaping.
+    /// Builds a flat JSON object: values parsing as int, finite float or bool are written bare, anything
+    /// else is quoted with JSON escaping.
     /// </summary>
     private string generateJSON()
     {
@@ -75,17 +76,19 @@ public class WWWPostRequest : WWWRequest
         builder.Append("{");
         foreach (var pair in _dictionary)
         {
-            builder.Append("\"" + pair.Key + "\":");
+            builder.Append("\"" + EscapeJson(pair.Key) + "\":");
             int number; float decimal_number; bool boolean;
             // Example: {"n":"5","s":"ok","b":"true"} becomes {"n":5,"s":"ok","b":true}. "True"
-            // also parses as bool and is emitted bare as True.
+            // also parses as bool and is emitted bare as true.
             if (int.TryParse(pair.Value, out number) ||
-                float.TryParse(pair.Value, out decimal_number) ||
-                bool.TryParse(pair.Value, out boolean)
+                (float.TryParse(pair.Value, NumberStyles.Float, CultureInfo.InvariantCulture, out decimal_number) &&
+                 !float.IsNaN(decimal_number) && !float.IsInfinity(decimal_number))
                 )
                 builder.Append(pair.Value);
+            else if (bool.TryParse(pair.Value, out boolean))
+                builder.Append(boolean ? "true" : "false");
             else
-                builder.Append("\"" + pair.Value + "\"");
+                builder.Append("\"" + EscapeJson(pair.Value) + "\"");
             builder.Append(",");
         }
         // Replaces the trailing comma with the closing brace; an empty dictionary yields "{}".
@@ -97,5 +100,18 @@ public class WWWPostRequest : WWWRequest
         string res = builder.ToString();
         Debug.Log("[WWWPOST] json generated:"+res);
         return res;
+    }
+
+    private static string EscapeJson(string s)
+    {
+        if (s == null) return "";
+        StringBuilder sb = new StringBuilder();
+        foreach (char c in s)
+        {
+            if (c == '"' || c == '\\') sb.Append('\\').Append(c);
+            else if (c < ' ') sb.Append("\\u").Append(((int)c).ToString("x4"));
+            else sb.Append(c);
+        }
+        return sb.ToString();
     }
 }
