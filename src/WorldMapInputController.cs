@@ -109,11 +109,11 @@ public partial class WorldMapInputController
 		}		
 		if ( Input.GetButtonUp( "Fire1" ) )
 		{
-			resultStart = _mouseStartPos;
 			resultEnd = Input.mousePosition;
 			// A release under 0.15 s after the press is a tap; a slower one is reported as a drag
-			// spanning from press to release.
+			// spanning from the last held position to release.
 			inputType = (Time.time - _mouseButtonDownTime < _maxTouchDurationToConsiderTap)? InputType.Tap : InputType.Drag; 
+			resultStart = ( inputType == InputType.Tap ) ? _mouseStartPos : _mouseLastPos;
 			return true;
 		}
 		if ( Input.GetButton( "Fire1" ) )
@@ -146,9 +146,9 @@ public partial class WorldMapInputController
 		}
 		if ( touch.phase == TouchPhase.Ended || touch.phase == TouchPhase.Canceled )
 		{
-			resultStart = _touchStartPos[finger];
 			resultEnd = position;
 			inputType = (Time.time - _touchDownTime[finger] < _maxTouchDurationToConsiderTap)? InputType.Tap : InputType.Drag;
+			resultStart = ( inputType == InputType.Tap ) ? _touchStartPos[finger] : _touchLastPos[finger];
 			return true;
 		}
 		resultStart = _touchLastPos[finger];
