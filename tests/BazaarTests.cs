@@ -30,6 +30,9 @@ public class BazaarTests
 	{
 		UseChestRequest use = new UseChestRequest(BazaarAsset.GearChest, BuyGearChest());
 		int owned = Owned(BazaarAsset.GearChest);
+		// One chest is owned, so the bazaar offers to use it rather than to buy another.
+		Assert.Equal(1, owned);
+		Assert.True(CacheBazaar.IsChestOwned(BazaarAsset.GearChest));
 		Assert.True(Harness.Run(use));
 
 		Assert.Equal(owned - 1, Owned(BazaarAsset.GearChest));

@@ -99,6 +99,12 @@ public class DamageTests
 		Assert.Equal(85f, victim.GetCurrentLife(), 3);
 		Assert.Equal(100f, dodger.GetCurrentLife(), 3);
 		Assert.Equal("MISS", BattleRig.Numbers());
+
+		// A drain or a reflection reads the same critical hit again and finds the same damage.
+		DamageInfos hit = new DamageInfos();
+		hit.Setup(10f, true, false);
+		Assert.Equal(20f, hit.CalculateFinalDamage());
+		Assert.Equal(20f, hit.CalculateFinalDamage());
 	}
 
 	[Fact]

@@ -32,6 +32,18 @@ public class ItemsTests
 	}
 
 	[Fact]
+	public void ATrainingPastItsTimeLeavesNoTimeAndNoHurryPrice()
+	{
+		Assert.True(Harness.Run(new TrainHeroRequest(CacheTeamInfo.GetHeroId(CharType.Melee), new Price(Currency.Silver, 100))));
+		TrainHeroInfo training = CacheTrainHeroInfo.GetTrainHeroInfo();
+		training.startedAt = training.startedAt.AddHours(-1);
+
+		training.GetUpgradeTimeRemainingAndPercentage(out int time, out float percentage);
+		Assert.Equal(0, time);
+		Assert.Equal(1f, percentage);
+	}
+
+	[Fact]
 	public void TheWornStarterWeaponIsSoldForItsValueOnBothSides()
 	{
 		Item weapon = CacheTeamInfo.GetCharInfo(CharType.Melee).GetItem(0);

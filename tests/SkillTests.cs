@@ -90,6 +90,25 @@ public class SkillTests
 	}
 
 	[Fact]
+	public void ATickingBuffGivesBackEveryStackAndAStunIsRemovedAsADebuff()
+	{
+		CharController c = BattleRig.Fighter(0f, 100f);
+		Engine.Step();
+
+		c.AddBuffToMyself(new Buff(2.5f, EffectType.Armor, 10f, 1f));
+		Engine.Step(1.1f);
+		Engine.Step(1.1f);
+		Assert.Equal(30f, c.GetArmor());
+		Engine.Step(0.5f);
+		Engine.Step();
+		Assert.Equal(0f, c.GetArmor());
+
+		c.AddBuffToMyself(new Buff(5f, EffectType.Stun));
+		c.RemoveDebuffs();
+		Assert.False(c.HasBuff(EffectType.Stun));
+	}
+
+	[Fact]
 	public void PoisonHurtsAtOnceAndOnEachTickUntilItEnds()
 	{
 		CharController c = BattleRig.Fighter(0f, 100f);
