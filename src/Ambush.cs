@@ -25,18 +25,18 @@ public class Ambush : MonoBehaviour
 
 	private void Update()
 	{
-		float num;
+		float deltaX;
 		if (modeController.virtualDescriptor.mode == IngameMode.Escort)
 		{
-			num = (modeController as IngameModeEscort).EscortX - base.transform.position.x;
+			deltaX = (modeController as IngameModeEscort).EscortX - base.transform.position.x;
 		}
 		else
 		{
-			num = levelManager.team.X - base.transform.position.x;
+			deltaX = levelManager.team.X - base.transform.position.x;
 		}
 		// Fires when the signs match: with direction 1 once the tracked x is past the trigger,
 		// with -1 once it is before it. A difference of exactly 0 has sign 1.
-		if (Mathf.Sign(num) == Mathf.Sign(direction))
+		if (Mathf.Sign(deltaX) == Mathf.Sign(direction))
 		{
 			// Spawns 2 units behind the trigger and destroys the trigger, so it fires only once.
 			modeController.SpawnAndAddGroup(enemyGroup, base.transform.position.x - 2f, true);

@@ -164,10 +164,10 @@ public abstract class Building : MonoBehaviour
 			{
 				// When the target level is already past this one, the floor is animated to full;
 				// otherwise it follows the server progress.
-				float num = ((targetLevel <= _level) ? targetProgress : 1f);
+				float goalProgress = ((targetLevel <= _level) ? targetProgress : 1f);
 				// Progress moves at most one unit per second, so a full bar takes at least a
 				// second, e.g. 0 to 1 at 60 fps takes 60 frames.
-				_progress = Mathf.MoveTowards(_progress, num, Time.deltaTime / 1f);
+				_progress = Mathf.MoveTowards(_progress, goalProgress, Time.deltaTime / 1f);
 				// Exact equality works because MoveTowards returns the target itself once within
 				// reach.
 				if (_progress == 1f && IsReadyToChangeState())
@@ -268,8 +268,8 @@ public abstract class Building : MonoBehaviour
 		{
 			BuildingFloorInfo floorInfo = buildingBasicInfo.GetFloorInfo(i);
 			float upgradePercentage = floorInfo.GetUpgradePercentage();
-			int num = floorInfo.schemaBuildingFloors.current.level;
-			_visualStates[i] = new VisualState(num, upgradePercentage, TBTable.Info.Building.GetLastLvl(buildingType));
+			int floorLevel = floorInfo.schemaBuildingFloors.current.level;
+			_visualStates[i] = new VisualState(floorLevel, upgradePercentage, TBTable.Info.Building.GetLastLvl(buildingType));
 		}
 	}
 
@@ -296,19 +296,19 @@ public abstract class Building : MonoBehaviour
 	{
 		if (CanBeInitilized())
 		{
-			GameObject gameObject = new GameObject("UpgradeInterface");
-			Hierarchy.Hang(this, gameObject);
-			gameObject.transform.localPosition = Vector3.back * 0.1f;
-			UpgradeBuildingInterface upgradeBuildingInterface = gameObject.AddComponent<UpgradeBuildingInterface>();
-			int num = floors.Length;
-			Transform[] array = new Transform[num];
-			Transform[] array2 = new Transform[num];
-			for (int i = 0; i < num; i++)
+			GameObject interfaceObject = new GameObject("UpgradeInterface");
+			Hierarchy.Hang(this, interfaceObject);
+			interfaceObject.transform.localPosition = Vector3.back * 0.1f;
+			UpgradeBuildingInterface upgradeBuildingInterface = interfaceObject.AddComponent<UpgradeBuildingInterface>();
+			int floorCount = floors.Length;
+			Transform[] upgradeButtonAnchors = new Transform[floorCount];
+			Transform[] buildButtonAnchors = new Transform[floorCount];
+			for (int i = 0; i < floorCount; i++)
 			{
-				array[i] = floors[i].UpgradeButtonAnchor;
-				array2[i] = floors[i]._buildButtonAnchor;
+				upgradeButtonAnchors[i] = floors[i].UpgradeButtonAnchor;
+				buildButtonAnchors[i] = floors[i]._buildButtonAnchor;
 			}
-			upgradeBuildingInterface.Init(this, buildingType, array, array2);
+			upgradeBuildingInterface.Init(this, buildingType, upgradeButtonAnchors, buildButtonAnchors);
 			upgradeInterface = upgradeBuildingInterface;
 		}
 	}
@@ -317,8 +317,8 @@ public abstract class Building : MonoBehaviour
 	{
 		if (isEnabledForActivating)
 		{
-			bool flag = HandleActivation();
-			if (flag && EventActivate != null)
+			bool activated = HandleActivation();
+			if (activated && EventActivate != null)
 			{
 				EventActivate();
 			}
@@ -448,17 +448,17 @@ public abstract class Building : MonoBehaviour
 	{
 		if (CanBeInitilized())
 		{
-			bool flag = false;
+			bool anyStateChanged = false;
 			BuildingBasicInfo buildingBasicInfo = CacheHomeCastle.GetBuildingBasicInfo(buildingType);
 			for (int i = 0; i < _visualStates.Length; i++)
 			{
 				BuildingFloorInfo floorInfo = buildingBasicInfo.GetFloorInfo(i);
 				float upgradePercentage = floorInfo.GetUpgradePercentage();
-				int num = floorInfo.schemaBuildingFloors.current.level;
-				bool flag2 = _visualStates[i].UpdateWithTargetState(num, upgradePercentage);
-				flag |= flag2;
+				int floorLevel = floorInfo.schemaBuildingFloors.current.level;
+				bool stateChanged = _visualStates[i].UpdateWithTargetState(floorLevel, upgradePercentage);
+				anyStateChanged |= stateChanged;
 			}
-			if (flag)
+			if (anyStateChanged)
 			{
 				RefreshUpgradeButtonsState();
 				RefreshActiveEffects();
@@ -492,8 +492,8 @@ public abstract class Building : MonoBehaviour
 	/// </summary>
 	private bool IsTouchingRange(TouchInfo info)
 	{
-		Vector2 vector = LevelManager.GetInstance().team._homeCastleInputLimits;
-		return info.touchPosition.x > (float)Screen.width * vector.x && info.touchPosition.x < (float)Screen.width * vector.y;
+		Vector2 inputLimits = LevelManager.GetInstance().team._homeCastleInputLimits;
+		return info.touchPosition.x > (float)Screen.width * inputLimits.x && info.touchPosition.x < (float)Screen.width * inputLimits.y;
 	}
 
 	/// <summary>
@@ -552,14 +552,14 @@ public abstract class Building : MonoBehaviour
 	/// </summary>
 	public UpgradeBuildingButton GetButtonForUpgradableFloor()
 	{
-		int num = 0;
+		int floorIndex = 0;
 		foreach (BuildingFloorInfo floor in CacheHomeCastle.GetBuildingBasicInfo(buildingType).floors)
 		{
 			if (!floor.IsAtLastLevel())
 			{
-				return upgradeInterface.GetButton(num);
+				return upgradeInterface.GetButton(floorIndex);
 			}
-			num++;
+			floorIndex++;
 		}
 		return null;
 	}

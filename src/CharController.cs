@@ -313,11 +313,11 @@ public class CharController : Targetable, MovementControllerListener
 		{
 			int itemSetPartsCount = ItemSetUtility.GetItemSetPartsCount(currentEventItemSet, inventory, pet);
 			// The bonus grows linearly with the number of set parts, a full set being 6. With a
-			// multiplier of 1.5 and 3 parts, num is 0.5 and damage is multiplied by 1.25; with 0
+			// multiplier of 1.5 and 3 parts, setCompletion is 0.5 and damage is multiplied by 1.25; with 0
 			// parts it stays at 1.
-			float num = (float)itemSetPartsCount / 6f;
-			float a = Mathf.Lerp(1f, CacheThemedSeason.GetCurrentEventSetMultiplier(), num);
-			status.currentStats.damage *= a;
+			float setCompletion = (float)itemSetPartsCount / 6f;
+			float setMultiplier = Mathf.Lerp(1f, CacheThemedSeason.GetCurrentEventSetMultiplier(), setCompletion);
+			status.currentStats.damage *= setMultiplier;
 		}
 		buffs = new BuffList(this);
 		InitializeModel();
@@ -396,8 +396,8 @@ public class CharController : Targetable, MovementControllerListener
 		// Reuses the pet given to Init. Passive skills are not added again here.
 		status = new StatusController(this, charStats, inventory, _pet);
 		InitializeWeaponEffects();
-		CharacterModelBase component = base.GetComponent<CharacterModelBase>();
-		component.Refresh();
+		CharacterModelBase characterModel = base.GetComponent<CharacterModelBase>();
+		characterModel.Refresh();
 	}
 
 	private void Start()
@@ -409,12 +409,12 @@ public class CharController : Targetable, MovementControllerListener
 		InitializeAnimation();
 		if (!isInBattle)
 		{
-			CharacterController component = base.gameObject.GetComponent<CharacterController>();
-			if (component != null)
+			CharacterController characterController = base.gameObject.GetComponent<CharacterController>();
+			if (characterController != null)
 			{
 				// Out of battle the collider is turned off, and physics, actions, behaviours and
 				// life bar are never set up, so controller and mind stay unassigned.
-				component.collider.enabled = false;
+				characterController.collider.enabled = false;
 			}
 		}
 		else
@@ -559,15 +559,15 @@ public class CharController : Targetable, MovementControllerListener
 				if (CacheScrolls.IsActive(ScrollAsset.scrollHeroDmg))
 				{
 					// The time returned by TimePassed is used as the buff length.
-					float seconds2 = (float)CacheScrolls.TimePassed(ScrollAsset.scrollHeroDmg).TotalSeconds;
-					AddBuffToMyself(new Buff(seconds2, EffectType.Damage, CacheScrolls.EffectBonus(ScrollAsset.scrollHeroDmg)));
+					float damageBuffDuration = (float)CacheScrolls.TimePassed(ScrollAsset.scrollHeroDmg).TotalSeconds;
+					AddBuffToMyself(new Buff(damageBuffDuration, EffectType.Damage, CacheScrolls.EffectBonus(ScrollAsset.scrollHeroDmg)));
 				}
 				if (CacheScrolls.IsActive(ScrollAsset.scrollHeroHp))
 				{
-					float seconds3 = (float)CacheScrolls.TimePassed(ScrollAsset.scrollHeroHp).TotalSeconds;
+					float lifeBuffDuration = (float)CacheScrolls.TimePassed(ScrollAsset.scrollHeroHp).TotalSeconds;
 					// The HP scroll buff is the bonus times max life, for example 0.1 × 1000 =
 					// 100.
-					AddBuffToMyself(new Buff(seconds3, EffectType.Life, status.currentStats.maxLife * CacheScrolls.EffectBonus(ScrollAsset.scrollHeroHp)));
+					AddBuffToMyself(new Buff(lifeBuffDuration, EffectType.Life, status.currentStats.maxLife * CacheScrolls.EffectBonus(ScrollAsset.scrollHeroHp)));
 				}
 			}
 		}
@@ -706,9 +706,9 @@ public class CharController : Targetable, MovementControllerListener
 			{
 				stepY = 0f;
 			}
-			float xx = base.gameObject.transform.position.x + stepX;
-			xx = Mathf.Clamp(xx, LevelManager.GetInstance().modeController.MinCharacterX, LevelManager.GetInstance().modeController.MaxCharacterX);
-			base.gameObject.transform.position = new Vector3(xx, LevelManager.GetInstance().terrain.GetYAtX(xx) + stepY + FloorOffset, base.gameObject.transform.position.z);
+			float newX = base.gameObject.transform.position.x + stepX;
+			newX = Mathf.Clamp(newX, LevelManager.GetInstance().modeController.MinCharacterX, LevelManager.GetInstance().modeController.MaxCharacterX);
+			base.gameObject.transform.position = new Vector3(newX, LevelManager.GetInstance().terrain.GetYAtX(newX) + stepY + FloorOffset, base.gameObject.transform.position.z);
 			yield return null;
 		}
 	}
@@ -740,18 +740,18 @@ public class CharController : Targetable, MovementControllerListener
 
 	protected virtual void Update()
 	{
-		LevelManager instance = LevelManager.GetInstance();
-		if (!outsideScreenUpdate && instance != null && instance.camController != null)
+		LevelManager levelManager = LevelManager.GetInstance();
+		if (!outsideScreenUpdate && levelManager != null && levelManager.camController != null)
 		{
 			// Fighters more than 4 units from the camera skip their update. In Escort mode they
 			// still update if they are within 3 units of the escorted unit.
-			bool flag = Distance.X(instance.camController.X, base.X) > 4f;
-			bool flag2 = instance.modeDescriptor.mode == IngameMode.Escort;
-			if (flag && !flag2)
+			bool isFarFromCamera = Distance.X(levelManager.camController.X, base.X) > 4f;
+			bool isEscortMode = levelManager.modeDescriptor.mode == IngameMode.Escort;
+			if (isFarFromCamera && !isEscortMode)
 			{
 				return;
 			}
-			if (flag2 && flag && Distance.X((instance.modeController as IngameModeEscort).EscortX, base.X) > 3f)
+			if (isEscortMode && isFarFromCamera && Distance.X((levelManager.modeController as IngameModeEscort).EscortX, base.X) > 3f)
 			{
 				return;
 			}
@@ -826,18 +826,18 @@ public class CharController : Targetable, MovementControllerListener
 	{
 		if (!FlipBlock)
 		{
-			int num;
+			int direction;
 			// With no horizontal input, the last direction is used, and the sign is negated before
 			// it is applied.
 			if (motionController.Direction.x == 0f)
 			{
-				num = (int)motionController.LastDirection;
+				direction = (int)motionController.LastDirection;
 			}
 			else
 			{
-				num = ((!(motionController.Direction.x > 0f)) ? 1 : (-1));
+				direction = ((!(motionController.Direction.x > 0f)) ? 1 : (-1));
 			}
-			motionController.SetDirection(-num);
+			motionController.SetDirection(-direction);
 		}
 	}
 

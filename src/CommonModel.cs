@@ -60,18 +60,18 @@ public class CommonModel : CharacterModelBase
     }
     // Levels 0-14 give tier 0, 15-44 tier 1, 45 and up tier 2; e.g. level 30 gives 1.
     int level = this.target.status.level;
-    int num = 0;
+    int tier = 0;
     if (level >= 45)
-      num = 2;
+      tier = 2;
     else if (level >= 15)
-      num = 1;
+      tier = 1;
     // Adds a Main part that the hero models do not use.
     this.parameters.partsParameters = new CharacterTextureBank.TexturePartParameters[4]
     {
-      new CharacterTextureBank.TexturePartParameters(CharacterTextureParts.Helm, num, (CombinedTextureMaterialModifier) null),
-      new CharacterTextureBank.TexturePartParameters(CharacterTextureParts.Armor, num, (CombinedTextureMaterialModifier) null),
-      new CharacterTextureBank.TexturePartParameters(CharacterTextureParts.Weapon, num, (CombinedTextureMaterialModifier) null),
-      new CharacterTextureBank.TexturePartParameters(CharacterTextureParts.Main, num, (CombinedTextureMaterialModifier) null)
+      new CharacterTextureBank.TexturePartParameters(CharacterTextureParts.Helm, tier, (CombinedTextureMaterialModifier) null),
+      new CharacterTextureBank.TexturePartParameters(CharacterTextureParts.Armor, tier, (CombinedTextureMaterialModifier) null),
+      new CharacterTextureBank.TexturePartParameters(CharacterTextureParts.Weapon, tier, (CombinedTextureMaterialModifier) null),
+      new CharacterTextureBank.TexturePartParameters(CharacterTextureParts.Main, tier, (CombinedTextureMaterialModifier) null)
     };
   }
 }

@@ -30,13 +30,13 @@ public class CommonModelArcherGarrison : CommonModel
       this.parameters.materialExtraProperties = (CombinedTextureMaterialModifier) null;
     }
     // Level 1 maps to tier 0, and 0 or below also clamps to 0; e.g. Level 3 gives tier 2.
-    int num = Mathf.Max(this.Level - 1, 0);
+    int tier = Mathf.Max(this.Level - 1, 0);
     this.parameters.partsParameters = new CharacterTextureBank.TexturePartParameters[4]
     {
-      new CharacterTextureBank.TexturePartParameters(CharacterTextureParts.Helm, num, (CombinedTextureMaterialModifier) null),
-      new CharacterTextureBank.TexturePartParameters(CharacterTextureParts.Armor, num, (CombinedTextureMaterialModifier) null),
-      new CharacterTextureBank.TexturePartParameters(CharacterTextureParts.Weapon, num, (CombinedTextureMaterialModifier) null),
-      new CharacterTextureBank.TexturePartParameters(CharacterTextureParts.Main, num, (CombinedTextureMaterialModifier) null)
+      new CharacterTextureBank.TexturePartParameters(CharacterTextureParts.Helm, tier, (CombinedTextureMaterialModifier) null),
+      new CharacterTextureBank.TexturePartParameters(CharacterTextureParts.Armor, tier, (CombinedTextureMaterialModifier) null),
+      new CharacterTextureBank.TexturePartParameters(CharacterTextureParts.Weapon, tier, (CombinedTextureMaterialModifier) null),
+      new CharacterTextureBank.TexturePartParameters(CharacterTextureParts.Main, tier, (CombinedTextureMaterialModifier) null)
     };
   }
 }

@@ -100,26 +100,26 @@ public class CraftingButton : MonoBehaviour
 			// Alpha runs 0 to 1 on fade-in and 1 to 0 on fade-out, clamped because the last
 			// frame's t can pass the limit.
 			alpha = Mathf.Clamp01((!fadeIn) ? (1f - t / tLimit) : (t / tLimit));
-			PackedSprite[] array = pss;
-			foreach (PackedSprite packedSprite in array)
+			PackedSprite[] packedSprites = pss;
+			foreach (PackedSprite packedSprite in packedSprites)
 			{
 				Color newColor = packedSprite.color;
 				newColor.a = alpha;
 				packedSprite.SetColor(newColor);
 			}
-			SpriteText[] array2 = sts;
-			foreach (SpriteText spriteText in array2)
+			SpriteText[] spriteTexts = sts;
+			foreach (SpriteText spriteText in spriteTexts)
 			{
-				Color newColor2 = spriteText.color;
-				newColor2.a = alpha;
-				spriteText.SetColor(newColor2);
+				Color textColor = spriteText.color;
+				textColor.a = alpha;
+				spriteText.SetColor(textColor);
 			}
-			UIButton[] array3 = btn;
-			foreach (UIButton uIButton in array3)
+			UIButton[] buttons = btn;
+			foreach (UIButton button in buttons)
 			{
-				Color newColor3 = uIButton.color;
-				newColor3.a = alpha;
-				uIButton.SetColor(newColor3);
+				Color buttonColor = button.color;
+				buttonColor.a = alpha;
+				button.SetColor(buttonColor);
 			}
 			yield return null;
 		}
@@ -135,13 +135,13 @@ public class CraftingButton : MonoBehaviour
 	{
 		Currency currency = (cost != CraftCost.Gold) ? Currency.Silver : Currency.Gold;
 		int bankBalance = CacheTeamInfo.GetBankBalance(currency);
-		int num = 2;
+		int minBatch = 2;
 		int emptySlotCount = _inventory.backpackController.GetEmptySlotCount();
 		// Divides by the expected cost, so Refresh must have set expectations with a non-zero cost
 		// first.
-		int val = bankBalance / expectations.cost;
-		int num2 = Mathf.Min(emptySlotCount, val);
-		return Mathf.Clamp(num2, num, 8);
+		int affordableCount = bankBalance / expectations.cost;
+		int batchCount = Mathf.Min(emptySlotCount, affordableCount);
+		return Mathf.Clamp(batchCount, minBatch, 8);
 	}
 
 	public void Refresh(CharType type, EquipSlot slot)
@@ -165,10 +165,10 @@ public class CraftingButton : MonoBehaviour
 		_title.Text = cost.ToString().ToUpper() + " " + Item.GetEquipCategoryName(slot).ToUpper();
 		_currencyField.SetupForCurrency((cost != CraftCost.Gold) ? Currency.Silver : Currency.Gold, expectations.cost);
 		_batchCurrencyField.SetupForCurrency((cost != CraftCost.Gold) ? Currency.Silver : Currency.Gold, GetMaxBatchCraft(_inventory) * expectations.cost);
-		System.Collections.Generic.List<GameObject> list = new System.Collections.Generic.List<GameObject>();
+		System.Collections.Generic.List<GameObject> visibleRows = new System.Collections.Generic.List<GameObject>();
 		if (!string.IsNullOrEmpty(expectations.baseString))
 		{
-			list.Add(_base1Field.gameObject);
+			visibleRows.Add(_base1Field.gameObject);
 			_base1Field.gameObject.SetActiveRecursively(true);
 			SetLabel(_base1Field, ColorPalette.craftingExpectationsAttribute, expectations.baseString);
 		}
@@ -178,13 +178,13 @@ public class CraftingButton : MonoBehaviour
 		}
 		// Weapons and sidearms show a damage icon, melee or ranged by hero type; every other slot
 		// shows health.
-		bool flag = slot == EquipSlot.Weapon || slot == EquipSlot.Sidearm;
-		_hpIcon.SetActiveRecursively(!flag);
-		_meleeDamageIcon.SetActiveRecursively(flag && CharTypeUtil.IsMelee(_type));
-		_rangedDamageIcon.SetActiveRecursively(flag && !CharTypeUtil.IsMelee(_type));
+		bool isWeapon = slot == EquipSlot.Weapon || slot == EquipSlot.Sidearm;
+		_hpIcon.SetActiveRecursively(!isWeapon);
+		_meleeDamageIcon.SetActiveRecursively(isWeapon && CharTypeUtil.IsMelee(_type));
+		_rangedDamageIcon.SetActiveRecursively(isWeapon && !CharTypeUtil.IsMelee(_type));
 		if (!string.IsNullOrEmpty(expectations.baseString2))
 		{
-			list.Add(_base2Field.gameObject);
+			visibleRows.Add(_base2Field.gameObject);
 			_base2Field.gameObject.SetActiveRecursively(true);
 			SetLabel(_base2Field, ColorPalette.craftingExpectationsAttribute, expectations.baseString2);
 		}
@@ -196,7 +196,7 @@ public class CraftingButton : MonoBehaviour
 		{
 			// The bonus entry moves the shared bonus-and-mastery container, so mastery follows its
 			// place without its own row.
-			list.Add(_bonusAndMasteryContainer.gameObject);
+			visibleRows.Add(_bonusAndMasteryContainer.gameObject);
 			_bonusField.gameObject.SetActiveRecursively(true);
 			SetLabel(_bonusField, ColorPalette.craftingExpectationsAttribute, expectations.bonusString);
 		}
@@ -215,21 +215,21 @@ public class CraftingButton : MonoBehaviour
 		}
 		// Visible rows are centred on the pivot, 0.12 apart. Example: 3 rows give y = 0.09, -0.03
 		// and -0.15 after the 0.09 shift.
-		float num = 0.12f;
-		float num2 = list.Count * num * 0.5f;
-		for (int j = 0; j < list.Count; j++)
+		float rowSpacing = 0.12f;
+		float topY = visibleRows.Count * rowSpacing * 0.5f;
+		for (int j = 0; j < visibleRows.Count; j++)
 		{
-			list[j].transform.localPosition = new Vector3(list[j].transform.localPosition.x, num2 - num * (float)j - 0.09f, -0.2f);
+			visibleRows[j].transform.localPosition = new Vector3(visibleRows[j].transform.localPosition.x, topY - rowSpacing * (float)j - 0.09f, -0.2f);
 		}
 	}
 
 	private void SetLabel(GameObject field, Color color, string text)
 	{
-		SpriteText componentInChildren = field.GetComponentInChildren<SpriteText>();
-		if (componentInChildren != null)
+		SpriteText label = field.GetComponentInChildren<SpriteText>();
+		if (label != null)
 		{
 			// The colour string goes ahead of the text so the label renders in that colour.
-			componentInChildren.Text = color.ToString() + text;
+			label.Text = color.ToString() + text;
 		}
 	}
 

@@ -29,15 +29,15 @@ public class DescriptionTabArmory : DescriptionArea
 
 	protected override void GetTargetDescription()
 	{
-		bool flag = null != target;
-		if (flag)
+		bool hasTarget = null != target;
+		if (hasTarget)
 		{
 			CharInformation charInformation = target.GetCharInformation();
 			Description description = target.GetDescription();
 			// The stat panel is shown only when character information exists and the mode is
 			// Armory. Any other case falls back to the plain description with the panel hidden.
-			bool flag2 = charInformation != null && description.mode == DescriptionArea.Mode.Armory;
-			if (flag2)
+			bool showStats = charInformation != null && description.mode == DescriptionArea.Mode.Armory;
+			if (showStats)
 			{
 				SetDescription(charInformation, description);
 			}
@@ -46,8 +46,8 @@ public class DescriptionTabArmory : DescriptionArea
 				// Dropping the cached character forces a full rebuild the next time an Armory
 				// target appears, even one of the same type.
 				_charInformation = null;
-				bool flag3 = description != null;
-				if (flag3)
+				bool hasDescription = description != null;
+				if (hasDescription)
 				{
 					SetDescription(description);
 				}
@@ -56,7 +56,7 @@ public class DescriptionTabArmory : DescriptionArea
 					SetDescription(Description.emptyDescription);
 				}
 			}
-			_characterDescriptionContainer.SetActiveRecursively(flag2);
+			_characterDescriptionContainer.SetActiveRecursively(showStats);
 		}
 	}
 
@@ -64,8 +64,8 @@ public class DescriptionTabArmory : DescriptionArea
 	{
 		// A full rebuild happens only on a new or different character type. The same type
 		// refreshes only its stats, and only when the level changes.
-		bool flag = null == _charInformation || _charInformation.charType != charInfo.charType;
-		if (flag)
+		bool isNewCharType = null == _charInformation || _charInformation.charType != charInfo.charType;
+		if (isNewCharType)
 		{
 			_charInformation = charInfo;
 			Init(target);
@@ -75,9 +75,9 @@ public class DescriptionTabArmory : DescriptionArea
 			_armorValue.Text = statSet.GetStatReadable(Stat.Armor);
 			_criticalValue.Text = statSet.GetStatReadable(Stat.Critical);
 			_attackValue.Text = GetDPS(statSet);
-			bool flag2 = CharTypeUtil.IsMelee(charInfo.charType);
-			_meleeDamageIcon.renderer.enabled = flag2;
-			_rangedDamageIcon.renderer.enabled = !flag2;
+			bool isMelee = CharTypeUtil.IsMelee(charInfo.charType);
+			_meleeDamageIcon.renderer.enabled = isMelee;
+			_rangedDamageIcon.renderer.enabled = !isMelee;
 			// The body is rebuilt with the default palette colour in front, and the shown text and
 			// reveal counters are reset.
 			targetBody = ColorPalette.descriptionAreaDefault.ToString() + description.body;
@@ -90,15 +90,15 @@ public class DescriptionTabArmory : DescriptionArea
 		{
 			// Same type at a new level: the stats are recalculated, but the title, icons and body
 			// are kept.
-			bool flag3 = _charInformation.level != charInfo.level;
-			if (flag3)
+			bool levelChanged = _charInformation.level != charInfo.level;
+			if (levelChanged)
 			{
 				_charInformation = charInfo;
-				StatSet statSet2 = StatusController.CalculateInitialStats(charInfo.GetCharStats(), charInfo.inventory, charInfo.charType, LevelManager.GetInstance().team.pet);
-				_hpValue.Text = GetMaxLife(statSet2);
-				_armorValue.Text = statSet2.GetStatReadable(Stat.Armor);
-				_criticalValue.Text = statSet2.GetStatReadable(Stat.Critical);
-				_attackValue.Text = GetDPS(statSet2);
+				StatSet newStatSet = StatusController.CalculateInitialStats(charInfo.GetCharStats(), charInfo.inventory, charInfo.charType, LevelManager.GetInstance().team.pet);
+				_hpValue.Text = GetMaxLife(newStatSet);
+				_armorValue.Text = newStatSet.GetStatReadable(Stat.Armor);
+				_criticalValue.Text = newStatSet.GetStatReadable(Stat.Critical);
+				_attackValue.Text = GetDPS(newStatSet);
 			}
 		}
 	}
@@ -107,16 +107,16 @@ public class DescriptionTabArmory : DescriptionArea
 	{
 		// The scroll bonus is applied as a multiplier. With a bonus of 0.2, maxLife 150 becomes
 		// 150 * 1.2 = 180.
-		float num = 1f + (CacheScrolls.IsActive(ScrollAsset.scrollHeroHp) ? CacheScrolls.EffectBonus(ScrollAsset.scrollHeroHp) : 0f);
-		return Mathf.CeilToInt(statSet.maxLife * num).ToString("0");
+		float lifeMultiplier = 1f + (CacheScrolls.IsActive(ScrollAsset.scrollHeroHp) ? CacheScrolls.EffectBonus(ScrollAsset.scrollHeroHp) : 0f);
+		return Mathf.CeilToInt(statSet.maxLife * lifeMultiplier).ToString("0");
 	}
 
 	private string GetDPS(StatSet statSet)
 	{
-		float num = 1f + (CacheScrolls.IsActive(ScrollAsset.scrollHeroDmg) ? CacheScrolls.EffectBonus(ScrollAsset.scrollHeroDmg) : 0f);
+		float damageMultiplier = 1f + (CacheScrolls.IsActive(ScrollAsset.scrollHeroDmg) ? CacheScrolls.EffectBonus(ScrollAsset.scrollHeroDmg) : 0f);
 		// This is average damage times scroll multiplier times attack speed times the expected
 		// crit factor. With average 10, speed 1.5, critical 0.2 and criticalDamage 0.5: 1 - 0.2 +
 		// 0.2 * 1.5 = 1.1, and 10 * 1.5 * 1.1 = 16.5, which rounds up to 17.
-		return Mathf.CeilToInt(statSet.damage.GetTotalRange().Average * num * statSet.attackSpeed * (1f - statSet.critical + statSet.critical * (statSet.criticalDamage + 1f))).ToString("0");
+		return Mathf.CeilToInt(statSet.damage.GetTotalRange().Average * damageMultiplier * statSet.attackSpeed * (1f - statSet.critical + statSet.critical * (statSet.criticalDamage + 1f))).ToString("0");
 	}
 }

@@ -37,14 +37,14 @@ public class DescriptionTabBlacksmith : DescriptionItemsArea
 
 	protected override void GetTargetDescription()
 	{
-		bool flag = null != target;
-		if (flag)
+		bool hasTarget = null != target;
+		if (hasTarget)
 		{
 			Description description = target.GetDescription();
 			// Only Craft mode uses the crafting panel. Every other mode hides it and defers to the
 			// base item description.
-			bool flag2 = description.mode == DescriptionArea.Mode.Craft;
-			if (flag2)
+			bool isCraftMode = description.mode == DescriptionArea.Mode.Craft;
+			if (isCraftMode)
 			{
 				// The crafting panel describes no specific item, so the stored item is dropped.
 				this._item = null;
@@ -62,8 +62,8 @@ public class DescriptionTabBlacksmith : DescriptionItemsArea
 	{
 		// This is a reference comparison, so the panel is rebuilt only when a different
 		// Description object arrives.
-		bool flag = this.description != description;
-		if (flag)
+		bool isNewDescription = this.description != description;
+		if (isNewDescription)
 		{
 			this.description = description;
 			_craftDescriptionContainer.SetActiveRecursively(true);
@@ -71,15 +71,15 @@ public class DescriptionTabBlacksmith : DescriptionItemsArea
 			_shareItemButton.gameObject.SetActiveRecursively(false);
 			// Weapon layout is chosen by finding the Weapon or Sidearm slot name inside the body
 			// text. Wording that lacks these names gets the other-items layout.
-			bool flag2 = description.body.Contains(EquipSlot.Weapon.ToString()) || description.body.Contains(EquipSlot.Sidearm.ToString());
-			_weaponDetailsContainer.SetActiveRecursively(flag2);
-			_otherItemsDetailsContainer.SetActiveRecursively(!flag2);
-			bool flag3 = CharTypeUtil.IsMelee(target.GetCharInformation().charType);
+			bool isWeapon = description.body.Contains(EquipSlot.Weapon.ToString()) || description.body.Contains(EquipSlot.Sidearm.ToString());
+			_weaponDetailsContainer.SetActiveRecursively(isWeapon);
+			_otherItemsDetailsContainer.SetActiveRecursively(!isWeapon);
+			bool isMelee = CharTypeUtil.IsMelee(target.GetCharInformation().charType);
 			// These read the weapon container's state just set above, so the damage icons appear
 			// only for weapons. This line also needs the target's character information to be
 			// non-null.
-			_craftMeleeDamageIcon.SetActiveRecursively(_weaponDetailsContainer.active && flag3);
-			_craftRangedDamageIcon.SetActiveRecursively(_weaponDetailsContainer.active && !flag3);
+			_craftMeleeDamageIcon.SetActiveRecursively(_weaponDetailsContainer.active && isMelee);
+			_craftRangedDamageIcon.SetActiveRecursively(_weaponDetailsContainer.active && !isMelee);
 			title.Text = description.title;
 			SetLabels();
 		}

@@ -22,10 +22,10 @@ public class FadeInFadeOutEffect : MonoBehaviour
 		{
 			return;
 		}
-		float num = (Mathf.Cos(Time.time * velEffect) + 1f) / 2f;
+		float fadeAmount = (Mathf.Cos(Time.time * velEffect) + 1f) / 2f;
 		Color color = sprite.Color;
-		// Swings between alphaMax and alphaMin; with 0.5 and 1, num 1 gives 0.5.
-		color.a = alphaMax - (1f - alphaMin / alphaMax) * alphaMax * num;
+		// Swings between alphaMax and alphaMin; with 0.5 and 1, fadeAmount 1 gives 0.5.
+		color.a = alphaMax - (1f - alphaMin / alphaMax) * alphaMax * fadeAmount;
 		sprite.SetColor(color);
 	}
 }

@@ -139,17 +139,17 @@ public class FeedbackLabel : MonoBehaviour
 
 	private bool TryToAccumulateWith(ContentData data)
 	{
-		bool flag = _data == null;
-		if (flag)
+		bool hasNoData = _data == null;
+		if (hasNoData)
 		{
 			return false;
 		}
-		bool flag2 = _data.TryToAccumulateWith(data);
-		if (flag2)
+		bool accumulated = _data.TryToAccumulateWith(data);
+		if (accumulated)
 		{
 			ReloadLabelContentFromData();
 		}
-		return flag2;
+		return accumulated;
 	}
 
     private void ReloadLabelContentFromData()

@@ -231,50 +231,50 @@ public class GameManager : MonoBehaviour
 		{
 			Application.RegisterLogCallback(new Application.LogCallback(this.OnHandleException));
 			GameManager._instance = (UnityEngine.Object.FindObjectOfType(typeof(GameManager)) as GameManager);
-			GameObject gameObject = UnityEngine.Object.Instantiate(this._sceneManagerPrefab) as GameObject;
-			gameObject.transform.parent = base.gameObject.transform;
-			this._sceneManager = gameObject.GetComponent<SceneManager>();
-			GameObject gameObject2 = UnityEngine.Object.Instantiate(this._soundManagerPrefab) as GameObject;
-			gameObject2.transform.parent = base.gameObject.transform;
-			GameObject gameObject3 = UnityEngine.Object.Instantiate(this._alertDialogManagerPrefab) as GameObject;
-			gameObject3.transform.parent = base.gameObject.transform;
-			GameObject gameObject4 = UnityEngine.Object.Instantiate(this._inAppManagerPrefab) as GameObject;
-			gameObject4.transform.parent = base.gameObject.transform;
-			GameObject gameObject5 = UnityEngine.Object.Instantiate(this._notificationManagerPrefab) as GameObject;
-			gameObject5.transform.parent = base.gameObject.transform;
-			GameObject gameObject6 = UnityEngine.Object.Instantiate(this._gcManagerPrefab) as GameObject;
-			gameObject6.transform.parent = base.gameObject.transform;
-			GameObject gameObject7 = UnityEngine.Object.Instantiate(this._activityManagerPrefab) as GameObject;
-			gameObject7.transform.parent = base.gameObject.transform;
-			GameObject gameObject8 = UnityEngine.Object.Instantiate(this._analyticsManagerPrefab) as GameObject;
-			gameObject8.transform.parent = base.gameObject.transform;
+			GameObject sceneManagerObject = UnityEngine.Object.Instantiate(this._sceneManagerPrefab) as GameObject;
+			sceneManagerObject.transform.parent = base.gameObject.transform;
+			this._sceneManager = sceneManagerObject.GetComponent<SceneManager>();
+			GameObject soundManagerObject = UnityEngine.Object.Instantiate(this._soundManagerPrefab) as GameObject;
+			soundManagerObject.transform.parent = base.gameObject.transform;
+			GameObject alertDialogManagerObject = UnityEngine.Object.Instantiate(this._alertDialogManagerPrefab) as GameObject;
+			alertDialogManagerObject.transform.parent = base.gameObject.transform;
+			GameObject inAppManagerObject = UnityEngine.Object.Instantiate(this._inAppManagerPrefab) as GameObject;
+			inAppManagerObject.transform.parent = base.gameObject.transform;
+			GameObject notificationManagerObject = UnityEngine.Object.Instantiate(this._notificationManagerPrefab) as GameObject;
+			notificationManagerObject.transform.parent = base.gameObject.transform;
+			GameObject gcManagerObject = UnityEngine.Object.Instantiate(this._gcManagerPrefab) as GameObject;
+			gcManagerObject.transform.parent = base.gameObject.transform;
+			GameObject activityManagerObject = UnityEngine.Object.Instantiate(this._activityManagerPrefab) as GameObject;
+			activityManagerObject.transform.parent = base.gameObject.transform;
+			GameObject analyticsManagerObject = UnityEngine.Object.Instantiate(this._analyticsManagerPrefab) as GameObject;
+			analyticsManagerObject.transform.parent = base.gameObject.transform;
 			if (TapjoyManager.IsTapjoySupported())
 			{
-				GameObject gameObject9 = UnityEngine.Object.Instantiate(this._tapjoyManagerPrefab) as GameObject;
-				gameObject9.transform.parent = base.gameObject.transform;
+				GameObject tapjoyManagerObject = UnityEngine.Object.Instantiate(this._tapjoyManagerPrefab) as GameObject;
+				tapjoyManagerObject.transform.parent = base.gameObject.transform;
 			}
-			GameObject gameObject10 = UnityEngine.Object.Instantiate(this._apsalarManagerPrefab) as GameObject;
-			gameObject10.transform.parent = base.gameObject.transform;
-			GameObject gameObject11 = UnityEngine.Object.Instantiate(this._cacheManagerPrefab) as GameObject;
-			gameObject11.transform.parent = base.gameObject.transform;
-			GameObject gameObject12 = UnityEngine.Object.Instantiate(this._chartboostManagerPrefab) as GameObject;
-			gameObject12.transform.parent = base.gameObject.transform;
+			GameObject apsalarManagerObject = UnityEngine.Object.Instantiate(this._apsalarManagerPrefab) as GameObject;
+			apsalarManagerObject.transform.parent = base.gameObject.transform;
+			GameObject cacheManagerObject = UnityEngine.Object.Instantiate(this._cacheManagerPrefab) as GameObject;
+			cacheManagerObject.transform.parent = base.gameObject.transform;
+			GameObject chartboostManagerObject = UnityEngine.Object.Instantiate(this._chartboostManagerPrefab) as GameObject;
+			chartboostManagerObject.transform.parent = base.gameObject.transform;
 			if (FBManager.IsFacebookSupported())
 			{
-				GameObject gameObject13 = UnityEngine.Object.Instantiate(this._facebookManagerPrefab) as GameObject;
-				gameObject13.transform.parent = base.gameObject.transform;
+				GameObject facebookManagerObject = UnityEngine.Object.Instantiate(this._facebookManagerPrefab) as GameObject;
+				facebookManagerObject.transform.parent = base.gameObject.transform;
 			}
-			GameObject gameObject14 = UnityEngine.Object.Instantiate(this._growMobileManagerPrefab) as GameObject;
-			gameObject14.transform.parent = base.gameObject.transform;
-			GameObject gameObject15 = UnityEngine.Object.Instantiate(this._adColonyManagerPrefab) as GameObject;
-			gameObject15.transform.parent = base.gameObject.transform;
-			GameObject gameObject16 = UnityEngine.Object.Instantiate(this._appLovinManagerPrefab) as GameObject;
-			gameObject16.transform.parent = base.gameObject.transform;
+			GameObject growMobileManagerObject = UnityEngine.Object.Instantiate(this._growMobileManagerPrefab) as GameObject;
+			growMobileManagerObject.transform.parent = base.gameObject.transform;
+			GameObject adColonyManagerObject = UnityEngine.Object.Instantiate(this._adColonyManagerPrefab) as GameObject;
+			adColonyManagerObject.transform.parent = base.gameObject.transform;
+			GameObject appLovinManagerObject = UnityEngine.Object.Instantiate(this._appLovinManagerPrefab) as GameObject;
+			appLovinManagerObject.transform.parent = base.gameObject.transform;
 			UnityEngine.Object.Instantiate(this._chatPrefab);
 			ChatManager.Instance.EventGoToWorldMap = new Action<string, Vector2>(this.OnGotoWorldMapPosition);
 			PopupManager.CreateInstance();
-			GameObject gameObject17 = UnityEngine.Object.Instantiate(this._iconBankManagerPrefab) as GameObject;
-			gameObject17.transform.parent = base.gameObject.transform;
+			GameObject iconBankManagerObject = UnityEngine.Object.Instantiate(this._iconBankManagerPrefab) as GameObject;
+			iconBankManagerObject.transform.parent = base.gameObject.transform;
 			this._managersInitialized = true;
 			this._appPauseTime = new StopWatch(false);
 			// The manager and all child managers survive scene loads; scenes are switched
@@ -325,8 +325,8 @@ public class GameManager : MonoBehaviour
 		// Platform sign-in is only tried on iOS or Android with a network connection, when the
 		// service is available and the player is not yet signed in. Otherwise the game starts at
 		// once.
-		bool flag = Application.platform == RuntimePlatform.IPhonePlayer || Application.platform == RuntimePlatform.Android;
-		if (flag)
+		bool isMobilePlatform = Application.platform == RuntimePlatform.IPhonePlayer || Application.platform == RuntimePlatform.Android;
+		if (isMobilePlatform)
 		{
 			if (Application.internetReachability != NetworkReachability.NotReachable && GCManager.Instance.IsGameCenterAvailable() && !GCManager.Instance.IsAuthenticated())
 			{
@@ -558,24 +558,24 @@ public class GameManager : MonoBehaviour
 	{
 		// Same 60 seconds as _appPauseTimeLimit. Alert, in-app and offerwall pauses use their own
 		// manager's limit; other reasons keep 60.
-		float num = 60f;
+		float pauseTimeLimit = 60f;
 		this.UnregisterNotifications();
 		switch (this._pauseReason)
 		{
 		case GameManager.PauseReason.Alert:
-			num = AlertDialogManager.Instance.AppPauseTimeLimit;
+			pauseTimeLimit = AlertDialogManager.Instance.AppPauseTimeLimit;
 			break;
 		case GameManager.PauseReason.InApp:
-			num = InAppManager.Instance.AppPauseTimeLimit;
+			pauseTimeLimit = InAppManager.Instance.AppPauseTimeLimit;
 			break;
 		case GameManager.PauseReason.Tapjoy:
-			num = TapjoyManager.Instance.AppPauseTimeLimit;
+			pauseTimeLimit = TapjoyManager.Instance.AppPauseTimeLimit;
 			break;
 		}
 		// A pause at or over the limit is treated as a desync. For example, 75 seconds away with a
 		// Regular pause is over 60 and forces a resync. A shorter pause during battle only drops
 		// the level's pending data.
-		if (this._appPauseTime != null && this._appPauseTime.Duration >= num)
+		if (this._appPauseTime != null && this._appPauseTime.Duration >= pauseTimeLimit)
 		{
 			this._appPauseTime.Reset();
 			CentralCache.NotifyDesync(new DesyncError(DesyncErrorType.AppSuspended));
@@ -852,8 +852,8 @@ public class GameManager : MonoBehaviour
 		// Device sleep is allowed again 30 seconds later; the login screen had turned it off.
 		if (this._previousState == GameManager.State.LoginScreen)
 		{
-			GameObject gameObject = GameObject.FindGameObjectWithTag("LoginScreen");
-			(gameObject.GetComponent(typeof(LoginScreenController)) as LoginScreenController).Fade();
+			GameObject loginScreen = GameObject.FindGameObjectWithTag("LoginScreen");
+			(loginScreen.GetComponent(typeof(LoginScreenController)) as LoginScreenController).Fade();
 			base.StartCoroutine(this.EnableDeviceSleep());
 		}
 		else
@@ -914,7 +914,7 @@ public class GameManager : MonoBehaviour
 
 	private void LoginFlow()
 	{
-		bool flag = GameManager._showEventPresentation;
+		bool showEventPresentation = GameManager._showEventPresentation;
 		MainTutorialType nextMainTutorialToDo = CacheTutorial.GetNextMainTutorialToDo();
 		switch (nextMainTutorialToDo)
 		{
@@ -931,7 +931,7 @@ public class GameManager : MonoBehaviour
 		case MainTutorialType.End:
 			// A pending event presentation replaces the normal destination once, then the flag is
 			// cleared. The Battle tutorial always skips it.
-			if (!flag)
+			if (!showEventPresentation)
 			{
 				this.OnGotoHomeCastle(new HomeCastleStartPoint(BuildingType.Invalid), BuildingType.Invalid);
 			}
@@ -943,7 +943,7 @@ public class GameManager : MonoBehaviour
 			break;
 		case MainTutorialType.Map1:
 		case MainTutorialType.Map2:
-			if (!flag)
+			if (!showEventPresentation)
 			{
 				this.OnGotoWorldMap();
 			}

@@ -112,8 +112,8 @@ public class GateTargetable : Targetable
 
 	public override float TakeDamageOnArmor(DamageInfos damageInfo, DamageType type, CharController enemy = null)
 	{
-		float num = damageInfo.CalculateFinalDamage();
-		_life -= num;
+		float finalDamage = damageInfo.CalculateFinalDamage();
+		_life -= finalDamage;
 		// Clamped at 0 so IsDead can test <= 0, and at max so negative damage cannot push past
 		// full.
 		_life = Mathf.Clamp(_life, 0f, _maxLife);
@@ -122,26 +122,26 @@ public class GateTargetable : Targetable
 			JumpingNumber jumpingNumber = VisualEffectsDamageUtil.CreateJumpingNumber();
 			if (jumpingNumber != null)
 			{
-				jumpingNumber.SetupDamage(Mathf.CeilToInt(num), base.transform);
+				jumpingNumber.SetupDamage(Mathf.CeilToInt(finalDamage), base.transform);
 			}
 		}
-		return num;
+		return finalDamage;
 	}
 
 	public override float TakeDamage(DamageInfos damageInfo, CharController enemy = null)
 	{
-		float num = damageInfo.CalculateFinalDamage();
-		_life -= num;
+		float finalDamage = damageInfo.CalculateFinalDamage();
+		_life -= finalDamage;
 		_life = Mathf.Clamp(_life, 0f, _maxLife);
 		if (JumpingNumber.featureEnabled)
 		{
 			JumpingNumber jumpingNumber = VisualEffectsDamageUtil.CreateJumpingNumber();
 			if (jumpingNumber != null)
 			{
-				jumpingNumber.SetupDamage(Mathf.CeilToInt(num), base.transform);
+				jumpingNumber.SetupDamage(Mathf.CeilToInt(finalDamage), base.transform);
 			}
 		}
-		return num;
+		return finalDamage;
 	}
 
 	public override Transform GetEffectsParentTransform()

@@ -109,9 +109,9 @@ public class HeroInfoPopup : MonoBehaviour
 	public void Refresh()
 	{
 		StatSet statSet = StatusController.CalculateInitialStats(_charInformation.baseStats, _charInformation.inventory, _charInformation.charType, _pet, _charInformation.level);
-		bool flag = CharTypeUtil.IsMelee(_charInformation.charType);
-		_meleeDamageIcon.SetActiveRecursively(flag);
-		_rangedDamageIcon.SetActiveRecursively(!flag);
+		bool isMelee = CharTypeUtil.IsMelee(_charInformation.charType);
+		_meleeDamageIcon.SetActiveRecursively(isMelee);
+		_rangedDamageIcon.SetActiveRecursively(!isMelee);
 		_damageValue.Text = statSet.GetBasicDPSReadable();
 		SetElementalDamageText(_fireDamageValue, statSet, DamageElement.Fire);
 		SetElementalDamageText(_iceDamageValue, statSet, DamageElement.Ice);
@@ -145,7 +145,7 @@ public class HeroInfoPopup : MonoBehaviour
 	private void SetupPassiveSkillLists()
 	{
 		List<string> passiveSkillsDescription = GetPassiveSkillsDescription();
-		string text = string.Empty;
+		string leftColumnText = string.Empty;
 		for (int i = 0; i < _numberOfPassiveSkillsRows; i++)
 		{
 			if (i >= passiveSkillsDescription.Count)
@@ -154,12 +154,12 @@ public class HeroInfoPopup : MonoBehaviour
 			}
 			if (i > 0)
 			{
-				text += '\n';
+				leftColumnText += '\n';
 			}
-			text += passiveSkillsDescription[i];
+			leftColumnText += passiveSkillsDescription[i];
 		}
-		_passiveSkillListLeft.Text = text;
-		string text2 = string.Empty;
+		_passiveSkillListLeft.Text = leftColumnText;
+		string rightColumnText = string.Empty;
 		for (int j = _numberOfPassiveSkillsRows; j < 2 * _numberOfPassiveSkillsRows; j++)
 		{
 			if (j >= passiveSkillsDescription.Count)
@@ -170,30 +170,30 @@ public class HeroInfoPopup : MonoBehaviour
 			// column's i > 0 test.
 			if (j > _numberOfPassiveSkillsRows)
 			{
-				text2 += '\n';
+				rightColumnText += '\n';
 			}
-			text2 += passiveSkillsDescription[j];
+			rightColumnText += passiveSkillsDescription[j];
 		}
-		_passiveSkillListRight.Text = text2;
+		_passiveSkillListRight.Text = rightColumnText;
 	}
 
 	private List<string> GetPassiveSkillsDescription()
 	{
 		List<PassiveSkillDescriptor> allPassiveSkills = StatusController.GetAllPassiveSkills(_charInformation.inventory, _charInformation.charType, _pet, _charInformation.level);
-		List<string> list = new List<string>();
+		List<string> descriptions = new List<string>();
 		for (int i = 0; i < allPassiveSkills.Count; i++)
 		{
 			PassiveSkillDescriptor passiveSkillDescriptor = allPassiveSkills[i];
 			string descriptionStringProcessed = passiveSkillDescriptor.GetDescriptionStringProcessed();
 			if (!string.IsNullOrEmpty(descriptionStringProcessed))
 			{
-				list.Add(descriptionStringProcessed);
+				descriptions.Add(descriptionStringProcessed);
 			}
 		}
 		// Longest descriptions come first, so when the list is cut the long entries are the ones
 		// kept.
-		list.Sort((string a, string b) => b.Length.CompareTo(a.Length));
-		return list;
+		descriptions.Sort((string a, string b) => b.Length.CompareTo(a.Length));
+		return descriptions;
 	}
 
 	private void SetupModel()

@@ -40,11 +40,11 @@ public class ModelContainer : MonoBehaviour
     this._yOffset = yOffset;
     this.transform.parent = parent.transform;
     this.transform.localPosition = Vector3.zero;
-    GameObject gameObject = Object.Instantiate((Object) modelPrefab) as GameObject;
-    gameObject.transform.parent = this.transform;
-    gameObject.transform.localPosition = modelPrefab.transform.localPosition;
-    gameObject.transform.localRotation = modelPrefab.transform.localRotation;
-    gameObject.transform.localScale = modelPrefab.transform.localScale;
+    GameObject modelInstance = Object.Instantiate((Object) modelPrefab) as GameObject;
+    modelInstance.transform.parent = this.transform;
+    modelInstance.transform.localPosition = modelPrefab.transform.localPosition;
+    modelInstance.transform.localRotation = modelPrefab.transform.localRotation;
+    modelInstance.transform.localScale = modelPrefab.transform.localScale;
     // Only a positive shadow scale creates a pooled shadow.
     if ((double) baseShadowScale > 0.0)
     {
@@ -52,7 +52,7 @@ public class ModelContainer : MonoBehaviour
       this.shadowObject.Init(this);
     }
     this.modelColor = new ModelColor(this.GetComponentsInChildren<MeshFilter>(), this.gameObject);
-    return gameObject;
+    return modelInstance;
   }
 
   public void BaseUpdate()
@@ -134,13 +134,13 @@ public class ModelContainer : MonoBehaviour
   {
     if ((Object) this.gameObject != (Object) null && this.tintOnHit)
     {
-      float num = 0.3f;
-      Color c = Color.Lerp(Color.red, Color.white, this.hitCurTime / num);
-      if ((double) this.hitCurTime < (double) num)
+      float tintDuration = 0.3f;
+      Color c = Color.Lerp(Color.red, Color.white, this.hitCurTime / tintDuration);
+      if ((double) this.hitCurTime < (double) tintDuration)
         this.modelColor.TintOnHit(c);
       else
         this.modelColor.TintOnHit(Color.white);
-      if ((double) this.hitCurTime < (double) num)
+      if ((double) this.hitCurTime < (double) tintDuration)
         this.hitCurTime += Time.deltaTime;
       else
         this.tintOnHit = false;

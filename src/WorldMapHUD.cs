@@ -336,17 +336,17 @@ public class WorldMapHUD : MonoBehaviour
 		PVPSuggestion result = null;
 		if (suggestions != null)
 		{
-			List<PVPSuggestion> list = new List<PVPSuggestion>
+			List<PVPSuggestion> orderedSuggestions = new List<PVPSuggestion>
 			{
 				suggestions.distance,
 				suggestions.resource,
 				suggestions.honor
 			};
-			foreach (PVPSuggestion current in list)
+			foreach (PVPSuggestion suggestion in orderedSuggestions)
 			{
-				if (current != null)
+				if (suggestion != null)
 				{
-					result = current;
+					result = suggestion;
 					break;
 				}
 			}
@@ -424,10 +424,10 @@ public class WorldMapHUD : MonoBehaviour
 	/// </summary>
 	private void ShowBattleSuggestion(PVPSuggestionRequest.Response pvpSuggestion, UpperTileInfoQuest[] questSuggestion)
 	{
-		bool flag = false;
+		bool hasQuestSuggestion = false;
 		if (questSuggestion != null && questSuggestion.Length > 0)
 		{
-			flag = true;
+			hasQuestSuggestion = true;
 			for (int i = 0; i < questSuggestion.Length; i++)
 			{
 				this._suggestionButtons[i].Setup(questSuggestion[i], false);
@@ -438,21 +438,21 @@ public class WorldMapHUD : MonoBehaviour
 		{
 			// Assumes at most one quest suggestion, as the search asks for 1; more quests would be
 			// overwritten by PVP buttons.
-			this._pvpButtonsStartIndex = ((!flag) ? 0 : 1);
-			int num = this._pvpButtonsStartIndex;
+			this._pvpButtonsStartIndex = ((!hasQuestSuggestion) ? 0 : 1);
+			int buttonIndex = this._pvpButtonsStartIndex;
 			if (pvpSuggestion.distance != null && pvpSuggestion.distance.IsValid())
 			{
-				this._suggestionButtons[num].Setup(pvpSuggestion.distance.enemyId, pvpSuggestion.distance.Position, false);
-				num++;
+				this._suggestionButtons[buttonIndex].Setup(pvpSuggestion.distance.enemyId, pvpSuggestion.distance.Position, false);
+				buttonIndex++;
 			}
 			if (pvpSuggestion.honor != null && pvpSuggestion.honor.IsValid() && (pvpSuggestion.distance == null || !pvpSuggestion.distance.IsValid() || pvpSuggestion.distance.enemyId != pvpSuggestion.honor.enemyId))
 			{
-				this._suggestionButtons[num].Setup(pvpSuggestion.honor.enemyId, pvpSuggestion.honor.Position, false);
-				num++;
+				this._suggestionButtons[buttonIndex].Setup(pvpSuggestion.honor.enemyId, pvpSuggestion.honor.Position, false);
+				buttonIndex++;
 			}
 			if (pvpSuggestion.resource != null && pvpSuggestion.resource.IsValid() && (pvpSuggestion.honor == null || !pvpSuggestion.honor.IsValid() || pvpSuggestion.honor.enemyId != pvpSuggestion.resource.enemyId) && (pvpSuggestion.distance == null || !pvpSuggestion.distance.IsValid() || pvpSuggestion.distance.enemyId != pvpSuggestion.resource.enemyId))
 			{
-				this._suggestionButtons[num].Setup(pvpSuggestion.resource.enemyId, pvpSuggestion.resource.Position, false);
+				this._suggestionButtons[buttonIndex].Setup(pvpSuggestion.resource.enemyId, pvpSuggestion.resource.Position, false);
 			}
 		}
 	}
@@ -564,10 +564,10 @@ public class WorldMapHUD : MonoBehaviour
 		CastleMapPopup castleMapPopup = UnityEngine.Object.FindObjectOfType(typeof(CastleMapPopup)) as CastleMapPopup;
 		if (castleMapPopup != null)
 		{
-			GameObject gameObject = GameObject.Find("BookmarkButton");
-			if (gameObject != null)
+			GameObject bookmarkButton = GameObject.Find("BookmarkButton");
+			if (bookmarkButton != null)
 			{
-				this.CreateGauntlet(gameObject, false);
+				this.CreateGauntlet(bookmarkButton, false);
 				castleMapPopup._flyOverInOutAnimation.EventInAnimationFinished -= new Action(this.OnFlyOverMenuFinishedAnimation);
 			}
 		}
@@ -606,15 +606,15 @@ public class WorldMapHUD : MonoBehaviour
 			UnityEngine.Object.Destroy(this._gauntlet.gameObject);
 			this._gauntlet = null;
 		}
-		NoGuildPopupController popupOfType = PopupManager.Instance.GetPopupOfType<NoGuildPopupController>();
-		if (popupOfType)
+		NoGuildPopupController noGuildPopup = PopupManager.Instance.GetPopupOfType<NoGuildPopupController>();
+		if (noGuildPopup)
 		{
-			popupOfType._inOutAnimation.EventOutAnimationFinished -= new Action(this.DestroyGauntlet);
+			noGuildPopup._inOutAnimation.EventOutAnimationFinished -= new Action(this.DestroyGauntlet);
 		}
-		BattleLogPopup popupOfType2 = PopupManager.Instance.GetPopupOfType<BattleLogPopup>();
-		if (popupOfType2)
+		BattleLogPopup battleLogPopup = PopupManager.Instance.GetPopupOfType<BattleLogPopup>();
+		if (battleLogPopup)
 		{
-			popupOfType2._inOutAnimation.EventOutAnimationFinished -= new Action(this.DestroyGauntlet);
+			battleLogPopup._inOutAnimation.EventOutAnimationFinished -= new Action(this.DestroyGauntlet);
 		}
 		CastleMapPopup castleMapPopup = UnityEngine.Object.FindObjectOfType(typeof(CastleMapPopup)) as CastleMapPopup;
 		if (castleMapPopup)
@@ -715,8 +715,8 @@ public class WorldMapHUD : MonoBehaviour
 	
 	private void OpenBattleLog()
 	{
-		BattleLogPopup instance = BattleLogPopup.Instance;
-		instance.Init();
+		BattleLogPopup battleLogPopup = BattleLogPopup.Instance;
+		battleLogPopup.Init();
 	}
 	
 	/// <summary>

@@ -56,11 +56,11 @@ public class WorldMapLineFeedback : MonoBehaviour
 		this.SetPosition(this._targetPosition);
 		this._feedback.Color = new Color(color.r, color.g, color.b, 1f);
 		this._feedback.renderer.enabled = true;
-		Vector3 position2 = this._playerGroup.transform.position;
+		Vector3 groupPosition = this._playerGroup.transform.position;
 		// Heading from the target toward the group in degrees (57.29578 is 180/pi), so the sprite
 		// lies flat and points along the path.
-		float y = Mathf.Atan2(position2.x - this._targetPosition.x, position2.z - this._targetPosition.z) * 57.29578f;
-		this._feedback.transform.rotation = Quaternion.Euler(90f, y, 0f);
+		float heading = Mathf.Atan2(groupPosition.x - this._targetPosition.x, groupPosition.z - this._targetPosition.z) * 57.29578f;
+		this._feedback.transform.rotation = Quaternion.Euler(90f, heading, 0f);
 		this._updateFeedback = true;
 	}
 	
@@ -74,22 +74,22 @@ public class WorldMapLineFeedback : MonoBehaviour
 	{
 		if (this._updateFeedback)
 		{
-			float num = Vector3.Distance(this._targetPosition, this._playerGroup.transform.position);
+			float distance = Vector3.Distance(this._targetPosition, this._playerGroup.transform.position);
 			// Centre sits at the midpoint and the sprite length equals the full distance; e.g. a
 			// distance of 10 puts the centre 5 from the target.
-			this.SetPosition(Vector3.MoveTowards(this._targetPosition, this._playerGroup.transform.position, num / 2f));
-			this._feedback.SetSize(this._feedback.width, num);
-			float num2 = num / this._originalSize;
-			Rect uVs = this._feedback.GetUVs();
+			this.SetPosition(Vector3.MoveTowards(this._targetPosition, this._playerGroup.transform.position, distance / 2f));
+			this._feedback.SetSize(this._feedback.width, distance);
+			float lengthRatio = distance / this._originalSize;
+			Rect uvRect = this._feedback.GetUVs();
 			// UV height grows with distance so the texture tiles instead of stretching.
-			float num3 = this._feedback.width * num2;
-			uVs.yMax = uVs.yMin + num3;
-			this._feedback.SetUVs(uVs);
+			float uvHeight = this._feedback.width * lengthRatio;
+			uvRect.yMax = uvRect.yMin + uvHeight;
+			this._feedback.SetUVs(uvRect);
 			if (this._questUIRef != null)
 			{
 				this._questUIRef.SetTravelDuration(this._playerGroup.GetTravelDuration());
 			}
-			if (num <= 0.1f)
+			if (distance <= 0.1f)
 			{
 				this._updateFeedback = false;
 				if (this.EventTravelFinished != null)
