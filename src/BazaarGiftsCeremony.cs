@@ -21,10 +21,10 @@ public class BazaarGiftsCeremony : BazaarCeremonyWrapper
 		// The chest type argument is ignored by the override below; the gift reason picks the
 		// model.
 		CreateContent(BazaarAsset.GuildVaultGiftChest);
-		AnimationEventListener component = _bazaarCeremony._whiteFlash.GetComponent<AnimationEventListener>();
+		AnimationEventListener flashListener = _bazaarCeremony._whiteFlash.GetComponent<AnimationEventListener>();
 		// Assigned, not added, so this replaces any handler set by an earlier ceremony on the
 		// shared flash.
-		component.EventAnimationTrigger = OnWhiteFlashGiftCerimony;
+		flashListener.EventAnimationTrigger = OnWhiteFlashGiftCerimony;
 		_bazaarCeremony.StartCoroutine(PlayCerimonyAnimationSequence());
 	}
 
@@ -52,8 +52,8 @@ public class BazaarGiftsCeremony : BazaarCeremonyWrapper
 	protected override void CreateContent(BazaarAsset chestType)
 	{
 		// A reason of 0 is clamped to the first container, as the icon bank does.
-		int num = Mathf.Max(0, (int)(_inAppType - 1));
-		_modelContainerInstance = _bazaarCeremony._giftCerimonyContainers[num].CreateContent(_bazaarCeremony._containerModelAnchor, _bazaarCeremony._containerBackgroundAnchor);
+		int containerIndex = Mathf.Max(0, (int)(_inAppType - 1));
+		_modelContainerInstance = _bazaarCeremony._giftCerimonyContainers[containerIndex].CreateContent(_bazaarCeremony._containerModelAnchor, _bazaarCeremony._containerBackgroundAnchor);
 	}
 
 	private void OnWhiteFlashGiftCerimony(string param)

@@ -51,7 +51,7 @@ public class BazaarIconBank : MonoBehaviour
 	/// </summary>
 	public GameObject GetGuildVaultIcon(GuildVaultGiftReason inAppType)
 	{
-		int num = Mathf.Max((int)(inAppType - 1), 0);
-		return UnityEngine.Object.Instantiate(_guildVaultChests[num].LoadPrefab()) as GameObject;
+		int chestIndex = Mathf.Max((int)(inAppType - 1), 0);
+		return UnityEngine.Object.Instantiate(_guildVaultChests[chestIndex].LoadPrefab()) as GameObject;
 	}
 }

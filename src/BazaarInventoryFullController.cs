@@ -44,8 +44,8 @@ public class BazaarInventoryFullController : MonoBehaviour
 			_bazaarHeroPortraits[j] = UnityEngine.Object.Instantiate(_bazaarHeroPortraitPrefab) as BazaarHeroPortrait;
 			// The anchor group is chosen by how many heroes are shown: three heroes use group 2,
 			// anchors 0 to 2. Each group needs at least that many anchors.
-			int num = inventoryFullCharacters.Length - 1;
-			Transform anchor = _portraitGroup[num].PortraitAnchor[j];
+			int groupIndex = inventoryFullCharacters.Length - 1;
+			Transform anchor = _portraitGroup[groupIndex].PortraitAnchor[j];
 			_bazaarHeroPortraits[j].Show(inventoryFullCharacters[j], anchor);
 			_bazaarHeroPortraits[j].EventGotoArmory = OnGotoArmory;
 			_bazaarHeroPortraits[j].EventGotoBlacksmith = OnGotoBlacksmith;

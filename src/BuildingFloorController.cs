@@ -278,12 +278,12 @@ public class BuildingFloorController : MonoBehaviour, IStateChangeBlocker
 
     private GameObject CreateLevel(int level)
     {
-        GameObject go = _buildingLevelPrefabs.GetPrefabInstance(level);
-        if (go != null)
+        GameObject levelObject = _buildingLevelPrefabs.GetPrefabInstance(level);
+        if (levelObject != null)
         {
-            Hierarchy.ParentToAndResetLocals(go.transform, _buildingLevelInstanceAnchor);
+            Hierarchy.ParentToAndResetLocals(levelObject.transform, _buildingLevelInstanceAnchor);
         }
-        return go;
+        return levelObject;
     }
 
     private void EnsureConstructionEffectCreated()

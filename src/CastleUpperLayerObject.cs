@@ -152,11 +152,11 @@ public class CastleUpperLayerObject : StaticUpperLayerObject {
 				{
 					_aura = ObjectPool.instance.Create(auraPrefab, Vector3.zero);
 
-					Transform trans = _aura.transform;
-					trans.parent = transform;
-					trans.localPosition = Vector3.zero;
-					trans.localRotation = Quaternion.identity;
-					trans.localScale = Vector3.one;
+					Transform auraTransform = _aura.transform;
+					auraTransform.parent = transform;
+					auraTransform.localPosition = Vector3.zero;
+					auraTransform.localRotation = Quaternion.identity;
+					auraTransform.localScale = Vector3.one;
 				}
 			}
 		}

@@ -123,9 +123,9 @@ public class TutorialHomeCastle1 : MonoBehaviour
         TutorialArrow arrow = PopupUtil.CreateTutorialArrowGreen();
         arrow.Setup(hud.peaceHUD.transform, new Vector2(0, 0), 90, true, false);
 
-        string txt1 = "There is nothing like the smell of gunpowder in the morning.\nNo one will attack us for a while.";
-        string txt2 = "You earned a 72h Truce";
-        yield return StartCoroutine(PopupUtil.DisplayDialogAndWaitForHide(this, txt1, txt2,TutorialDialog.Side.Right, PortraitFace.Cannoneer, 0.2f));
+        string dialogText = "There is nothing like the smell of gunpowder in the morning.\nNo one will attack us for a while.";
+        string actionText = "You earned a 72h Truce";
+        yield return StartCoroutine(PopupUtil.DisplayDialogAndWaitForHide(this, dialogText, actionText,TutorialDialog.Side.Right, PortraitFace.Cannoneer, 0.2f));
 
         Destroy(arrow.gameObject);
     }
@@ -139,9 +139,9 @@ public class TutorialHomeCastle1 : MonoBehaviour
     {
         _levelManager.team.UnblockAllMovement();
 
-        string txt1 = "M'lord, it's a good time to develop our city and gather resources. Let's build a Barracks!";
-        string txt2 = "Collect resources and build a Barracks";
-        TutorialDialog td = PopupUtil.CreateDialog(txt1, txt2);
+        string dialogText = "M'lord, it's a good time to develop our city and gather resources. Let's build a Barracks!";
+        string actionText = "Collect resources and build a Barracks";
+        TutorialDialog td = PopupUtil.CreateDialog(dialogText, actionText);
 
         TutorialDrag drag = PopupUtil.CreateTutorialDrag();
         // Moving the hand to z -10 keeps it drawn in front of the buildings.
@@ -199,9 +199,9 @@ public class TutorialHomeCastle1 : MonoBehaviour
             // without help.
             drag.SetupDelay(5);
 
-            string txt2 = "M'lord, let's get inside, heal our heroes and meet the other champions!";
-            string txt = "Tap to enter the Barracks";
-            TutorialDialog td = PopupUtil.CreateDialog(txt2, txt);
+            string dialogText = "M'lord, let's get inside, heal our heroes and meet the other champions!";
+            string actionText = "Tap to enter the Barracks";
+            TutorialDialog td = PopupUtil.CreateDialog(dialogText, actionText);
 
             yield return StartCoroutine(ForceToEnterArmory());
             // HomeCastle1 is marked complete right after the Armory is entered, before the dialog
@@ -237,9 +237,9 @@ public class TutorialHomeCastle1 : MonoBehaviour
         drag.SetupAsSinglePosition(_balloon.transform, new Vector2(0.0f, -0.42f), 0, true, true);
         drag.SetupDelay(3);
 
-        string txt2 = "Let's stretch our legs outside the city walls and see what those creatures have got for us!";
-        string txt = "Leave the city: TAP the balloon";
-        TutorialDialog td = PopupUtil.CreateDialog(txt2, txt);
+        string dialogText = "Let's stretch our legs outside the city walls and see what those creatures have got for us!";
+        string actionText = "Leave the city: TAP the balloon";
+        TutorialDialog td = PopupUtil.CreateDialog(dialogText, actionText);
 
         yield return StartCoroutine(ForceToEnterBalloon());
         // HomeCastle2 is marked complete before leaving for the world map, so it is saved even if
@@ -618,9 +618,9 @@ public class TutorialHomeCastle3 : MonoBehaviour
             TutorialArrow arrow = PopupUtil.CreateTutorialArrowGreen();
             arrow.Setup(hud.peaceHUD.transform, new Vector2(0, 0), 90, true, false);
 
-            string txt1 = "You've mastered the skills of battle M'lord. Use your 72h truce to prepare your defences against your neighbours.";
-            string txt2 = "Tap to continue.";
-            yield return StartCoroutine(PopupUtil.DisplayDialogAndWaitForHide(this, txt1, txt2,TutorialDialog.Side.Right, PortraitFace.Cannoneer, 0.2f));
+            string dialogText = "You've mastered the skills of battle M'lord. Use your 72h truce to prepare your defences against your neighbours.";
+            string actionText = "Tap to continue.";
+            yield return StartCoroutine(PopupUtil.DisplayDialogAndWaitForHide(this, dialogText, actionText,TutorialDialog.Side.Right, PortraitFace.Cannoneer, 0.2f));
 
             Destroy(arrow.gameObject);
         }

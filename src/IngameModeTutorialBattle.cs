@@ -306,19 +306,19 @@ public class IngameModeTutorialBattle : IngameModeController
 	{
 		Camera guiCamera = GUICamera.Instance.camera;
 		
-		GameObject go = new GameObject("FingerAnchor");
+		GameObject fingerAnchor = new GameObject("FingerAnchor");
 		// aspect * orthographicSize is half the GUI camera's width, so xRelative is a fraction of
 		// that half. For example, 0.6 puts the finger 60% of the way from the centre to the right
 		// edge, and -0.8 puts it 80% of the way to the left edge.
-		go.transform.position = new Vector3(guiCamera.aspect*guiCamera.orthographicSize*xRelative, -0.2f, 0f);
+		fingerAnchor.transform.position = new Vector3(guiCamera.aspect*guiCamera.orthographicSize*xRelative, -0.2f, 0f);
 		
 		TutorialDrag fingerDrag = PopupUtil.CreateTutorialDrag();
-		Hierarchy.Hang(go, fingerDrag);
+		Hierarchy.Hang(fingerAnchor, fingerDrag);
 		fingerDrag.transform.position = Vector3Util.MoveZ(fingerDrag.transform.position, -30);
-		fingerDrag.SetupAsSinglePosition(go.transform, Vector2.zero, 0f, false, false);
+		fingerDrag.SetupAsSinglePosition(fingerAnchor.transform, Vector2.zero, 0f, false, false);
 		fingerDrag.SetupDelay(delay);
 		
-		return go;
+		return fingerAnchor;
 	}
 	
 	
@@ -373,15 +373,15 @@ public class IngameModeTutorialBattle : IngameModeController
 	
 	void CreateTutorialDrop(Vector3 position, CurrencyAmount currencyAmount, float height)
 	{
-		GameObject go = new GameObject(currencyAmount.currency + "Drop");
-		go.transform.position = new Vector3(position.x, position.y, 0f);
+		GameObject dropObject = new GameObject(currencyAmount.currency + "Drop");
+		dropObject.transform.position = new Vector3(position.x, position.y, 0f);
 		
-		TutorialLootDrop tld = go.AddComponent<TutorialLootDrop>();
+		TutorialLootDrop tld = dropObject.AddComponent<TutorialLootDrop>();
 		tld.Initialize(new CurrencyAmount(currencyAmount.currency, currencyAmount.amount), CollectedTutorialDrop);
 
 		// Any currency other than silver uses the stone prefab.
 		GameObject dropInstance = Object.Instantiate((currencyAmount.currency == Currency.Silver) ? PrefabBank.Instance.silverDrop : PrefabBank.Instance.stoneDrop) as GameObject;
-		dropInstance.transform.parent = go.transform;
+		dropInstance.transform.parent = dropObject.transform;
 		dropInstance.transform.localPosition = new Vector3(0f, height, -10f);
 	}
 	
@@ -686,7 +686,7 @@ public class IngameModeTutorialBattle : IngameModeController
 	{
 		float t = 0f, tLimit = 2.5f;
 		CameraController controller = Camera.main.GetComponent<CameraController>();
-		CameraProperties properties = System.Array.Find(controller.gameModeCameraProperties, obj => obj.gameMode == IngameMode.TutorialBattle);
+		CameraProperties properties = System.Array.Find(controller.gameModeCameraProperties, cameraProperties => cameraProperties.gameMode == IngameMode.TutorialBattle);
 		float mainCameraSize = properties.mainCameraSize;
 		float scalarSizeToSmallScreens = properties.scalarSizeToSmallScreens;
 		while (t<tLimit)
@@ -879,9 +879,9 @@ public class IngameModeTutorialBattle : IngameModeController
 	void CreateEnemies(EnemySpecification[] specs, float x)
 	{
 		_enemies = new List<Enemy>();
-		foreach (EnemySpecification specs2 in specs)
+		foreach (EnemySpecification spec in specs)
 		{
-			Enemy enemy = WaveCreator.SpawnEnemy(specs2, x);
+			Enemy enemy = WaveCreator.SpawnEnemy(spec, x);
 			_enemies.Add(enemy);
 		}
 	}

@@ -57,8 +57,8 @@ public class LevelManager : MonoBehaviour
 		// call builds a new one.
 		if (LevelManager.levelManagerInstance == null)
 		{
-			GameObject obj = new GameObject("LevelManager");
-			LevelManager.levelManagerInstance = obj.AddComponent<LevelManager>();
+			GameObject levelManagerObject = new GameObject("LevelManager");
+			LevelManager.levelManagerInstance = levelManagerObject.AddComponent<LevelManager>();
 		}
 		return LevelManager.levelManagerInstance;
 	}
@@ -241,12 +241,12 @@ public class LevelManager : MonoBehaviour
 		GameObject weatherPrefab = modeDescriptor.GetWeatherPrefab();
 
 		// Create the stage
-		GameObject go = Instantiate(stagePrefab) as GameObject;
-		StageBackground stage = go.GetComponent<StageBackground>();
+		GameObject stageObject = Instantiate(stagePrefab) as GameObject;
+		StageBackground stage = stageObject.GetComponent<StageBackground>();
 
 		if (weatherPrefab != null)
 		{
-			PutWeatherEffect(weatherPrefab, go);
+			PutWeatherEffect(weatherPrefab, stageObject);
 		}
 
 		if (stage != null)
@@ -270,7 +270,7 @@ public class LevelManager : MonoBehaviour
 			}
 		}
 
-		this.terrain = go.GetComponent<Terrain>();
+		this.terrain = stageObject.GetComponent<Terrain>();
 		// The value passed is true only for levels that are not based on the home castle.
 		bool levelBasedOnHomeCastle = !IsLevelBasedOnHomeCastle();
 		this.terrain.Init(modeDescriptor.TerrainDescriptor, levelBasedOnHomeCastle);
@@ -336,8 +336,8 @@ public class LevelManager : MonoBehaviour
 
 	private void SetupScreenEffects(GameObject prefab, Camera[] gameCameras, Camera hookCamera)
 	{
-		GameObject go = Instantiate(prefab) as GameObject;
-		ScreenEffectOptimized screenEffects = go.GetComponent<ScreenEffectOptimized>();
+		GameObject screenEffectsObject = Instantiate(prefab) as GameObject;
+		ScreenEffectOptimized screenEffects = screenEffectsObject.GetComponent<ScreenEffectOptimized>();
 		screenEffects.Init(gameCameras, hookCamera);
 	}
 
@@ -829,7 +829,7 @@ public class LevelManager : MonoBehaviour
 			string charId = CacheTeamInfo.GetHeroId(team.c[i].CharType);
 			// A hero with no matching award entry, a zero total, or a dead hero gets no bar and is
 			// marked finished.
-			XPAwardForChar xpAwardForChar = Array.Find(xpAwardForTeam.awardForChar, x => x._id == charId);
+			XPAwardForChar xpAwardForChar = Array.Find(xpAwardForTeam.awardForChar, charAward => charAward._id == charId);
 			if(xpAwardForChar != null &&
 				xpAwardForChar.totalAmount > 0 &&
 				!team.c[i].IsDead())

@@ -293,7 +293,7 @@ public class MenuBazaarController : MenuBaseController, ContentListListener, Des
 			yield return StartCoroutine(CacheBazaar.ForceInitialLoad(this));
 		}
 
-		List<BazaarContentWrapper> list = new List<BazaarContentWrapper>();
+		List<BazaarContentWrapper> contentList = new List<BazaarContentWrapper>();
 
 		// Starter calculations
 		int starterPackExpiration = TBTable.Info.Constants.expirationStarterChestInHours * 3600;
@@ -303,20 +303,20 @@ public class MenuBazaarController : MenuBaseController, ContentListListener, Des
 		starterPackAvailable &= !CentralCache.info.starterPackAlreadyUsed;
 
 		// Add Treasure
-		list.Add(CreateChestContent(BazaarAsset.Treasure));
+		contentList.Add(CreateChestContent(BazaarAsset.Treasure));
 
 		// Add Starter Chest
 		if (starterPackAvailable || CacheBazaar.GetChestsFromType(BazaarAsset.StarterChest) != null)
 		{
-			list.Add(CreateChestContent(BazaarAsset.StarterChest, starterPackExpiration));
+			contentList.Add(CreateChestContent(BazaarAsset.StarterChest, starterPackExpiration));
 		}
 
 		// Add Gear Chest
-		list.Add(CreateChestContent(BazaarAsset.GearChest));
+		contentList.Add(CreateChestContent(BazaarAsset.GearChest));
 		// Add Scroll Chest
-		list.Add(CreateChestContent(BazaarAsset.BigScrollChest));
+		contentList.Add(CreateChestContent(BazaarAsset.BigScrollChest));
 
-		AddRewardChests(ref list);
+		AddRewardChests(ref contentList);
 
 		// Scroll Content
 		foreach (SchemaScroll scroll in CacheScrolls.OwnedScrolls)
@@ -330,10 +330,10 @@ public class MenuBazaarController : MenuBaseController, ContentListListener, Des
 			}
 
 			BazaarContentWrapper scrollContent = BazaarContentFactory.Create(this, _bazaarContentPrefab, BazaarAsset.Scroll, 0, scroll);
-			list.Add(scrollContent);
+			contentList.Add(scrollContent);
 		}
 
-		_contents = list.ToArray();
+		_contents = contentList.ToArray();
 
 		// create content list
 		BazaarContent[] bazaarContents = new BazaarContent[_contents.Length];

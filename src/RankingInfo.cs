@@ -34,9 +34,9 @@ public class RankingInfo : BaseRankingInfo
         if (parsedResult.Length != 6)
             return;
         
-        foreach(string arg in parsedResult)
+        foreach(string field in parsedResult)
         {
-            if(arg == string.Empty)
+            if(field == string.Empty)
                 return;			
         }
         

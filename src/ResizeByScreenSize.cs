@@ -18,11 +18,11 @@ public class ResizeByScreenSize : MonoBehaviour
 	{
 		// Screen placements run first so the anchors are at their final positions before they are
 		// measured.
-		EZScreenPlacement[] components = gameObject.GetComponentsInChildren<EZScreenPlacement>();
+		EZScreenPlacement[] screenPlacements = gameObject.GetComponentsInChildren<EZScreenPlacement>();
 		
-		foreach(EZScreenPlacement currentComponent in  components)
+		foreach(EZScreenPlacement screenPlacement in  screenPlacements)
 		{
-			currentComponent.PositionOnScreen();
+			screenPlacement.PositionOnScreen();
 		}
 		
 		Reposition();

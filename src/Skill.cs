@@ -295,12 +295,12 @@ public class Skill : MonoBehaviour {
 				limitToFirst = true;
 			}
 			
-			Collider[] result;				
+			Collider[] hitColliders;				
 			// 1280 is a layer mask of layers 8 and 10.
-			result	= Physics.OverlapSphere(inputPosition, radius, 1280);
-			if (result.Length > 0)
+			hitColliders	= Physics.OverlapSphere(inputPosition, radius, 1280);
+			if (hitColliders.Length > 0)
 			{
-				foreach (Collider c in result)
+				foreach (Collider c in hitColliders)
 				{					
 					CharController tcc = c.GetComponent<CharController> ();						
 					if (tcc != null)								

@@ -134,8 +134,8 @@ public class StatusController
 
         bonusStats += ItemSetUtility.GetBonusStats(inv, charType, pet, level);
         
-        StatSet temp = ApplyMultipliers(baseStatSet + sum, bonusStats);
-	    return temp;
+        StatSet calculatedStats = ApplyMultipliers(baseStatSet + sum, bonusStats);
+	    return calculatedStats;
 	}
     
     //********************************************************************
@@ -188,32 +188,32 @@ public class StatusController
 	//********************************************************************
 	public static List<PassiveSkillDescriptor> GetAllPassiveSkills(Inventory inv, CharType charType, Pet pet, int level)
     {
-        List<PassiveSkillDescriptor> list = new List<PassiveSkillDescriptor>();
+        List<PassiveSkillDescriptor> passiveSkills = new List<PassiveSkillDescriptor>();
         if(inv != null)
         {
             if(inv.Weapon != null)
             {
-                PassiveSkillDescriptor.AccumulatePassiveSkillsIgnoringBaseStats(list, inv.Weapon.passiveSkillDescriptors);
+                PassiveSkillDescriptor.AccumulatePassiveSkillsIgnoringBaseStats(passiveSkills, inv.Weapon.passiveSkillDescriptors);
             }
 
             if(inv.Armor != null)
             {
-            	PassiveSkillDescriptor.AccumulatePassiveSkillsIgnoringBaseStats(list, inv.Armor.passiveSkillDescriptors);
+            	PassiveSkillDescriptor.AccumulatePassiveSkillsIgnoringBaseStats(passiveSkills, inv.Armor.passiveSkillDescriptors);
             }
 
             if(inv.Helm != null)
             {
-            	PassiveSkillDescriptor.AccumulatePassiveSkillsIgnoringBaseStats(list, inv.Helm.passiveSkillDescriptors);
+            	PassiveSkillDescriptor.AccumulatePassiveSkillsIgnoringBaseStats(passiveSkills, inv.Helm.passiveSkillDescriptors);
             }
             
             if(inv.Accessory != null)
             {
-            	PassiveSkillDescriptor.AccumulatePassiveSkillsIgnoringBaseStats(list, inv.Accessory.passiveSkillDescriptors);
+            	PassiveSkillDescriptor.AccumulatePassiveSkillsIgnoringBaseStats(passiveSkills, inv.Accessory.passiveSkillDescriptors);
             }
 
             if(inv.Sidearm != null)
             {
-            	PassiveSkillDescriptor.AccumulatePassiveSkillsIgnoringBaseStats(list, inv.Sidearm.passiveSkillDescriptors);
+            	PassiveSkillDescriptor.AccumulatePassiveSkillsIgnoringBaseStats(passiveSkills, inv.Sidearm.passiveSkillDescriptors);
             }
         }
         
@@ -222,12 +222,12 @@ public class StatusController
             PassiveSkillDescriptor descriptor = pet.GetPassiveSkillDescriptor();
             if(descriptor != null)
             {
-                PassiveSkillDescriptor.AccumulatePassiveSkillsIgnoringBaseStats(list, descriptor);
+                PassiveSkillDescriptor.AccumulatePassiveSkillsIgnoringBaseStats(passiveSkills, descriptor);
             }
         }
 
-        PassiveSkillDescriptor.AccumulatePassiveSkillsIgnoringBaseStats(list, ItemSetUtility.GetPassiveSkillDescriptors(inv, charType, pet, level));
-        return list;
+        PassiveSkillDescriptor.AccumulatePassiveSkillsIgnoringBaseStats(passiveSkills, ItemSetUtility.GetPassiveSkillDescriptors(inv, charType, pet, level));
+        return passiveSkills;
 	}
 
     //********************************************************************
@@ -307,8 +307,8 @@ public class StatusController
     {
         DamageElement e = DamageElement.Neutral;
         // Random.Range with ints excludes 5, so each of the five elements has an equal chance.
-        int num = Random.Range(0,5);
-        switch (num)
+        int elementRoll = Random.Range(0,5);
+        switch (elementRoll)
         {
         case 0:
             e = DamageElement.Air;

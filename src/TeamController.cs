@@ -548,7 +548,7 @@ public class TeamController : MonoBehaviour {
 	
 	public Hero GetHero(CharType type)
 	{
-		return Array.Find(teamList, delegate(Hero obj) { return obj != null && obj.CharType == type; });
+		return Array.Find(teamList, delegate(Hero member) { return member != null && member.CharType == type; });
 	}
 	
 	public float X {
@@ -1135,7 +1135,7 @@ public class TeamController : MonoBehaviour {
 	/// </summary>
 	public int CurrentTeamMemberIndex(CharType type)
 	{
-		int index = Array.FindIndex(teamList, delegate(Hero obj) { return obj != null && obj.CharType == type; });
+		int index = Array.FindIndex(teamList, delegate(Hero member) { return member != null && member.CharType == type; });
 
 		if(index < 0) {
 			return -1;
@@ -1452,17 +1452,17 @@ public class TeamController : MonoBehaviour {
 		Hero resurectedHero = CreateTeamMember(CacheTeamInfo.GetCharInformationForHero(hero), 
 		                                       GetAliveMembers().Count);
 		resurectedHero.InvisibleToEnemy = true;
-		int index = Array.FindIndex(teamList, delegate(Hero obj) { return obj == null; });
+		int index = Array.FindIndex(teamList, delegate(Hero member) { return member == null; });
 		if(index >= 0) {
 			teamList[index] = resurectedHero;
 		} 
 		
-		index = Array.FindIndex(c, delegate (Hero obj) { return obj != null && obj.CharType == hero; });
+		index = Array.FindIndex(c, delegate (Hero member) { return member != null && member.CharType == hero; });
 		if(index >= 0) {
 			Destroy(c[index].gameObject);
 			c[index] = resurectedHero;
 		} else {
-			index = Array.FindIndex(c, delegate(Hero obj) {return obj == null; });
+			index = Array.FindIndex(c, delegate(Hero member) {return member == null; });
 			if(index >= 0) {
 				c[index] = resurectedHero;
 			}
@@ -1708,26 +1708,26 @@ public class TeamController : MonoBehaviour {
 	}
 	
 	public List<Hero> GetAliveMembers() {
-		List<Hero> list = new List<Hero>(Array.FindAll(teamList, delegate(Hero obj) { return obj != null && obj != null && !obj.IsDead(); }));
+		List<Hero> aliveMembers = new List<Hero>(Array.FindAll(teamList, delegate(Hero member) { return member != null && member != null && !member.IsDead(); }));
 		if (mercenary != null && !mercenary.IsDead()) {
-			list.Add(mercenary);	
+			aliveMembers.Add(mercenary);	
 		}
-		return list;
+		return aliveMembers;
 	}
 
 	public int GetDeadMembersCount()
 	{
-		List<Hero> deadList = new List<Hero>(Array.FindAll(teamList,delegate(Hero obj) { return obj == null || obj.IsDead(); }));
+		List<Hero> deadList = new List<Hero>(Array.FindAll(teamList,delegate(Hero member) { return member == null || member.IsDead(); }));
 		
 		return deadList.Count;
 	}
 	
 	public List<Hero> GetAllDPS() {
-		List<Hero> list = new List<Hero>(Array.FindAll(teamList, delegate(Hero obj) { return obj != null && obj != null && !obj.IsDead() && !(obj.charType == CharType.Healer); }));
+		List<Hero> dpsMembers = new List<Hero>(Array.FindAll(teamList, delegate(Hero member) { return member != null && member != null && !member.IsDead() && !(member.charType == CharType.Healer); }));
 		if (mercenary != null && !mercenary.IsDead()) {
-			list.Add(mercenary);	
+			dpsMembers.Add(mercenary);	
 		}
-		return list;
+		return dpsMembers;
 	}	
 
 	/// <summary>
@@ -1783,12 +1783,12 @@ public class TeamController : MonoBehaviour {
 	public float TeamLifePercentage()
 	{
 		float lifePercentage = 0;
-		List<Hero> list = GetAliveMembers();
-		foreach(CharController h in list)
+		List<Hero> aliveMembers = GetAliveMembers();
+		foreach(CharController h in aliveMembers)
 		{
 			lifePercentage += h.GetLifePercentage();
 		}
-		return	1 - lifePercentage/list.Count;
+		return	1 - lifePercentage/aliveMembers.Count;
 	}
 	
 	protected virtual void OnDrawGizmos()

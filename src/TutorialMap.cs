@@ -46,9 +46,9 @@ public class TutorialMap : MonoBehaviour {
 
 	private IEnumerator ExplainMovement() {
 		this._mapController.CanMoveTeam = true;
-		string s = "Tap anywhere on the floor to move your heroes. Tap on monsters or castles to attack.";
-		string s2 = "Move to the pointed position";
-		TutorialDialog dialog = PopupUtil.CreateDialog(s, s2, TutorialDialog.Side.Left, PortraitFace.GameAssistant);
+		string dialogText = "Tap anywhere on the floor to move your heroes. Tap on monsters or castles to attack.";
+		string actionText = "Move to the pointed position";
+		TutorialDialog dialog = PopupUtil.CreateDialog(dialogText, actionText, TutorialDialog.Side.Left, PortraitFace.GameAssistant);
 		// Targets a free spot near the offset (-3, 3) from the heroes so the tap lands on walkable
 		// ground.
 		Vector2 space = this._mapController.QuadrantCache.GetEmptySpaceAround(this._mapController.PlayerGroup.CurrentPosition + new Vector2(-3, 3));
@@ -75,16 +75,16 @@ public class TutorialMap : MonoBehaviour {
 	}
 
 	private IEnumerator ExplainFocusButtons() {
-		string s = "Locate your castle by tapping this button.";
-		string s2 = "Tap to continue";
+		string dialogText = "Locate your castle by tapping this button.";
+		string actionText = "Tap to continue";
 		this.DelayedSetupArrow(this._hud._focusCastleButton.transform, new Vector2(-0.08f, 0.08f), 45, 1.7f);
-		yield return StartCoroutine(PopupUtil.DisplayDialogAndWaitForHideClickingOnButton(this._hud._focusCastleButton, this, s, s2, TutorialDialog.Side.Left, PortraitFace.GameAssistant, new Rect(1.21f, -0.36f, 0.25f, 0.25f), 0));
+		yield return StartCoroutine(PopupUtil.DisplayDialogAndWaitForHideClickingOnButton(this._hud._focusCastleButton, this, dialogText, actionText, TutorialDialog.Side.Left, PortraitFace.GameAssistant, new Rect(1.21f, -0.36f, 0.25f, 0.25f), 0));
 		this.HideArrow();
 
-		s = "Locate your group by tapping this button.";
-		s2 = "Tap to continue";
+		dialogText = "Locate your group by tapping this button.";
+		actionText = "Tap to continue";
 		this.DelayedSetupArrow(this._hud._focusGroupButton.transform, new Vector2(-0.08f, 0.08f), 45, 1.7f);
-		yield return StartCoroutine(PopupUtil.DisplayDialogAndWaitForHideClickingOnButton(this._hud._focusGroupButton, this, s, s2, TutorialDialog.Side.Left, PortraitFace.GameAssistant, new Rect(1.21f, -0.63f, 0.25f, 0.25f), 0));
+		yield return StartCoroutine(PopupUtil.DisplayDialogAndWaitForHideClickingOnButton(this._hud._focusGroupButton, this, dialogText, actionText, TutorialDialog.Side.Left, PortraitFace.GameAssistant, new Rect(1.21f, -0.63f, 0.25f, 0.25f), 0));
 		this.HideArrow();
 	}
 
@@ -112,10 +112,10 @@ public class TutorialMap : MonoBehaviour {
 	}
 
 	private IEnumerator ExplainSuggestionButton(WorldMapQuestButton button) {
-		string s = "Tap this icon for a suggested quest. It will save you time finding a target.";
-		string s2 = string.Empty;
+		string dialogText = "Tap this icon for a suggested quest. It will save you time finding a target.";
+		string actionText = string.Empty;
 
-		TutorialDialog dialog = PopupUtil.CreateDialog(s, s2, TutorialDialog.Side.Left, PortraitFace.GameAssistant);
+		TutorialDialog dialog = PopupUtil.CreateDialog(dialogText, actionText, TutorialDialog.Side.Left, PortraitFace.GameAssistant);
 		// Each frame the finger points to the next needed action: the button, then the open
 		// popup's enter button, and it hides while marching.
 		while (!this.EnteredQuest()) {

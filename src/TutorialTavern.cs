@@ -53,8 +53,8 @@ public class TutorialTavern : MonoBehaviour
 	
 	public static TutorialTavern Create()
 	{
-		GameObject obj = new GameObject("TutorialTavern");
-		return obj.AddComponent<TutorialTavern>();
+		GameObject tutorialObject = new GameObject("TutorialTavern");
+		return tutorialObject.AddComponent<TutorialTavern>();
 	}
 	
 	public void Init(Building building, MenuTavernController controller)

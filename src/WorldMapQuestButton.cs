@@ -169,8 +169,8 @@ public class WorldMapQuestButton : MonoBehaviour
 		}
 		else
 		{
-			float value = _totalTravelDuration - duration;
-			_progressBar.SetCurrent(value, duration, "s");
+			float elapsed = _totalTravelDuration - duration;
+			_progressBar.SetCurrent(elapsed, duration, "s");
 		}
 		_titleLabel.renderer.enabled = false;
 	}
