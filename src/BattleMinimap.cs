@@ -197,9 +197,9 @@ public class BattleMinimap : MonoBehaviour
 			break;
 			
 		case IngameMode.PVP: // PVP
-			IngameModePVP aux = (IngameModePVP)LevelManager.GetInstance().modeController;
+			IngameModePVP pvpMode = (IngameModePVP)LevelManager.GetInstance().modeController;
 			
-			_enemyTeam = new AITeamController[1]{aux.AiTeamController};
+			_enemyTeam = new AITeamController[1]{pvpMode.AiTeamController};
 			
 			_enemyIcon = new InOutAnimation[1];
 			_enemyIcon[0] = CreateIcon(Icon.enemy, _endAnchor.position, -0.3f);
@@ -610,16 +610,16 @@ public class BattleMinimap : MonoBehaviour
 
 		// Ratio of position along terrain, e.g. StartX 10, EndX 110, x 60 gives 0.5, the midpoint.
 		// Mathf.Lerp clamps it to 0..1, so positions past either end pin to that anchor.
-		float temp = currentPosOffset / _terrainLength;	
+		float terrainRatio = currentPosOffset / _terrainLength;	
 		
 		// Only x changes; y and z keep the icon's own row and layer.
-		Vector3 aux = go.transform.position;
+		Vector3 iconPosition = go.transform.position;
 		
-		aux.x = Mathf.Lerp(_startAnchor.position.x, _endAnchor.position.x, temp);
+		iconPosition.x = Mathf.Lerp(_startAnchor.position.x, _endAnchor.position.x, terrainRatio);
 		
-		if(!float.IsNaN(aux.x))
+		if(!float.IsNaN(iconPosition.x))
 		{
-			go.transform.position = aux;
+			go.transform.position = iconPosition;
 		}
 	}
 	
@@ -627,15 +627,15 @@ public class BattleMinimap : MonoBehaviour
 	{
 		float currentPosOffset = worldPosition.x - _terrainOffset;
 		
-		float temp = currentPosOffset / _terrainLength;	
+		float terrainRatio = currentPosOffset / _terrainLength;	
 		
-		Vector3 aux = _endAnchor.transform.position;
+		Vector3 minimapPosition = _endAnchor.transform.position;
 		
-		aux.x = Mathf.Lerp(_startAnchor.position.x, _endAnchor.position.x, temp);
+		minimapPosition.x = Mathf.Lerp(_startAnchor.position.x, _endAnchor.position.x, terrainRatio);
 		
-		if(!float.IsNaN(aux.x))
+		if(!float.IsNaN(minimapPosition.x))
 		{
-			return aux;
+			return minimapPosition;
 		}
 		
 		// A NaN result, from zero terrain length, returns the origin.

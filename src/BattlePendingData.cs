@@ -29,9 +29,9 @@ public class BattlePendingData
 		int heroIndex = 0;
 
 		// Dictionary order decides slots, and entries beyond the third are ignored by SetHeroLife.
-		foreach (KeyValuePair<string, float> p in remainingLife)
+		foreach (KeyValuePair<string, float> heroLife in remainingLife)
 		{
-			SetHeroLife(heroIndex, p.Key, p.Value);
+			SetHeroLife(heroIndex, heroLife.Key, heroLife.Value);
 
 			++heroIndex;
 		}
@@ -61,18 +61,18 @@ public class BattlePendingData
 	/// </summary>
 	public bool IsPendingLifeData()
 	{
-		bool ret = false;
+		bool hasPendingData = false;
 
 		for (int i = 0; i < _heroSlots; ++i)
 		{
-			string s = ValteRixPlayerPrefs.GetString(string.Format(_heroIdString, i));
-			ret = ret || !string.IsNullOrEmpty(s);
+			string heroId = ValteRixPlayerPrefs.GetString(string.Format(_heroIdString, i));
+			hasPendingData = hasPendingData || !string.IsNullOrEmpty(heroId);
 		}
 
 		string mercenaryId = ValteRixPlayerPrefs.GetString(_mercenaryIdString);
-		ret = ret || !string.IsNullOrEmpty(mercenaryId);
+		hasPendingData = hasPendingData || !string.IsNullOrEmpty(mercenaryId);
 
-		return ret;
+		return hasPendingData;
 	}
 
 	/// <summary>
@@ -80,7 +80,7 @@ public class BattlePendingData
 	/// </summary>
 	public Dictionary<string, float> GetHeroesData()
 	{
-		Dictionary<string, float> ret = new Dictionary<string, float>();
+		Dictionary<string, float> heroLives = new Dictionary<string, float>();
 
 		for (int i = 0; i < _heroSlots; ++i)
 		{
@@ -88,11 +88,11 @@ public class BattlePendingData
 
 			if (!string.IsNullOrEmpty(id))
 			{
-				ret[id] = GetHeroLife(i);
+				heroLives[id] = GetHeroLife(i);
 			}
 		}
 
-		return ret;
+		return heroLives;
 	}
 
 	public void SetHeroLife(int slot, string id, float life)
@@ -111,9 +111,9 @@ public class BattlePendingData
 	{
 		if (slot < _heroSlots)
 		{
-			string ret = ValteRixPlayerPrefs.GetString(string.Format(_heroIdString, slot));
-			if (ret == null) { ret = string.Empty; }
-			return ret;
+			string heroId = ValteRixPlayerPrefs.GetString(string.Format(_heroIdString, slot));
+			if (heroId == null) { heroId = string.Empty; }
+			return heroId;
 		}
 
 		return string.Empty;
@@ -123,9 +123,9 @@ public class BattlePendingData
 	{
 		for (int i = 0; i < _heroSlots; ++i)
 		{
-			string current = ValteRixPlayerPrefs.GetString(string.Format(_heroIdString, i));
+			string slotHeroId = ValteRixPlayerPrefs.GetString(string.Format(_heroIdString, i));
 			// With an empty id this can match an unused slot.
-			if (current == id)
+			if (slotHeroId == id)
 			{
 				return ValteRixPlayerPrefs.GetFloat(string.Format(_heroLifeString, i));
 			}
@@ -154,9 +154,9 @@ public class BattlePendingData
 	
 	public string GetMercenaryId()
 	{
-		string ret = ValteRixPlayerPrefs.GetString(_mercenaryIdString);
-		if (ret == null) { ret = string.Empty; }
-		return ret;
+		string mercenaryId = ValteRixPlayerPrefs.GetString(_mercenaryIdString);
+		if (mercenaryId == null) { mercenaryId = string.Empty; }
+		return mercenaryId;
 	}
 
 	public float GetMercenaryLife()

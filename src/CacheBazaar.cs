@@ -87,11 +87,11 @@ public class CompleteBazaarInfo
 
 		// The cast assumes every GuildVaultGiftChest entry is a CacheGuildVaultChest; a plain
 		// CacheBazaarChest added with that type would make this throw InvalidCastException.
-		List<CacheGuildVaultChest> vaults = result.ConvertAll(item => (CacheGuildVaultChest) item);
+		List<CacheGuildVaultChest> vaults = result.ConvertAll(chest => (CacheGuildVaultChest) chest);
 		if (vaults != null)
 		{
-			vaults = vaults.FindAll(item => {
-				return item.Level == level && item.InAppType == inAppType;
+			vaults = vaults.FindAll(vault => {
+				return vault.Level == level && vault.InAppType == inAppType;
 			});
 			if (vaults != null)
 			{
@@ -143,7 +143,7 @@ public class CompleteBazaarInfo
 			return null;
 
 		// Same cast assumption as GetGuildVaultChestsCount.
-		List<CacheGuildVaultChest> vaults = result.ConvertAll(item => (CacheGuildVaultChest) item);
+		List<CacheGuildVaultChest> vaults = result.ConvertAll(chest => (CacheGuildVaultChest) chest);
 		if (vaults == null)
 			return null;
 
@@ -154,8 +154,8 @@ public class CompleteBazaarInfo
 		{
 			foreach (GuildVaultGiftReason inAppType in System.Enum.GetValues(typeof(GuildVaultGiftReason)))
 			{
-				subset = vaults.FindAll(item => {
-					return item.Level == level && item.InAppType == inAppType;
+				subset = vaults.FindAll(vault => {
+					return vault.Level == level && vault.InAppType == inAppType;
 				});
 				if (subset != null && subset.Count > 0)
 				{

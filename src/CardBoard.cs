@@ -219,13 +219,13 @@ public class CardBoard : MonoBehaviour
 		float currentX = -1.5f * offsetX;
 		float currentY = -0.5f * offsetY;
 		
-		int cont = 0;
+		int placedCount = 0;
 		foreach (var eachCard in _cards)
 		{
 			eachCard.transform.localPosition = new Vector3(currentX, currentY, 0);
-			++cont;
+			++placedCount;
 			// After the fourth card, x resets and the row moves up.
-			if(cont == 4)
+			if(placedCount == 4)
 			{
 				currentX = -1.5f * offsetX;
 				currentY = 0.5f * offsetY;
@@ -455,12 +455,12 @@ public class CardBoard : MonoBehaviour
 		}
 		
 		// Only the first tap counts; later taps and taps after auto flip return early.
-		int cardIndex  = Array.FindIndex(_cards, obj => obj == card);
-		int otherIndex = Array.FindIndex(_cards, obj => obj == _cardItem);
+		int cardIndex  = Array.FindIndex(_cards, candidate => candidate == card);
+		int otherIndex = Array.FindIndex(_cards, candidate => candidate == _cardItem);
 
-		Vector3 temp = _cards[cardIndex].transform.localPosition;
+		Vector3 cardPosition = _cards[cardIndex].transform.localPosition;
 		_cards[cardIndex].transform.localPosition  = _cards[otherIndex].transform.localPosition;
-		_cards[otherIndex].transform.localPosition = temp;
+		_cards[otherIndex].transform.localPosition = cardPosition;
 
 		DisableButtons();
 		

@@ -33,19 +33,19 @@ public class CharLevelProgression
 
 		// Both banks are indexed by the enum's integer value, so every ProgressingAttribute value
 		// must be a valid index into baseValue and increaseValue.
-		float b = baseValue[(int)a];
+		float baseAmount = baseValue[(int)a];
 		// The increase is applied once per level past the first, so level 1 yields the base value
 		// alone.
-		float c = increaseValue[(int)a] * (level - 1);
+		float totalIncrease = increaseValue[(int)a] * (level - 1);
 		// The bonus only begins past levelOffSet and grows by 1% per level; levels at or below 16
 		// give 0.
-		float d = Mathf.Max( level - CharLevelProgression.levelOffSet, 0 ) / 100.0f;
-		// The multiplier is capped at 1.5, reached at level 66. Example: level 26 gives d = 0.10,
+		float bonusMultiplier = Mathf.Max( level - CharLevelProgression.levelOffSet, 0 ) / 100.0f;
+		// The multiplier is capped at 1.5, reached at level 66. Example: level 26 gives bonusMultiplier = 0.10,
 		// so the increase part is scaled by 1.10.
-		d = 1.0f + Mathf.Min( d, 0.5f );
+		bonusMultiplier = 1.0f + Mathf.Min( bonusMultiplier, 0.5f );
 		// Only the accumulated increase is scaled; the base value is never multiplied. Example:
 		// base 100, increase 5, level 26 gives 100 + 125 * 1.1 = 237.5.
-		float attribute = b + c * d;
+		float attribute = baseAmount + totalIncrease * bonusMultiplier;
 
 		return attribute;
 
@@ -65,10 +65,10 @@ public class CharLevelProgression
 	// Gets base keyframe values at a given level
 	public CharStats GetBaseStatSetAtLevel( int level ) {
 		
-		CharStats cs = new CharStats();
-		cs.level = level;
+		CharStats stats = new CharStats();
+		stats.level = level;
 		// Sets basic stat elements
-		cs.statSet.SetAll (
+		stats.statSet.SetAll (
 			GetAttributeAtLevel(ProgressingAttribute.MaxLife, level),
 			GetAttributeAtLevel(ProgressingAttribute.Armor, level),
 			GetAttributeAtLevel(ProgressingAttribute.Toughness, level),
@@ -92,7 +92,7 @@ public class CharLevelProgression
 		);
 
 		// Set attack damage
-		cs.statSet.damage.AddDamageRange( new DamageRange(
+		stats.statSet.damage.AddDamageRange( new DamageRange(
 			damageElement,
 			GetAttributeAtLevel(ProgressingAttribute.MinDamage, level),
 			GetAttributeAtLevel(ProgressingAttribute.MaxDamage, level)
@@ -101,7 +101,7 @@ public class CharLevelProgression
 		// The second damage range is added only when a magical element is set, so a character
 		// without one carries just its main range.
 		if( magicalDamageElement != DamageElement.Neutral ) {
-			cs.statSet.damage.AddDamageRange( new DamageRange(
+			stats.statSet.damage.AddDamageRange( new DamageRange(
 				magicalDamageElement,
 				GetAttributeAtLevel(ProgressingAttribute.MinMagicalDamage, level),
 				GetAttributeAtLevel(ProgressingAttribute.MaxMagicalDamage, level)
@@ -109,35 +109,35 @@ public class CharLevelProgression
 		}
 
 		// Set weakness attributes
-		GetElementWeaknessAtLevel( ref cs.elementWeakness, level );
+		GetElementWeaknessAtLevel( ref stats.elementWeakness, level );
 
-		return cs;
+		return stats;
 
 	}
 
 	// Convert existing stats to schema stats range format
 	public Stats ToSchemaEnemiesStats() {
-		Stats s = new Stats();
-		s.Armor = AttributeToSchemaEnemiesRanges( ProgressingAttribute.Armor );
+		Stats stats = new Stats();
+		stats.Armor = AttributeToSchemaEnemiesRanges( ProgressingAttribute.Armor );
 		// Distance, speed, vision and the weaknesses are exported as flat base values without
 		// their increase, unlike the ranged stats above.
-		s.AttackDistance = GetAttributeBaseValue ( ProgressingAttribute.AttackDistance );
-		s.AttackSpeed = GetAttributeBaseValue ( ProgressingAttribute.AttackSpeed );
-		s.Critical = AttributeToSchemaEnemiesRanges( ProgressingAttribute.Critical );
-		s.Damage = GetSchemaEnemiesDamageRanges();
-		s.Dodge = AttributeToSchemaEnemiesRanges( ProgressingAttribute.Dodge );
-		s.MaxLife = AttributeToSchemaEnemiesRanges( ProgressingAttribute.MaxLife );
+		stats.AttackDistance = GetAttributeBaseValue ( ProgressingAttribute.AttackDistance );
+		stats.AttackSpeed = GetAttributeBaseValue ( ProgressingAttribute.AttackSpeed );
+		stats.Critical = AttributeToSchemaEnemiesRanges( ProgressingAttribute.Critical );
+		stats.Damage = GetSchemaEnemiesDamageRanges();
+		stats.Dodge = AttributeToSchemaEnemiesRanges( ProgressingAttribute.Dodge );
+		stats.MaxLife = AttributeToSchemaEnemiesRanges( ProgressingAttribute.MaxLife );
 		// The schema keeps only a flag for spirit damage; any other main element is not exported.
-		s.SpiritAttack = ( damageElement == DamageElement.Spirit );
-		s.Toughness = AttributeToSchemaEnemiesRanges( ProgressingAttribute.Toughness );
-		s.Vision = GetAttributeBaseValue ( ProgressingAttribute.Vision );
-		s.WalkSpeed = GetAttributeBaseValue ( ProgressingAttribute.WalkSpeed );
-		s.AirWeakness 					= GetAttributeBaseValue( ProgressingAttribute.AirWeakness );
-		s.ElectricWeakness 				= GetAttributeBaseValue( ProgressingAttribute.ElectricWeakness );
-		s.FireWeakness 					= GetAttributeBaseValue( ProgressingAttribute.FireWeakness );
-		s.IceWeakness 					= GetAttributeBaseValue( ProgressingAttribute.IceWeakness );
-		s.PoisonWeakness 				= GetAttributeBaseValue( ProgressingAttribute.PoisonWeakness );
-		return s;
+		stats.SpiritAttack = ( damageElement == DamageElement.Spirit );
+		stats.Toughness = AttributeToSchemaEnemiesRanges( ProgressingAttribute.Toughness );
+		stats.Vision = GetAttributeBaseValue ( ProgressingAttribute.Vision );
+		stats.WalkSpeed = GetAttributeBaseValue ( ProgressingAttribute.WalkSpeed );
+		stats.AirWeakness 					= GetAttributeBaseValue( ProgressingAttribute.AirWeakness );
+		stats.ElectricWeakness 				= GetAttributeBaseValue( ProgressingAttribute.ElectricWeakness );
+		stats.FireWeakness 					= GetAttributeBaseValue( ProgressingAttribute.FireWeakness );
+		stats.IceWeakness 					= GetAttributeBaseValue( ProgressingAttribute.IceWeakness );
+		stats.PoisonWeakness 				= GetAttributeBaseValue( ProgressingAttribute.PoisonWeakness );
+		return stats;
 	}
 
 	// Create ranges for enemies stats

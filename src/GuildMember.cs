@@ -418,8 +418,8 @@ public class PlayerGuildDetailedInfo : GuildDetailedInfo
 
         // Ordinaries must not be null here, so the guild must have been created with empty arrays,
         // as both CreateFromGuildBasic methods do.
-        var step1 = ordinaries.ToList();
-        step1.Add(myself);
-        ordinaries = step1.ToArray();
+        var ordinaryList = ordinaries.ToList();
+        ordinaryList.Add(myself);
+        ordinaries = ordinaryList.ToArray();
     }
 }

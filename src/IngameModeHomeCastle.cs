@@ -120,9 +120,9 @@ public class IngameModeHomeCastle : IngameModeHomeCastleGeneric
 		// Both lookup tables are keyed by BuildingType, so a second building of the same type
 		// replaces the first.
 		Building[] buildings = FindSceneObjectsOfType(typeof(Building)) as Building[];
-		foreach(Building b in buildings)
+		foreach(Building building in buildings)
 		{
-			SetupBuilding(b);
+			SetupBuilding(building);
 		}
 	
 		_herald = Instantiate(PrefabBankChar.Instance.GetHeraldPrefab()) as HeraldController;
@@ -278,8 +278,8 @@ public class IngameModeHomeCastle : IngameModeHomeCastleGeneric
 	private IEnumerator RecentlyAttackedInform()
 	{
 		string dialog = "M'Lord, our castle was attacked! We were able to rebuild and negotiate a truce, but this bold move shouldn't be left unpunished!";
-		string dialog2 = "Check the BATTLELOG on the WORLDMAP";
-		yield return StartCoroutine(PopupUtil.DisplayDialogAndWaitForHide(this, dialog, dialog2, TutorialDialog.Side.Right, PortraitFace.GameAssistant));
+		string battleLogHint = "Check the BATTLELOG on the WORLDMAP";
+		yield return StartCoroutine(PopupUtil.DisplayDialogAndWaitForHide(this, dialog, battleLogHint, TutorialDialog.Side.Right, PortraitFace.GameAssistant));
 
 		yield return StartCoroutine(ShowPushNotificaitonPopup());
 	}
@@ -499,13 +499,13 @@ public class IngameModeHomeCastle : IngameModeHomeCastleGeneric
 		foreach(BuildingUpgradeOngoing buildingOngoing in buildingsOngoing)
 		{
 			// already working on this?
-			if(System.Array.Exists(_builders, obj=>obj.BuildingWorking()==buildingOngoing.buildingType && obj.BuildingWorkingFloor()==buildingOngoing.floor))
+			if(System.Array.Exists(_builders, builder=>builder.BuildingWorking()==buildingOngoing.buildingType && builder.BuildingWorkingFloor()==buildingOngoing.floor))
 			{
 				continue;
 			}
 			
 			// we have a builder free?
-			BuilderController builderFree = System.Array.Find(_builders, obj=>!obj.IsOccupied());
+			BuilderController builderFree = System.Array.Find(_builders, builder=>!builder.IsOccupied());
 			if(builderFree != null)
 			{
 				builderFree.ChangeState(new BuilderStartWorkingState(_buildings[buildingOngoing.buildingType], buildingOngoing.floor, builderFree._workingOffset));
@@ -598,13 +598,13 @@ public class IngameModeHomeCastle : IngameModeHomeCastleGeneric
 		// On a tie the first building found wins. Returns null when no building is registered.
 		float closest = float.MaxValue;
 		Building buildingClosest = null;
-		foreach(Building b in _buildings.Values)
+		foreach(Building building in _buildings.Values)
 		{
-			float distance = Distance.X(b.transform.position.x, levelManager.team.X);
+			float distance = Distance.X(building.transform.position.x, levelManager.team.X);
 			if(distance < closest)
 			{
 				closest = distance;
-				buildingClosest = b;
+				buildingClosest = building;
 			}
 		}
 		return buildingClosest;

@@ -152,9 +152,9 @@ public class KeepContent : BaseContent {
 			}
 			else {
 				// How many archers are ready?
-				int number = CachePVP.GetArcherConscriptionState().ArcherCount;
+				int archersInConscription = CachePVP.GetArcherConscriptionState().ArcherCount;
 				// Archers are already being conscripted, so buying is disabled until they finish.
-				if (number > 0) {
+				if (archersInConscription > 0) {
 					availableNodeEnabled = true;
 					ongoingNodeEnabled = false;
 					buyIsEnabled = false; // Don't let people spam myrmidons
@@ -198,15 +198,15 @@ public class KeepContent : BaseContent {
 		if (!buyIsEnabled) {
 			_buyButton.SetState((int)UIButton.CONTROL_STATE.DISABLED);
 			
-			foreach (SpriteRoot item in _buyButton.layers) {
-				item.SetState((int)UIButton.CONTROL_STATE.DISABLED);
+			foreach (SpriteRoot layer in _buyButton.layers) {
+				layer.SetState((int)UIButton.CONTROL_STATE.DISABLED);
 			}
 		}
 		else if (!wasBuyEnabled) {
 			_buyButton.SetState((int)UIButton.CONTROL_STATE.NORMAL);
 			
-			foreach (SpriteRoot item in _buyButton.layers) {
-				item.SetState((int)UIButton.CONTROL_STATE.NORMAL);
+			foreach (SpriteRoot layer in _buyButton.layers) {
+				layer.SetState((int)UIButton.CONTROL_STATE.NORMAL);
 			}
 		}
         	

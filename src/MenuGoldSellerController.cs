@@ -148,7 +148,7 @@ public class MenuGoldSellerController : MenuBaseController, InAppListener {
 	private static readonly float[] staticCashPrices = new float[] {4.99f, 9.99f, 19.99f, 49.99f, 99.99f};
 	private void CreateContents()
 	{
-		int i = 0;
+		int nextContentIndex = 0;
 		// 5 + 3 + 3 = 11 base cards, before the optional video and Tapjoy cards.
 		int length = _goldContentCount + _conversionContentCount + _conversionContentCount; // Chest + Exch. Silver + Exch. Stone
 		if (VideoAdsPluginManager.Instance.IsPluginLoaded())
@@ -165,7 +165,7 @@ public class MenuGoldSellerController : MenuBaseController, InAppListener {
 		if (_videoRewardsContentCount > 0)
 		{
 			_videoRewardsContent = CreateVideoRewardsContent();
-			contents[i++] = _videoRewardsContent;
+			contents[nextContentIndex++] = _videoRewardsContent;
 		}
 
 		if (TapjoyManager.Instance != null)
@@ -173,7 +173,7 @@ public class MenuGoldSellerController : MenuBaseController, InAppListener {
 			tapjoyContents = new GoldSellerContent[_tapjoyContentCount];
 			GoldSellerContent content = CreateTapjoyContent();
 			tapjoyContents[0] = content;
-			contents[i++] = content;
+			contents[nextContentIndex++] = content;
 		}
 		
 		chestContents = new GoldSellerContent[_goldContentCount];
@@ -181,7 +181,7 @@ public class MenuGoldSellerController : MenuBaseController, InAppListener {
 		{
 			GoldSellerContent content = CreateChestContent(j);
 			chestContents[j] = content;
-			contents[i++] = content;
+			contents[nextContentIndex++] = content;
 		}
 		
 		exchangeSilverContents = new GoldSellerContent[_conversionContentCount];
@@ -189,7 +189,7 @@ public class MenuGoldSellerController : MenuBaseController, InAppListener {
 		{
 			GoldSellerContent content = CreateExchangeGoldForSilverContent(j);
 			exchangeSilverContents[j] = content;
-			contents[i++] = content;
+			contents[nextContentIndex++] = content;
 		}
 		
 		exchangeStoneContents = new GoldSellerContent[_conversionContentCount];
@@ -197,7 +197,7 @@ public class MenuGoldSellerController : MenuBaseController, InAppListener {
 		{
 			GoldSellerContent content = CreateExchangeGoldForStoneContent(j);
 			exchangeStoneContents[j] = content;
-			contents[i++] = content;
+			contents[nextContentIndex++] = content;
 		}
 	}
 	
@@ -248,8 +248,8 @@ public class MenuGoldSellerController : MenuBaseController, InAppListener {
 	
 	private GoldSellerContent CreateContent()
 	{
-		GameObject obj = UnityEngine.Object.Instantiate(goldSellerContent) as GameObject;
-		return obj.GetComponent<GoldSellerContent>();
+		GameObject contentObject = UnityEngine.Object.Instantiate(goldSellerContent) as GameObject;
+		return contentObject.GetComponent<GoldSellerContent>();
 	}
 	
 	public override void MenuRefresh ()

@@ -39,14 +39,14 @@ public class MenuKeepController : MenuBaseController, ContentListListener, Descr
 
 		if(MissionPopup.UseScrollFocus)
 		{
-			foreach(Mission m in CacheMission.GetMissions())
+			foreach(Mission mission in CacheMission.GetMissions())
 			{
-				if(m.Type == CacheMission.MissionType.Player)
+				if(mission.Type == CacheMission.MissionType.Player)
 				{
-					if((m as MissionPlayer).ObjectiveType == MissionPlayer.Objectives.HireArcher || (m as MissionPlayer).ObjectiveType == MissionPlayer.Objectives.ReloadCatapult)
+					if((mission as MissionPlayer).ObjectiveType == MissionPlayer.Objectives.HireArcher || (mission as MissionPlayer).ObjectiveType == MissionPlayer.Objectives.ReloadCatapult)
 					{
 						// If several missions match, the last one in the list is the one kept.
-						_reloadMission = m;
+						_reloadMission = mission;
 					}
 				}
 			}
@@ -101,8 +101,8 @@ public class MenuKeepController : MenuBaseController, ContentListListener, Descr
 	
 	private KeepContent CreateContent(KeepAsset type, int priceInSilver, int timeInSeconds, int amountToBuy)
 	{	
-		GameObject obj = Instantiate(keepContent) as GameObject;
-		KeepContent view = obj.GetComponent<KeepContent>();
+		GameObject contentObject = Instantiate(keepContent) as GameObject;
+		KeepContent view = contentObject.GetComponent<KeepContent>();
 		view.Init(this,type,priceInSilver, timeInSeconds, amountToBuy);
 		return view;
 	}
@@ -125,18 +125,18 @@ public class MenuKeepController : MenuBaseController, ContentListListener, Descr
 			return null;
 		}
 
-		Description d = _contentSelected != null ? _contentSelected.GetDescription() : null;
+		Description description = _contentSelected != null ? _contentSelected.GetDescription() : null;
 		
-		if(d == null && tempDescription != null)
+		if(description == null && tempDescription != null)
 		{
-			d = tempDescription;
+			description = tempDescription;
 		}
 		else
 		{
 			tempDescription = null;
 		}
 		
-		return d;
+		return description;
 	}
 
 	public void DescriptionButtonClicked ()

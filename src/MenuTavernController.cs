@@ -89,7 +89,7 @@ public class MenuTavernController : MenuBaseController, ContentListListener, Des
 				scenesForHeroes.Add(AdditiveSceneLoader.GetAdditiveLevelForPlayerChar(hero));
 		} 
 
-		return scenesForHeroes.Where(arg => arg != null).ToArray();
+		return scenesForHeroes.Where(scene => scene != null).ToArray();
 	}
 
 	// Use this for initialization
@@ -197,11 +197,11 @@ public class MenuTavernController : MenuBaseController, ContentListListener, Des
 		contentList.Clear();
 		infos = CacheMercenaries.MercenaryList;
 		
-		List<TavernContent> list = new List<TavernContent>();
+		List<TavernContent> newContents = new List<TavernContent>();
 		foreach (var info in infos)
 		{
 			TavernContent content = CreateContent(info);
-			list.Add(content);
+			newContents.Add(content);
 			if (!_firstTime)
 			{
 				var oneTimeAnimations = content.GetComponentsInChildren<OneTimeAnimation>();
@@ -212,7 +212,7 @@ public class MenuTavernController : MenuBaseController, ContentListListener, Des
 			}
 		}
 
-		contents = list.ToArray();
+		contents = newContents.ToArray();
 		SortListContent();
 
 		if (MissionPopup.UseScrollFocus && !TutorialTavern.IsActive)
@@ -321,7 +321,7 @@ public class MenuTavernController : MenuBaseController, ContentListListener, Des
 	{
 		if (contents != null)
 		{
-			Array.ForEach(contents, obj => obj.Refresh(null));
+			Array.ForEach(contents, content => content.Refresh(null));
 		}
 	}
 
@@ -390,7 +390,7 @@ public class MenuTavernController : MenuBaseController, ContentListListener, Des
 		// mercenary on the selected team.
 		if (buttonIndex == 3)
 		{
-			TavernContent content = Array.Find(contents, obj => obj.Info._id.Equals(MercenaryId));
+			TavernContent content = Array.Find(contents, candidate => candidate.Info._id.Equals(MercenaryId));
 			if (content != null)
 			{
 				DismissMercenary(content);
@@ -406,7 +406,7 @@ public class MenuTavernController : MenuBaseController, ContentListListener, Des
 		// already holds an object.
 		if (!string.IsNullOrEmpty(MercenaryId) && !teamDisplay.HasObjectSelected)
 		{
-			TavernContent content = Array.Find(contents, obj => obj.Info._id.Equals(MercenaryId));
+			TavernContent content = Array.Find(contents, candidate => candidate.Info._id.Equals(MercenaryId));
 			if (content != null)
 			{
 				contentSelected = content;

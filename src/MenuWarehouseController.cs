@@ -90,8 +90,8 @@ public class MenuWarehouseController : MenuBaseController, BaseInterfaceListener
 		heroes = CacheTeamInfo.GetPartyMembers();
 		// Selection starts at the first filled party slot, and FindIndex gives -1 when every slot
 		// is empty.
-		this._mainTeamSelectedIndex = Array.FindIndex(heroes, (CharType obj) => obj != CharType.NotPlayerType);
-		this._defenseTeamSelectedIndex = Array.FindIndex(CacheTeamInfo.GetDefensePartyMembers(), (CharType obj) => obj != CharType.NotPlayerType);
+		this._mainTeamSelectedIndex = Array.FindIndex(heroes, (CharType hero) => hero != CharType.NotPlayerType);
+		this._defenseTeamSelectedIndex = Array.FindIndex(CacheTeamInfo.GetDefensePartyMembers(), (CharType hero) => hero != CharType.NotPlayerType);
 		this.teamDisplay.Init(this.charControllerMenuContainer, heroes, CacheTeamInfo.GetDefensePartyMembers(), this);
 		this.teamDisplay.SetButtonSelection(this._mainTeamSelectedIndex);
 		this.InitFinished();
@@ -103,13 +103,13 @@ public class MenuWarehouseController : MenuBaseController, BaseInterfaceListener
 		base.StopAllCoroutines();
 		if (this.contents != null)
 		{
-			foreach (KeyValuePair<CharType, WarehouseContent> key in this.contents)
+			foreach (KeyValuePair<CharType, WarehouseContent> entry in this.contents)
 			{
-				if (key.Value != null)
+				if (entry.Value != null)
 				{
-					if (key.Value.gameObject != null)
+					if (entry.Value.gameObject != null)
 					{
-						UnityEngine.Object.Destroy(key.Value.gameObject);
+						UnityEngine.Object.Destroy(entry.Value.gameObject);
 					}
 				}
 			}
@@ -118,22 +118,22 @@ public class MenuWarehouseController : MenuBaseController, BaseInterfaceListener
 
 	private WarehouseContent CreateContent(CharType type)
 	{
-		WarehouseContent component = null;
+		WarehouseContent content = null;
 		if (type != CharType.NotPlayerType)
 		{
-			GameObject gameObject = UnityEngine.Object.Instantiate(this.warehouseContent) as GameObject;
+			GameObject contentObject = UnityEngine.Object.Instantiate(this.warehouseContent) as GameObject;
 			// Keeps the prefab's x and y but takes the controller's z, so the panel sits at the
 			// menu's depth.
-			gameObject.transform.position = new Vector3(gameObject.transform.position.x, gameObject.transform.position.y, base.transform.position.z);
-			gameObject.transform.parent = base.transform;
-			component = gameObject.GetComponent<WarehouseContent>();
-			component.Init(this, this, type, this.charControllerMenuContainer.GetCharacterByType(type), this.teamDisplay);
-			component.EventShowSellModeInfo += new System.Action(this.OnShowSellModeInfo);
-			component.EventHideSellModeInfo += new System.Action(this.OnHideSellModeInfo);
+			contentObject.transform.position = new Vector3(contentObject.transform.position.x, contentObject.transform.position.y, base.transform.position.z);
+			contentObject.transform.parent = base.transform;
+			content = contentObject.GetComponent<WarehouseContent>();
+			content.Init(this, this, type, this.charControllerMenuContainer.GetCharacterByType(type), this.teamDisplay);
+			content.EventShowSellModeInfo += new System.Action(this.OnShowSellModeInfo);
+			content.EventHideSellModeInfo += new System.Action(this.OnHideSellModeInfo);
 			int warehouseSlotsCount = CacheTeamInfo.GetWarehouseSlotsCount(type);
-			component.warehouseController.UnlockSlots(warehouseSlotsCount);
+			content.warehouseController.UnlockSlots(warehouseSlotsCount);
 		}
-		return component;
+		return content;
 	}
 
 	private void SetBSContent(CharType hero)
@@ -142,17 +142,17 @@ public class MenuWarehouseController : MenuBaseController, BaseInterfaceListener
 		{
 			return;
 		}
-		foreach (KeyValuePair<CharType, WarehouseContent> current in this.contents)
+		foreach (KeyValuePair<CharType, WarehouseContent> entry in this.contents)
 		{
 			if (this.selectedContent == null)
 			{
 				// With no current panel, or when the hero changes, only the chosen hero's panel is
 				// left active; picking the same hero again leaves all panels as they are.
-				current.Value.gameObject.SetActiveRecursively(current.Value.type == hero);
+				entry.Value.gameObject.SetActiveRecursively(entry.Value.type == hero);
 			}
 			else if (this.selectedContent.type != hero)
 			{
-				current.Value.gameObject.SetActiveRecursively(current.Value.type == hero);
+				entry.Value.gameObject.SetActiveRecursively(entry.Value.type == hero);
 			}
 		}
 		this.selectedContent = this.contents[hero];
