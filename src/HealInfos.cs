@@ -35,6 +35,10 @@ public class HealInfos {
 		baseHeal = healDone;
 	}
 
+	public HealInfos Copy() {
+		return (HealInfos)MemberwiseClone();
+	}
+
 	public void SetCritical(bool crit) {
 		critical = crit;
 		criticalCalculated = true;

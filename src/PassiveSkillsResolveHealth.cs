@@ -35,9 +35,9 @@ public class GroupHealSkill : PassiveSkill
     {
         if(Use())
         {
-            _healInfos = healInfos;
-            // The group heal amount comes from a fresh damage roll of the owner, replacing the
-            // base heal of the original heal.
+            // A copy of the original heal, whose base heal is replaced by a fresh damage roll of
+            // the owner; the original heal keeps its own.
+            _healInfos = healInfos.Copy();
             _healInfos.baseHeal = _owner.CurrentStats.damage.RollDamage();
 			HealTargetFriends(target);
             return true;

@@ -51,6 +51,25 @@ public class SkillTests
 	}
 
 	[Fact]
+	public void AGroupHealProcLeavesTheHealItRodeOnAsItWas()
+	{
+		CharController healer = BattleRig.Fighter<CharController>(0f, BattleRig.Stats(100f, 30f), false, c =>
+		{
+			c.gameObject.AddComponent<HealTargetSkill>()._owner = c;
+			GroupHealSkill group = c.gameObject.AddComponent<GroupHealSkill>();
+			group._owner = c;
+			group.procChance = 1f;
+		});
+		Hero friend = BattleRig.Fighter<Hero>(1f, BattleRig.Stats(100f, 10f));
+		Engine.Step();
+
+		// The heal keeps its own roll, twice the damage; the proc's fresh roll is for the target's friends.
+		DamageManager.Instance.TakeDamage(friend, 80f);
+		Assert.True(friend.HealedByCharacter(healer, 2f));
+		Assert.Equal(80f, friend.GetCurrentLife(), 3);
+	}
+
+	[Fact]
 	public void SkillCooldownShrinksWithLevelAndStatAndEndsOnTime()
 	{
 		CharStats stats = BattleRig.Stats(100f, 1f);
