@@ -16,9 +16,9 @@ public class HallOfFameTab : MonoBehaviour
 
 	public void Init(System.Action<SeasonWinnerInfo> eventCheckGuild)
 	{
+		EventCheckGuild = eventCheckGuild;
 		if (!CacheGuildInternal.IsSeasonWinnersDirty && CacheGuildInternal.SeasonWinnersCache != null)
 			FillScrollList();
-		EventCheckGuild = eventCheckGuild;
 	}
 
 	private void FillScrollList()
