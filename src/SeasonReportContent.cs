@@ -45,10 +45,9 @@ public class SeasonReportContent : MonoBehaviour
 	public void Init(MemberSeasonReport memberInfo, GuildMember member,
 					 Action<GuildMember, Vector3> eventPlayerChecked)
 	{
+		EventPlayerChecked = eventPlayerChecked;
+		_member = member;
 		if (memberInfo != null) {
-			EventPlayerChecked = eventPlayerChecked;
-			_member = member;
-			
 			// honor
 			_honorLabel.Text = Mathf.Abs(memberInfo.HonorDelta).ToString();
 			_honorArrows.SetArrow(memberInfo.HonorDelta);
@@ -63,10 +62,18 @@ public class SeasonReportContent : MonoBehaviour
 			
 			// name
 			_nameLabel.Text = memberInfo.player.username;
+		} else {
+			// A member with no season record shows its own name and no change, not a recycled
+			// row's.
+			_nameLabel.Text = member.username;
+			_honorLabel.Text = _levelLabel.Text = _giftsLabel.Text = "0";
+			_honorArrows.SetArrow(0);
+			_levelArrows.SetUpArrow(0);
+			_giftArrows.SetUpArrow(0);
 		}
 		
 		// Re-runs the button visibility now that the member is known, since OnEnable may already
-		// have run with no member. A null report leaves the labels and the callback as they were.
+		// have run with no member.
 		OnEnable();
 	}
 	
