@@ -120,6 +120,11 @@ public class LootDrop : MonoBehaviour
 	
 	public void CollidedWith(Collider other)
 	{
+		// Also reached from LootDropPickupArea, so a drop is collected once whichever trigger a
+		// hero enters.
+		if(collected)
+			return;
+		
 		Hero hero = other.gameObject.GetComponent<Hero>();
 		// Only friendly, non-escorted heroes collect; enemy and escorted characters fall through
 		// to the ground check.

@@ -1,8 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// Extra trigger that forwards to the drop; it skips the collected check in
-/// LootDrop.OnTriggerEnter.
+/// Extra trigger that forwards to the drop, which ignores it once collected.
 /// </summary>
 public class LootDropPickupArea : MonoBehaviour
 {
