@@ -452,8 +452,8 @@ public static class ValteRixPlayerPrefs
         idx = 0;
         foreach (var item in integers)
         {
-            // Keys and values are written unescaped. A ':' or '#' inside a string key or value
-            // breaks the entry apart when it is read back.
+            // Keys and values are written unescaped. A ':' inside a key, or a '#' inside a key or
+            // string value, breaks the entry apart when it is read back.
             s.Append(item.Key + ":" + item.Value.ToString());
             ++idx;
             if (idx < integers.Count)

@@ -76,8 +76,8 @@ public class ValterixPlayerPrefsFormatParser
         for (int i = 0; i < list.Length; i++)
         {
             // Unlike ints and floats, the entry and the string value are not trimmed, so
-            // whitespace is kept.
-            string[] keyValue = list[i].Split(':');
+            // whitespace is kept. Only the first ':' ends the key, so a value keeps its own colons.
+            string[] keyValue = list[i].Split(new[] { ':' }, 2);
 
             if (keyValue.Length > 1)
             {

@@ -72,4 +72,14 @@ public class LoginTests
 			ValteRixPlayerPrefs.Wipe();
 		}
 	}
+
+	[Fact]
+	public void TheDevicesSavedStringsReadBackWholeWithTheirColons()
+	{
+		// The save file as the game writes it: the saved player id, and the analytics' level range ("0 : 5").
+		ValterixPlayerPrefsFormatParser saved = new ValterixPlayerPrefsFormatParser();
+		Assert.True(saved.Parse("<int>FirstPlay:0</int><float></float><string>UserId:qYDx3AyZ/Gw8au1aZs=#PlayerLevelRange:0 : 5</string>"));
+		Assert.Equal("qYDx3AyZ/Gw8au1aZs=", saved.strings["UserId"]);
+		Assert.Equal("0 : 5", saved.strings["PlayerLevelRange"]);
+	}
 }
