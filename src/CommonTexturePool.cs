@@ -47,7 +47,8 @@ public class CommonTexturePool : MonoBehaviour
     {
       // Built at the global texture level, ignoring any per-model reduction.
       texture = (Texture) textureBank.CreateTexture(parameters, PrefabBankChar.TextureLevel);
-      dictionary[parameters] = texture;
+      // Keyed by a copy, since the model changes its own parameters object when its tier changes.
+      dictionary[new CharacterTextureBank.TextureParameters { partsParameters = parameters.partsParameters, materialExtraProperties = parameters.materialExtraProperties }] = texture;
     }
     return texture;
   }
