@@ -208,11 +208,11 @@ public class GameManager : MonoBehaviour
 
 	public void OnDestroy()
 	{
-		GfxQualitySettings.ClearListeners();
-		// Only the live singleton unregisters the log callback, so destroying a duplicate leaves
-		// the callback in place.
+		// Only the live singleton clears the quality listeners and unregisters the log callback, so
+		// destroying a duplicate leaves both in place.
 		if (GameManager._instance == this)
 		{
+			GfxQualitySettings.ClearListeners();
 			GameManager._instance = null;
 			Application.RegisterLogCallback(null);
 		}
