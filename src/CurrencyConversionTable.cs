@@ -16,9 +16,9 @@ public class CurrencyConversionTable
         switch (currency)
         {
             case Currency.Silver:
-                return Mathf.CeilToInt(amount * stoneToGoldRatio);
-            case Currency.Stone:
                 return Mathf.CeilToInt(amount * silverToGoldRatio);
+            case Currency.Stone:
+                return Mathf.CeilToInt(amount * stoneToGoldRatio);
             case Currency.Gold:
                 return amount;
         }
