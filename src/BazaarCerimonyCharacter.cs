@@ -19,14 +19,14 @@ public class BazaarCerimonyCharacter : MonoBehaviour
 
 	public void Setup(CharType charType)
 	{
-		_type = charType;
-		_characterNameLabel.Text = CharInformation.HeroNameAtArmory(_type);
-		// The hero from a previous setup goes back to the controller before a new one is taken, so
-		// models are not leaked.
+		// The hero from a previous setup goes back to the controller, under its own type, before a
+		// new one is taken, so models are not leaked.
 		if (_hero != null)
 		{
 			_characterController.ReturnCharacter(_hero, _type);
 		}
+		_type = charType;
+		_characterNameLabel.Text = CharInformation.HeroNameAtArmory(_type);
 		_hero = _characterController.GetCharacterByType(_type);
 		Hierarchy.ParentToAndResetLocals(_hero.transform, _characterAnchor);
 		// Turned 180 degrees around Y so the model faces the camera.
