@@ -581,7 +581,7 @@ public class AnalyticsLogger
         eventDictionary.Add("Heroes_Revived", reviveCount.ToString());
         eventDictionary.Add("Result", GetVictoryType(modeController.GetVictoryType()));
         eventDictionary.Add("Abandon", GetAbandonBattle(modeController).ToString());
-        _owner.LogEvent("PVPEnd", eventDictionary);
+        _owner.LogEvent("PVPTeamEnd", eventDictionary);
     }
     #endregion
 

@@ -58,9 +58,12 @@ public class PvpTests
 		string output = StartTests.Start("--skip-tutorial --frames 3000", "wait HomeCastle\nframes 150\npress staterChestOfferPopupPrefab(Clone)/_closeButton\n"
 			+ "frames 60\ntouch 100 300 60\nwait PlayerGroupHolder\nwait worldMapHUD/SuggestionAnchor1/questButton(Clone)/_titleLabel \"PVPCastle\"\nscreen\n"
 			+ "touch MapController/Quadrant 7,6/Castle Osric Lv1 @ (105, 98)\nwait castleMapPopup(Clone)/_invadeButton\npress castleMapPopup(Clone)/_invadeButton\n"
-			+ "wait Battle\nframes 100\ntouch 850 300 600\nframes 10\ntouch 850 300 600\nwait resultScreen(Clone)/_castleButton\nscreen\n");
+			+ "wait Battle\nframes 100\ntouch 850 300 600\nframes 10\ntouch 850 300 600\nwait resultScreen(Clone)/_castleButton\nscreen\n"
+			+ "press resultScreen(Clone)/_castleButton\nframes 5\nscreen\n");
 		Assert.Matches("> screen\\s[\\s\\S]*SuggestionAnchor1/questButton\\(Clone\\)/_titleLabel: text \"PVPCastle\"", output);
 		Assert.Matches(@"PVPCastleStartRequest completed[\s\S]*state Battle[\s\S]*PVPCastleEndRequest completed[\s\S]*resultScreen\(Clone\)/_castleButton", output);
 		Assert.DoesNotContain("NullReferenceException", output);
+		// Closing the result ends the battle's analytics: the result, then the team's summary under its own name.
+		Assert.Matches(@"analytics: MJ_PVPEnd \{[^}]*Reward_Honor[^}]*\}\s+analytics: MJ_PVPTeamEnd \{[^}]*Team=", output);
 	}
 }
