@@ -181,8 +181,8 @@ public class SoundManager : MonoBehaviour
 	public bool IsPlayingBGM(AudioClip bgm)
 	{
 		// Compares clips by name, so two separate clips with the same name count as playing.
-		// _currentBGM must not be null here.
-		if (_enableBGM == true && _currentBGM.name == bgm.name)
+		// Before any music, and once it is stopped, nothing is playing.
+		if (_enableBGM == true && _currentBGM != null && _bgmSource.isPlaying && _currentBGM.name == bgm.name)
 		{
 			return true;
 		}
