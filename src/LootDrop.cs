@@ -112,16 +112,13 @@ public class LootDrop : MonoBehaviour
 	
 	void OnTriggerEnter(Collider other) 
 	{
-		if(collected)
-			return;
-		
 		CollidedWith(other);
 	}
 	
 	public void CollidedWith(Collider other)
 	{
-		// Also reached from LootDropPickupArea, so a drop is collected once whichever trigger a
-		// hero enters.
+		// Both the drop's own trigger and LootDropPickupArea come here, so a drop is collected once
+		// whichever trigger a hero enters.
 		if(collected)
 			return;
 		
